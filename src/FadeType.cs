@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// None is 0 and is the default value of an unset field.
+/// </summary>
+public enum FadeType {
+	None,
+	Top,
+}

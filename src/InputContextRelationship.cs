@@ -1,0 +1,9 @@
+/// <summary>
+/// OverridedBy is the reverse of Overrides when comparing two contexts.
+/// </summary>
+public enum InputContextRelationship
+{
+    None,
+    Overrides,
+    OverridedBy
+}

@@ -1,0 +1,10 @@
+public enum MessageLogScale
+{
+    /// <summary>
+    /// Off is 0, so a default value hides the message log.
+    /// </summary>
+    Off,
+    Normal,
+    Disappears,
+    Full
+}

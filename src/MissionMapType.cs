@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum MissionMapType
+{
+    /// <summary>
+    /// Length is 2.
+    /// </summary>
+    None,
+    Standard,
+
+    Length
+}
