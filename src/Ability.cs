@@ -194,7 +194,7 @@ public static class Ability
 				}
 				if (gameEntity.GetMutable().CurrentMapTile == null)
 				{
-					gameEntity.GetMutable(isActual: false).CopyTo(gameEntity.GetMutable());
+					gameEntity.GetMutable(false).CopyTo(gameEntity.GetMutable());
 				}
 				AIMutableGameEntityData mutable = gameEntity.GetMutable();
 				if (mutable.CurrentMapTile == null)
@@ -215,7 +215,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
-				if (!worldMapTile.GetCanBeEnteredBy(gameEntity, isPreview: false, checkForPreventingLightsOut: true, checkForTelefragging: true))
+				if (!worldMapTile.GetCanBeEnteredBy(gameEntity, false, true, true))
 				{
 					return AbilityUseResultType.EntityCannotEnterTile;
 				}
@@ -223,7 +223,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityCannotEnterTile;
 				}
-				if (!worldMapTile.GetCanEntityMoveHereInOneTurn(gameEntity, forAI: false))
+				if (!worldMapTile.GetCanEntityMoveHereInOneTurn(gameEntity, false))
 				{
 					return AbilityUseResultType.EntityCannotPathThere;
 				}
@@ -316,7 +316,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				AIMutableGameEntityData mutable2 = gameEntity2.GetMutable(isActual: false);
+				AIMutableGameEntityData mutable2 = gameEntity2.GetMutable(false);
 				if (mutable2.CurrentMapTile == null)
 				{
 					return AbilityUseResultType.EntityHasNoTile;
@@ -334,8 +334,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
-				AIMutableMapTileData mutable3 = worldMapTile2.GetMutable(isActual: false);
-				if (!worldMapTile2.GetIsDoor(isActual: false) && !mutable3.TypeData.IsHackableComputer)
+				AIMutableMapTileData mutable3 = worldMapTile2.GetMutable(false);
+				if (!worldMapTile2.GetIsDoor(false) && !mutable3.TypeData.IsHackableComputer)
 				{
 					return AbilityUseResultType.WorldMapTileIsNotDoor;
 				}
@@ -380,7 +380,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				AIMutableGameEntityData mutable4 = gameEntity5.GetMutable(isActual: false);
+				AIMutableGameEntityData mutable4 = gameEntity5.GetMutable(false);
 				WorldMapTile worldMapTile3 = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
 				if (worldMapTile3 == null)
 				{
@@ -407,7 +407,7 @@ public static class Ability
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					while (mutable5.GetEffectiveAttackPower() > 0 && mutable5.GetEffectiveAttackRange() > 0 && mutable5.CalculateCurrentAmmo() > 0 && mutable5.IsDisabled == Bool3.False && World.Instance.GetCanEntityShootAtTileNow(gameEntity5, entitySystem, worldMapTile3, false, effectiveTypeData.Type == AbilityType.DirectAttackOrderFromPlayer_GroundShot, overkill: false, isDummyTarget: false))
+					while (mutable5.GetEffectiveAttackPower() > 0 && mutable5.GetEffectiveAttackRange() > 0 && mutable5.CalculateCurrentAmmo() > 0 && mutable5.IsDisabled == 0 && World.Instance.GetCanEntityShootAtTileNow(gameEntity5, entitySystem, worldMapTile3, false, effectiveTypeData.Type == AbilityType.DirectAttackOrderFromPlayer_GroundShot, overkill: false, isDummyTarget: false))
 					{
 						switch (effectiveTypeData.Type)
 						{
@@ -501,7 +501,7 @@ public static class Ability
 				CityMapNode cityMapNode2 = World.Instance.FindCityMapNodeByID(World.Instance.MissionFromCityMapNodeID);
 				if (cityMapNode2 != null)
 				{
-					cityMapNode2.ProcessConclusionOfMission(wasVictory: false);
+					cityMapNode2.ProcessConclusionOfMission(false);
 				}
 				break;
 			}
@@ -511,7 +511,7 @@ public static class Ability
 				CityMapNode cityMapNode3 = World.Instance.FindCityMapNodeByID(World.Instance.MissionFromCityMapNodeID);
 				if (cityMapNode3 != null)
 				{
-					cityMapNode3.ProcessConclusionOfMission(wasVictory: true);
+					cityMapNode3.ProcessConclusionOfMission(true);
 				}
 				break;
 			}
@@ -562,10 +562,10 @@ public static class Ability
 				GameEntity gameEntity2 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
 				if (gameEntity2 != null)
 				{
-					AIMutableGameEntityData mutable = gameEntity2.GetMutable(isActual: false);
+					AIMutableGameEntityData mutable = gameEntity2.GetMutable(false);
 					if (mutable.CurrentMapTile != null)
 					{
-						gameEntity2.AddFloatingText(systemModule.GetDisplayName());
+						gameEntity2.AddFloatingText(systemModule.GetDisplayName(), ColorMath.White);
 					}
 				}
 				if (ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame)
@@ -963,10 +963,10 @@ public static class Ability
 				GameEntity gameEntity6 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
 				if (gameEntity6 != null)
 				{
-					gameEntity6.GetMutable(isActual: false).HealthLost = gameEntity6.GetMutable(isActual: false).CalculateMaxHealth() + 1000000;
-					if (gameEntity6.GetMutable(isActual: false).CurrentMapTile != null && gameEntity6.GetMutable(isActual: false).CurrentMapTile.GetMutable(isActual: false).FogOfWarStateShared != FogOfWarState.NeverSeen)
+					gameEntity6.GetMutable(false).HealthLost = gameEntity6.GetMutable(false).CalculateMaxHealth() + 1000000;
+					if (gameEntity6.GetMutable(false).CurrentMapTile != null && gameEntity6.GetMutable(false).CurrentMapTile.GetMutable(false).FogOfWarStateShared != FogOfWarState.NeverSeen)
 					{
-						Game.Instance.DoStandardDebrisDropSplitInHalf(gameEntity6.CalculateCenterLocationPlusLerp(), gameEntity6.TypeData.Animator.Image, isDoodad: false, gameEntity6.FacingDegreesOfLastOfficialAction);
+						Game.Instance.DoStandardDebrisDropSplitInHalf(gameEntity6.CalculateCenterLocationPlusLerp(), gameEntity6.TypeData.Animator.Image, false, gameEntity6.FacingDegreesOfLastOfficialAction);
 					}
 					if (flag)
 					{

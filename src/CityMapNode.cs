@@ -173,7 +173,7 @@ public class CityMapNode
     /// </summary>
     public void ProcessSim()
     {
-        // After the campaign days run out, HomeCommand becomes HQNode. The switch below then only
+        // After the campaign days run out, HomeCommand becomes HomeCommandDefense. The switch below then only
         // resets HomeCommand or HomeCommandDefense nodes, so they stay attemptable.
         if ( World.Instance.DaysLeft <= 0 )
         {
@@ -181,7 +181,7 @@ public class CityMapNode
             switch (this.TypeData.Type)
             {
                 case CityMapNodeType.HomeCommand:
-                    this.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.HQNode];
+                    this.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.HomeCommandDefense];
                     break;
             }
         }
@@ -537,7 +537,7 @@ public class CityMapNode
         }
 
         // Once days run out, every unattempted non-HQ node is destroyed so none can be attacked;
-        // HomeCommand is retyped to HQNode, matching the fixup in ProcessSim.
+        // HomeCommand is retyped to HomeCommandDefense, matching the fixup in ProcessSim.
         if ( World.Instance.DaysLeft <= 0 )
         {
             //fixup the nodes so that we don't allow attacking ANY nodes; we're now in the home terrain, and
@@ -550,7 +550,7 @@ public class CityMapNode
                     //Don't wipe out the HQ node, but also don't include it in
                     //the general node wipe
                     if ( Node.TypeData.Type == CityMapNodeType.HomeCommand )
-                        Node.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.HQNode];
+                        Node.TypeData = CityMapNodeTypeData.Lookup[(int)CityMapNodeType.HomeCommandDefense];
                     continue;
                 }
 

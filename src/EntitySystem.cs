@@ -520,7 +520,7 @@ public class EntitySystem {
               ZenmevelSparseLookupPair<int, float> pair = ToReturn.GetPairByIndex( j );
               WorldMapTile thisTile = World.Instance.FindMapTileByPrimaryKeyID( pair.Key );
 
-              for ( FourDirection dir = FourDirection.North; dir < FourDirection.TOTALCOUNT; dir++ ) {
+              for ( FourDirection dir = FourDirection.North; dir < FourDirection.Length; dir++ ) {
                 WorldMapTile thisNeighbor = thisTile.GetNeighborByDirection( dir );
                 if ( thisNeighbor == null ) continue;
                 if ( thisNeighbor.GetMutable( IsForAI ).TypeData.SpecialFunction == WorldMapTileSpecialFunction.OutOfBounds ) continue;
@@ -645,7 +645,7 @@ public class EntitySystem {
               ZenmevelSparseLookupPair<int, float> pair = ToReturn.GetPairByIndex( j );
               WorldMapTile thisTile = World.Instance.FindMapTileByPrimaryKeyID( pair.Key );
 
-              for ( FourDirection dir = FourDirection.North; dir < FourDirection.TOTALCOUNT; dir++ ) {
+              for ( FourDirection dir = FourDirection.North; dir < FourDirection.Length; dir++ ) {
                 WorldMapTile thisNeighbor = thisTile.GetNeighborByDirection( dir );
                 if ( thisNeighbor == null ) continue;
                 if ( thisNeighbor.GetMutable( IsForAI ).TypeData.SpecialFunction == WorldMapTileSpecialFunction.OutOfBounds ) continue;
@@ -743,7 +743,7 @@ public class EntitySystem {
               ZenmevelSparseLookupPair<int, float> pair = ToReturn.GetPairByIndex( numProcessed );
               WorldMapTile thisTile = World.Instance.FindMapTileByPrimaryKeyID( pair.Key );
 
-              for ( FourDirection dir = FourDirection.North; dir < FourDirection.TOTALCOUNT; dir++ ) {
+              for ( FourDirection dir = FourDirection.North; dir < FourDirection.Length; dir++ ) {
                 WorldMapTile thisNeighbor = thisTile.GetNeighborByDirection( dir );
                 if ( thisNeighbor == null ) continue;
                 // An out-of-bounds neighbor ends this tile's direction loop, so the directions

@@ -133,8 +133,8 @@ public class EscapeMenu : AbstractZenmevelWindow
                 }
             }
 
-            if (World.Instance.DetectedMissionEnd == EndType.None 
-                && World.Instance.DetectedCampaignEnd == EndType.None
+            if (World.Instance.DetectedMissionEnd == GameEndType.None 
+                && World.Instance.DetectedCampaignEnd == GameEndType.None
                 && aHadLandedNotOnMap == false)
             {
                 ConfirmPopup.Instance.Show(Language.Current.GetValue("AbandonMission_ConfirmHeader"), Language.Current.GetValue("AbandonMission_ConfirmBody"), delegate(bool aNotSure)
@@ -212,7 +212,7 @@ public class EscapeMenu : AbstractZenmevelWindow
     }
     private static bool GetShouldNotShow()
     {
-        return Game.Instance.RunStatus != GameRunStatusType.Game || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None;
+        return (Game.Instance.RunStatus != RunStatus.Running && Game.Instance.RunStatus != RunStatus.Paused) || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None;
     }
     /// <summary>
     /// Stops the ambient track, resets to the outer page and saves the local profile each time the
@@ -369,7 +369,7 @@ public class EscapeMenu : AbstractZenmevelWindow
         // uses are cancelled so only the exit runs.
         NetworkClientWrapper.Instance.ShutDown(ExitToOS);
         NetworkServerWrapper.Instance.ShutDown(ExitToOS);
-        QueuedAbilityUse Action = QueuedAbilityUse.Create(ExitToOS ? AbilityType.ExitGameToOS : AbilityType.ExitGameToMainMenu);
+        QueuedAbilityUse Action = QueuedAbilityUse.Create(ExitToOS ? AbilityType.QuitGameAndExitToOS : AbilityType.QuitGame);
         Game.Instance.CancelAllQueuedAbilityUses();
         Game.Instance.QueueAbilityUse(Action);
     }

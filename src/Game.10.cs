@@ -23,6 +23,13 @@ public partial class Game
         if ( c != 0 ) return c;
         return Left.Type.CompareTo(Right.Type);
     }
+    /// <summary>
+    /// Orders entity types by PITA rating, highest first, for the bot distribution export.
+    /// </summary>
+    private static int Helper_SortExportBotDistributionCountByPITARatingDesc(GameEntityTypeData Left, GameEntityTypeData Right)
+    {
+        return Right.PITARating.CompareTo(Left.PITARating);
+    }
 	
 
 	public static string[] VendorLines = null;

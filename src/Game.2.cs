@@ -691,7 +691,7 @@ public partial class Game
                 // Only a host or single player declares victory, and only while no campaign end
                 // has been recorded.
                 if (Instance.ProcessMode != ProcessMode.MultiplayerClient 
-                    && World.Instance.DetectedCampaignEnd == RelationStatus.Unset
+                    && World.Instance.DetectedCampaignEnd == GameEndType.None
                     && World.Instance.GetIsCampaignVictoryConditionSatisfied())
                 {
                     QueuedAbilityUse Abil = QueuedAbilityUse.Create(AbilityType.DeclareCampaignVictory);

@@ -143,7 +143,7 @@ public partial class Game
 
                 if (MissionSidebarWindow.Instance.HadAbilityMouseoverSinceLastCheck != AbilityType.None)
                 {
-                    if (Instance.ActiveKeyBinds[(int)KeyBindings.Fire] == InputSource.None)
+                    if (Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeEnemyAttackRanges] == InputSource.None)
                     {
                         int range = 0;
                         if (MissionSidebarWindow.Instance.HadAbilityMouseoverSinceLastCheck == AbilityType.Whistle)
@@ -166,7 +166,7 @@ public partial class Game
                 }
                 else if (MissionSidebarWindow.Instance.HadWeaponIndexMouseoverSinceLastCheck != RingMenuItemType.Length)
                 {
-                    if (Instance.ActiveKeyBinds[(int)KeyBindings.Fire] == InputSource.None)
+                    if (Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeEnemyAttackRanges] == InputSource.None)
                     {
                         EntitySystem weaponSystem = MissionSidebarWindow.Instance.HadWeaponIndexMouseoverSinceLastCheck.GetSystemFrom(exoEntity, false);
 
@@ -200,7 +200,7 @@ public partial class Game
                 }    
                 else
                 {
-                    if (Instance.ActiveKeyBinds[(int)KeyBindings.DisplayIntelOnHighlightedUnit] != InputSource.None)
+                    if (Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeEnemyDetectionRanges] != InputSource.None)
                     {
                         if (WorldMapTile.EntityBeingHoveredOver != null
                             && WorldMapTile.EntityBeingHoveredOver != exoEntity)
@@ -240,7 +240,7 @@ public partial class Game
                         }
                     }
                     
-                    if (Instance.ActiveKeyBinds[(int)KeyBindings.Fire] != InputSource.None)
+                    if (Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeEnemyAttackRanges] != InputSource.None)
                     {
                         WorldMapTile controlCentroid = null;
                         int centerRange = 0;
@@ -320,8 +320,8 @@ public partial class Game
                     if (controlObject != null)
                     {
 
-                        bool showExpanded = Instance.ActiveKeyBinds[(int)KeyBindings.CheckAttackPattern] != InputSource.None,
-                             doingFire = Instance.ActiveKeyBinds[(int)KeyBindings.Fire] != InputSource.None;
+                        bool showExpanded = Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None,
+                             doingFire = Instance.ActiveKeyBinds[(int)KeyBind.AltFireModifier_HoldForAlternateFire] != InputSource.None;
 
                         EntitySystem weaponSystem = exoEntity.LastRingMenuItemType.GetSystemFrom(exoEntity, false);
                         if (weaponSystem != null 
@@ -336,7 +336,7 @@ public partial class Game
 
                                 //now, with this reflecting the mouse as its target, for bonus credit highlight a bunch of things in a zone around where it's being centered
                                 //that aren't actually eligible to be hit
-                                EntitySystemMutable systemMutable = weaponSystem.GetMutable(false);
+                                AIMutableSystemData systemMutable = weaponSystem.GetMutable(false);
                                 int maxRadius = systemMutable.GetMaxAreaToCheckForSplashRadius();
                                 WorldMapTile baseTileForSplash = systemMutable.GetBaseTileForSplash(controlObject);
 
@@ -390,7 +390,7 @@ public partial class Game
                         }
                     }
 
-                    if (Instance.ActiveKeyBinds[(int)KeyBindings.CheckAttackPattern] != InputSource.None)
+                    if (Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None)
                     {
                         exoMutable = exoEntity.GetMutable(false);
                         

@@ -223,7 +223,7 @@ public partial class Game
                 sb.Append( " Local replays: " ).Append( LocalPlayerAccount == null ? "0" : LocalPlayerAccount.QueuedActionReplaysForAccount_ServerOnly_Count().ToString() ).Append( " Official replays: " ).Append( World.Instance.OfficialActionReplaysToPlay.Count ).Append( " REPLAY: " ).AppendLine( World.Instance.OfficialActionReplaysToPlay.Count == 0 ? "None" : World.Instance.OfficialActionReplaysToPlay[ 0 ].Type.ToString() );
 
                 sb.AppendLine("------------- MISC STATS -----------------");
-                if ( this.NumberSkippedCallsWhileApplicationDoesNotHaveFocus > 0 )
+                if ( NumberSkippedCallsWhileApplicationDoesNotHaveFocus > 0 )
                     sb.Append( "Skipped Frames While Application Did Not Have Focus: " ).AppendLine( NumberSkippedCallsWhileApplicationDoesNotHaveFocus.ToString("#,##0"));
                 if ( NumberEntityUpdatesInMultiplayer > 0 || NumberAbilityUsesInMultiplayer > 0 )
                     sb.Append( "MP Entity Updates: " ).Append( NumberEntityUpdatesInMultiplayer.ToString("#,##0") ).Append( " MP Ability Uses: " ).AppendLine( NumberAbilityUsesInMultiplayer.ToString( "#,##0") );
@@ -269,7 +269,7 @@ public partial class Game
 
         // Drawn in screen units, so zoom does not change it.
         if (lastDebugText != "")
-            renderer.DrawSpriteTextAutosized(lastDebugText, 10, 10, Mathf.FloorToInt(this.ActualWidth - 10), 0, 0, AnchorLocation.DownLeft, ColorMath.LightGray, BitmapFontType.SommetBlackTinyPlain, 11, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText, false, this.defPanelTextWhite, DrawLayer.DebugText);
+            renderer.DrawSpriteTextAutosized(lastDebugText, 10, 10, Mathf.FloorToInt(this.ActualWidth - 10), 0, 0, AnchorLocation.DownLeft, ColorMath.LightGray, BitmapFontType.SommetBlackTinyPlain, 11, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText, false, defPanelTextWhite, DrawLayer.DebugText);
     }
     #endregion
 

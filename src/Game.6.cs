@@ -342,9 +342,9 @@ public partial class Game {
     /// These three arrays share one length and are indexed by the same bind positions, so a size
     /// change must be made in all of them.
     /// </summary>
-    public InputSource[] ActiveKeyBinds = new InputSource[ 57 ];
-    public InputSource[] KeyBindsActiveLastStep = new InputSource[ 57 ];
-    public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[ 57 ];
+    public InputSource[] ActiveKeyBinds = new InputSource[ (int)KeyBind.Length ];
+    public InputSource[] KeyBindsActiveLastStep = new InputSource[ (int)KeyBind.Length ];
+    public InputSource[] DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress = new InputSource[ (int)KeyBind.Length ];
     public List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
     public bool[] ActiveKeyboardKeyCodes = new bool[ 410 ];
     private ZenmevelPoint lastMiddleDragPoint = ZenmevelPoint.Create( -9999, -9999 );

@@ -194,7 +194,7 @@ public partial class Game
             }
         }
 
-        if ( Instance.ActiveKeyBinds[(int)KeyBinding.PerformContextualMouseAction5] != InputSource.None )
+        if ( Instance.ActiveKeyBinds[(int)KeyBind.HoldToPanViaMouse] != InputSource.None )
         {
             // -9999 is the marker for "just pressed or not held", so the first frame of a middle
             // drag only records the point and does not jump the view.
@@ -234,7 +234,7 @@ public partial class Game
 
         if ( ZenmevelMouseInput.Instance.ExtendedUseEvent.isMouse &&
              ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.MouseUp &&
-             ZenmevelMouseInput.Instance.ForGUI_GetClickType() != ClickType.None &&
+             ZenmevelMouseInput.Instance.ForGUI_GetClickType() != ClickType.Unrecognized &&
              !usedUpInputForGUIZoneOverlaps )
         {
             if ( ZenmevelRawGUIManager.Instance.LetNextMouseUpListenersProcessMouseUp( ZenmevelMouseInput.Instance ) )
@@ -246,7 +246,7 @@ public partial class Game
     {
         // The previous step's binds are kept before clearing, so edge detection can compare this
         // step against the last one.
-        for ( int i = 0; i < (int)KeyBinding.Length; i++ )
+        for ( int i = 0; i < (int)KeyBind.Length; i++ )
         {
             KeyBindsActiveLastStep[i] = ActiveKeyBinds[i];
             ActiveKeyBinds[i] = InputSource.None;
@@ -399,8 +399,8 @@ public partial class Game
         if (WorldMapTile.CityMapNodeBeingHoveredOver != null)
         {
             //they're over a city map node, so this is about selecting it to move there, or tagging it
-            if ( World.Instance.DetectedCampaignEnd == CampaignVictoryStatus.NoAndContinueAsNormal &&
-                    WorldMapTile.CityMapNodeBeingHoveredOver.State == CityMapNodeState.Untouched &&
+            if ( World.Instance.DetectedCampaignEnd == GameEndType.None &&
+                    WorldMapTile.CityMapNodeBeingHoveredOver.State == CityMapNodeState.NotAttempted &&
                     !MissionResultWindow.Instance.ShouldBeDrawnNextGUIFrame )
             {
                 clickActionSuccessfullyDone = true;
@@ -434,8 +434,8 @@ public partial class Game
                             else
                             {
                                 QueuedAbilityUse Use = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
-                                // The node ID is sent as the float Magnitude of the ability use.
-                                Use.Magnitude = (float)WorldMapTile.CityMapNodeBeingHoveredOver.PrimaryKeyID;
+                                // The node ID is sent as the Magnitude of the ability use.
+                                Use.Magnitude = WorldMapTile.CityMapNodeBeingHoveredOver.PrimaryKeyID;
                                 Game.Instance.QueueAbilityUse( Use );
                             }
                         }
@@ -480,7 +480,7 @@ public partial class Game
                     else if ( lastSelectedSystemData.CalculateCurrentAmmo() > 0 &&
                               World.Instance.GetCanEntityShootAtTileNow( localEntity, lastSelectedSystem, WorldMapTile.EntityBeingHoveredOver.GetMutable( false ).CurrentMapTile, false, false, false, false ) )
                     {
-                        if ( Instance.ActiveKeyBinds[(int)KeyBinding.AttackModifierKey_GroundShot_HoldWhenClickingToFire] !=
+                        if ( Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] !=
                              InputSource.None )
                             AbilityTypeThatWouldResult = AbilityType.DirectAttackOrderFromPlayer_GroundShot;
                         else
@@ -503,9 +503,9 @@ public partial class Game
                             ZenmevelGUIManager.Instance.AddLocalMessage(string.Format(Language.Current.GetValue("CannotUseDisabledWeapon"), lastSelectedSystem.TypeData.Name), ColorMath.LightRed);
                     }
                     else if ( World.Instance.GetCanEntityShootAtTileNow( localEntity, lastSelectedSystem, WorldMapTile.TileBeingHoveredOver, false, 
-                        Instance.ActiveKeyBinds[(int)KeyBinding.AttackModifierKey_GroundShot_HoldWhenClickingToFire] != InputSource.None, true, false ) )
+                        Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None, true, false ) )
                     {
-                        if ( Instance.ActiveKeyBinds[(int)KeyBinding.AttackModifierKey_GroundShot_HoldWhenClickingToFire] !=
+                        if ( Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] !=
                              InputSource.None )
                             AbilityTypeThatWouldResult = AbilityType.DirectAttackOrderFromPlayer_GroundShot;
                         else
@@ -572,7 +572,7 @@ public partial class Game
         // when clicked, not when the popup was opened.
         int entityIDForDelegate = Entity.PrimaryKeyID;
         WorldMapTile tileForDelegate = Tile;
-        ZenmevelButtonClickDelegate handlerForClick = delegate ()
+        ZenmevelButtonClickDelegate handlerForClick = delegate (bool WasRightClick)
         {
             Game.HasGivenOrderThisFrame = true;
             AIMutableGameEntityData hackerData = World.Instance.GetEntityDatum( entityIDForDelegate, false );
@@ -653,7 +653,7 @@ public partial class Game
         // confirm.
         if ( headerOnMove.Length > 0 )
         {
-            ZenmevelButtonClickDelegate handlerForClick = delegate ()
+            ZenmevelButtonClickDelegate handlerForClick = delegate (bool WasRightClick)
             {
                 Game.Helper_DoPostConfirmMoveOrderLogic( localEntity, targetTile );
             };
@@ -692,15 +692,15 @@ public partial class Game
         // Shootability is checked again here, since this runs apart from the preview path and the
         // ground-shot key may have changed.
         if ( World.Instance.GetCanEntityShootAtTileNow( ByEntity, WithSystem, AgainstTile, false, 
-            Instance.ActiveKeyBinds[(int)KeyBinding.AttackModifierKey_GroundShot_HoldWhenClickingToFire] != InputSource.None, false, false ) )
+            Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None, false, false ) )
         {
             AbilityType abilityTypeThatWouldResult;
-            bool useGroundShot = Instance.ActiveKeyBinds[(int)KeyBinding.AttackModifierKey_GroundShot_HoldWhenClickingToFire] != InputSource.None;
+            bool useGroundShot = Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None;
             if ( useGroundShot )
                 abilityTypeThatWouldResult = AbilityType.DirectAttackOrderFromPlayer_GroundShot;
             else
                 abilityTypeThatWouldResult = AbilityType.DirectAttackOrderFromPlayer_DirectShot;
-            bool usingAlternateFireMode = Instance.ActiveKeyBinds[(int)KeyBinding.AltFireModifier_HoldForAlternateFire] != InputSource.None;
+            bool usingAlternateFireMode = Instance.ActiveKeyBinds[(int)KeyBind.AltFireModifier_HoldForAlternateFire] != InputSource.None;
             bool hitsLocalEntity = false;
             GameEntity localEntity = World.Instance.GetLocalExoEntity();
             if ( localEntity != null )
@@ -717,7 +717,7 @@ public partial class Game
             }
             if ( hitsLocalEntity )
             {
-                ZenmevelButtonClickDelegate handlerForClick = delegate ()
+                ZenmevelButtonClickDelegate handlerForClick = delegate (bool WasRightClick)
                 {
                     Game.Helper_DoPostConfirmAttackOrderLogic( WithSystem, ByEntity, AgainstTile, abilityTypeThatWouldResult, usingAlternateFireMode );
                 };

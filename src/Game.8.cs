@@ -171,7 +171,7 @@ public partial class Game
 				// Everything. It relies on the enum values between Off and Everything being
 				// contiguous.
 				guiManager.CurrentMessageLogScale = messageLogScale + 1;
-				if (ZenmevelGUIManager.Instance.CurrentMessageLogScale > MessageLogScale.Everything)
+				if (ZenmevelGUIManager.Instance.CurrentMessageLogScale > MessageLogScale.Full)
 				{
 					ZenmevelGUIManager.Instance.CurrentMessageLogScale = MessageLogScale.Off;
 				}
@@ -600,10 +600,9 @@ public partial class Game
 						AbstractZenmevelWindow abstractZenmevelWindow2 = ZenmevelGUIManager.Instance.AllWindows[j];
 						if (abstractZenmevelWindow2.ShouldBeDrawnNextGUIFrame)
 						{
-							// Outside the start screen, open windows are offered Preferences
-							// instead of Cancel, so Escape is handled as a preferences toggle
-							// where a window supports it.
-							if (abstractZenmevelWindow2.HandleKeyboardNavigation((Game.Instance.RunStatus == global::RunStatus.GameStart) ? Bind : KeyBind.Preferences))
+							// Open windows are offered the bind itself, so Escape closes a window
+							// that handles it before the escape menu opens.
+							if (abstractZenmevelWindow2.HandleKeyboardNavigation(Bind))
 							{
 								flag4 = true;
 								break;
@@ -662,7 +661,7 @@ public partial class Game
 		ZenmevelSparseLookup<GameEntityType, int> zenmevelSparseLookup4 = ZenmevelSparseLookup<GameEntityType, int>.Create();
 		// Only types inside this enum range are scanned. Each one is counted against every live
 		// entity, so the cost is the number of types times the number of entities.
-		for (GameEntityType type = GameEntityType.PlayerChassis_Science1; type < GameEntityType.Piper; type++)
+		for (GameEntityType type = GameEntityType.PlayerChassis_Science1; type < GameEntityType.Length; type++)
 		{
 			GameEntityTypeData gameEntityTypeData = GameEntityTypeData.Lookup[(int)type];
 			if (gameEntityTypeData.Category == GameEntityCategory.NormalEnemy || gameEntityTypeData.Category == GameEntityCategory.SpecialSeedingEnemy || gameEntityTypeData.Category == GameEntityCategory.BossEnemy)
@@ -709,7 +708,7 @@ public partial class Game
 			zenmevelSparseLookup5[gameEntityTypeData2.Type] = num2;
 			zenmevelSparseLookup6[gameEntityTypeData2.Category] = zenmevelSparseLookup6[gameEntityTypeData2.Category] + num2;
 		}
-		list.Sort(Game.cs ?? (Game.cs = new System.Comparison<GameEntityTypeData>(Helper_SortExportBotDistributionCountByPITARatingDesc)));
+		list.Sort(Helper_SortExportBotDistributionCountByPITARatingDesc);
 		zenmevelCharacterBuffer.Add(Environment.NewLine).Add("Normal Bot Count:").Add(zenmevelSparseLookup3[GameEntityCategory.NormalEnemy]);
 		zenmevelCharacterBuffer.Add(Environment.NewLine).Add("Special-Seeding Bot Count:").Add(zenmevelSparseLookup3[GameEntityCategory.SpecialSeedingEnemy]);
 		zenmevelCharacterBuffer.Add(Environment.NewLine).Add("Boss Bot Count:").Add(zenmevelSparseLookup3[GameEntityCategory.BossEnemy]);

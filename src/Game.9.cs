@@ -738,7 +738,7 @@ public partial class Game
                         {
                             string commandToken = commandTokensParsed[0];
                             AdminCommandType actualCommandType = AdminCommandType.None;
-                            for (AdminCommandType type = AdminCommandType.kick_player; type < AdminCommandType._LENGTH; type++)
+                            for (AdminCommandType type = AdminCommandType.kick_player; type < AdminCommandType.Length; type++)
                             {
                                 if (commandToken.Equals(type.ToString()))
                                 {

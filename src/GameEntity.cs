@@ -18,7 +18,7 @@ public class GameEntity
     /// Each entity keeps two separate mutable states: the official one and a copy the AI can change
     /// freely while it plans.
     /// </summary>
-    public AIMutableGameEntityData GetMutable(bool IsAIVersion)
+    public AIMutableGameEntityData GetMutable(bool IsAIVersion = false)
     {
         if (IsAIVersion)
             return MutableForAI;

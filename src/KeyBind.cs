@@ -66,6 +66,9 @@ public enum KeyBind {
     DebugClearGraphicalEffects,
     ExportCurrentMissionBotDistribution,
     HoldToSeeEnemyDetectionRanges,
+    AltFireModifier_HoldForAlternateFire,
+    Sell,
+    StashCursorInventory,
 
 	//this must always be the highest value available. 
 	//Also, don't use it as a destination for UnityKeyCode, it's not a valid state like that

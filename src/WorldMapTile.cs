@@ -11,7 +11,7 @@ public class WorldMapTile {
             return ZenmevelPoint.ZeroZeroPoint;
         }
     }
-    public AIMutableMapTileData GetMutable( bool IsAIVersion  ) {
+    public AIMutableMapTileData GetMutable( bool IsAIVersion = false ) {
         if (IsAIVersion) return this.MutableForAI;
         return this.MutableOfficial;
     }

@@ -585,7 +585,8 @@ public enum CompressionType
 	AlwaysCompressed,
 	AlwaysCompressedUnlessLowCompression,
 	UsuallyCompressed,
-	OptionalCompressed
+	OptionalCompressed,
+	DefaultForScaledTexture
 }
 public enum ConductType
 {
