@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine (UnityEngine.Object and Component): plain holders; Destroy does nothing.
+namespace UnityEngine
+{
+    public class Object
+    {
+        public string name = "";
+
+        public static void Destroy( Object obj ) { }
+        public static void DontDestroyOnLoad( Object target ) { }
+    }
+
+    public class Component : Object
+    {
+        public GameObject gameObject;
+
+        public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
+
+        public T GetComponent<T>() where T : Component
+        {
+            return gameObject == null ? null : gameObject.GetComponent<T>();
+        }
+    }
+}
