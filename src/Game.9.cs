@@ -5,6 +5,7 @@ using System.Linq;
 using System.IO;
 using System.Runtime;
 using UnityEngine;
+using ZenmevelExponentialFloatMath;
 
 public partial class Game
 {

@@ -592,7 +592,7 @@ public partial class Game {
         if ( GameSettings.DisableSound || Filenames == null )
             return;
         
-        ZenmevelTypes.Configuration.Randomize(Filenames, Configuration.PermanentRandom);
+        Configuration.Randomize(Filenames, Configuration.PermanentRandom);
         foreach ( string Filename in Filenames )
             if (PlaySound(Filename, Type))
                 return;
@@ -609,7 +609,7 @@ public partial class Game {
         if ( DateTime.Now < MoreSoundsBlockedUntil )
             return;
 
-        ZenmevelTypes.Configuration.Randomize(Filenames, Configuration.PermanentRandom);
+        Configuration.Randomize(Filenames, Configuration.PermanentRandom);
         string Filename = Filenames[0];
 
         InitializeSound(Filename);
@@ -633,7 +633,7 @@ public partial class Game {
     public void QueueRandomSound(float MinDelay, float MaxDelay, SoundType Type, params string[] Filenames) {
         if ( GameSettings.DisableSound || Filenames == null || Filenames.Length <= 0 ) return;
 
-        ZenmevelTypes.Configuration.Randomize(Filenames, Configuration.PermanentRandom);
+        Configuration.Randomize(Filenames, Configuration.PermanentRandom);
         string Filename = Filenames[0];
 
         // The delay is drawn once, between MinDelay and MaxDelay.
@@ -645,7 +645,7 @@ public partial class Game {
         if ( GameSettings.DisableSound || Filenames == null )
             return;
         
-        ZenmevelTypes.Configuration.Randomize(Filenames, Configuration.PermanentRandom);
+        Configuration.Randomize(Filenames, Configuration.PermanentRandom);
         foreach ( string Filename in Filenames )
             if (PlaySoundIfNotPlaying(Filename))
                 return;

@@ -1,0 +1,5 @@
+public class ZenmevelSparseLookupPair<KeyType, ValueType>
+{
+    public KeyType Key;
+    public ValueType Value;
+}
