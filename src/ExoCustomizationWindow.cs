@@ -1091,16 +1091,16 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         int Y = Mathf.RoundToInt(this.Bounds.y + WeaponSystemModuleSlots[WeaponIndex][0].childBounds.y - 32 + (IsHorizontal ? 0 : 64));
         // Width and height are swapped for vertical weapons, so the hover rectangle matches the
         // rotated image.
-        int ImageWidth = IsHorizontal ? system.TypeData.Portrait.ImageWidth : system.TypeData.Portrait.ImageHeight;
-        int ImageHeight = IsHorizontal ? system.TypeData.Portrait.ImageHeight : system.TypeData.Portrait.ImageWidth;
+        int ImageWidth = IsHorizontal ? system.TypeData.Portrait.SpriteWidth : system.TypeData.Portrait.SpriteHeight;
+        int ImageHeight = IsHorizontal ? system.TypeData.Portrait.SpriteHeight : system.TypeData.Portrait.SpriteWidth;
         ZenmevelRectangle rect = ZenmevelRectangle.Create(X, Y, ImageWidth, ImageHeight);
 
         if (!IsHorizontal)
         {
             // The hover rectangle is shifted by half the image height to line up with the
             // rotation.
-            rect.X = rect.X + system.TypeData.Portrait.ImageHalfHeight;
-            rect.Y = rect.Y - system.TypeData.Portrait.ImageHalfHeight;
+            rect.X = rect.X + system.TypeData.Portrait.SpriteHalfHeight;
+            rect.Y = rect.Y - system.TypeData.Portrait.SpriteHalfHeight;
         }
 
         R.DrawImage(system.TypeData.Portrait, X, Y, ShaderType.Normal, IsHorizontal ? 0 : 90, 0, DrawFrom.UpperLeftScreen, DrawLayer.PreGUI_FreestandingStuffUnsorted2);
