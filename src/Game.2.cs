@@ -313,6 +313,7 @@ public partial class Game
                     {
                         GameImage.LoadingGameImages.RemoveAt(i);
                         i--;
+                        continue;
                     }
                 }
                 else if (RemainingMaxInProgress > 0 && (HighPriLoadingAfterStart <= 0 || Img.IsHighPriorityLoad))
@@ -475,6 +476,8 @@ public partial class Game
             case ShaderType.Normal:
             case ShaderType.NormalAffectsLighting:
             case ShaderType.NormalImmuneToDiffuseOffsets:
+            case ShaderType.TintOrthographic:
+            case ShaderType.TintPerspective:
                 return FinalShaderType.Normal;
 
             case ShaderType.Additive:
@@ -523,7 +526,7 @@ public partial class Game
         // Callers get null when the image has no texture yet.
         if ( Texture == null )
             return null; //for the null spritedata
-        int id = Img.id;
+        int id = Img.ID;
 
 
         switch ( ShaderType )

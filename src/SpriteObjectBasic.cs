@@ -1,0 +1,6 @@
+/// <summary>
+/// A sprite drawn with flipping and skews.
+/// </summary>
+public class SpriteObjectBasic
+{
+}
