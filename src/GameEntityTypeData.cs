@@ -273,8 +273,8 @@ public class GameEntityTypeData
                     needsUnderglow = true;
                     needsStealthAnimator = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ScienceEngine, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_LaserPistol, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Volatizer, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Pistol, EntitySystemCategory.Weapon));
 
                     // Only the first tier names an upgrade, and that is what puts it in
                     // ExoList_Basic.
@@ -283,10 +283,10 @@ public class GameEntityTypeData
                         this.UpgradesIntoType = GameEntityType.PlayerChassis_Science2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 12f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_04_BoostTreads, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_01_BasicPlating, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_01_Analyzer, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_03_ReflectorReactor, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Average_NonEpic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Poor_NonEpic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Poor_NonEpic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Poor_NonEpic, EntitySystemCategory.Reactor));
                     }
                     else
                     {
@@ -294,11 +294,11 @@ public class GameEntityTypeData
                         this.BaseMaxHealth *= 2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 15f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ParticleBeam, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_05_TracksOfDoom, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_02_DeflectorScreen, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_02_Calculator, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_04_FieldReactor, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.GammaRayLaser, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Good_Epic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Poor_Epic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Poor_Epic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Poor_Epic, EntitySystemCategory.Reactor));
                     }
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseAllComputerStats_ExoWide, 0.5f);
@@ -322,18 +322,18 @@ public class GameEntityTypeData
                     needsUnderglow = true;
                     needsStealthAnimator = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_AssaultRifle, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_HackingKit, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.MachineGun, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.LaserRifle, EntitySystemCategory.Weapon));
 
                     if (this.Type == GameEntityType.PlayerChassis_Siege1)
                     {
                         this.UpgradesIntoType = GameEntityType.PlayerChassis_Siege2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 10f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_03_HoverJets, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_03_PlayingPossum, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_05_MasterHacker, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_03_ReflectorReactor, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Poor_NonEpic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Average_NonEpic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Good_NonEpic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Poor_NonEpic, EntitySystemCategory.Reactor));
                     }
                     else
                     {
@@ -341,12 +341,12 @@ public class GameEntityTypeData
                         this.BaseMaxHealth *= 2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 12f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_BurstRifle, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ProxyMineLauncher, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_01_BasicTreads, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_04_ProtectiveFoam, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_04_Fooler, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_04_FieldReactor, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.ChainGun, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.GrenadeLauncher, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Poor_Epic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Average_Epic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Average_Epic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Poor_Epic, EntitySystemCategory.Reactor));
                     }
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseMaxStoredStealthTurns, 5f);
@@ -372,18 +372,18 @@ public class GameEntityTypeData
 
                     this.ExoBaseLineOfSightDistance = 20;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_CloakingRifle, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_LaserPistol, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.ShadowTorpedoLauncher, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Pistol, EntitySystemCategory.Weapon));
 
                     if (this.Type == GameEntityType.PlayerChassis_Sniper1)
                     {
                         this.UpgradesIntoType = GameEntityType.PlayerChassis_Sniper2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 10f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_04_BoostTreads, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_03_PlayingPossum, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_05_MasterHacker, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_05_ElectromagBoost, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Average_NonEpic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Average_NonEpic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Good_NonEpic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Average_NonEpic, EntitySystemCategory.Reactor));
                     }
                     else
                     {
@@ -391,12 +391,12 @@ public class GameEntityTypeData
                         this.BaseMaxHealth *= 2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 12f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_RailGun, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_PlasmaRifle, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_05_TracksOfDoom, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_04_ProtectiveFoam, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_04_Fooler, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_06_Superlattice, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Railgun, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.PlasmaRifle, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Good_Epic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Average_Epic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Average_Epic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Average_Epic, EntitySystemCategory.Reactor));
                     }
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseMaxStoredStealthTurns, 12f);
@@ -420,19 +420,19 @@ public class GameEntityTypeData
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseAllShieldStats_ExoWide, 0.6f);
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_LaserPistol, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_AssaultRifle, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_AntimatterCannon, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Pistol, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.MachineGun, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.PlasmaCannon, EntitySystemCategory.Weapon));
 
                     if (this.Type == GameEntityType.PlayerChassis_Assault1)
                     {
                         this.UpgradesIntoType = GameEntityType.PlayerChassis_Assault2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 8f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_06_MagneticBeat, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_05_FriendlyFortification, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_03_Deceiver, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_05_ElectromagBoost, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Good_NonEpic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Good_NonEpic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Average_NonEpic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Average_NonEpic, EntitySystemCategory.Reactor));
                     }
                     else
                     {
@@ -440,12 +440,12 @@ public class GameEntityTypeData
                         this.BaseMaxHealth *= 2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 10f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_PlasmaRifle, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ThermiteCannon, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_02_FastTreads, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_06_ReactiveArmor, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_06_GhostProtocol, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_06_Superlattice, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.PlasmaRifle, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Dissolver, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Average_Epic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Good_Epic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Good_Epic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Average_Epic, EntitySystemCategory.Reactor));
                     }
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseMaxStoredStealthTurns, 10f);
@@ -469,19 +469,19 @@ public class GameEntityTypeData
 
                     isMovementSoundLoud = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_FlameThrower, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_IncendiaryLauncher, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ScienceEngine, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.WeldingLaser, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.RocketLauncher, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Volatizer, EntitySystemCategory.Weapon));
 
                     if (this.Type == GameEntityType.PlayerChassis_Brawler1)
                     {
                         this.UpgradesIntoType = GameEntityType.PlayerChassis_Brawler2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 8f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_03_HoverJets, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_05_FriendlyFortification, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_03_Deceiver, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_07_AlternatingCurrentDrive, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Poor_NonEpic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Good_NonEpic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Average_NonEpic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Good_NonEpic, EntitySystemCategory.Reactor));
                     }
                     else
                     {
@@ -489,12 +489,12 @@ public class GameEntityTypeData
                         this.BaseMaxHealth *= 2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 10f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_AntiImpactCannon, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ThermiteCannon, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_01_BasicTreads, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_06_ReactiveArmor, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_06_GhostProtocol, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_08_RogueCore, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.KineticBurstWeapon, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Dissolver, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Poor_Epic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Good_Epic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Good_Epic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Good_Epic, EntitySystemCategory.Reactor));
                     }
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseMaxStoredStealthTurns, 10f);
@@ -521,18 +521,18 @@ public class GameEntityTypeData
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseAllPropulsionStats_ExoWide, 0.5f);
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_ProtonRepulsor, EntitySystemCategory.Weapon));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_AssaultRifle, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shotgun, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.MachineGun, EntitySystemCategory.Weapon));
 
                     if (this.Type == GameEntityType.PlayerChassis_Tank1)
                     {
                         this.UpgradesIntoType = GameEntityType.PlayerChassis_Tank2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 10f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_04_BoostTreads, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_03_PlayingPossum, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_05_MasterHacker, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_05_ElectromagBoost, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Average_NonEpic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Average_NonEpic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Good_NonEpic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Average_NonEpic, EntitySystemCategory.Reactor));
                     }
                     else
                     {
@@ -540,11 +540,11 @@ public class GameEntityTypeData
                         this.BaseMaxHealth *= 2;
 
                         this.AddInherentEffect(ModuleEffectType.IncreaseSensorRange, 12f);
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Weapon_AntiImpactCannon, EntitySystemCategory.Weapon));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Propulsion_05_TracksOfDoom, EntitySystemCategory.Propulsion));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Shields_04_ProtectiveFoam, EntitySystemCategory.Shields));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Computer_04_Fooler, EntitySystemCategory.Computer));
-                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Exo_Reactor_06_Superlattice, EntitySystemCategory.Reactor));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.KineticBurstWeapon, EntitySystemCategory.Weapon));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Propulsion_Good_Epic, EntitySystemCategory.Propulsion));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Shields_Average_Epic, EntitySystemCategory.Shields));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Computer_Average_Epic, EntitySystemCategory.Computer));
+                        this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Reactor_Average_Epic, EntitySystemCategory.Reactor));
                     }
 
                     this.AddInherentEffect(ModuleEffectType.IncreaseMaxStoredStealthTurns, 12f);
@@ -570,7 +570,7 @@ public class GameEntityTypeData
 
                     this.BaseMaxHealth = 50;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -586,28 +586,28 @@ public class GameEntityTypeData
 
                             this.AddInherentEffect(ModuleEffectType.MissesEveryXShots, 2f);
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_WobblyPistol, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_DumBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.DumBotInvigorated:
                             this.PITARating = 5;
 
                             this.AddInherentEffect(ModuleEffectType.MissesEveryXShots, 3f);
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_WobblyCarbine, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_DumBotInvigorated, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.BlasterBot:
                             this.PITARating = 8;
 
                             this.IsGastrointestinallyChallenged = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_BlasterRifle, EntitySystemCategory.Weapon));
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SlowingBlast, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_BlasterBot, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GammaRayLaser_BlasterBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.BlasterMaster:
                             this.PITARating = 12;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ExploderCannon, EntitySystemCategory.Weapon));
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_DisruptingBlast, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_PlasmaRifle_BlasterMaster, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_BlasterMaster, EntitySystemCategory.Weapon));
 
                             this.OnAction_AppliesTheseToNearbyBot.Add(ModuleEffect.Create(ModuleEffectType.MissesEveryXShots, EntitySystemCategory.None, 2f));
                             this.OnAction_AppliesToWithinRange = 5;
@@ -636,7 +636,7 @@ public class GameEntityTypeData
                     needsImageDeactivated = true;
                     needsUnderglow = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -648,7 +648,7 @@ public class GameEntityTypeData
 
                             this.OnIHitSomething_ReduceTargetAmmo = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.NonExo_Weapon_SticklerScrambler, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_ChainGun_ThiefBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.AmmoBot:
                             this.PITARating = 12;
@@ -656,7 +656,7 @@ public class GameEntityTypeData
 
                             this.ResuppliesAllAlliesWithinXRange = 5;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.NonExo_Weapon_SupplyScrambler, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Volatizer_AmmoBot, EntitySystemCategory.Weapon));
 
                             this.VirusCostMultiplier = 2;
                             break;
@@ -677,7 +677,7 @@ public class GameEntityTypeData
                     pixelCount = SpriteDict.d256;
                     needsUnderglow = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -691,7 +691,7 @@ public class GameEntityTypeData
 
                             this.AIRandomlyMoves = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_BouncingShot, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_BatBot_KineticBurstWeapon, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.EagleBot:
                             this.PITARating = 8;
@@ -701,7 +701,7 @@ public class GameEntityTypeData
 
                             this.GetsLockedIntoDirectionOfMovement = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_PursuingShot, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Volatizer_EagleBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.NinjaBot:
                             this.PITARating = 16;
@@ -710,7 +710,7 @@ public class GameEntityTypeData
                             this.ClampsSightRangeOfNearbyExos = true;
                             this.VoicePlayedOnMove = Configuration.VOICE_ROBOT_BLINDING;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_NullificationShot, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Shotgun_NinjaBot, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -732,7 +732,7 @@ public class GameEntityTypeData
 
                     this.MinimumDayForSeeding = 3;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -742,7 +742,7 @@ public class GameEntityTypeData
                             this.PITARating = 16;
                             this.BaseMaxHealth = 50;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_CommandBeam, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_Leaderbot, EntitySystemCategory.Weapon));
 
                             this.OnAction_AppliesTheseToNearbyBot.Add(ModuleEffect.Create(ModuleEffectType.IncreaseAttackPower, EntitySystemCategory.None, 0.5f));
                             this.OnAction_AppliesToWithinRange = 5;
@@ -763,7 +763,7 @@ public class GameEntityTypeData
 
                             this.AIRandomlyMoves = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SpontaneousCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Shotgun_Leaderbot, EntitySystemCategory.Weapon));
 
                             this.OnAction_AppliesTheseToNearbyBot.Add(ModuleEffect.Create(ModuleEffectType.IncreaseAttackPower, EntitySystemCategory.None, 0.5f));
                             this.OnAction_AppliesToWithinRange = 5;
@@ -778,7 +778,7 @@ public class GameEntityTypeData
                             this.PITARating = 20;
                             this.BaseMaxHealth = 50;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_CommandBeam, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_Leaderbot, EntitySystemCategory.Weapon));
 
                             this.OnAction_AppliesTheseToNearbyBot.Add(ModuleEffect.Create(ModuleEffectType.IncreaseMaxHealth, EntitySystemCategory.None, 250f));
                             this.OnAction_AppliesToWithinRange = 5;
@@ -797,7 +797,7 @@ public class GameEntityTypeData
                             this.PITARating = 30;
                             this.BaseMaxHealth = 50;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_CommandBeam, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_Leaderbot, EntitySystemCategory.Weapon));
 
                             this.OnAction_AppliesTheseToNearbyBot.Add(ModuleEffect.Create(ModuleEffectType.RobotOnly_ExtraActions, EntitySystemCategory.None, 1f));
                             this.OnAction_AppliesToWithinRange = 5;
@@ -822,7 +822,7 @@ public class GameEntityTypeData
 
                     this.CanBeInFinalBattle = false;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -834,8 +834,8 @@ public class GameEntityTypeData
 
                             this.AddInherentEffect(ModuleEffectType.AttackDisabled, 0f);
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_DetonateMines, EntitySystemCategory.Weapon));
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_PhotonGenerator, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.SelfDestructDevice, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_NotForFiring, EntitySystemCategory.Weapon));
 
                             this.CanAttackBeMirroredEvenAsSplashDamage = true;
 
@@ -856,7 +856,7 @@ public class GameEntityTypeData
 
                             this.AddInherentEffect(ModuleEffectType.AttackDisabled, 0f);
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_PhotonGenerator, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_NotForFiring, EntitySystemCategory.Weapon));
 
                             framesInAnim = 4;
                             pixelCount = SpriteDict.d256;
@@ -876,7 +876,7 @@ public class GameEntityTypeData
 
                             this.AddInherentEffect(ModuleEffectType.AttackDisabled, 0f);
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_PhotonGenerator, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_NotForFiring, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -894,7 +894,7 @@ public class GameEntityTypeData
                     pixelCount = SpriteDict.d256;
                     needsUnderglow = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -910,7 +910,7 @@ public class GameEntityTypeData
                             // comes within 6 tiles, one tile past its longest shot.
                             this.AddInherentEffect(ModuleEffectType.RobotOnly_InvisibleMoreThanXDistanceFromExo, this.MaxTotalRange + 1);
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_AggressionLimiter, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_HideBot, EntitySystemCategory.Weapon));
 
                             // Allies cannot hide the HideBot either; it relies on its own distance
                             // rule.
@@ -923,7 +923,7 @@ public class GameEntityTypeData
                             this.GainRobotStealthWhenNearbyPlayerAttack_Range = 5;
                             this.GainRobotStealthWhenNearbyPlayerAttack_Amount = 3;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_AntiStealthBomb, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Shotgun_StealthBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.SilenceBot:
                             this.PITARating = 40;
@@ -934,7 +934,7 @@ public class GameEntityTypeData
                             this.RedirectsAllDamageToAllies_PercentToTake = 0.75f;
                             this.RedirectsAllDamageToAllies_Range = 5;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SilenceAssaultRifle, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Volatizer_SilenceBot, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -951,7 +951,7 @@ public class GameEntityTypeData
 
                     needsSensor = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -968,7 +968,7 @@ public class GameEntityTypeData
                             this.ShootsRandomOtherDirectionEveryXShots = 2;
                             this.WhenShootingRandomOtherDirectionPreferNotHittingActualTarget = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_BlunderWeapon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_RocketLauncher_BlunderBot, EntitySystemCategory.Weapon));
 
                             needsImageDeactivated = true;
                             break;
@@ -982,7 +982,7 @@ public class GameEntityTypeData
 
                             this.ShootsRandomOtherDirectionEveryXShots = 1;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_GaffeWeapon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_RocketLauncher_GaffeBot, EntitySystemCategory.Weapon));
 
                             needsImageDeactivated = true;
                             break;
@@ -992,7 +992,7 @@ public class GameEntityTypeData
 
                             this.RefusesToActIfNotAdjacentToAlly = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_Incendiary, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_PlasmaRifle_CannonBot, EntitySystemCategory.Weapon));
 
                             needsImageDeactivated = true;
                             break;
@@ -1002,7 +1002,7 @@ public class GameEntityTypeData
 
                             this.OnIHitSomethingElse_ApplyToSelf.Add(ModuleEffect.Create(ModuleEffectType.IncreaseAttackPowerCumulative, EntitySystemCategory.None, 1.5f));
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_DoomWeapon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_LaserRifle_DoomBot, EntitySystemCategory.Weapon));
 
                             this.VirusCostMultiplier = 5;
 
@@ -1018,7 +1018,7 @@ public class GameEntityTypeData
 
                             this.OnIHitSomethingElse_ApplyToSelf.Add(ModuleEffect.Create(ModuleEffectType.IncreaseAttackPowerCumulative, EntitySystemCategory.None, 1.5f));
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SuicideBoost, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GammaRayLaser_DeathBot, EntitySystemCategory.Weapon));
 
                             this.VirusCostMultiplier = 5;
 
@@ -1044,7 +1044,7 @@ public class GameEntityTypeData
 
                     needsSensor = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -1058,7 +1058,7 @@ public class GameEntityTypeData
                             this.PITARating = 12;
                             this.BaseMaxHealth = 150;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ExterminatorPistol, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_TreadBot_KineticBurstWeapon, EntitySystemCategory.Weapon));
 
                             this.WhenAlertedForcesAllOthersOfSameTypeToAlert = true;
 
@@ -1075,7 +1075,7 @@ public class GameEntityTypeData
 
                             this.MinimumDayForSeeding = 20;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_KineticPistol, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_RocketLauncher_PantherBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.TigerBot:
                             this.PITARating = 28;
@@ -1084,7 +1084,7 @@ public class GameEntityTypeData
                             // Taking a hit paralyzes the bot for 3.
                             this.OnHitTaken_ParalyzeSelfForTime = 3;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ExterminatorCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_LaserRifle_TigerBot, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -1101,7 +1101,7 @@ public class GameEntityTypeData
 
                     this.BaseMaxHealth = 200;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -1114,7 +1114,7 @@ public class GameEntityTypeData
                     {
                         case GameEntityType.TeslaBot:
                             this.PITARating = 40;
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_TeslaCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GammaRayLaser_TeslaBot, EntitySystemCategory.Weapon));
 
                             isMovementSoundLoud = true;
 
@@ -1128,7 +1128,7 @@ public class GameEntityTypeData
                             // The |= adds to the standard flags rather than replacing them.
                             this.AlertConditionType |= AlertConditionType.OutsideNeverSeenSpace;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_HunterCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GammaRayLaser_HunterBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.ThunderBot:
                             this.PITARating = 40;
@@ -1137,7 +1137,7 @@ public class GameEntityTypeData
 
                             this.AlwaysCausesTileOnDeathAttackRegardlessOfMissionType = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_LightningCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GammaRayLaser_ThunderBot, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -1161,7 +1161,7 @@ public class GameEntityTypeData
 
                     this.VirusCostMultiplier = 2;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -1173,14 +1173,14 @@ public class GameEntityTypeData
                             this.PITARating = 40;
                             this.GetsFreeShotAtFlavorObject = true;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_CursedCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_PlasmaRifle_WyvernBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.RaptorBot:
                             this.PITARating = 40;
 
                             this.VampRepairsFromAllies_Range = 3;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_VampiricCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Volatizer_RaptorBot, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -1200,7 +1200,7 @@ public class GameEntityTypeData
 
                     this.BaseMaxHealth = 200;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -1217,7 +1217,7 @@ public class GameEntityTypeData
                             this.SentryBroadcastTriggers = AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.HasTakenDamage | AlertConditionType.LineOfSightOnFriendThatHasTakenDamage;
 
                             this.PITARating = 40;
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SentryCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_SentryBot, EntitySystemCategory.Weapon));
                             break;
                         case GameEntityType.SkyBot:
                             // The sentry group sets no shared alert flags, so each type in it must
@@ -1228,7 +1228,7 @@ public class GameEntityTypeData
                             // SkyBot spawns DumBots, so DumBot's stats and art must be valid
                             // wherever SkyBot can appear.
                             this.AutomaticallySpawnsTheseWhileActive = GameEntityType.DumBot;
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_BirdStrike, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_Skybot, EntitySystemCategory.Weapon));
 
                             this.VirusCostMultiplier = 3;
                             break;
@@ -1237,7 +1237,7 @@ public class GameEntityTypeData
                             
                             this.PITARating = 16;
                             this.OnIHitSomethingElse_ApplyToTarget.Add(ModuleEffect.Create(ModuleEffectType.IncreaseAlertCausingRange, EntitySystemCategory.None, 5f));
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_AttentionGrabber, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_GalaxyBot, EntitySystemCategory.Weapon));
                             break;
                     }
                 }
@@ -1272,8 +1272,8 @@ public class GameEntityTypeData
                     // and level never scales it.
                     this.BaseMaxHealth = 999999999;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SuperHeavyArtilleryCannon, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_KineticBurstWeapon_MurderBot, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1301,8 +1301,8 @@ public class GameEntityTypeData
 
                     this.BaseMaxHealth = 200;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_FireBallGun, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_KineticBurstWeapon_RazorBot, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1327,8 +1327,8 @@ public class GameEntityTypeData
 
                     this.AddInherentEffect(ModuleEffectType.AttackDisabled, 0f);
                     
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_PhotonGenerator, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_NotForFiring, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1354,8 +1354,8 @@ public class GameEntityTypeData
                     // BodyBot has 3000 health but dies with an adjacent ally.
                     this.DiesWhenAdjacentAllyDies = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ShockPistol, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Dissolver_BodyBot, EntitySystemCategory.Weapon));
                     
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1385,8 +1385,8 @@ public class GameEntityTypeData
 
                     this.AddInherentEffect(ModuleEffectType.AttackDisabled, 0f);
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_PhotonGenerator, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Pistol_NotForFiring, EntitySystemCategory.Weapon));
                     
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1414,8 +1414,8 @@ public class GameEntityTypeData
                     // health.
                     this.OnIHitSomethingElse_GrantXPercentOfCreditValue = 0.5f;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_CreditGrabber, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_ChainGun_DiamondBot, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1441,8 +1441,8 @@ public class GameEntityTypeData
 
                     this.OnDeath_BerserksBotsInXRange = 2;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_RecoilGun, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_MachineGun_RecoilBot, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1470,8 +1470,8 @@ public class GameEntityTypeData
 
                     this.PreventAdjacentAlliesFromMoving = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ConfiningShot, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Railgun_MantaBot, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                 }
@@ -1491,7 +1491,7 @@ public class GameEntityTypeData
 
                     needsSensor = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Propulsion_TreadPlatform, EntitySystemCategory.Propulsion));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
                     // Every boss shares a PITARating of 50 and a multiplier of 3, so bosses differ
@@ -1504,7 +1504,7 @@ public class GameEntityTypeData
                         case GameEntityType.ViperBot:
                             this.BaseMaxHealth = 3400;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_IncreaseOfFear, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_WeldingLaser_ViperBot, EntitySystemCategory.Weapon));
 
                             this.GainExtraActionPerXPercentMissingHealth = 0.34f;
 
@@ -1517,7 +1517,7 @@ public class GameEntityTypeData
                         case GameEntityType.TethysBot:
                             this.BaseMaxHealth = 1200;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_NanobotSpray, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_LaserRifle_TethysBot, EntitySystemCategory.Weapon));
 
                             // The magnitude is 0 here, so any gain must come from how the effect
                             // uses the hit.
@@ -1535,7 +1535,7 @@ public class GameEntityTypeData
                             this.AddInherentEffect(ModuleEffectType.AttackDisabled, 0f);
                             this.GetsFreeShotWheneverSomethingFiresWithinXRange = 10;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_SynchroShot, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GammaRayLaser_ScorpionBot, EntitySystemCategory.Weapon));
 
                             this.OnDeath_ScoreToAdd = 25;
 
@@ -1546,7 +1546,7 @@ public class GameEntityTypeData
                         case GameEntityType.DragonBot:
                             this.BaseMaxHealth = 2500;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ForcefulCannon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_GrenadeLauncher_DragonBot, EntitySystemCategory.Weapon));
 
                             this.GetsFreeActionWhenShotIsMissedWithinXRange = 5;
 
@@ -1559,7 +1559,7 @@ public class GameEntityTypeData
                         case GameEntityType.ClawBot:
                             this.BaseMaxHealth = 3900;
 
-                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_ClawWeapon, EntitySystemCategory.Weapon));
+                            this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Robot_Railgun_ClawBot, EntitySystemCategory.Weapon));
 
                             this.RepairsAllAlliesWithinXRange = 5;
 
@@ -1587,7 +1587,7 @@ public class GameEntityTypeData
 
                     this.DisplayAOESplashRangeInsteadOfAttackRangeWhenControlHeld = true;
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_DetonateMines, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.SelfDestructDevice, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -1607,7 +1607,7 @@ public class GameEntityTypeData
                     // The movement-disabled effect pins the turret in place.
                     this.AddInherentEffect(ModuleEffectType.MovementDisabled, 0f);
 
-                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.Bot_Weapon_CommandShot, EntitySystemCategory.Weapon));
+                    this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.PlayerTurret_MachineGun, EntitySystemCategory.Weapon));
 
                     this.AddOnDeathNonSimEffectSpawningProfileListsFromParticlePattern(ParticlePattern.ObjectDustyExplosion);
 
@@ -1647,13 +1647,13 @@ public class GameEntityTypeData
         if (needsStealthAnimator) this.AnimatorStealth = OtherAnimator.Create("Units/" + this.StringForImagesAndNames + "_Stealth", framesInAnim, isMovementSoundLoud, animationSpeed, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, 128, pixelCount);
         this.AnimatorExhaust = null;
 
-        if (needsImageDeactivated) this.ImageDeactivated = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Deactivated", 128, CompressionType.AlwaysCompressed);
-        if (needsSensor) this.ImageSensor = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Sensor", 128, CompressionType.AlwaysCompressed);
+        if (needsImageDeactivated) this.ImageDeactivated = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Deactivated", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp);
+        if (needsSensor) this.ImageSensor = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Sensor", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp);
         // Enemies also set needsUnderglow, but only exos actually load an underglow image.
-        if (needsUnderglow && this.Category == GameEntityCategory.Exo) this.ImageUnderglow = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Underglow");
+        if (needsUnderglow && this.Category == GameEntityCategory.Exo) this.ImageUnderglow = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Underglow", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp);
 
         // Portraits exist only for exos.
-        if (this.Category == GameEntityCategory.Exo) this.Portrait = Game.Instance.LoadImage("Portraits/" + this.StringForImagesAndNames);
+        if (this.Category == GameEntityCategory.Exo) this.Portrait = Game.Instance.LoadImage("Portraits/" + this.StringForImagesAndNames, 256, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp);
 
         this.Name = Language.Current.GetValue("GameEntityType_Name_" + this.StringForImagesAndNames);
         if (isVehicle) this.Description = this.Name; //vehicles have no description key, so the name is used instead

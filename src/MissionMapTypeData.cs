@@ -102,11 +102,11 @@ public class MissionMapTypeData
                         //Sniper
                         //Mortarman
                         //Defender
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BluePaintRobot_Security1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.GreenPaintRobot_Construction1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.GenericRobot_Important1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.RedPaintRobot_Security1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.OrangePaintRobot_Security1] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.DumBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.ThiefBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BlasterBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.EagleBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.HideBot] );
                         break;
                     case 1:
                         //Lancer
@@ -114,11 +114,11 @@ public class MissionMapTypeData
                         //Mortarman
                         //Sweetheart
                         //Tank
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BluePaintRobot_Security1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BluePaintRobot_Combat1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.RedPaintRobot_Security1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.YellowPaintRobot_Sweetheart] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.OrangePaintRobot_Tank] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.DumBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.DumBotInvigorated] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.EagleBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.AmmoBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.TreadBot] );
                         break;
                     case 2:
                     default:
@@ -127,11 +127,11 @@ public class MissionMapTypeData
                         //Ambusher
                         //Boxer
                         //Tank
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BluePaintRobot_Security1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BluePaintRobot_Combat1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BluePaintRobot_Combat2] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.PurplePaintRobot_Combat1] );
-                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.OrangePaintRobot_Tank] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.DumBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.DumBotInvigorated] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.StealthBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.BatBot] );
+                        TempList.Add( GameEntityTypeData.Lookup[(int)GameEntityType.TreadBot] );
                         break;
                 }
                 if ( Logging )
