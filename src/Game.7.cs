@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Lidgren.Network;
 using Steamworks;
+using CustomLogic;
 using Random = System.Random;
 
 public partial class Game
@@ -575,9 +576,7 @@ public partial class Game
         ZenmevelButtonClickDelegate handlerForClick = delegate (bool WasRightClick)
         {
             Game.HasGivenOrderThisFrame = true;
-            AIMutableGameEntityData hackerData = World.Instance.GetEntityDatum( entityIDForDelegate, false );
-            AIMutableMapTileData hackedTileData = tileForDelegate.GetMutable( false );
-            ActionReplay replay = ActionReplay.Create_HackTile( hackerData, hackedTileData );
+            ActionReplay replay = ActionReplay.Create_Hack( World.Instance.FindGameEntityByID( entityIDForDelegate ), tileForDelegate, Configuration.PermanentRandom.Next() );
             // The replay is checked again at click time, since the world may have changed while
             // the confirm popup was open.
             if ( replay.IsValidToExecute( false ) )

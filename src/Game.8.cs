@@ -875,7 +875,7 @@ public partial class Game
 				// Near the end of the local unit's move replay, the next step is planned from the
 				// move's target tile. This lets a held direction chain moves without waiting for
 				// the animation to finish.
-				if (World.Instance.PlaybackActionReplay != null && World.Instance.PlaybackActionReplay.Type == PlayerActionType.Move && World.Instance.PlaybackActionReplay.ActingEntity == localExoEntity && World.Instance.PlaybackActionReplay.TimeProgressNonSim >= 0.9f)
+				if (World.Instance.PlaybackActionReplay != null && World.Instance.PlaybackActionReplay.Type == ActionReplayType.MoveSingle && World.Instance.PlaybackActionReplay.ActingEntity == localExoEntity && World.Instance.PlaybackActionReplay.TimeProgressNonSim >= 0.9f)
 				{
 					worldMapTile = World.Instance.PlaybackActionReplay.TargetTileEffective;
 				}

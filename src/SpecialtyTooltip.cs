@@ -1,4 +1,5 @@
 using Steamworks;
+using CustomLogic;
 using System;
 using UnityEngine;
 

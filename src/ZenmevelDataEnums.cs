@@ -1,4 +1,16 @@
 /// <summary>
+/// How an ability travels in multiplayer (QueuedAbilityUse routes by it).
+/// </summary>
+public enum AbilityMultiplayerModelType
+{
+	NotApplicable,
+	/// <summary>Runs only in the process that queued it; nothing is sent.</summary>
+	LocalOnly,
+	/// <summary>A client's use is a request: the host executes it, generating the result, and every
+	/// client replays that result.</summary>
+	HostGeneratesResultForAll
+}
+/// <summary>
 /// Values are implicit, so each member's number is its position. Length equals the count of members
 /// before it. Inserting a member anywhere but just before Length shifts every later ability, and
 /// any ability kept or sent as a number would then name a different one.
@@ -462,6 +474,17 @@ public enum AnchorLocation
 	CenterRight,
 	Length
 }
+public enum AOEType
+{
+	None,
+	Radial,
+	Conical,
+	Ring,
+	Line,
+	Diagonal,
+	ShotgunConical,
+	VolatizerConical
+}
 public enum ZenmevelCharacterBufferIntSpecialFormat
 {
 	None,
@@ -761,5 +784,458 @@ public enum EntitySystemCategory
 	Shields,
 	Computer,
 	Reactor,
+	Length
+}
+/// <summary>
+/// The conditions Game.CheckInput sets each frame in InputBindings.ActiveInputContexts; each
+/// InputContext of a bind needs one of them.
+/// </summary>
+public enum InputBindingContext
+{
+	Standard,
+	BlockingUIIsOpen,
+	MissionInProgress,
+	MissionInProgressWithNoBlockingUI,
+	MissionInProgressWithAsyncActivities,
+	Length
+}
+/// <summary>
+/// MusicTypeData.Lookup is indexed by these numbers (Game.2.cs picks 1 to 4 by game state).
+/// </summary>
+public enum MusicType
+{
+	None,
+	MainMenu,
+	Mission,
+	CityMap,
+	Comic,
+	Length
+}
+/// <summary>
+/// Sent as one byte before each message, so both ends must share this numbering and it must stay
+/// below 256.
+/// </summary>
+public enum NetworkMessageType : byte
+{
+	None,
+	C_ReceiveRequestForCustomerID,
+	C_NotifyOfRefusedLoginDueToVersionMismatch,
+	C_NotifyOfRefusedLoginDueToSameProfileNameAsHost,
+	C_NotifyOfRefusedLoginDueToLackOfRoom,
+	C_NotifyOfRefusedLoginDueToBan,
+	C_NotifyOfRefusedLoginDueToTrialPlayer,
+	C_NotifyOfRefusedLoginDueToPlayerAccountAlreadyInUse,
+	C_NotifyOfAdminKick,
+	C_NotifyOfAdminKickDueToSomeoneElseConnectingWithSameName,
+	C_SendWorldData,
+	C_NotifyOfNewPlayerAccount,
+	C_NotifyOfAbilityUse,
+	C_NotifyOfServerHadFatalError,
+	C_ChatMessage,
+	C_ReportPause,
+	C_ReconnectPlayer,
+	C_PingResponse,
+	C_Heartbeat,
+	S_ReceiveCustomerID,
+	S_RequestAbilityUse,
+	S_ChatMessage,
+	S_ReportPause,
+	S_ReconnectPlayer,
+	S_Heartbeat,
+	YourProgressAtSecondaryDataLoadThisMany
+}
+public enum NonWindowFadeDisplayType
+{
+	DebugText,
+	EscapeMenuPlayerStats,
+	Length
+}
+/// <summary>
+/// Popups the player can dismiss for good; GameSettings.OptOutStatuses is indexed by these numbers.
+/// </summary>
+public enum OptOutType
+{
+	None,
+	CustomizationAndLootHotTips,
+	StartNewWorldHotTips,
+	Length
+}
+public enum ParticlePattern
+{
+	None,
+	ShotHit,
+	BigGreenExplosiveHit,
+	MiddleBlueExplosiveHit,
+	BigBlueExplosiveHit,
+	DissolverShotHit,
+	Shotgun,
+	VolatizerShotHit,
+	BigTraditionalExplosiveHit,
+	ExhaustSmoke,
+	ExoDeath,
+	ObjectDustyExplosion,
+	Length
+}
+public enum RingMenuItemStatus
+{
+	Selected,
+	Unselected,
+	Disabled
+}
+/// <summary>
+/// UseSystemN is the Nth weapon of the unit; cycling (Game.8.cs) counts on them being consecutive
+/// and below WaitOneTurn. Length means no item.
+/// </summary>
+public enum RingMenuItemType
+{
+	UseSystem1,
+	UseSystem2,
+	UseSystem3,
+	UseSystem4,
+	UseSystem5,
+	WaitOneTurn,
+	Length
+}
+public enum RoomEnemyPopulationPattern
+{
+	OnBotSpots
+}
+public enum ServerAddressResolutionResultType
+{
+	VALID_LITERAL_IP_ADDRESS,
+	FOUND_IP_ADDRESS_FROM_DNS_LOOKUP,
+	HOST_NOT_FOUND,
+	MALFORMED_SERVER_ADDRESS
+}
+/// <summary>
+/// The shader a draw asks for; Game.GetFinalShaderType maps it to the one used. Invalid is 0, so an
+/// unset shader type draws nothing.
+/// </summary>
+public enum ShaderType
+{
+	Invalid,
+	Normal,
+	NormalAffectsLighting,
+	NormalImmuneToDiffuseOffsets,
+	Additive,
+	AdditiveAffectsLighting,
+	PartialBlend,
+	Multiplicative,
+	InverseAdditive,
+	InverseAdditiveWithAlpha,
+	InverseSubtractive,
+	Experimental,
+	ExperimentalCutoff,
+	HSV,
+	HSVAdditive,
+	InvisibleAffectsLighting,
+	TintOrthographic,
+	TintPerspective
+}
+public enum SoundType
+{
+	GeneralSound,
+	Interface,
+	Ambience,
+	VoiceNormal,
+	VoiceLoud
+}
+/// <summary>
+/// The buttons whose hover shows a SpecialtyTooltip without a map object behind it.
+/// </summary>
+public enum SpecialtyTooltipEdgeCaseType
+{
+	None,
+	CommanderButton,
+	EnemyForcesButton,
+	HQButton,
+	MissionButton,
+	StoreButton,
+	WaitButton
+}
+/// <summary>
+/// The frame size class of an animation, in pixels.
+/// </summary>
+public enum SpriteDict
+{
+	d32,
+	d64,
+	d128,
+	d256
+}
+/// <summary>
+/// Whose counts a StatisticSet holds: the installation's (with its achievements) or one faction's
+/// in a player profile.
+/// </summary>
+public enum StatisticsSetType
+{
+	PerInstallation,
+	PerProfile
+}
+[System.Flags]
+public enum SystemModuleCategory
+{
+	None = 0,
+	Weapons = 1,
+	EnergyWeapons = 2,
+	ProjectileWeapons = 4,
+	AreaOfEffectWeapons = 8,
+	Propulsion = 16,
+	Shields = 32,
+	Computer = 64,
+	Reactor = 128
+}
+public enum SystemModuleRarity
+{
+	None,
+	Common,
+	Uncommon,
+	Rare,
+	Epic,
+	Legendary,
+	Length
+}
+public enum SystemModuleStorageType
+{
+	None,
+	Inventory,
+	Archive,
+	Buyable,
+	Buybackable
+}
+/// <summary>
+/// Each name reads Category_Effect_Variant: the SystemModuleCategory whose slots the part fits, the
+/// ModuleEffectType it gives and how it trades strength for power (SystemModuleTypeData parses the
+/// name). Saved and sent as numbers, so new members go just before Length.
+/// </summary>
+public enum SystemModuleType
+{
+	None,
+	Weapons_IncreaseAttackPower_Standard,
+	Weapons_IncreaseAttackPower_Efficient,
+	Weapons_IncreaseAttackPower_Overcharged,
+	Weapons_IncreaseAttackPower_Prototype,
+	Weapons_IncreaseAttackRange_Standard,
+	Weapons_IncreaseAttackRange_Efficient,
+	Weapons_IncreaseAttackRange_Overcharged,
+	Weapons_IncreaseAttackRange_Prototype,
+	Weapons_IncreaseAmmoCapacity_Standard,
+	Weapons_IncreaseAmmoCapacity_Efficient,
+	Weapons_IncreaseAmmoCapacity_Overcharged,
+	Weapons_IncreaseAmmoCapacity_Prototype,
+	Weapons_IncreaseAttackPower_ExoWide_Standard,
+	Weapons_IncreaseAttackPower_ExoWide_Efficient,
+	Weapons_IncreaseAttackPower_ExoWide_Overcharged,
+	Weapons_IncreaseAttackPower_ExoWide_Prototype,
+	Weapons_ReducesSystemPowerUsage_Standard,
+	Weapons_ReducesSystemPowerUsage_Efficient,
+	Weapons_ReducesSystemPowerUsage_Overcharged,
+	Weapons_ReducesSystemPowerUsage_Prototype,
+	EnergyWeapons_IncreaseAttackPower_Standard,
+	EnergyWeapons_IncreaseAttackPower_Efficient,
+	EnergyWeapons_IncreaseAttackPower_Overcharged,
+	EnergyWeapons_IncreaseAttackPower_Prototype,
+	EnergyWeapons_IncreaseAttackRange_Standard,
+	EnergyWeapons_IncreaseAttackRange_Efficient,
+	EnergyWeapons_IncreaseAttackRange_Overcharged,
+	EnergyWeapons_IncreaseAttackRange_Prototype,
+	EnergyWeapons_IncreaseAmmoCapacity_Standard,
+	EnergyWeapons_IncreaseAmmoCapacity_Efficient,
+	EnergyWeapons_IncreaseAmmoCapacity_Overcharged,
+	EnergyWeapons_IncreaseAmmoCapacity_Prototype,
+	ProjectileWeapons_IncreaseAttackPower_Standard,
+	ProjectileWeapons_IncreaseAttackPower_Efficient,
+	ProjectileWeapons_IncreaseAttackPower_Overcharged,
+	ProjectileWeapons_IncreaseAttackPower_Prototype,
+	ProjectileWeapons_IncreaseAttackRange_Standard,
+	ProjectileWeapons_IncreaseAttackRange_Efficient,
+	ProjectileWeapons_IncreaseAttackRange_Overcharged,
+	ProjectileWeapons_IncreaseAttackRange_Prototype,
+	ProjectileWeapons_IncreaseAmmoCapacity_Standard,
+	ProjectileWeapons_IncreaseAmmoCapacity_Efficient,
+	ProjectileWeapons_IncreaseAmmoCapacity_Overcharged,
+	ProjectileWeapons_IncreaseAmmoCapacity_Prototype,
+	AreaOfEffectWeapons_IncreaseAttackPower_Standard,
+	AreaOfEffectWeapons_IncreaseAttackPower_Efficient,
+	AreaOfEffectWeapons_IncreaseAttackPower_Overcharged,
+	AreaOfEffectWeapons_IncreaseAttackPower_Prototype,
+	AreaOfEffectWeapons_IncreaseAreaOfEffect_Standard,
+	AreaOfEffectWeapons_IncreaseAreaOfEffect_Efficient,
+	AreaOfEffectWeapons_IncreaseAreaOfEffect_Overcharged,
+	AreaOfEffectWeapons_IncreaseAreaOfEffect_Prototype,
+	AreaOfEffectWeapons_AOEType_Diagonal_Standard,
+	AreaOfEffectWeapons_AOEType_Diagonal_Efficient,
+	AreaOfEffectWeapons_AOEType_Diagonal_Overcharged,
+	AreaOfEffectWeapons_AOEType_Diagonal_Prototype,
+	AreaOfEffectWeapons_AOEType_Line_Standard,
+	AreaOfEffectWeapons_AOEType_Line_Efficient,
+	AreaOfEffectWeapons_AOEType_Line_Overcharged,
+	AreaOfEffectWeapons_AOEType_Line_Prototype,
+	AreaOfEffectWeapons_AOEType_Radial_Standard,
+	AreaOfEffectWeapons_AOEType_Radial_Efficient,
+	AreaOfEffectWeapons_AOEType_Radial_Overcharged,
+	AreaOfEffectWeapons_AOEType_Radial_Prototype,
+	Propulsion_IncreaseMaxStoredStealthTurns_Standard,
+	Propulsion_IncreaseMaxStoredStealthTurns_Efficient,
+	Propulsion_IncreaseMaxStoredStealthTurns_Overcharged,
+	Propulsion_IncreaseMaxStoredStealthTurns_Prototype,
+	Propulsion_IncreaseTrapAvoidanceLevel_Standard,
+	Propulsion_IncreaseTrapAvoidanceLevel_Efficient,
+	Propulsion_IncreaseTrapAvoidanceLevel_Overcharged,
+	Propulsion_IncreaseTrapAvoidanceLevel_Prototype,
+	Propulsion_IncreaseSelfDestructionLevel_Standard,
+	Propulsion_IncreaseSelfDestructionLevel_Efficient,
+	Propulsion_IncreaseSelfDestructionLevel_Overcharged,
+	Propulsion_IncreaseSelfDestructionLevel_Prototype,
+	Propulsion_IncreaseAllPropulsionStats_ExoWide_Standard,
+	Propulsion_IncreaseAllPropulsionStats_ExoWide_Efficient,
+	Propulsion_IncreaseAllPropulsionStats_ExoWide_Overcharged,
+	Propulsion_IncreaseAllPropulsionStats_ExoWide_Prototype,
+	Shields_IncreaseMaxHealth_Standard,
+	Shields_IncreaseMaxHealth_Efficient,
+	Shields_IncreaseMaxHealth_Overcharged,
+	Shields_IncreaseMaxHealth_Prototype,
+	Shields_IncreaseAutohealPerTurn_Standard,
+	Shields_IncreaseAutohealPerTurn_Efficient,
+	Shields_IncreaseAutohealPerTurn_Overcharged,
+	Shields_IncreaseAutohealPerTurn_Prototype,
+	Shields_IncreaseDamageReduction_Standard,
+	Shields_IncreaseDamageReduction_Efficient,
+	Shields_IncreaseDamageReduction_Overcharged,
+	Shields_IncreaseDamageReduction_Prototype,
+	Shields_IncreaseAllShieldStats_ExoWide_Standard,
+	Shields_IncreaseAllShieldStats_ExoWide_Efficient,
+	Shields_IncreaseAllShieldStats_ExoWide_Overcharged,
+	Shields_IncreaseAllShieldStats_ExoWide_Prototype,
+	Computer_IncreaseSensorRange_Standard,
+	Computer_IncreaseSensorRange_Efficient,
+	Computer_IncreaseSensorRange_Overcharged,
+	Computer_IncreaseSensorRange_Prototype,
+	Computer_IncreaseMaxHackingPoints_Standard,
+	Computer_IncreaseMaxHackingPoints_Efficient,
+	Computer_IncreaseMaxHackingPoints_Overcharged,
+	Computer_IncreaseMaxHackingPoints_Prototype,
+	Computer_IncreaseVirusLevel_Standard,
+	Computer_IncreaseVirusLevel_Efficient,
+	Computer_IncreaseVirusLevel_Overcharged,
+	Computer_IncreaseVirusLevel_Prototype,
+	Computer_IncreaseMaxSentryTurretPoints_Standard,
+	Computer_IncreaseMaxSentryTurretPoints_Efficient,
+	Computer_IncreaseMaxSentryTurretPoints_Overcharged,
+	Computer_IncreaseMaxSentryTurretPoints_Prototype,
+	Computer_IncreaseMaxMineLayerPoints_Standard,
+	Computer_IncreaseMaxMineLayerPoints_Efficient,
+	Computer_IncreaseMaxMineLayerPoints_Overcharged,
+	Computer_IncreaseMaxMineLayerPoints_Prototype,
+	Computer_IncreaseAllComputerStats_ExoWide_Standard,
+	Computer_IncreaseAllComputerStats_ExoWide_Efficient,
+	Computer_IncreaseAllComputerStats_ExoWide_Overcharged,
+	Computer_IncreaseAllComputerStats_ExoWide_Prototype,
+	Reactor_IncreasePowerGeneration_Standard,
+	Reactor_IncreasePowerGeneration_Efficient,
+	Reactor_IncreasePowerGeneration_Overcharged,
+	Reactor_IncreasePowerGeneration_Prototype,
+	Length
+}
+/// <summary>
+/// How an extended sprite draw lays its UVs out; no values are used yet.
+/// </summary>
+public enum TileType
+{
+}
+/// <summary>
+/// Where the mouse tooltip sits against the cursor: None puts it below and to the right,
+/// DownFromTop hangs it below the cursor and UpFromBottom stands it above.
+/// </summary>
+public enum TooltipAnchoringType
+{
+	None,
+	DownFromTop,
+	UpFromBottom
+}
+/// <summary>
+/// Lines of a higher priority push out the lower ones queued for the same tooltip, so an open
+/// dropdown row wins over the controls under it.
+/// </summary>
+public enum TooltipLinePriorityType
+{
+	Normal,
+	DropdownItem
+}
+/// <summary>
+/// Tiled repeats the image over the draw size from the UV origin; stretched spreads it once over it.
+/// </summary>
+public enum UVUseType
+{
+	ExtendedTiled,
+	ExtendedStretched
+}
+public enum WorkingTilesInRangeUsage
+{
+	WorldMapDisplay,
+	Tile_RenderBackgroundCheckForOverlay
+}
+/// <summary>
+/// None can be entered; OutOfBounds never, and it also stops splash and line effects; Blockade
+/// blocks except for doors that can be opened and tiles robots may override.
+/// </summary>
+public enum WorldMapTileSpecialFunction
+{
+	None,
+	OutOfBounds,
+	Blockade
+}
+/// <summary>
+/// Saved and sent as numbers, so new members go just before Length. PotionTerminal1 to 12 trigger
+/// potion indexes 0 to 11; the Flavor members follow FlavorObjectSet's order.
+/// </summary>
+public enum WorldMapTileType
+{
+	None,
+	Floor,
+	Wall,
+	Door,
+	LockedDoor,
+	BotSpot,
+	BotSpotSpecial,
+	ExoStart,
+	ExoExit,
+	ElectricFloor,
+	Mines,
+	NewlyPlacedMine,
+	HumanCryopod,
+	HumanReactor,
+	RobotReactor,
+	InvincibleRobotControlComputer,
+	Armory,
+	ConstructionVehicle,
+	RobotCommandComputer,
+	PartsFabricator,
+	ScienceStation,
+	RobotFabricationMachine,
+	Shieldworks,
+	ReactorFabricator,
+	PropulsionLab,
+	LargeFuelDepotTank,
+	BahamutDevice,
+	PotionTerminal1,
+	PotionTerminal2,
+	PotionTerminal3,
+	PotionTerminal4,
+	PotionTerminal5,
+	PotionTerminal6,
+	PotionTerminal7,
+	PotionTerminal8,
+	PotionTerminal9,
+	PotionTerminal10,
+	PotionTerminal11,
+	PotionTerminal12,
+	FlavorJunk,
+	FlavorMainframes,
+	FlavorTrainingGround,
+	FlavorTestTubes,
+	FlavorScienceLab,
+	FlavorArmory,
+	FlavorRobotConstruction,
 	Length
 }
