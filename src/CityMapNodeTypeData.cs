@@ -19,6 +19,10 @@ public class CityMapNodeTypeData
     /// None means the node launches no mission.
     /// </summary>
     public MissionMapType MissionMapType = MissionMapType.Standard;
+    /// <summary>
+    /// What wins the mission. None: an exo reaching an ExoExit tile is the only way.
+    /// </summary>
+    public MissionVictoryConditionType MissionVictoryConditionType = MissionVictoryConditionType.AllEnemiesDestroyed;
     public bool IsHQNode = false;
     public bool IsLargeNode = false;
     /// <summary>
@@ -72,36 +76,64 @@ public class CityMapNodeTypeData
                 this.KilledBossEnemiesAreDeductedFromFinalBattle = true;
                 break;
             case CityMapNodeType.RobotCommandCenter:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.RobotCommandComputerDestroyed;
                 this.IsLargeNode = true;
                 this.MissionScoreFromWinning = 250;
                 this.MinimumRarityToGrant = SystemModuleRarity.Rare;
                 break;
             case CityMapNodeType.Assassination:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.AllBossesDestroyed;
                 this.KilledBossEnemiesAreDeductedFromFinalBattle = true;
                 break;
             case CityMapNodeType.HostageRescue:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.HostagesSaved;
                 this.PartsRewardBasedOnRemainingNumberOfTile = WorldMapTileType.HumanCryopod;
                 break;
             case CityMapNodeType.Factory:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.RobotFabricationMachineDestroyed;
                 this.AreLevelsGrantedAfterThisMission = false;
                 break;
-            case CityMapNodeType.OfficeBuilding:
             case CityMapNodeType.Hacker:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.InvincibleRobotControlComputerDestroyed;
+                break;
             case CityMapNodeType.Destruction:
-            case CityMapNodeType.Firefight:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.ReactorDestroyed;
+                break;
             case CityMapNodeType.Outrun:
-            case CityMapNodeType.Overdrive:
-            case CityMapNodeType.Armory:
-            case CityMapNodeType.ScienceStation:
-            case CityMapNodeType.PartsFab:
-            case CityMapNodeType.Shieldworks:
-            case CityMapNodeType.ReactorFab:
-            case CityMapNodeType.PropulsionLab:
-            case CityMapNodeType.Salvage:
             case CityMapNodeType.Blockade:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.None;
+                break;
+            case CityMapNodeType.Armory:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToArmory;
+                break;
+            case CityMapNodeType.ScienceStation:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToScienceStation;
+                break;
+            case CityMapNodeType.PartsFab:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToPartsFabricator;
+                break;
+            case CityMapNodeType.Shieldworks:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToShieldworks;
+                break;
+            case CityMapNodeType.ReactorFab:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToReactorFabricator;
+                break;
+            case CityMapNodeType.PropulsionLab:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToPropulsionLab;
+                break;
+            case CityMapNodeType.Salvage:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToConstructionVehicle;
+                break;
             case CityMapNodeType.FuelDepot:
-            case CityMapNodeType.TrainingGround:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.LargeFuelDepotTankDestroyed;
+                break;
             case CityMapNodeType.Bahamut:
+                this.MissionVictoryConditionType = MissionVictoryConditionType.StandingNextToBahamutDevice;
+                break;
+            case CityMapNodeType.OfficeBuilding:
+            case CityMapNodeType.Firefight:
+            case CityMapNodeType.Overdrive:
+            case CityMapNodeType.TrainingGround:
                 break;
             default:
                 throw new System.Exception( "CityMapNodeTypeData.ctor: no switch case defined for CityMapNodeType '" + this.Type + "'!" );
