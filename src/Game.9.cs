@@ -119,8 +119,23 @@ public partial class Game
         return ZenmevelPoint.Create(X, Y);
     }
 
+    /// <summary>
+    /// Once a frame: reads what reached the client and the host, and a joined client tells the host
+    /// every 5 seconds that it is still there (PlayerAccount's inactivity check waits 30).
+    /// </summary>
     public void DoNetworkHandling()
     {
+        NetworkClientWrapper.Instance.CheckClient();
+        NetworkClientWrapper.Instance.DiscoveryStatusCheck();
+        NetworkServerWrapper.Instance.CheckServer();
+        if (ProcessMode != ProcessMode.MultiplayerClient || !NetworkClientWrapper.Instance.IsClientRunning)
+            return;
+        SecondsSinceThisHasSentHeartbeatMessage += Time.deltaTime;
+        if (SecondsSinceThisHasSentHeartbeatMessage >= 5)
+        {
+            SecondsSinceThisHasSentHeartbeatMessage = 0;
+            NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_Heartbeat, "");
+        }
     }
 
     public void ServerHasDisconnectedClient(int PlayerNumber, int ConnectionIndex)
@@ -187,7 +202,7 @@ public partial class Game
                         {
                             NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false,
                                 NetworkMessageType.C_NotifyOfRefusedLoginDueToVersionMismatch,
-                                Configuration.GetStringForGameVersion(gameVersionOfClient) + "," + GameVersionString, ConnectionIndex);
+                                GameVersionString + "," + Configuration.GetStringForGameVersion(gameVersionOfClient), ConnectionIndex);
                             return;
                         }
                         else if (CustomerIDAndName == Instance.CurrentLocalPlayerProfile.ProfileName)
@@ -766,7 +781,7 @@ public partial class Game
                                             break;
                                         }
                                         if (actualCommandType == AdminCommandType.kick_player &&
-                                            Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost)
+                                            !NetworkServerWrapper.Instance.IsServerRunning)
                                         {
                                             IfServerThenSendStringAsChatMessageToPlayer(
                                                 sender, Language.Current.GetValue("CmdResponse_" + actualCommandType.ToString() + "_Failure_ProcessModeIsSinglePlayer"));

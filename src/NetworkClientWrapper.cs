@@ -394,7 +394,7 @@ public sealed class NetworkClientWrapper
         // In single-player or host mode, the message goes straight to the local server handler and
         // bypasses the network.
         if (Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost)
-            Game.Instance.ServerReceivingData(-3,
+            Game.Instance.ServerReceivingData(-1,
                 Type, Message);
         else if (this.IsClientRunning)
         {

@@ -70,19 +70,27 @@ public class PlayerAccount
         this.lastMessageReceivedAt = DateTime.Now;
     }
 
+    /// <summary>A connected client sends S_Heartbeat every few seconds (Game.DoNetworkHandling), so a longer silence means it is gone.</summary>
     public bool ServerOnly_CheckForNeedToAutoDisconnectDueToInactivity()
     {
-        throw new NotImplementedException( "[multiplayer]" );
+        return ( DateTime.Now - this.lastMessageReceivedAt ).TotalSeconds > SECONDS_OF_SILENCE_BEFORE_AUTO_DISCONNECT;
     }
 
+    private const int SECONDS_OF_SILENCE_BEFORE_AUTO_DISCONNECT = 30;
+
+    /// <summary>The host stops counting this player as connected and ends the connection if it is still open.</summary>
     public void HandleAccountHasDisconnected()
     {
-        throw new NotImplementedException( "[multiplayer]" );
+        this.SetIsConnected( false );
+        NetworkServerWrapper.Instance.DropConnection( this.CurrentConnectionIndex, "Disconnected by the host" );
     }
 
+    /// <summary>Tells the client why, then drops it.</summary>
     public void KickPlayer( bool DueToSomeoneElseConnectingWithSameName )
     {
-        throw new NotImplementedException( "[multiplayer]" );
+        NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, DueToSomeoneElseConnectingWithSameName ?
+            NetworkMessageType.C_NotifyOfAdminKickDueToSomeoneElseConnectingWithSameName : NetworkMessageType.C_NotifyOfAdminKick, "", this.CurrentConnectionIndex );
+        this.HandleAccountHasDisconnected();
     }
 
     /// <summary>Sends only to a connected remote player; the host's own account has no connection.</summary>

@@ -406,17 +406,22 @@ public partial class World
             this.AllPlayerAccounts[i].ServerOnlySendMessageToThisAccount( Type, Buffer );
     }
 
+    /// <summary>
+    /// The exos are the squad's, shared by every player: which one a player commands is that
+    /// machine's own selection (LocalSelectedEntityID), so a joining player has them all already.
+    /// </summary>
     public void AssignFirstAvailableExoToPlayerIfHasNone( PlayerAccount Account )
     {
-        throw new NotImplementedException( "[multiplayer]" );
     }
 
-    /// <summary>A host listens while a multiplayer campaign runs; nothing to do otherwise.</summary>
+    /// <summary>The host listens while a multiplayer campaign runs, and stops otherwise.</summary>
     public void CheckForStartOrStopServerListening()
     {
-        if ( !this.IsMultiplayer && !NetworkServerWrapper.Instance.IsServerRunning )
-            return;
-        throw new NotImplementedException( "[multiplayer]" );
+        bool ShouldListen = this.IsMultiplayer && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost;
+        if ( ShouldListen )
+            NetworkServerWrapper.Instance.StartListening();
+        else
+            NetworkServerWrapper.Instance.ShutDown( false );
     }
     #endregion
 
