@@ -53,12 +53,14 @@ public static class Configuration
 
     /// <summary>
     /// The per-user folder (created if missing), under the user's local application data, which on
-    /// Linux follows XDG_DATA_HOME or HOME. Ends in "/".
+    /// Linux follows XDG_DATA_HOME or HOME. Ends in "/". It holds the folders the player's own
+    /// floors and floor edges go in (Images/Floors/ and Images/Floors/Edges/), which the floor
+    /// tables list at start.
     /// </summary>
     public static string GetLocalApplicationDataFolder()
     {
         string folder = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create ).Replace( "\\", "/" ) + "/Zenmevel/";
-        Directory.CreateDirectory( folder );
+        Directory.CreateDirectory( folder + "Images/Floors/Edges/" );
         return folder;
     }
 

@@ -930,8 +930,10 @@ public partial class Game
             }
 
             renderer.DrawSpriteText(versionMessageBufferTop.GetStringAndResetForNextUpdate(), 2, 2, 14f, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.ScreenUnits, DrawLayer.GUI_LowestFreestandingStuff);
+            // Emptied every frame, so the lines written during a process do not pile up for later.
+            string bottomText = versionMessageBufferBottom.GetStringAndResetForNextUpdate();
             if( CurrentMultiStageProcess == MultiStageProcessType.None )
-                renderer.DrawSpriteText(versionMessageBufferBottom.GetStringAndResetForNextUpdate(), 2, 24, 13f, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.ScreenUnits, DrawLayer.GUI_LowestFreestandingStuff);
+                renderer.DrawSpriteText(bottomText, 2, 24, 13f, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.ScreenUnits, DrawLayer.GUI_LowestFreestandingStuff);
         }
         if (ZenmevelVectorLineBatch.lineBatches != null)
         {

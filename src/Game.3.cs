@@ -123,7 +123,7 @@ public partial class Game
             RecalculateViewport();
 
             bool drawLauncherImage = false;
-            if ( Instance.RunStatus == RunStatus.Initial &&
+            if ( Instance.RunStatus == RunStatus.GameStart &&
                  !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame &&
                  Instance.CurrentMultiStageProcess == MultiStageProcessType.None &&
                  imgMainMenu.CheckIfNeedsToLoad() == false

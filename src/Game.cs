@@ -347,6 +347,8 @@ public partial class Game {
 
                 if ( Instance.CurrentLocalPlayerProfile == null )
                     LoadProfileWindow.Instance.Show(true);
+                else
+                    MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
 
                 break;
             case 10: //we're done

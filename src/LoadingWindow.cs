@@ -7,6 +7,27 @@ public class LoadingWindow : AbstractZenmevelWindow
 
     private LoadingWindow()
     {
+        this.AllowsDragging = false;
+    }
+
+    protected override void SubclassInit()
+    {
+        this.AddAutosizedOneLineLabel( Language.Current.GetValue( "Loading" ), BitmapFontType.SpaceExplorerBlackOutline, 16f );
+        this.SetFromControls();
+    }
+
+    /// <summary>
+    /// Shown exactly while a multi-stage process runs.
+    /// </summary>
+    public override void PerformPreGUILogic()
+    {
+        this.ShouldBeDrawnNextGUIFrame = this.WouldBeShownIfNotBlocked;
+    }
+
+    protected override bool SubclassPreRender()
+    {
+        this.CenterWindow();
+        return base.SubclassPreRender();
     }
 
     /// <summary>

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// The title screen's menu; its content and the new-game start come with the start-up work.
+/// The title screen's menu: it opens the windows that start or load a game, join one on the LAN,
+/// change the settings or the profile, show the achievements, or quit. It stays open under them.
 /// </summary>
 public class MainMenu : AbstractZenmevelWindow
 {
@@ -10,6 +12,46 @@ public class MainMenu : AbstractZenmevelWindow
 
     private MainMenu()
     {
+        this.AllowsDragging = false;
+    }
+
+    /// <summary>
+    /// One column of buttons; the order of the Add calls is the on-screen and keyboard order.
+    /// </summary>
+    protected override void SubclassInit()
+    {
+        this.KeyboardNavigationMap = WindowKeyNavigationMap.Create();
+        this.AddMenuButton( "MainMen_btnNewGame", delegate( bool A ) { StartNewWorldPopup.Instance.Show(); } );
+        this.AddMenuButton( "MainMen_btnLoadSavegame", delegate( bool A ) { LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true; } );
+        this.AddMenuButton( "MainMen_btnJoinLANGame", delegate( bool A ) { FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true; } );
+        this.AddMenuButton( "MainMen_btnSetting", delegate( bool A ) { SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true; } );
+        this.AddMenuButton( "MainMen_btnAchievements", delegate( bool A )
+        {
+            AchievementsWindow.Instance.Show( AchievementsWindow.AchievementsWindowTab.Achievements );
+        } );
+        this.AddMenuButton( "MainMen_btnChangeProfile", delegate( bool A )
+        {
+            this.ShouldBeDrawnNextGUIFrame = false;
+            LoadProfileWindow.Instance.Show( false );
+        } );
+        this.AddMenuButton( "MainMen_btnExit", delegate( bool A ) { Game.Instance.ForceClose(); } );
+        this.SetFromControls();
+    }
+
+    private void AddMenuButton( string TextKey, ZenmevelButtonClickDelegate Clicked )
+    {
+        int row = this.Controls.Count;
+        this.KeyboardNavigationMap.AddControl( this.AddButton( 240, 40, Language.Current.GetValue( TextKey ), Clicked ), 0, row, 1, 1, row == 0 );
+    }
+
+    /// <summary>
+    /// At the left edge, centred vertically, so the windows it opens in the middle do not cover it.
+    /// </summary>
+    protected override bool SubclassPreRender()
+    {
+        this.SetX( 30 );
+        this.SetY( Mathf.RoundToInt( ( Game.Instance.ActualHeight - this.windowBoxBounds.height ) / 2f ) );
+        return base.SubclassPreRender();
     }
 
     /// <summary>
