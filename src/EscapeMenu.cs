@@ -111,6 +111,20 @@ public class EscapeMenu : AbstractZenmevelWindow
             LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         })); 
         loadList.Add(item);
+        // The host opens or closes its game to others: listening starts or stops on the network port.
+        this.btnToggleMultiplayer = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnToggleMultiplayer_Off"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        {
+            World.Instance.IsMultiplayer = !World.Instance.IsMultiplayer;
+            World.Instance.CheckForStartOrStopServerListening();
+        }));
+        this.MenuDisplayControls[0].Add(item);
+        // Players are managed with the host's chat commands.
+        this.btnManagePlayers = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnManagePlayers"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        {
+            EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
+            ChatPopup.Instance.Show();
+        }));
+        this.MenuDisplayControls[0].Add(item);
         List<AbstractZenmevelControl> abandonList = MenuDisplayControls[0];
         this.btnAbandonMission = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnAbandonMission"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
         {
@@ -240,8 +254,7 @@ public class EscapeMenu : AbstractZenmevelWindow
         this.btnExit.IsEnabled = (this.btnExit.IsVisible = (!World.Instance.IsIronman && List.Contains(this.btnExit)));
         this.btnLoad.IsEnabled = (this.btnLoad.IsVisible = (!World.Instance.IsIronman && List.Contains(this.btnLoad)));
         this.btnSave.SetText(World.Instance.IsIronman ? Language.Current.GetValue("EscapeMen_SaveAndQuit") : Language.Current.GetValue("EscapeMen_SaveGame"));
-        // These two buttons are never assigned in SubclassInit, so this block only runs if
-        // something else creates them.
+        // Only a host (or a single player, who may become one) manages multiplayer.
         if (this.btnToggleMultiplayer != null && this.btnManagePlayers != null)
         {
             this.btnManagePlayers.IsEnabled = (this.btnManagePlayers.IsVisible = (World.Instance.IsMultiplayer && List.Contains(this.btnManagePlayers) && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost));
