@@ -99,4 +99,17 @@ public class MenusTests : IDisposable
         ClickButton( AchievementsWindow.Instance, "Close" );
         Assert.True( EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame );
     }
+
+    [Fact]
+    public void TheEscapeMenuTurnsHostingOnAndOff()
+    {
+        InGame();
+        Game.Instance.GameSettings.NetworkPort = 28971;
+        EscapeMenu.Instance.Show();
+        ClickButton( EscapeMenu.Instance, "btnToggleMultiplayer_Off" );
+        Assert.True( World.Instance.IsMultiplayer && NetworkServerWrapper.Instance.IsServerRunning );
+
+        ClickButton( EscapeMenu.Instance, "btnToggleMultiplayer_On" );
+        Assert.False( World.Instance.IsMultiplayer || NetworkServerWrapper.Instance.IsServerRunning );
+    }
 }
