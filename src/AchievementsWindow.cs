@@ -15,6 +15,7 @@ public class AchievementsWindow : AbstractZenmevelWindow
     {
         AllowsDragging = false;
         IsPaletteStyleWindow = true;
+        AllowsKeyboardNavigation = true; //takes the cancel key while shown
     }
 
     public enum AchievementsWindowTab

@@ -23,6 +23,7 @@ public class SettingsMenu : AbstractZenmevelWindow
     {
         AllowsDragging = false;
         IsPaletteStyleWindow = true;
+        AllowsKeyboardNavigation = true; //takes the cancel key while shown
     }
 
     protected override void SubclassInit()
