@@ -130,29 +130,127 @@ public class AIMutableGameEntityData
         throw new NotImplementedException( "[orders]" );
     }
 
+    /// <summary>Units on the players' side and robots turned from their starting side are always on alert.</summary>
     public AlertConditionType GetEffectiveAlertConditionType()
     {
-        throw new NotImplementedException( "[turns]" );
+        if ( this.FactionOwnership == FactionOwnership.PlayerSquad || this.FactionOwnership != this.entity.TypeData.RobotStartingFaction )
+            return AlertConditionType.IsAbsolutelyAlwaysAlerted;
+        return this.entity.TypeData.AlertConditionType;
     }
 
     public bool GetEffectiveIsOnAlert()
     {
-        throw new NotImplementedException( "[turns]" );
+        return this.GetIsAnyAlertConditionMet( this.GetEffectiveAlertConditionType() );
     }
 
+    /// <summary>
+    /// Whether one of the conditions holds for this unit now. It sees a player unit, or a damaged
+    /// ally, within the difficulty's alert range (raised by the alert-causing range of both) in
+    /// line of sight or around a corner (World.IsSecondaryAlertsLineOfSightBetweenPoints).
+    /// </summary>
+    public bool GetIsAnyAlertConditionMet( AlertConditionType Conditions )
+    {
+        if ( this.CurrentMapTile == null )
+            return false;
+        if ( ( Conditions & AlertConditionType.IsAbsolutelyAlwaysAlerted ) != 0
+          || ( ( Conditions & AlertConditionType.HasEverBeenAlerted ) != 0 && this.entity.HasEverBeenAlerted )
+          || ( ( Conditions & AlertConditionType.ForcedAlertBySentry ) != 0 && this.ForcedAlertBySentry )
+          || ( ( Conditions & AlertConditionType.HasTakenDamage ) != 0 && this.HealthLost > 0 )
+          || ( ( Conditions & AlertConditionType.OutsideNeverSeenSpace ) != 0 && this.CurrentMapTile.GetMutable( this.isForAI ).FogOfWarStateShared != FogOfWarState.NeverSeen ) )
+            return true;
+        if ( ( Conditions & ( AlertConditionType.LineOfSightOnPlayerUnit | AlertConditionType.LineOfSightOnFriendThatHasTakenDamage ) ) == 0 )
+            return false;
+        int Range = World.Instance.Difficulty.EnemyAlertRange + this.GetUnitScopeStatInt( ModuleEffectType.IncreaseAlertCausingRange );
+        for ( int i = 0; i < World.Instance.AllGameEntities.Count; i++ )
+        {
+            GameEntity Other = World.Instance.AllGameEntities[i];
+            AIMutableGameEntityData OtherMutable = Other.GetMutable( this.isForAI );
+            if ( Other == this.entity || OtherMutable.CurrentMapTile == null || OtherMutable.CalculateCurrentHealth() <= 0 )
+                continue;
+            int OtherRange;
+            if ( ( Conditions & AlertConditionType.LineOfSightOnPlayerUnit ) != 0 && OtherMutable.FactionOwnership == FactionOwnership.PlayerSquad
+              && this.FactionOwnership != FactionOwnership.PlayerSquad && !OtherMutable.GetHasInvisibilityOfAnyKind() )
+                OtherRange = Range + OtherMutable.GetUnitScopeStatInt( ModuleEffectType.IncreaseAlertCausingRange );
+            else if ( ( Conditions & AlertConditionType.LineOfSightOnFriendThatHasTakenDamage ) != 0 && OtherMutable.FactionOwnership == this.FactionOwnership && OtherMutable.HealthLost > 0 )
+                OtherRange = Range;
+            else
+                continue;
+            if ( this.CurrentMapTile.GetManhattanTo( OtherMutable.CurrentMapTile ) <= OtherRange
+              && ( World.Instance.IsLineOfSightBetweenPoints( this.isForAI, this.CurrentMapTile, OtherMutable.CurrentMapTile, this.entity )
+                || World.Instance.IsSecondaryAlertsLineOfSightBetweenPoints( this.isForAI, this.CurrentMapTile, OtherMutable.CurrentMapTile ) ) )
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// No AI, paralysed, attacks disabled, alone when its type needs an ally beside it, or (not for
+    /// the targeting lasers, which show what it could do) idle on this action by its
+    /// every-X-actions rule.
+    /// </summary>
     public bool GetEffectiveShouldNotAttack( bool IsForTargetingLasers )
     {
-        throw new NotImplementedException( "[turns]" );
+        GameEntityTypeData Type = this.entity.TypeData;
+        if ( Type.DoesNotHaveAI || this.ParalysisTimeRemaining > 0 || this.GetHasEffectOfType( ModuleEffectType.AttackDisabled )
+          || ( Type.RefusesToActIfNotAdjacentToAlly && !this.GetIsNextToAlly() ) )
+            return true;
+        return !IsForTargetingLasers && Type.DoesNothingEveryXActions > 0 && ( this.NumberOfActionsTaken + 1 ) % Type.DoesNothingEveryXActions == 0;
     }
 
+    /// <summary>A living unit of the same side stands on a neighbouring tile.</summary>
+    public bool GetIsNextToAlly()
+    {
+        for ( int d = 0; d < 4 && this.CurrentMapTile != null; d++ )
+        {
+            WorldMapTile Tile = this.CurrentMapTile.GetAdjacentTileByIndex( d );
+            GameEntity There = Tile == null ? null : Tile.GetMutable( this.isForAI ).EntityOnThisTile;
+            if ( There != null && There.GetMutable( this.isForAI ).FactionOwnership == this.FactionOwnership && There.GetMutable( this.isForAI ).CalculateCurrentHealth() > 0 )
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// A robot in its own stealth, or farther from every exo on the map than its
+    /// RobotOnly_InvisibleMoreThanXDistanceFromExo; that effect given by others (mission effects)
+    /// counts only for types that permit invisibility by allies.
+    /// </summary>
     public bool RobotOnly_GetEffectiveIsInvisible()
     {
-        throw new NotImplementedException( "[turns]" );
+        if ( this.entity.TypeData.Category == GameEntityCategory.Exo || this.CurrentMapTile == null )
+            return false;
+        if ( this.RobotOnly_RobotStealthTimeLeft > 0 )
+            return true;
+        float Distance = this.entity.TypeData.GetSumOfInherentEffectsOfType( ModuleEffectType.RobotOnly_InvisibleMoreThanXDistanceFromExo );
+        for ( int i = 0; i < this.EffectsAppliedForDurationOfMission.Count && this.entity.TypeData.PermitsInvisibilityByAllies; i++ )
+        {
+            if ( this.EffectsAppliedForDurationOfMission[i].TypeData.Type == ModuleEffectType.RobotOnly_InvisibleMoreThanXDistanceFromExo )
+                Distance = Math.Max( Distance, this.EffectsAppliedForDurationOfMission[i].Magnitude );
+        }
+        if ( Distance <= 0 )
+            return false;
+        for ( int i = 0; i < World.Instance.AllGameEntities.Count; i++ )
+        {
+            GameEntity Exo = World.Instance.AllGameEntities[i];
+            AIMutableGameEntityData ExoMutable = Exo.GetMutable( this.isForAI );
+            if ( Exo.TypeData.Category == GameEntityCategory.Exo && ExoMutable.CurrentMapTile != null && ExoMutable.CalculateCurrentHealth() > 0
+              && ExoMutable.CurrentMapTile.GetManhattanTo( this.CurrentMapTile ) <= Distance )
+                return false;
+        }
+        return true;
     }
 
+    /// <summary>An exo in stealth or an invisible robot: other units neither see nor target it.</summary>
     public bool GetHasInvisibilityOfAnyKind()
     {
-        throw new NotImplementedException( "[turns]" );
+        return this.CurrentlyInStealth || this.RobotOnly_GetEffectiveIsInvisible();
+    }
+
+    /// <summary>For the effects that act by being there (MovementDisabled, AttackDisabled): the chassis carries them with magnitude 0.</summary>
+    public bool GetHasEffectOfType( ModuleEffectType Type )
+    {
+        return this.entity.TypeData.InherentEffects.Exists( delegate( ModuleEffect Effect ) { return Effect.TypeData.Type == Type; } )
+            || this.EffectsAppliedForDurationOfMission.Exists( delegate( ModuleEffect Effect ) { return Effect.TypeData.Type == Type; } );
     }
 
     /// <summary>The weapon with the most attack power that is not disabled, or null.</summary>

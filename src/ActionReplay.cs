@@ -67,6 +67,11 @@ public class ActionReplay
         throw new NotImplementedException( "[orders]" );
     }
 
+    public void Execute( bool IsForAI )
+    {
+        throw new NotImplementedException( "[orders]" );
+    }
+
     public static void DoUnitDeathSound( GameEntityTypeData TypeData )
     {
         throw new NotImplementedException( "[orders]" );

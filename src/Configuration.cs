@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-// Game.cs, Game.4.cs, Game.5.cs and WorldMapTile.cs import these namespaces; they hold no types.
+// Game.cs, Game.4.cs and WorldMapTile.cs import these namespaces; they hold no types.
 namespace ZenmevelTypes
 {
 }
 namespace Zenmevel.Universal
-{
-}
-namespace AssemblyCSharp.Assets.Code.AI_Scripting
 {
 }
 

@@ -120,4 +120,11 @@ public class PlayerAccount
     {
         return this.queuedActionReplays_ServerOnly.Count;
     }
+
+    /// <summary>The host takes them all, in order, to play them.</summary>
+    public void QueuedActionReplaysForAccount_ServerOnly_MoveAllTo( List<ActionReplay> Into )
+    {
+        Into.AddRange( this.queuedActionReplays_ServerOnly );
+        this.queuedActionReplays_ServerOnly.Clear();
+    }
 }

@@ -140,6 +140,7 @@ public partial class World
         this.PlaybackActionReplayCurrentEntity = null;
         this.PlaybackActionReplayPauseTimeAtEnd = 0;
         this.MissionAchievementData = new MissionAchievementData();
+        this.robotTurnIsDue = false;
         for ( int i = 0; i < this.AllExoPods.Count; i++ )
             this.AllExoPods[i].CurrentMissionIncarnationNotOnTheMap = null;
     }
@@ -434,8 +435,8 @@ public partial class World
     {
         if ( !Force )
         {
-            if ( this.GetIsInMission() )
-                throw new NotImplementedException( "[turns]" );
+            if ( this.GetIsInMission() && this.PlaybackActionReplayCurrentEntity != null && this.PlaybackActionReplayCurrentEntity.PrimaryKeyID == this.LocalSelectedEntityID )
+                this.CenterOnCurrentPlaybackUnit( Smooth );
             return;
         }
         ZenmevelPoint Point;
