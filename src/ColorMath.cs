@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -47,13 +46,20 @@ public static class ColorMath
         return new Color( BaseColor.r, BaseColor.g, BaseColor.b, Alpha );
     }
 
+    /// <summary>
+    /// The unit bar of 64 slices (GameEntity.HEALTH_BAR_SLICE_COUNT): one image per count of filled
+    /// slices and of slices marked by a predicted change, e.g. "HealthBars/Unit_32_16".
+    /// </summary>
     public static GameImage GetUnitHealthBarTexture( int FilledSlices, int MarkedSlices )
     {
-        throw new NotImplementedException( "[images]" );
+        return Game.Instance.LoadImage( "HealthBars/Unit_" + FilledSlices + "_" + MarkedSlices, 64, CompressionType.None, TextureWrapMode.Clamp );
     }
 
+    /// <summary>
+    /// The building bar in steps of a tenth of its health (0 to 10), e.g. "HealthBars/Building_4_0".
+    /// </summary>
     public static GameImage GetBuildingHealthBarTexture( int HealthStep, int MarkedSteps )
     {
-        throw new NotImplementedException( "[images]" );
+        return Game.Instance.LoadImage( "HealthBars/Building_" + HealthStep + "_" + MarkedSteps, 64, CompressionType.None, TextureWrapMode.Clamp );
     }
 }

@@ -572,6 +572,13 @@ public partial class Game
     {
         RunStatus OldStatus = RunStatus;
         RunStatus = Status;
+        // A running game has its HUD: the city bar on the city map, the sidebar in a mission. Each
+        // follows the game from then on by itself (PerformPreGUILogic).
+        if ( Status == RunStatus.Running )
+        {
+            CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame = !World.Instance.GetIsInMission();
+            MissionSidebarWindow.Instance.ShouldBeDrawnNextGUIFrame = World.Instance.GetIsInMission();
+        }
     }
 
     public bool ProcessSimStep()
