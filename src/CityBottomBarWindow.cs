@@ -69,12 +69,16 @@ public class CityBottomBarWindow : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         this.ShouldBeDrawnNextGUIFrame = GetShouldHUDBeShown() && !World.Instance.GetIsInMission();
-        if ( this.ShouldBeDrawnNextGUIFrame && WorldMapTile.CityMapNodeBeingHoveredOver != null && GetIsMouseOverMap() )
-            SpecialtyTooltip.Instance.ShowDataFor( WorldMapTile.CityMapNodeBeingHoveredOver, false );
     }
 
+    /// <summary>
+    /// The hovered node's tooltip is asked for here, before the tooltip is prepared, so that it is
+    /// drawn in this same frame.
+    /// </summary>
     protected override bool SubclassPreRender()
     {
+        if ( WorldMapTile.CityMapNodeBeingHoveredOver != null && GetIsMouseOverMap() )
+            SpecialtyTooltip.Instance.ShowDataFor( WorldMapTile.CityMapNodeBeingHoveredOver, false );
         commanderButton.SetText( World.Instance.CommanderData.Name );
         hqButton.SetText( string.Format( Language.Current.GetValue( "HQHealthButton" ), World.Instance.HQHealth, World.Instance.Difficulty.MaxHQHealth ) );
         storeButton.SetText( string.Format( Language.Current.GetValue( "PartShopButton" ), World.Instance.Credits ) );

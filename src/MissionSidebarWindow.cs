@@ -4,7 +4,7 @@
 ///
 /// From the top: the mission, the selected exo's weapons (UseSystem1 to 5) each with its stat lines,
 /// wait and whistle, the second-bar abilities, one button per exo pod and the customization screen.
-/// It also shows the tooltip of the tile or unit hovered on the map every frame.
+/// It also shows the tooltip of the unit or tile hovered on the map every frame.
 /// </summary>
 public class MissionSidebarWindow : AbstractZenmevelWindow
 {
@@ -140,20 +140,22 @@ public class MissionSidebarWindow : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         this.ShouldBeDrawnNextGUIFrame = CityBottomBarWindow.GetShouldHUDBeShown() && World.Instance.GetIsInMission();
-        if ( !this.ShouldBeDrawnNextGUIFrame || !CityBottomBarWindow.GetIsMouseOverMap() )
-            return;
-        if ( WorldMapTile.EntityBeingHoveredOver != null )
-            SpecialtyTooltip.Instance.ShowDataFor( WorldMapTile.EntityBeingHoveredOver, false );
-        else if ( WorldMapTile.TileBeingHoveredOver != null )
-            SpecialtyTooltip.Instance.ShowDataFor( WorldMapTile.TileBeingHoveredOver, false );
     }
 
     /// <summary>
-    /// Fits the buttons to the selected exo: its weapons and abilities, which of them is chosen or
-    /// spent, and which pod is on the map.
+    /// Asks for the tooltip of the unit or tile hovered on the map (before the tooltip is prepared,
+    /// so that it is drawn in this same frame), and fits the buttons to the selected exo: its weapons
+    /// and abilities, which of them is chosen or spent, and which pod is on the map.
     /// </summary>
     protected override bool SubclassPreRender()
     {
+        if ( CityBottomBarWindow.GetIsMouseOverMap() )
+        {
+            if ( WorldMapTile.EntityBeingHoveredOver != null )
+                SpecialtyTooltip.Instance.ShowDataFor( WorldMapTile.EntityBeingHoveredOver, false );
+            else if ( WorldMapTile.TileBeingHoveredOver != null )
+                SpecialtyTooltip.Instance.ShowDataFor( WorldMapTile.TileBeingHoveredOver, false );
+        }
         CityMapNode node = World.Instance.FindCityMapNodeByID( World.Instance.MissionFromCityMapNodeID );
         missionButton.SetText( node == null ? "" : node.TypeData.Name );
 
