@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class MissionGenTests : IDisposable
+{
+    private readonly string userFolder;
+
+    public MissionGenTests()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        this.userFolder = Configuration.GetLocalApplicationDataFolder();
+        // Startup order (Game.cs), as far as mission generation needs it.
+        MissionMapTypeData.Initialize();
+        WorldMapTileTypeData.Initialize();
+        AbilityTypeData.Initialize();
+        ModuleEffectTypeData.Initialize();
+        GameEntityTypeData.Initialize();
+        GeneralDifficultyData.Initialize();
+        EntitySystemTypeData.Initialize();
+        CityMapNodeTypeData.Initialize();
+        World.Instance.ClearAllState();
+        World.Instance.Difficulty = GeneralDifficultyData.Lookup[(int)GeneralDifficulty.Medium];
+        World.Instance.DaysLeft = 30;
+        ExoPod.CreateNewOnServerOnly( GameEntityTypeData.ExoList_Basic[0].Type );
+        ExoPod.CreateNewOnServerOnly( GameEntityTypeData.ExoList_Basic[1].Type );
+        // What the final battle and the assassination bring back.
+        World.Instance.LastMissionBots = GameEntityTypeData.RobotsWithLevels_All.Select( Data => new LastMissionBot { TypeData = Data, CountForLastMission = 2 } ).ToArray();
+    }
+
+    public void Dispose()
+    {
+        World.Instance.ClearAllState();
+    }
+
+    [Fact]
+    public void EachMissionIsOneConnectedMapWithItsObjectivesRobotsOnBotSpotsAndTheExoOnTheStart()
+    {
+        for ( CityMapNodeType Type = CityMapNodeType.None + 1; Type < CityMapNodeType.Length; Type++ )
+        {
+            if ( CityMapNodeTypeData.Lookup[(int)Type].MissionMapType == MissionMapType.None )
+                continue;
+            CityMapNode Node = CityMapNode.CreateNewOnServerOnly( Type, ZenmevelPoint.Create( 0, 0 ) );
+            string Mission = Generate( Node, 7 );
+            Assert.Equal( Mission, Generate( Node, 7 ) );
+            Assert.NotEqual( Mission, Generate( Node, 8 ) );
+        }
+        Assert.Contains( "= Total Normal Bots: ", File.ReadAllText( this.userFolder + "LogicLog_MissionBotPopulation.txt" ) );
+    }
+
+    /// <summary>Generates the mission, checks it, and describes its tiles and units.</summary>
+    private static string Generate( CityMapNode Node, int Seed )
+    {
+        World World = World.Instance;
+        World.ClearAllMissionLevelData();
+        Assert.True( World.GenerateNewMission( Node.PrimaryKeyID, Seed ) );
+        Assert.Equal( Node.PrimaryKeyID, World.MissionFromCityMapNodeID );
+        GameEntity Exo = World.AllExosOnMap.Single();
+        WorldMapTile Start = Exo.GetMutable().CurrentMapTile;
+        Assert.Equal( WorldMapTileType.ExoStart, Start.MutableOfficial.TypeData.TileType );
+        Assert.Same( Exo, World.AllExoPods[0].GetEntityInMission() );
+        Assert.Equal( World.AllExoPods[1].PrimaryKeyID, World.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap.ExoPodID );
+
+        // What the exo can walk to from the start, opening plain doors on the way.
+        List<WorldMapTile> Reached = new List<WorldMapTile> { Start };
+        for ( int i = 0; i < Reached.Count; i++ )
+        {
+            for ( int Direction = 0; Direction < 4; Direction++ )
+            {
+                WorldMapTile Next = Reached[i].GetAdjacentTileByIndex( Direction );
+                if ( Next != null && !Reached.Contains( Next ) && Next.GetCanBeEnteredBy( Exo, false, false, false ) )
+                    Reached.Add( Next );
+            }
+        }
+        List<GameEntity> Robots = World.AllGameEntities.Where( Entity => Entity != Exo ).ToList();
+        Assert.NotEmpty( Robots );
+        foreach ( GameEntity Robot in Robots )
+        {
+            WorldMapTile Tile = Robot.GetMutable().CurrentMapTile;
+            Assert.Contains( Tile.MutableOfficial.TypeData.TileType, new[] { WorldMapTileType.BotSpot, WorldMapTileType.BotSpotSpecial } );
+            Assert.Contains( Tile, Reached );
+        }
+
+        // Each objective piece is whole, and the exo can reach it or stand next to it.
+        WorldMapTileType Objective = InteriorGenerator.GetObjectiveTileType( Node.TypeData.MissionVictoryConditionType );
+        if ( InteriorGenerator.GetInteriorStyle( Node.TypeData.Type ) == InteriorGenerationStyle.Mission_Defense )
+            Objective = WorldMapTileType.HumanReactor;
+        List<WorldMapTile> Pieces = World.AllMapTilesInPlay.Where( Tile => Tile.MutableOfficial.TypeData.TileType == Objective ).ToList();
+        List<WorldMapTile> Anchors = Pieces.Where( Tile => Tile.MutableOfficial.ParentTile == null ).ToList();
+        Assert.Equal( Objective == WorldMapTileType.None ? 0 : Objective == WorldMapTileType.HumanCryopod ? 3 : 1, Anchors.Count );
+        Assert.All( Pieces, Tile => Assert.Contains( Tile.MutableOfficial.ParentTile ?? Tile, Anchors ) );
+        foreach ( WorldMapTile Anchor in Anchors )
+        {
+            List<WorldMapTile> Piece = Pieces.Where( Tile => ( Tile.MutableOfficial.ParentTile ?? Tile ) == Anchor ).ToList();
+            Assert.Contains( Reached, Tile => Piece.Any( Part => Part == Tile || Part.GetIsNeighborTo( Tile ) ) );
+        }
+
+        return string.Join( ";", World.AllMapTilesAbsolutelyEverything.Select( Tile => Tile.MutableOfficial.TypeData.TileType + ":"
+            + ( Tile.MutableOfficial.EntityOnThisTile == null ? "" : Tile.MutableOfficial.EntityOnThisTile.TypeData.Type.ToString() ) ) );
+    }
+}
