@@ -681,6 +681,7 @@ public partial class Game
             {
                 CheckZoom();
                 MouseScroll();
+                World.Instance.CountPlayTimeAndAutosaveIronman(GameDeltaTime);
             }
             
             if (ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame)

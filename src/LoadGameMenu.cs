@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.IO;
+
 /// <summary>
-/// Lists the saved games to load.
+/// Lists the saved games to load, newest first, and loads the one clicked in place of whatever runs.
 /// </summary>
 public class LoadGameMenu : AbstractZenmevelWindow
 {
@@ -7,5 +10,40 @@ public class LoadGameMenu : AbstractZenmevelWindow
 
     private LoadGameMenu()
     {
+        this.IsPopupAndShouldPreventOtherInput = true;
+    }
+
+    public static List<string> GetSaveNames()
+    {
+        List<FileInfo> Files = new List<FileInfo>( new DirectoryInfo( SaveGameWindow.GetSaveFolder() ).GetFiles( "*" + SaveGameWindow.FileExtension ) );
+        Files.Sort( ( A, B ) => B.LastWriteTimeUtc.CompareTo( A.LastWriteTimeUtc ) );
+        return Files.ConvertAll( File => Path.GetFileNameWithoutExtension( File.Name ) );
+    }
+
+    /// <summary>The list is built anew each time the menu opens.</summary>
+    protected override void SubclassPreShow()
+    {
+        this.ClearAndResetWindowContent();
+        this.AddLabel( 400, 30, Language.Current.GetValue( "MainMen_btnLoadSavegame" ) );
+        foreach ( string SaveName in GetSaveNames() )
+            this.AddButton( 400, 30, SaveName, delegate( bool A ) { this.Load( SaveName ); } );
+        this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } );
+        this.SetFromControls();
+    }
+
+    protected override bool SubclassPreRender()
+    {
+        this.CenterWindow();
+        return base.SubclassPreRender();
+    }
+
+    public void Load( string SaveName )
+    {
+        this.ShouldBeDrawnNextGUIFrame = false;
+        using ( ZenmevelDeserializationBuffer Buffer = ZenmevelDeserializationBuffer.AcquireTemporaryBuffer() )
+        {
+            Buffer.ClearAndSwitchTo( File.ReadAllText( SaveGameWindow.GetSaveFolder() + SaveName + SaveGameWindow.FileExtension ) );
+            World.Instance.LoadCampaign( Buffer );
+        }
     }
 }

@@ -14,12 +14,13 @@ public class MainMenu : AbstractZenmevelWindow
 
     /// <summary>
     /// Starts a new campaign with the chosen map, difficulty, commander, four exo types (None for an
-    /// empty slot), conducts and ironman save name.
+    /// empty slot), conducts, multiplayer (hosting) and ironman save name.
     /// </summary>
     public void StartGameButton_HandleClick( CityMapType MapType, GeneralDifficulty Difficulty, CommanderType Commander,
                                              GameEntityType ExoType1, GameEntityType ExoType2, GameEntityType ExoType3, GameEntityType ExoType4,
-                                             List<ConductType> Conducts, bool StartWithDLC, bool IsIronman, string IronmanSaveName )
+                                             List<ConductType> Conducts, bool IsMultiplayer, bool IsIronman, string IronmanSaveName )
     {
-        throw new NotImplementedException( "[start]" );
+        World.Instance.StartNewCampaign( MapType, Difficulty, Commander, new GameEntityType[] { ExoType1, ExoType2, ExoType3, ExoType4 },
+                                         Conducts, IsMultiplayer, IsIronman, IronmanSaveName );
     }
 }

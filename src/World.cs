@@ -54,11 +54,14 @@ public partial class World
     public int MapRandomSeed = 0;
     public int RobotPopulation = 0;
     public GameEndType DetectedMissionEnd = GameEndType.None;
+    /// <summary>The layout the mission was generated from; null when none is kept.</summary>
+    public MissionMapDefinition CurrentMissionMapDefinition = null;
     public readonly List<WorldMapTile> AllMapTilesAbsolutelyEverything = new List<WorldMapTile>();
     /// <summary>Every tile except the out-of-bounds ones.</summary>
     public readonly List<WorldMapTile> AllMapTilesInPlay = new List<WorldMapTile>();
     private readonly Dictionary<long, WorldMapTile> mapTilesByLocation = new Dictionary<long, WorldMapTile>();
     private readonly Dictionary<int, WorldMapTile> mapTilesByID = new Dictionary<int, WorldMapTile>();
+    /// <summary>The units standing on tiles; an exo waiting off the map is held by its pod only.</summary>
     public readonly List<GameEntity> AllGameEntities = new List<GameEntity>();
     /// <summary>-1 when nothing is selected.</summary>
     public int LocalSelectedEntityID = -1;
@@ -130,6 +133,7 @@ public partial class World
         this.MapRandomSeed = 0;
         this.RobotPopulation = 0;
         this.DetectedMissionEnd = GameEndType.None;
+        this.CurrentMissionMapDefinition = null;
         this.AllMapTilesAbsolutelyEverything.Clear();
         this.AllMapTilesInPlay.Clear();
         this.mapTilesByLocation.Clear();

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+public class WorldCampaignTests
+{
+    public WorldCampaignTests()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        if ( Game.Instance.GameSettings == null )
+            Game.Instance.GameSettings = new GameSettings();
+        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
+        // Startup order (Game.cs), as far as a campaign needs it.
+        MissionMapTypeData.Initialize();
+        WorldMapTileTypeData.Initialize();
+        AbilityTypeData.Initialize();
+        ModuleEffectTypeData.Initialize();
+        GameEntityTypeData.Initialize();
+        GeneralDifficultyData.Initialize();
+        EntitySystemTypeData.Initialize();
+        SystemModuleRarityData.Initialize();
+        ModulePrefixOrSuffixTypeData.Initialize();
+        SystemModuleTypeData.Initialize();
+        CityMapNodeTypeData.Initialize();
+        CityMapTypeData.Initialize();
+        CommanderTypeData.Initialize();
+        PotionConsequenceTypeData.Initialize();
+    }
+
+    private static void Start( bool IsIronman, string AutosaveName )
+    {
+        List<GameEntityTypeData> Exos = GameEntityTypeData.ExoList_Basic;
+        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Medium, CommanderType.Axis,
+            Exos[0].Type, Exos[1].Type, Exos[2].Type, GameEntityType.None, new List<ConductType> { ConductType.AutoWait }, false, IsIronman, AutosaveName );
+    }
+
+    private static string SerializedWorld()
+    {
+        using ( ZenmevelSerializationBuffer Buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer() )
+        {
+            World.Instance.SerializeWorldMetadataTo( Buffer, false );
+            return Buffer.ToString();
+        }
+    }
+
+    [Fact]
+    public void ANewCampaignHasItsCityMapFourPodsAndTheLocalAccount()
+    {
+        Start( false, "" );
+        World W = World.Instance;
+        Assert.Equal( RunStatus.Running, Game.Instance.RunStatus );
+        Assert.Equal( 4, W.AllExoPods.Count );
+        Assert.Equal( GameEntityTypeData.ExoList_Basic[1], W.AllExoPods[1].ChassisTypeData );
+        Assert.True( W.AllExoPods[3].IsPermanentlyDead && W.AllExoPods[3].SlotWasEmptyAtTheBeginningOfTheGame );
+        Assert.Same( W.FindPlayerAccountByCustomerIDAndUsername( "Tester" ), Game.Instance.LocalPlayerAccount );
+        Assert.Equal( W.Difficulty.MaxHQHealth, W.HQHealth );
+        Assert.Equal( UnityEngine.Mathf.RoundToInt( GameEntityTypeData.ExoList_Basic[0].BaseMaxHealth * W.Difficulty.MultiplierForExoHealth ), GameEntityTypeData.ExoList_Basic[0].MaxHealth );
+        Assert.Equal( 12, W.PotionConsequencesByPotionIndex.Length );
+
+        CityMapNode HQ = W.AllCityMapNodes.Find( Node => Node.TypeData.Type == CityMapNodeType.HomeCommand );
+        Assert.Single( W.AllCityMapNodes, Node => Node.TypeData.IsHQNode );
+        // Every node can be reached from the HQ, and the HQ's neighbours are open to a first mission.
+        List<CityMapNode> Reached = new List<CityMapNode> { HQ };
+        for ( int r = 0; r < Reached.Count; r++ )
+            for ( int n = 0; n < Reached[r].GetNeighborCount(); n++ )
+                if ( !Reached.Contains( Reached[r].GetNeighborByIndex( n ) ) )
+                    Reached.Add( Reached[r].GetNeighborByIndex( n ) );
+        Assert.Equal( W.AllCityMapNodes.Count, Reached.Count );
+        Assert.True( HQ.GetNeighborCount() >= 3 );
+        Assert.True( HQ.GetNeighborByIndex( 0 ).GetFogOfWarDistance() <= W.CommanderData.GetEffectiveCityMapDeploymentRange() );
+    }
+
+    [Fact]
+    public void ASavedCampaignWithItsMissionLoadsBackTheSame()
+    {
+        Start( false, "" );
+        World W = World.Instance;
+        W.InventoryParts.Add( SystemModule.CreateNewOnServerOnly( SystemModuleTypeData.Lookup[1].Type, SystemModuleRarity.Rare, 3, new MersenneTwister( 2 ) ) );
+        W.DaysLeft = 41;
+        W.MissionFromCityMapNodeID = W.AllCityMapNodes[5].PrimaryKeyID;
+        WorldMapTile Left = WorldMapTile.CreateBrandNew( WorldMapTileType.Floor, 0, 0, ZenmevelPoint.ZeroZeroPoint, FactionOwnership.None, null );
+        WorldMapTile Right = WorldMapTile.CreateBrandNew( WorldMapTileType.Floor, 1, 0, ZenmevelPoint.ZeroZeroPoint, FactionOwnership.None, null );
+        W.AllGameEntities.Add( GameEntity.CreateNewOnServerOnly( GameEntityTypeData.RobotsWithLevels_Normal[0].Type, Left, FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 3 ) ) );
+        GameEntity Exo = GameEntity.CreateNewOnServerOnly( W.AllExoPods[0].ChassisTypeData.Type, Right, FactionOwnership.PlayerSquad, W.AllExoPods[0].PrimaryKeyID, false, new MersenneTwister( 4 ) );
+        W.AllGameEntities.Add( Exo );
+        W.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap = GameEntity.CreateNewOnServerOnly( W.AllExoPods[1].ChassisTypeData.Type, null, FactionOwnership.PlayerSquad, W.AllExoPods[1].PrimaryKeyID, false, new MersenneTwister( 5 ) );
+        string Saved = SerializedWorld();
+
+        SaveGameWindow.Instance.DoSave( "Slot", false, false );
+        Start( false, "" );
+        Assert.Contains( "Slot", LoadGameMenu.GetSaveNames() );
+        LoadGameMenu.Instance.Load( "Slot" );
+
+        Assert.Equal( Saved, SerializedWorld() );
+        Assert.Equal( RunStatus.Running, Game.Instance.RunStatus );
+        Assert.Same( W.FindPlayerAccountByCustomerIDAndUsername( "Tester" ), Game.Instance.LocalPlayerAccount );
+        Assert.Equal( 2, W.AllGameEntities.Count );
+        Assert.Same( W.FindMapTileAtWorldMapLocationInWorldMapCoordinates( 1, 0 ), W.FindMapTileAtWorldMapLocationInWorldMapCoordinates( 0, 0 ).MapTileToEast );
+        Assert.Equal( Exo.PrimaryKeyID, W.GetLocalExoEntity().PrimaryKeyID );
+        Assert.NotNull( W.AllExoPods[1].GetEntityInMission() );
+    }
+
+    [Fact]
+    public void AnIronmanCampaignSavesToItsAutosaveName()
+    {
+        string File = SaveGameWindow.GetSaveFolder() + "Iron" + SaveGameWindow.FileExtension;
+        Start( true, "Iron" );
+        Assert.True( System.IO.File.Exists( File ) );
+        System.IO.File.Delete( File );
+        World.Instance.CountPlayTimeAndAutosaveIronman( World.IronmanAutosaveSeconds / 2 );
+        Assert.False( System.IO.File.Exists( File ) );
+        World.Instance.CountPlayTimeAndAutosaveIronman( World.IronmanAutosaveSeconds / 2 );
+        Assert.True( System.IO.File.Exists( File ) );
+    }
+
+    [Fact]
+    public void TheTrialEndsAfterItsCampaignDaysAndOnlyInTrialMode()
+    {
+        Start( false, "" );
+        Game.Instance.IsTrialModeBaseGame = true;
+        try
+        {
+            Assert.False( World.Instance.HasTrialExpiredForThisGame );
+            World.Instance.DaysLeft = World.CampaignDays - World.TrialCampaignDays + 1;
+            Assert.False( World.Instance.HasTrialExpiredForThisGame );
+            World.Instance.DaysLeft--;
+            Assert.True( World.Instance.HasTrialExpiredForThisGame );
+        }
+        finally
+        {
+            Game.Instance.IsTrialModeBaseGame = false;
+        }
+        Assert.False( World.Instance.HasTrialExpiredForThisGame );
+    }
+}
