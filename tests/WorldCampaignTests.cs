@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
-public class WorldCampaignTests
+public class WorldCampaignTests : IDisposable
 {
+    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+
     public WorldCampaignTests()
     {
         Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
@@ -26,6 +28,16 @@ public class WorldCampaignTests
         CityMapTypeData.Initialize();
         CommanderTypeData.Initialize();
         PotionConsequenceTypeData.Initialize();
+    }
+
+    /// <summary>Leaves no campaign, profile or queued fade behind for the tests that start the game.</summary>
+    public void Dispose()
+    {
+        Game.Instance.CancelAllQueuedAbilityUses();
+        Game.Instance.SetLocalPlayerAccount( null );
+        Game.Instance.ClearAllTraceOfExistingGame();
+        Game.Instance.SetRunStatus( this.statusBefore );
+        Game.Instance.CurrentLocalPlayerProfile = null;
     }
 
     private static void Start( bool IsIronman, string AutosaveName )
