@@ -22,6 +22,7 @@ public class MenusTests : IDisposable
         Frame();
         Screen.SetResolution( 1280, 800, false );
         Game.Instance.RunStatus = RunStatus.GameStart;
+        Game.Instance.CurrentLocalPlayerProfile = null;
     }
 
     private static void Frame()
@@ -55,11 +56,15 @@ public class MenusTests : IDisposable
     }
 
     /// <summary>
-    /// A campaign under way on the city map, as far as the escape menu looks.
+    /// A campaign under way on the city map, as far as the escape menu and the city bar look.
     /// </summary>
     private static void InGame()
     {
         NonWindowFadeDisplayTypeData.Initialize();
+        GeneralDifficultyData.Initialize();
+        CommanderTypeData.Initialize();
+        World.Instance.Difficulty = GeneralDifficultyData.Lookup[(int)GeneralDifficulty.Easy];
+        World.Instance.CommanderData = CommanderTypeData.Lookup[(int)CommanderType.Axis];
         Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Ann" );
         Game.Instance.RunStatus = RunStatus.Running;
     }
