@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The changing state of a unit. Each unit has two: the official one (drawn, saved, the same on
@@ -62,9 +63,11 @@ public class AIMutableGameEntityData
         Target.EffectsAppliedForDurationOfMission.AddRange( this.EffectsAppliedForDurationOfMission );
     }
 
+    /// <summary>The type's health (robots scaled by their level) raised by the max-health stats.</summary>
     public int CalculateMaxHealth()
     {
-        throw new NotImplementedException( "[orders]" );
+        int Base = this.entity.TypeData.GetMaxHealthAdjustedForLineageLevel();
+        return Base + Mathf.RoundToInt( this.GetUnitScopeStat( ModuleEffectType.IncreaseMaxHealth, Base ) );
     }
 
     public int CalculateCurrentHealth()
@@ -75,7 +78,64 @@ public class AIMutableGameEntityData
     /// <summary>The sum of the effect over the chassis, the unit's systems and its mission effects.</summary>
     public int GetUnitScopeStatInt( ModuleEffectType StatType )
     {
-        throw new NotImplementedException( "[orders]" );
+        return Mathf.RoundToInt( this.GetUnitScopeStat( StatType, 0 ) );
+    }
+
+    /// <summary>
+    /// As ExoPod.GetUnitScopeStat, over the unit's own systems, plus its mission effects.
+    /// </summary>
+    public float GetUnitScopeStat( ModuleEffectType StatType, float BaseValue )
+    {
+        float Result = this.entity.TypeData.GetSumOfInherentEffectsOfType( StatType ) + this.GetSumOfMissionEffectsOfType( StatType, EntitySystemCategory.None );
+        for ( int i = 0; i < this.entity.Systems.Count; i++ )
+        {
+            if ( this.entity.Systems[i] != null )
+                Result += this.entity.Systems[i].GetMutable( this.isForAI ).GetSumOfAllEffectsOfType( StatType );
+        }
+        ModuleEffectTypeData Data = ModuleEffectTypeData.Lookup[(int)StatType];
+        if ( Data.IsEnhancedByThisExoScopeStat != ModuleEffectType.None )
+        {
+            float Bonus = this.GetUnitScopeStat( Data.IsEnhancedByThisExoScopeStat, 0 );
+            Result *= 1f + Bonus;
+            if ( Data.ExoScopeEnhancementAppliesToBaseValueToo )
+                Result += BaseValue * Bonus;
+        }
+        return Result;
+    }
+
+    /// <summary>
+    /// Mission effects of the type; with a system category, only those limited to that kind of
+    /// system or to none.
+    /// </summary>
+    public float GetSumOfMissionEffectsOfType( ModuleEffectType StatType, EntitySystemCategory SystemCategory )
+    {
+        float Result = 0;
+        for ( int i = 0; i < this.EffectsAppliedForDurationOfMission.Count; i++ )
+        {
+            ModuleEffect Effect = this.EffectsAppliedForDurationOfMission[i];
+            if ( Effect.TypeData.Type == StatType && ( SystemCategory == EntitySystemCategory.None || Effect.SystemCategory == EntitySystemCategory.None || Effect.SystemCategory == SystemCategory ) )
+                Result += Effect.Magnitude;
+        }
+        return Result;
+    }
+
+    /// <summary>
+    /// For the effects that act by being there (MovementDisabled, AttackDisabled): the chassis
+    /// carries them with magnitude 0.
+    /// </summary>
+    public bool GetHasEffectOfType( ModuleEffectType Type )
+    {
+        for ( int i = 0; i < this.EffectsAppliedForDurationOfMission.Count; i++ )
+        {
+            if ( this.EffectsAppliedForDurationOfMission[i].TypeData.Type == Type )
+                return true;
+        }
+        for ( int i = 0; i < this.entity.TypeData.InherentEffects.Count; i++ )
+        {
+            if ( this.entity.TypeData.InherentEffects[i].TypeData.Type == Type )
+                return true;
+        }
+        return false;
     }
 
     /// <summary>Lasts until the mission ends.</summary>
@@ -115,19 +175,23 @@ public class AIMutableGameEntityData
         return this.GetUnitScopeStatInt( ModuleEffectType.IncreaseMaxStoredStealthTurns ) - this.SpentStealthTurns > 0;
     }
 
+    /// <summary>
+    /// Turrets and mines a unit places grow with its exo-wide computer stat: that fraction on
+    /// their power and health, and a tile of range and a shot of ammo for each tenth of it.
+    /// </summary>
     public float GetEffectiveSpawnedUnitStrengthBoost()
     {
-        throw new NotImplementedException( "[orders]" );
+        return this.GetUnitScopeStat( ModuleEffectType.IncreaseAllComputerStats_ExoWide, 0 );
     }
 
     public int GetEffectiveSpawnedUnitRangeBoost()
     {
-        throw new NotImplementedException( "[orders]" );
+        return Mathf.FloorToInt( this.GetEffectiveSpawnedUnitStrengthBoost() * 10 );
     }
 
     public float GetEffectiveSpawnedUnitAmmoBoost()
     {
-        throw new NotImplementedException( "[orders]" );
+        return Mathf.Floor( this.GetEffectiveSpawnedUnitStrengthBoost() * 10 );
     }
 
     public AlertConditionType GetEffectiveAlertConditionType()
@@ -155,34 +219,69 @@ public class AIMutableGameEntityData
         throw new NotImplementedException( "[turns]" );
     }
 
-    /// <summary>The weapon with the most attack power that is not disabled, or null.</summary>
+    /// <summary>
+    /// The weapon with the most attack power that has range and ammo left, whether or not it is
+    /// disabled now; null if there is none.
+    /// </summary>
     public EntitySystem GetBiggestGunICouldFireIfNotDisabled()
     {
-        throw new NotImplementedException( "[orders]" );
+        EntitySystem Biggest = null;
+        for ( int i = 0; i < this.entity.Systems.Count; i++ )
+        {
+            EntitySystem System = this.entity.Systems[i];
+            if ( System == null )
+                continue;
+            AIMutableSystemData Data = System.GetMutable( this.isForAI );
+            if ( Data.GetEffectiveAttackPower() <= 0 || Data.GetEffectiveAttackRange() <= 0 || Data.CalculateCurrentAmmo() <= 0 )
+                continue;
+            if ( Biggest == null || Biggest.GetMutable( this.isForAI ).GetEffectiveAttackPower() < Data.GetEffectiveAttackPower() )
+                Biggest = System;
+        }
+        return Biggest;
     }
 
+    /// <summary>
+    /// NumberOfShots is the splash multiplier (1 for a full hit); the target's damage reduction is
+    /// taken off each hit. An actual shot (not a preview) that this unit misses by its
+    /// every-X-shots rule does nothing.
+    /// </summary>
     public float CalculateDamageIDoToHim( GameEntity Target, EntitySystem WithSystem, float NumberOfShots, bool IsPreview )
     {
-        throw new NotImplementedException( "[orders]" );
+        if ( !IsPreview && this.GetWillMissNextShot( WithSystem ) )
+            return 0;
+        float Damage = WithSystem.GetMutable( this.isForAI ).GetEffectiveAttackPower() * NumberOfShots
+            - Target.GetMutable( this.isForAI ).GetUnitScopeStat( ModuleEffectType.IncreaseDamageReduction, 0 );
+        return Damage > 0 ? Damage : 0;
+    }
+
+    /// <summary>With MissesEveryXShots X, every Xth attack the unit makes misses.</summary>
+    public bool GetWillMissNextShot( EntitySystem WithSystem )
+    {
+        int MissEvery = Mathf.RoundToInt( WithSystem.GetMutable( this.isForAI ).GetSystemScopeStat( ModuleEffectType.MissesEveryXShots, 0 ) );
+        return MissEvery > 0 && ( this.NumberOfAttacksMade + 1 ) % MissEvery == 0;
     }
 
     public int GetAttackPowerOnBiggestGunICouldFireForTooltipsOnly()
     {
-        throw new NotImplementedException( "[orders]" );
+        EntitySystem Gun = this.GetBiggestGunICouldFireIfNotDisabled();
+        return Gun == null ? 0 : Mathf.RoundToInt( Gun.GetMutable( this.isForAI ).GetEffectiveAttackPower() );
     }
 
     public int GetRangeOnBiggestGunICouldFireForTooltipsOnly()
     {
-        throw new NotImplementedException( "[orders]" );
+        EntitySystem Gun = this.GetBiggestGunICouldFireIfNotDisabled();
+        return Gun == null ? 0 : Gun.GetMutable( this.isForAI ).GetEffectiveAttackRange();
     }
 
     public int GetCurrentAmmoOnBiggestGunICouldFireForTooltipsOnly()
     {
-        throw new NotImplementedException( "[orders]" );
+        EntitySystem Gun = this.GetBiggestGunICouldFireIfNotDisabled();
+        return Gun == null ? 0 : Gun.GetMutable( this.isForAI ).CalculateCurrentAmmo();
     }
 
     public int GetMaxAmmoOnBiggestGunICouldFireForTooltipsOnly()
     {
-        throw new NotImplementedException( "[orders]" );
+        EntitySystem Gun = this.GetBiggestGunICouldFireIfNotDisabled();
+        return Gun == null ? 0 : Gun.GetMutable( this.isForAI ).GetEffectiveMaxAmmo();
     }
 }

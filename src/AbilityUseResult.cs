@@ -28,4 +28,38 @@ public class AbilityUseResult
     {
         return this.generatedTileIDs[this.nextGeneratedTileIndex++];
     }
+
+    /// <summary>The fields DeserializeFrom reads, in its order.</summary>
+    public void SerializeTo( ZenmevelSerializationBuffer Buffer )
+    {
+        Buffer.AddItem( (int)this.ResultType )
+            .AddItem( this.PreSerializedData )
+            .AddItem( this.CurrentIsConnectedForRelatedPlayerAccount )
+            .AddItem( this.NewlyCreatedSystemModule != null );
+        if ( this.NewlyCreatedSystemModule != null )
+            this.NewlyCreatedSystemModule.SerializeTo( Buffer, true );
+        Buffer.AddItem( this.NewlyCreatedExoPod != null );
+        if ( this.NewlyCreatedExoPod != null )
+            this.NewlyCreatedExoPod.SerializeTo( Buffer, true );
+        Buffer.AddItem( this.generatedTileIDs.Count );
+        for ( int i = 0; i < this.generatedTileIDs.Count; i++ )
+            Buffer.AddItem( this.generatedTileIDs[i] );
+    }
+
+    /// <summary>A result read here was generated elsewhere.</summary>
+    public static AbilityUseResult DeserializeFrom( ZenmevelDeserializationBuffer InputBuffer )
+    {
+        AbilityUseResult Result = new AbilityUseResult();
+        Result.ResultType = (AbilityUseResultType)InputBuffer.ReadInt32();
+        Result.PreSerializedData = InputBuffer.ReadString();
+        Result.CurrentIsConnectedForRelatedPlayerAccount = InputBuffer.ReadBool();
+        if ( InputBuffer.ReadBool() )
+            Result.NewlyCreatedSystemModule = SystemModule.DeserializeFrom( InputBuffer, true, Configuration.GetCurrentWorldVersion(), null );
+        if ( InputBuffer.ReadBool() )
+            Result.NewlyCreatedExoPod = ExoPod.DeserializeFrom( InputBuffer, true, Configuration.GetCurrentWorldVersion() );
+        int Count = InputBuffer.ReadInt32();
+        for ( int i = 0; i < Count; i++ )
+            Result.generatedTileIDs.Add( InputBuffer.ReadInt32() );
+        return Result;
+    }
 }

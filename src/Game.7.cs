@@ -576,6 +576,15 @@ public partial class Game
         ZenmevelButtonClickDelegate handlerForClick = delegate (bool WasRightClick)
         {
             Game.HasGivenOrderThisFrame = true;
+            // A multiplayer client asks the host, as with a move.
+            if ( Instance.ProcessMode == ProcessMode.MultiplayerClient )
+            {
+                QueuedAbilityUse Use = QueuedAbilityUse.Create( AbilityType.DirectHackOrderFromPlayer );
+                Use.IntMagnitude = entityIDForDelegate;
+                Use.TargetPoint.X = tileForDelegate.MapTilePrimaryKeyID;
+                Game.Instance.QueueAbilityUse( Use );
+                return;
+            }
             ActionReplay replay = ActionReplay.Create_Hack( World.Instance.FindGameEntityByID( entityIDForDelegate ), tileForDelegate, Configuration.PermanentRandom.Next() );
             // The replay is checked again at click time, since the world may have changed while
             // the confirm popup was open.

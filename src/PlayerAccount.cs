@@ -93,14 +93,25 @@ public class PlayerAccount
         NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, Type, Buffer.ToString(), this.CurrentConnectionIndex );
     }
 
+    /// <summary>
+    /// Orders are taken only while a mission runs and has not ended, and nothing is being played
+    /// back (the robots act between the players' orders).
+    /// </summary>
     public bool QueuedActionReplaysForAccount_ServerOnly_CanAdd()
     {
-        throw new NotImplementedException( "[orders]" );
+        return World.Instance.GetIsInMission() && World.Instance.DetectedMissionEnd == GameEndType.None && World.Instance.OfficialActionReplaysToPlay.Count == 0;
     }
 
+    /// <summary>Dropped when CanAdd says no.</summary>
     public void QueuedActionReplaysForAccount_ServerOnly_Add( ActionReplay Replay )
     {
-        this.queuedActionReplays_ServerOnly.Add( Replay );
+        if ( this.QueuedActionReplaysForAccount_ServerOnly_CanAdd() )
+            this.queuedActionReplays_ServerOnly.Add( Replay );
+    }
+
+    public ActionReplay QueuedActionReplaysForAccount_ServerOnly_Get( int Index )
+    {
+        return this.queuedActionReplays_ServerOnly[Index];
     }
 
     public void QueuedActionReplaysForAccount_ServerOnly_Clear()

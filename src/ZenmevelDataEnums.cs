@@ -1173,7 +1173,8 @@ public enum UVUseType
 public enum WorkingTilesInRangeUsage
 {
 	WorldMapDisplay,
-	Tile_RenderBackgroundCheckForOverlay
+	Tile_RenderBackgroundCheckForOverlay,
+	ActionReplayExecution
 }
 /// <summary>
 /// None can be entered; OutOfBounds never, and it also stops splash and line effects; Blockade
