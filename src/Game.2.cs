@@ -572,6 +572,13 @@ public partial class Game
     {
         RunStatus OldStatus = RunStatus;
         RunStatus = Status;
+        // A running game has its HUD: the city bar on the city map, the sidebar in a mission. Each
+        // follows the game from then on by itself (PerformPreGUILogic).
+        if ( Status == RunStatus.Running )
+        {
+            CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame = !World.Instance.GetIsInMission();
+            MissionSidebarWindow.Instance.ShouldBeDrawnNextGUIFrame = World.Instance.GetIsInMission();
+        }
     }
 
     public bool ProcessSimStep()
@@ -930,8 +937,10 @@ public partial class Game
             }
 
             renderer.DrawSpriteText(versionMessageBufferTop.GetStringAndResetForNextUpdate(), 2, 2, 14f, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.ScreenUnits, DrawLayer.GUI_LowestFreestandingStuff);
+            // Emptied every frame, so the lines written during a process do not pile up for later.
+            string bottomText = versionMessageBufferBottom.GetStringAndResetForNextUpdate();
             if( CurrentMultiStageProcess == MultiStageProcessType.None )
-                renderer.DrawSpriteText(versionMessageBufferBottom.GetStringAndResetForNextUpdate(), 2, 24, 13f, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.ScreenUnits, DrawLayer.GUI_LowestFreestandingStuff);
+                renderer.DrawSpriteText(bottomText, 2, 24, 13f, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.ScreenUnits, DrawLayer.GUI_LowestFreestandingStuff);
         }
         if (ZenmevelVectorLineBatch.lineBatches != null)
         {
