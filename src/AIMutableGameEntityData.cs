@@ -310,13 +310,6 @@ public class AIMutableGameEntityData
         return this.CurrentlyInStealth || this.RobotOnly_GetEffectiveIsInvisible();
     }
 
-    /// <summary>For the effects that act by being there (MovementDisabled, AttackDisabled): the chassis carries them with magnitude 0.</summary>
-    public bool GetHasEffectOfType( ModuleEffectType Type )
-    {
-        return this.entity.TypeData.InherentEffects.Exists( delegate( ModuleEffect Effect ) { return Effect.TypeData.Type == Type; } )
-            || this.EffectsAppliedForDurationOfMission.Exists( delegate( ModuleEffect Effect ) { return Effect.TypeData.Type == Type; } );
-    }
-
     /// <summary>
     /// The weapon with the most attack power that has range and ammo left, whether or not it is
     /// disabled now; null if there is none.

@@ -618,11 +618,6 @@ public class ActionReplay
         }
     }
 
-    public void Execute( bool IsForAI )
-    {
-        throw new NotImplementedException( "[orders]" );
-    }
-
     public static void DoUnitDeathSound( GameEntityTypeData TypeData )
     {
         Game.Instance.PlayRandomSound( SoundType.GeneralSound, TypeData.Category == GameEntityCategory.Exo ? "ExoDeath" : "RobotDeath" );
