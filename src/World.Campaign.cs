@@ -56,8 +56,10 @@ public partial class World
         }
         this.GenerateCityMap( Configuration.PermanentRandom );
         this.AssignPotionConsequences( Configuration.PermanentRandom );
+        this.AddBossesToFinalBattle();
 
         this.RunLocallyAsHost();
+        this.QueueRestockOfStore();
         if ( this.IsIronman )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
     }

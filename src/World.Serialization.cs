@@ -211,7 +211,7 @@ public partial class World
 
     /// <summary>
     /// The AI copies start from the official state, the first exo on the map is selected unless an
-    /// exo is, and the host of an ironman campaign saves it.
+    /// exo is, the exos' fog of war is worked out, and the host of an ironman campaign saves it.
     /// </summary>
     public void PerformPostMissionCreationOrDeserializationLogic()
     {
@@ -227,6 +227,7 @@ public partial class World
         List<GameEntity> Exos = this.AllExosOnMap;
         if ( this.GetLocalExoEntity() == null )
             this.LocalSelectedEntityID = Exos.Count > 0 ? Exos[0].PrimaryKeyID : -1;
+        this.UpdateFogOfWar();
         if ( this.IsIronman && Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
     }

@@ -97,6 +97,7 @@ public class WorldCampaignTests : IDisposable
         GameEntity Exo = GameEntity.CreateNewOnServerOnly( W.AllExoPods[0].ChassisTypeData.Type, Right, FactionOwnership.PlayerSquad, W.AllExoPods[0].PrimaryKeyID, false, new MersenneTwister( 4 ) );
         W.AllGameEntities.Add( Exo );
         W.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap = GameEntity.CreateNewOnServerOnly( W.AllExoPods[1].ChassisTypeData.Type, null, FactionOwnership.PlayerSquad, W.AllExoPods[1].PrimaryKeyID, false, new MersenneTwister( 5 ) );
+        W.UpdateFogOfWar(); //as a mission under way has it
         string Saved = SerializedWorld();
 
         SaveGameWindow.Instance.DoSave( "Slot", false, false );
