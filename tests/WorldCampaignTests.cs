@@ -90,13 +90,10 @@ public class WorldCampaignTests : IDisposable
         World W = World.Instance;
         W.InventoryParts.Add( SystemModule.CreateNewOnServerOnly( SystemModuleTypeData.Lookup[1].Type, SystemModuleRarity.Rare, 3, new MersenneTwister( 2 ) ) );
         W.DaysLeft = 41;
-        W.MissionFromCityMapNodeID = W.AllCityMapNodes[5].PrimaryKeyID;
-        WorldMapTile Left = WorldMapTile.CreateBrandNew( WorldMapTileType.Floor, 0, 0, ZenmevelPoint.ZeroZeroPoint, FactionOwnership.None, null );
-        WorldMapTile Right = WorldMapTile.CreateBrandNew( WorldMapTileType.Floor, 1, 0, ZenmevelPoint.ZeroZeroPoint, FactionOwnership.None, null );
-        W.AllGameEntities.Add( GameEntity.CreateNewOnServerOnly( GameEntityTypeData.RobotsWithLevels_Normal[0].Type, Left, FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 3 ) ) );
-        GameEntity Exo = GameEntity.CreateNewOnServerOnly( W.AllExoPods[0].ChassisTypeData.Type, Right, FactionOwnership.PlayerSquad, W.AllExoPods[0].PrimaryKeyID, false, new MersenneTwister( 4 ) );
-        W.AllGameEntities.Add( Exo );
-        W.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap = GameEntity.CreateNewOnServerOnly( W.AllExoPods[1].ChassisTypeData.Type, null, FactionOwnership.PlayerSquad, W.AllExoPods[1].PrimaryKeyID, false, new MersenneTwister( 5 ) );
+        CityMapNode Node = W.AllCityMapNodes.Find( N => N.TypeData.MissionMapType != MissionMapType.None && N.GetFogOfWarDistance() == 1 );
+        Assert.True( W.GenerateNewMission( Node.PrimaryKeyID, 7 ) );
+        int Units = W.AllGameEntities.Count;
+        int Pieces = W.AllMapTilesInPlay.FindAll( Tile => Tile.MutableOfficial.ParentTile != null ).Count;
         string Saved = SerializedWorld();
 
         SaveGameWindow.Instance.DoSave( "Slot", false, false );
@@ -107,10 +104,12 @@ public class WorldCampaignTests : IDisposable
         Assert.Equal( Saved, SerializedWorld() );
         Assert.Equal( RunStatus.Running, Game.Instance.RunStatus );
         Assert.Same( W.FindPlayerAccountByCustomerIDAndUsername( "Tester" ), Game.Instance.LocalPlayerAccount );
-        Assert.Equal( 2, W.AllGameEntities.Count );
-        Assert.Same( W.FindMapTileAtWorldMapLocationInWorldMapCoordinates( 1, 0 ), W.FindMapTileAtWorldMapLocationInWorldMapCoordinates( 0, 0 ).MapTileToEast );
-        Assert.Equal( Exo.PrimaryKeyID, W.GetLocalExoEntity().PrimaryKeyID );
-        Assert.NotNull( W.AllExoPods[1].GetEntityInMission() );
+        Assert.Equal( Units, W.AllGameEntities.Count );
+        Assert.Equal( Pieces, W.AllMapTilesInPlay.FindAll( Tile => Tile.MutableOfficial.ParentTile != null ).Count );
+        GameEntity Exo = W.GetLocalExoEntity();
+        Assert.Same( Exo, W.AllExoPods[0].GetEntityInMission() );
+        Assert.NotNull( Exo.GetMutable().CurrentMapTile.MapTileToNorth ?? Exo.GetMutable().CurrentMapTile.MapTileToSouth );
+        Assert.NotNull( W.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap );
     }
 
     [Fact]
