@@ -86,6 +86,8 @@ public partial class World
         if ( Account == null )
             Account = PlayerAccount.CreateBrandNew( Username );
         Game.Instance.SetLocalPlayerAccount( Account );
+        // The host is connected to its own game: its chat commands need it (Game.SendIngameChat).
+        Account.SetIsConnected( true );
         this.PerformPostWorldDeserializationDataPatchup();
         this.CheckForStartOrStopServerListening();
         Game.Instance.CancelAllQueuedAbilityUses();

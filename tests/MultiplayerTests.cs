@@ -1,0 +1,196 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+/// <summary>
+/// A host and a client on loopback in one process: each is its own copy of the game and the engine
+/// stand-in, loaded apart so that each has its own Game, World and windows, and each runs frame by
+/// frame through MainCameraLogic as the engine would.
+/// </summary>
+public class MultiplayerTests
+{
+    private sealed class Machine : AssemblyLoadContext
+    {
+        private readonly Assembly game;
+        private readonly dynamic logic;
+
+        public Machine( string Profile, int Port )
+        {
+            this.game = this.LoadFromAssemblyName( new AssemblyName( "Game" ) );
+            this.Stub( "Application" ).GetField( "dataPath" ).SetValue( null, Path.Combine( Directory.GetCurrentDirectory(), "AVVW_Data" ) );
+            dynamic camera = Activator.CreateInstance( this.Stub( "GameObject" ), "Main Camera" );
+            this.logic = camera.GetType().GetMethod( "AddComponent" ).MakeGenericMethod( this.game.GetType( "MainCameraLogic" ) ).Invoke( camera, null );
+            this.logic.Awake();
+            this.logic.Start();
+            this.Game.GameSettings.NetworkPort = Port;
+            this.Game.GameSettings.LastProfileNameSelected = Profile;
+            ( (dynamic)Activator.CreateInstance( this.game.GetType( "PlayerProfile" ), Profile ) ).SaveToDisk();
+            while ( !this.Game.HasFinishedInit )
+                this.Frame();
+        }
+
+        protected override Assembly Load( AssemblyName Name )
+        {
+            return Name.Name == "Game" || Name.Name == "Stubs" ? this.LoadFromAssemblyPath( Path.Combine( AppContext.BaseDirectory, Name.Name + ".dll" ) ) : null;
+        }
+
+        private Type Stub( string Name )
+        {
+            return this.LoadFromAssemblyName( new AssemblyName( "Stubs" ) ).GetType( "UnityEngine." + Name );
+        }
+
+        public dynamic Static( string Type, string Member )
+        {
+            Type type = this.game.GetType( Type );
+            return type.GetField( Member ) != null ? type.GetField( Member ).GetValue( null ) : type.GetProperty( Member ).GetValue( null );
+        }
+
+        public void SetStatic( string Type, string Field, object Value )
+        {
+            this.game.GetType( Type ).GetField( Field ).SetValue( null, Value );
+        }
+
+        public dynamic Game { get { return this.Static( "Game", "Instance" ); } }
+        public dynamic World { get { return this.Static( "World", "Instance" ); } }
+
+        public object Enum( string Type, string Name )
+        {
+            return System.Enum.Parse( this.game.GetType( Type ), Name );
+        }
+
+        public void Frame()
+        {
+            this.Stub( "Time" ).GetField( "deltaTime" ).SetValue( null, 1f / 60f );
+            Type eventType = this.Stub( "Event" );
+            dynamic repaint = Activator.CreateInstance( eventType );
+            repaint.type = (dynamic)System.Enum.Parse( this.Stub( "EventType" ), "Repaint" );
+            eventType.GetField( "current" ).SetValue( null, repaint );
+            this.logic.Update();
+            this.logic.OnGUI();
+        }
+
+        /// <summary>Presses the confirm key in a window, as the key dispatcher hands it on.</summary>
+        public void Confirm( dynamic Window )
+        {
+            Window.HandleKeyboardNavigation( (dynamic)this.Enum( "KeyBind", "Ingame_ConfirmOrAction2_UKB1" ) );
+        }
+
+        /// <summary>Says Text in the chat line, as typed.</summary>
+        public void Chat( string Text )
+        {
+            dynamic popup = this.Static( "ChatPopup", "Instance" );
+            popup.Show();
+            popup.txtInput.SetText( Text );
+            this.Confirm( popup );
+        }
+
+        public bool HasMessage( string Text )
+        {
+            object manager = this.Static( "ZenmevelGUIManager", "Instance" );
+            foreach ( dynamic line in (IEnumerable)manager.GetType().GetField( "localMessages", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( manager ) )
+                if ( ( (string)line.DrawnText ).Contains( Text ) )
+                    return true;
+            return false;
+        }
+    }
+
+    private static void RunUntil( Func<bool> Condition, params Machine[] Machines )
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while ( !Condition() )
+        {
+            Assert.True( watch.Elapsed.TotalSeconds < 15, "timed out" );
+            foreach ( Machine machine in Machines )
+                machine.Frame();
+            System.Threading.Thread.Sleep( 5 );
+        }
+    }
+
+    [Fact]
+    public void ClientFindsAndJoinsTheHostPlaysChatsIsKickedAndAnotherVersionIsRefused()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        string oldDirectory = Directory.GetCurrentDirectory();
+        string root = AppContext.BaseDirectory;
+        while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
+            root = Path.GetDirectoryName( root.TrimEnd( '/', '\\' ) );
+        Directory.SetCurrentDirectory( root );
+        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
+        probe.Start();
+        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
+        probe.Stop();
+        Machine host = new Machine( "Host", port );
+        Machine client = new Machine( "Guest", port );
+        try
+        {
+            // The host starts a multiplayer campaign and listens.
+            host.Static( "MainMenu", "Instance" ).StartGameButton_HandleClick( (dynamic)host.Enum( "CityMapType", "PortCity" ),
+                (dynamic)host.Enum( "GeneralDifficulty", "Medium" ), (dynamic)host.Enum( "CommanderType", "Axis" ),
+                (dynamic)host.Enum( "GameEntityType", "PlayerChassis_Science1" ), (dynamic)host.Enum( "GameEntityType", "PlayerChassis_Siege1" ),
+                (dynamic)host.Enum( "GameEntityType", "PlayerChassis_Sniper1" ), (dynamic)host.Enum( "GameEntityType", "PlayerChassis_Assault1" ),
+                (dynamic)Activator.CreateInstance( typeof( System.Collections.Generic.List<> ).MakeGenericType( host.Enum( "ConductType", "None" ).GetType() ) ),
+                true, false, "" );
+            Assert.True( host.Static( "NetworkServerWrapper", "Instance" ).IsServerRunning );
+
+            // The client's join window finds the host and joins the first one found.
+            dynamic find = client.Static( "FindLANGameWindow", "Instance" );
+            find.ShouldBeDrawnNextGUIFrame = true;
+            RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
+            client.Confirm( find );
+            RunUntil( () => client.Game.RunStatus.ToString() == "Running" && client.Game.LocalPlayerAccount != null, host, client );
+            Assert.Equal( (int)host.World.AllCityMapNodes.Count, (int)client.World.AllCityMapNodes.Count );
+            Assert.Equal( "Guest", (string)client.Game.LocalPlayerAccount.Username );
+            int guestID = client.Game.LocalPlayerAccount.PlayerPrimaryKeyID;
+            dynamic guestOnHost = host.World.GetPlayerAccountByPrimaryID( guestID );
+            Assert.True( guestOnHost.DoNotReferenceOnClient_IsConnected );
+
+            // The client clicks a city-map node in its deployment range: the host generates the mission and both play it.
+            dynamic node = null;
+            foreach ( dynamic n in client.World.AllCityMapNodes )
+                if ( node == null && n.State.ToString() == "NotAttempted" && n.TypeData.MissionMapType.ToString() != "None" &&
+                     n.GetFogOfWarDistance() <= client.World.CommanderData.GetEffectiveCityMapDeploymentRange() )
+                    node = n;
+            client.SetStatic( "WorldMapTile", "CityMapNodeBeingHoveredOver", node );
+            Assert.True( client.Game.CheckForClickAction( true ) );
+            int nodeID = node.PrimaryKeyID;
+            RunUntil( () => host.World.MissionFromCityMapNodeID == nodeID && client.World.MissionFromCityMapNodeID == nodeID, host, client );
+            Assert.Equal( (int)host.World.AllMapTilesAbsolutelyEverything.Count, (int)client.World.AllMapTilesAbsolutelyEverything.Count );
+
+            // Chat goes both ways.
+            client.Chat( "hello from the guest" );
+            RunUntil( () => host.HasMessage( "hello from the guest" ) && client.HasMessage( "hello from the guest" ), host, client );
+            host.Chat( "hello from the host" );
+            RunUntil( () => client.HasMessage( "hello from the host" ), host, client );
+
+            // The host's kick command sends the client back to its main menu with the reason.
+            host.Chat( "cmd:kick_player " + guestID );
+            RunUntil( () => client.HasMessage( "MessageToShowFor_C_NotifyOfAdminKick" ), host, client );
+            Assert.Equal( "GameStart", client.Game.RunStatus.ToString() );
+            Assert.False( guestOnHost.DoNotReferenceOnClient_IsConnected );
+
+            // A client of another version is refused, and told both versions.
+            client.SetStatic( "Game", "_GameVersion", client.Enum( "GameVersion", "_1102" ) );
+            object language = client.Static( "Language", "Current" );
+            dynamic texts = language.GetType().GetField( "values", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( language );
+            texts["MessageToShowFor_C_NotifyOfRefusedLoginDueToVersionMismatch"] = "host {0}, you {1}";
+            find.ShouldBeDrawnNextGUIFrame = true;
+            client.Frame();
+            RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
+            client.Confirm( find );
+            RunUntil( () => client.HasMessage( "host 1.103, you 1.102" ), host, client );
+            Assert.False( client.Static( "NetworkClientWrapper", "Instance" ).IsClientRunning );
+        }
+        finally
+        {
+            host.Static( "NetworkServerWrapper", "Instance" ).ShutDown( true );
+            client.Static( "NetworkClientWrapper", "Instance" ).ShutDown( true );
+            Directory.SetCurrentDirectory( oldDirectory );
+        }
+    }
+}
