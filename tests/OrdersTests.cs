@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Orders given through Game.QueueAbilityUse; the host's step is played by hand: the replays the
+/// orders left on the account are executed on the official state, then the uses they queued run.
+/// </summary>
+public class OrdersTests : IDisposable
+{
+    private readonly GameEntity exo;
+    private readonly GameEntity robot;
+    private readonly ExoPod reservePod;
+    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+
+    /// <summary>
+    /// A new campaign whose first mission is started through the order that starts it; a robot is
+    /// then set down 4 tiles from the exo, on a tile the exo sees.
+    /// </summary>
+    public OrdersTests()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        if ( Game.Instance.GameSettings == null )
+            Game.Instance.GameSettings = new GameSettings();
+        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
+        MissionMapTypeData.Initialize();
+        WorldMapTileTypeData.Initialize();
+        AbilityTypeData.Initialize();
+        ModuleEffectTypeData.Initialize();
+        GameEntityTypeData.Initialize();
+        GeneralDifficultyData.Initialize();
+        EntitySystemTypeData.Initialize();
+        SystemModuleRarityData.Initialize();
+        ModulePrefixOrSuffixTypeData.Initialize();
+        SystemModuleTypeData.Initialize();
+        CityMapNodeTypeData.Initialize();
+        CityMapTypeData.Initialize();
+        CommanderTypeData.Initialize();
+        PotionConsequenceTypeData.Initialize();
+        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Siege1,
+            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        Game.Instance.CancelAllQueuedAbilityUses();
+        World World = World.Instance;
+        QueuedAbilityUse Start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
+        Start.Magnitude = World.AllCityMapNodes.Find( Node => Node.TypeData.MissionMapType != MissionMapType.None
+            && Node.GetFogOfWarDistance() <= World.CommanderData.GetEffectiveCityMapDeploymentRange() ).PrimaryKeyID;
+        Assert.Equal( AbilityUseResultType.Success, Play( Start ).Result.ResultType );
+
+        exo = World.GetLocalExoEntity();
+        reservePod = World.AllExoPods[1];
+        robot = GameEntity.CreateNewOnServerOnly( GameEntityType.DumBot, Free( 4 ), FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 1 ) );
+        World.AllGameEntities.Add( robot );
+    }
+
+    public void Dispose()
+    {
+        Game.Instance.CancelAllQueuedAbilityUses();
+        Game.Instance.SetLocalPlayerAccount( null );
+        Game.Instance.ClearAllTraceOfExistingGame();
+        Game.Instance.RunStatus = this.statusBefore;
+        Game.Instance.CurrentLocalPlayerProfile = null;
+    }
+
+    /// <summary>An empty open tile at that distance from the exo (that the exo sees, unless Unseen).</summary>
+    private WorldMapTile Free( int Distance, bool Unseen = false )
+    {
+        WorldMapTile From = exo.GetMutable( false ).CurrentMapTile;
+        return World.Instance.AllMapTilesInPlay.Find( Tile => Tile.GetManhattanTo( From ) == Distance && Tile.MutableOfficial.TypeData.IsOpenTerrain
+            && Tile.MutableOfficial.EntityOnThisTile == null && ( Unseen || World.Instance.IsLineOfSightBetweenPoints( false, From, Tile, exo ) ) );
+    }
+
+    /// <summary>Queues the order for the exo and plays one host step; returns the use.</summary>
+    private QueuedAbilityUse Order( AbilityType Type, WorldMapTile Target, EntitySystem WithSystem = null )
+    {
+        QueuedAbilityUse Use = QueuedAbilityUse.Create( Type );
+        Use.IntMagnitude = exo.PrimaryKeyID;
+        Use.TargetPoint.X = Target == null ? -1 : Target.MapTilePrimaryKeyID;
+        if ( WithSystem != null )
+            Use.OriginPoint.X = WithSystem.PrimaryKeyID;
+        return Play( Use );
+    }
+
+    private static QueuedAbilityUse Play( QueuedAbilityUse Use )
+    {
+        Game.Instance.QueueAbilityUse( Use );
+        Game.Instance.HandleQueuedAbilityUses();
+        PlayerAccount Account = Game.Instance.LocalPlayerAccount;
+        for ( int i = 0; i < Account.QueuedActionReplaysForAccount_ServerOnly_Count(); i++ )
+            Account.QueuedActionReplaysForAccount_ServerOnly_Get( i ).Execute( false );
+        Account.QueuedActionReplaysForAccount_ServerOnly_Clear();
+        Game.Instance.HandleQueuedAbilityUses();
+        return Use;
+    }
+
+    [Fact]
+    public void AMoveEntersTheTileAndUncoversWhatTheExoSees()
+    {
+        WorldMapTile From = exo.GetMutable( false ).CurrentMapTile;
+        WorldMapTile To = Free( 1 );
+        Assert.Equal( AbilityUseResultType.Success, Order( AbilityType.KeySingleTileMovementOrderFromPlayer, To ).Result.ResultType );
+        Assert.Same( To, exo.GetMutable( false ).CurrentMapTile );
+        Assert.Same( exo, To.MutableOfficial.EntityOnThisTile );
+        Assert.Null( From.MutableOfficial.EntityOnThisTile );
+        Assert.Equal( FogOfWarState.CurrentVision, From.MutableOfficial.FogOfWarStateShared );
+        Assert.Equal( FogOfWarState.CurrentVision, From.MutableOfficial.FogOfWarStateByExo[0] );
+        Assert.Equal( FogOfWarState.NeverSeen, From.MutableOfficial.FogOfWarStateByExo[1] );
+
+        // Onto the robot, or two tiles at once: refused, nothing moves.
+        From.MutableOfficial.AddEntityToTile( robot, null );
+        Assert.Equal( AbilityUseResultType.EntityCannotEnterTile, Order( AbilityType.KeySingleTileMovementOrderFromPlayer, From ).Result.ResultType );
+        Assert.Equal( AbilityUseResultType.EntityCannotPathThere, Order( AbilityType.KeySingleTileMovementOrderFromPlayer, Free( 2 ) ).Result.ResultType );
+        Assert.Same( To, exo.GetMutable( false ).CurrentMapTile );
+    }
+
+    [Fact]
+    public void AnAttackInRangeHurtsTheRobotAndSpendsAmmoUntilTheGunIsEmpty()
+    {
+        EntitySystem Gun = exo.Systems[0];
+        AIMutableSystemData GunData = Gun.GetMutable( false );
+        WorldMapTile Target = robot.GetMutable( false ).CurrentMapTile;
+        int Ammo = GunData.CalculateCurrentAmmo();
+        robot.GetMutable( false ).AddMissionEffect( ModuleEffectType.IncreaseMaxHealth, 10000 );
+        int Damage = Mathf.RoundToInt( exo.GetMutable( false ).CalculateDamageIDoToHim( robot, Gun, 1, true ) );
+        int Health = robot.GetMutable( false ).CalculateCurrentHealth();
+
+        Order( AbilityType.DirectAttackOrderFromPlayer_DirectShot, Target, Gun );
+        Assert.Equal( Ammo - 1, GunData.CalculateCurrentAmmo() );
+        Assert.True( Damage > 0 );
+        Assert.Equal( Health - Damage, robot.GetMutable( false ).CalculateCurrentHealth() );
+
+        // Out of range, then with no ammo left: the order is taken but no shot is made.
+        WorldMapTile Far = Free( GunData.GetEffectiveAttackRange() + 1, true );
+        Far.MutableOfficial.AddEntityToTile( robot, null );
+        Assert.Equal( AbilityUseResultType.Success, Order( AbilityType.DirectAttackOrderFromPlayer_DirectShot, Far, Gun ).Result.ResultType );
+        GunData.AmmoSpent = GunData.GetEffectiveMaxAmmo();
+        Target.MutableOfficial.AddEntityToTile( robot, null );
+        Order( AbilityType.DirectAttackOrderFromPlayer_DirectShot, Target, Gun );
+        Assert.Equal( Health - Damage, robot.GetMutable( false ).CalculateCurrentHealth() );
+        Assert.Equal( 1, exo.GetMutable( false ).NumberOfAttacksMade );
+    }
+
+    [Fact]
+    public void AKillingShotHandsTheRobotToRemoveGameEntityFromAIWithTheKiller()
+    {
+        AIMutableGameEntityData Robot = robot.GetMutable( false );
+        Robot.HealthLost = Robot.CalculateMaxHealth() - 1;
+        int Credits = World.Instance.Credits;
+        Order( AbilityType.DirectAttackOrderFromPlayer_GroundShot, Robot.CurrentMapTile, exo.Systems[0] );
+        Assert.True( Robot.CalculateCurrentHealth() < -100000 );
+        Assert.True( robot.iHaveAlreadyLoggedMyDeath );
+        Assert.Equal( 1, Game.Instance.CurrentLocalPlayerProfile.RedStats.TotalKills );
+        Assert.Equal( Credits + robot.TypeData.CalculateCreditsToGrant(), World.Instance.Credits );
+        Assert.False( Game.Instance.GetHasQueuedAbilityUses() );
+    }
+
+    [Fact]
+    public void AHackOpensALockedDoorOnlyWhileTheExoHasTheHackingPoints()
+    {
+        WorldMapTile Door = Free( 1 );
+        Door.MutableOfficial.TypeData = WorldMapTileTypeData.Lookup[(int)WorldMapTileType.LockedDoor];
+        AIMutableGameEntityData Exo = exo.GetMutable( false );
+        Exo.SpentHackingPoints = Exo.GetUnitScopeStatInt( ModuleEffectType.IncreaseMaxHackingPoints );
+        Order( AbilityType.DirectHackOrderFromPlayer, Door );
+        Assert.False( Door.GetCanBeEnteredBy( exo, false, true, true ) );
+
+        Exo.SpentHackingPoints = 0;
+        Exo.AddMissionEffect( ModuleEffectType.IncreaseMaxHackingPoints, 10 );
+        Order( AbilityType.DirectHackOrderFromPlayer, Door );
+        Assert.True( Door.GetCanBeEnteredBy( exo, false, true, true ) );
+        Assert.Equal( Door.GetHackingCost( false ), Exo.SpentHackingPoints );
+        Assert.Equal( AbilityUseResultType.WorldMapTileIsNotDoor, Order( AbilityType.DirectHackOrderFromPlayer, Exo.CurrentMapTile ).Result.ResultType );
+    }
+
+    [Fact]
+    public void AWaitEndsTheExosTurnAndASwitchPutsTheReserveExoInItsPlace()
+    {
+        Order( AbilityType.WaitOrderFromPlayer, null );
+        Assert.Equal( 1, exo.GetMutable( false ).NumberOfActionsTaken );
+
+        WorldMapTile Tile = exo.GetMutable( false ).CurrentMapTile;
+        GameEntity Reserve = reservePod.CurrentMissionIncarnationNotOnTheMap;
+        QueuedAbilityUse Use = QueuedAbilityUse.Create( AbilityType.StartSwitchToExo );
+        Use.IntMagnitude = exo.PrimaryKeyID;
+        Use.TargetPoint.X = reservePod.PrimaryKeyID;
+        Play( Use );
+        Assert.Equal( Reserve.PrimaryKeyID, World.Instance.LocalSelectedEntityID );
+        Assert.Same( Reserve, Tile.MutableOfficial.EntityOnThisTile );
+        Assert.Same( exo, exo.GetExoOrNull().CurrentMissionIncarnationNotOnTheMap );
+        Assert.DoesNotContain( exo, World.Instance.AllGameEntities );
+    }
+}
