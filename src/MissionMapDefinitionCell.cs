@@ -50,8 +50,8 @@ public class MissionMapDefinitionCell
     }
 
     /// <summary>
-    /// Only key, coordinates and room index are written; tile type, entity and parent offset come
-    /// back as defaults after a load.
+    /// Tile type, entity and parent offset follow key, coordinates and room index; data older than
+    /// MissionMapCellsKeepTheirContents lacks them, and they come back as defaults.
     /// </summary>
     public void SerializeTo( ZenmevelSerializationBuffer Buffer, bool IsForSendingOverNetwork )
     {
@@ -59,6 +59,10 @@ public class MissionMapDefinitionCell
         Buffer.AddItem( Coordinates.X );
         Buffer.AddItem( Coordinates.Y );
         Buffer.AddItem( ModelRoomIndex );
+        Buffer.AddItem( (int)TileType );
+        Buffer.AddItem( (int)EntityType );
+        Buffer.AddItem( ParentTileOffset.X );
+        Buffer.AddItem( ParentTileOffset.Y );
     }
 
     public static MissionMapDefinitionCell DeserializeFrom( ZenmevelDeserializationBuffer InputBuffer, bool IsLoadingFromNetwork, WorldSerializationVersion DeserializingWorldVersion )
@@ -69,6 +73,12 @@ public class MissionMapDefinitionCell
         int ModelRoomIndex = InputBuffer.ReadInt32();
 
         MissionMapDefinitionCell Result = Create( ModelRoomIndex, PrimaryKeyWithinMapDefinition, X, Y );
+        if ( DeserializingWorldVersion >= WorldSerializationVersion.MissionMapCellsKeepTheirContents )
+        {
+            Result.TileType = (WorldMapTileType)InputBuffer.ReadInt32();
+            Result.EntityType = (GameEntityType)InputBuffer.ReadInt32();
+            Result.ParentTileOffset = ZenmevelPoint.Create( InputBuffer.ReadInt32(), InputBuffer.ReadInt32() );
+        }
         return Result;
     }
 }

@@ -12,5 +12,6 @@ public enum WorldSerializationVersion
     CustomExoPodNames,
     SlotEmptyOnStart,
     RolledBackMissileBoats,
-    MissileBoatNavyCampaignAdded
+    MissileBoatNavyCampaignAdded,
+    MissionMapCellsKeepTheirContents
 }

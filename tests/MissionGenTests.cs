@@ -50,6 +50,25 @@ public class MissionGenTests : IDisposable
         Assert.Contains( "= Total Normal Bots: ", File.ReadAllText( this.userFolder + "LogicLog_MissionBotPopulation.txt" ) );
     }
 
+    [Fact]
+    public void AMapDefinitionKeepsItsCellsAndRoomsInItsSerializedForm()
+    {
+        CityMapNode Node = CityMapNode.CreateNewOnServerOnly( CityMapNodeType.FuelDepot, ZenmevelPoint.Create( 0, 0 ) );
+        MissionMapDefinition Map = MissionMapTypeData.Lookup[(int)MissionMapType.Standard].GenerateMapDefinition( Node, new MersenneTwister( 3 ) );
+        MissionMapDefinition Copy;
+        using ( ZenmevelSerializationBuffer Buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer() )
+        {
+            Map.SerializeTo( Buffer, false );
+            Copy = MissionMapDefinition.DeserializeFrom( ZenmevelDeserializationBuffer.Create( Buffer.ToString() ), false, Configuration.GetCurrentWorldVersion() );
+        }
+        Func<MissionMapDefinition, string> Describe = Definition => string.Join( ";", Enumerable.Range( 0, Definition.GetWidth() * Definition.GetHeight() )
+            .Select( i => Definition.GetCellAtPoint( i % Definition.GetWidth(), i / Definition.GetWidth() ) )
+            .Select( Cell => $"{Cell.TileType} {Cell.EntityType} {Cell.ParentTileOffset} {Cell.ModelRoomIndex}" ) )
+            + string.Join( ";", Definition.Model.Rooms.Select( Room => $"{Room.OriginalRole} {Room.FeatureType} {string.Join( ",", Room.ConnectedRooms.Select( Other => Definition.Model.Rooms.IndexOf( Other ) ) )}" ) );
+        Assert.Contains( "LargeFuelDepotTank", Describe( Map ) );
+        Assert.Equal( Describe( Map ), Describe( Copy ) );
+    }
+
     /// <summary>Generates the mission, checks it, and describes its tiles and units.</summary>
     private static string Generate( CityMapNode Node, int Seed )
     {
