@@ -17,6 +17,7 @@ public partial class World
         this.MapRandomSeed = Seed;
         MersenneTwister Random = new MersenneTwister( Seed );
         MissionMapDefinition Map = MissionMapTypeData.Lookup[(int)Node.TypeData.MissionMapType].GenerateMapDefinition( Node, Random );
+        this.CurrentMissionMapDefinition = Map;
 
         WorldMapTile StartTile = null;
         for ( int y = 0; y < Map.GetHeight(); y++ )

@@ -182,14 +182,7 @@ public partial class World
             if ( Tile.MutableOfficial.EntityOnThisTile != null )
                 this.AllGameEntities.Add( Tile.MutableOfficial.EntityOnThisTile );
         }
-        for ( int i = 0; i < this.AllMapTilesAbsolutelyEverything.Count; i++ )
-        {
-            WorldMapTile Tile = this.AllMapTilesAbsolutelyEverything[i];
-            Tile.CalculateAdjacentMapTilesOnceOnly();
-            ZenmevelPoint Offset = Tile.MutableOfficial.ParentTileOffset;
-            if ( Offset != ZenmevelPoint.ZeroZeroPoint )
-                Tile.MutableOfficial.ParentTile = this.FindMapTileAtWorldMapLocationInWorldMapCoordinates( Tile.WorldMapCoordinateCol + Offset.X, Tile.WorldMapCoordinateRow + Offset.Y );
-        }
+        this.CalculateAdjacencyAndParentTilesOfAllMapTiles();
         Count = InputBuffer.ReadInt32();
         for ( int i = 0; i < Count; i++ )
         {

@@ -116,7 +116,23 @@ public class MissionGenTests : IDisposable
             Assert.Contains( Reached, Tile => Piece.Any( Part => Part == Tile || Part.GetIsNeighborTo( Tile ) ) );
         }
 
-        return string.Join( ";", World.AllMapTilesAbsolutelyEverything.Select( Tile => Tile.MutableOfficial.TypeData.TileType + ":"
-            + ( Tile.MutableOfficial.EntityOnThisTile == null ? "" : Tile.MutableOfficial.EntityOnThisTile.TypeData.Type.ToString() ) ) );
+        // As Ability.cs starts it, every machine reads the mission back from its serialized form.
+        string Mission = Describe();
+        using ( ZenmevelSerializationBuffer Buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer() )
+        {
+            World.SerializeMissionDataTo( Buffer, true );
+            World.ClearAllMissionLevelData();
+            World.DeserializeMissionDataFrom( ZenmevelDeserializationBuffer.Create( Buffer.ToString() ), Configuration.GetCurrentWorldVersion(), true );
+        }
+        Assert.Equal( Mission, Describe() );
+        Assert.NotNull( World.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap );
+        return Mission;
+    }
+
+    private static string Describe()
+    {
+        return string.Join( ";", World.Instance.AllMapTilesAbsolutelyEverything.Select( Tile => Tile.MutableOfficial.TypeData.TileType + ":"
+            + ( Tile.MutableOfficial.EntityOnThisTile == null ? "" : Tile.MutableOfficial.EntityOnThisTile.TypeData.Type.ToString() )
+            + ( Tile.MutableOfficial.ParentTile == null ? "" : "^" ) ) );
     }
 }
