@@ -50,6 +50,25 @@ public class MissionGenTests : IDisposable
         Assert.Contains( "= Total Normal Bots: ", File.ReadAllText( this.userFolder + "LogicLog_MissionBotPopulation.txt" ) );
     }
 
+    [Fact]
+    public void AMapDefinitionKeepsItsCellsAndRoomsInItsSerializedForm()
+    {
+        CityMapNode Node = CityMapNode.CreateNewOnServerOnly( CityMapNodeType.FuelDepot, ZenmevelPoint.Create( 0, 0 ) );
+        MissionMapDefinition Map = MissionMapTypeData.Lookup[(int)MissionMapType.Standard].GenerateMapDefinition( Node, new MersenneTwister( 3 ) );
+        MissionMapDefinition Copy;
+        using ( ZenmevelSerializationBuffer Buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer() )
+        {
+            Map.SerializeTo( Buffer, false );
+            Copy = MissionMapDefinition.DeserializeFrom( ZenmevelDeserializationBuffer.Create( Buffer.ToString() ), false, Configuration.GetCurrentWorldVersion() );
+        }
+        Func<MissionMapDefinition, string> Describe = Definition => string.Join( ";", Enumerable.Range( 0, Definition.GetWidth() * Definition.GetHeight() )
+            .Select( i => Definition.GetCellAtPoint( i % Definition.GetWidth(), i / Definition.GetWidth() ) )
+            .Select( Cell => $"{Cell.TileType} {Cell.EntityType} {Cell.ParentTileOffset} {Cell.ModelRoomIndex}" ) )
+            + string.Join( ";", Definition.Model.Rooms.Select( Room => $"{Room.OriginalRole} {Room.FeatureType} {string.Join( ",", Room.ConnectedRooms.Select( Other => Definition.Model.Rooms.IndexOf( Other ) ) )}" ) );
+        Assert.Contains( "LargeFuelDepotTank", Describe( Map ) );
+        Assert.Equal( Describe( Map ), Describe( Copy ) );
+    }
+
     /// <summary>Generates the mission, checks it, and describes its tiles and units.</summary>
     private static string Generate( CityMapNode Node, int Seed )
     {
@@ -97,7 +116,23 @@ public class MissionGenTests : IDisposable
             Assert.Contains( Reached, Tile => Piece.Any( Part => Part == Tile || Part.GetIsNeighborTo( Tile ) ) );
         }
 
-        return string.Join( ";", World.AllMapTilesAbsolutelyEverything.Select( Tile => Tile.MutableOfficial.TypeData.TileType + ":"
-            + ( Tile.MutableOfficial.EntityOnThisTile == null ? "" : Tile.MutableOfficial.EntityOnThisTile.TypeData.Type.ToString() ) ) );
+        // As Ability.cs starts it, every machine reads the mission back from its serialized form.
+        string Mission = Describe();
+        using ( ZenmevelSerializationBuffer Buffer = ZenmevelSerializationBuffer.AcquireTemporaryBuffer() )
+        {
+            World.SerializeMissionDataTo( Buffer, true );
+            World.ClearAllMissionLevelData();
+            World.DeserializeMissionDataFrom( ZenmevelDeserializationBuffer.Create( Buffer.ToString() ), Configuration.GetCurrentWorldVersion(), true );
+        }
+        Assert.Equal( Mission, Describe() );
+        Assert.NotNull( World.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap );
+        return Mission;
+    }
+
+    private static string Describe()
+    {
+        return string.Join( ";", World.Instance.AllMapTilesAbsolutelyEverything.Select( Tile => Tile.MutableOfficial.TypeData.TileType + ":"
+            + ( Tile.MutableOfficial.EntityOnThisTile == null ? "" : Tile.MutableOfficial.EntityOnThisTile.TypeData.Type.ToString() )
+            + ( Tile.MutableOfficial.ParentTile == null ? "" : "^" ) ) );
     }
 }
