@@ -117,11 +117,6 @@ public class PlayerAccount
             this.queuedActionReplays_ServerOnly.Add( Replay );
     }
 
-    public ActionReplay QueuedActionReplaysForAccount_ServerOnly_Get( int Index )
-    {
-        return this.queuedActionReplays_ServerOnly[Index];
-    }
-
     public void QueuedActionReplaysForAccount_ServerOnly_Clear()
     {
         this.queuedActionReplays_ServerOnly.Clear();

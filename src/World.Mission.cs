@@ -50,6 +50,7 @@ public partial class World
                 this.AllGameEntities.Add( Exo );
             StartTile = null; // only the first exo lands
         }
+        this.UpdateFogOfWar();
         return true;
     }
 

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Orders given through Game.QueueAbilityUse; the host's step is played by hand: the replays the
-/// orders left on the account are executed on the official state, then the uses they queued run.
+/// Orders given through Game.QueueAbilityUse in a generated mission, played by the game's steps
+/// (the robots take their turns too); the results are read from the official state.
 /// </summary>
 public class OrdersTests : IDisposable
 {
@@ -44,7 +44,9 @@ public class OrdersTests : IDisposable
         Game.Instance.CancelAllQueuedAbilityUses();
         World World = World.Instance;
         QueuedAbilityUse Start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
+        // Not an assassination: a first day's has no bosses yet, so it is won on arrival.
         Start.Magnitude = World.AllCityMapNodes.Find( Node => Node.TypeData.MissionMapType != MissionMapType.None
+            && Node.TypeData.MissionVictoryConditionType != MissionVictoryConditionType.AllBossesDestroyed
             && Node.GetFogOfWarDistance() <= World.CommanderData.GetEffectiveCityMapDeploymentRange() ).PrimaryKeyID;
         Assert.Equal( AbilityUseResultType.Success, Play( Start ).Result.ResultType );
 
@@ -71,7 +73,7 @@ public class OrdersTests : IDisposable
             && Tile.MutableOfficial.EntityOnThisTile == null && ( Unseen || World.Instance.IsLineOfSightBetweenPoints( false, From, Tile, exo ) ) );
     }
 
-    /// <summary>Queues the order for the exo and plays one host step; returns the use.</summary>
+    /// <summary>Queues the order for the exo and plays it; returns the use.</summary>
     private QueuedAbilityUse Order( AbilityType Type, WorldMapTile Target, EntitySystem WithSystem = null )
     {
         QueuedAbilityUse Use = QueuedAbilityUse.Create( Type );
@@ -82,15 +84,20 @@ public class OrdersTests : IDisposable
         return Play( Use );
     }
 
+    /// <summary>Queues the use and runs the game's steps (Game.ProcessSimStep) until all has played.</summary>
     private static QueuedAbilityUse Play( QueuedAbilityUse Use )
     {
+        World W = World.Instance;
+        Game.Instance.GameDeltaTime = 10;
         Game.Instance.QueueAbilityUse( Use );
-        Game.Instance.HandleQueuedAbilityUses();
-        PlayerAccount Account = Game.Instance.LocalPlayerAccount;
-        for ( int i = 0; i < Account.QueuedActionReplaysForAccount_ServerOnly_Count(); i++ )
-            Account.QueuedActionReplaysForAccount_ServerOnly_Get( i ).Execute( false );
-        Account.QueuedActionReplaysForAccount_ServerOnly_Clear();
-        Game.Instance.HandleQueuedAbilityUses();
+        for ( int i = 0; i < 20; i++ )
+        {
+            Game.Instance.HandleQueuedAbilityUses();
+            W.GeneralPerLoopCleanupOnAllMachines();
+            W.ProcessSimStepOnPrimaryMachineOnly();
+            W.HandlePrimarySimPerTurnStuff();
+            W.ContinuePlayBackOfCurrentActionReplayEntity();
+        }
         return Use;
     }
 
@@ -105,7 +112,7 @@ public class OrdersTests : IDisposable
         Assert.Null( From.MutableOfficial.EntityOnThisTile );
         Assert.Equal( FogOfWarState.CurrentVision, From.MutableOfficial.FogOfWarStateShared );
         Assert.Equal( FogOfWarState.CurrentVision, From.MutableOfficial.FogOfWarStateByExo[0] );
-        Assert.Equal( FogOfWarState.NeverSeen, From.MutableOfficial.FogOfWarStateByExo[1] );
+        Assert.Equal( FogOfWarState.SeenButNoCurrentVision, From.MutableOfficial.FogOfWarStateByExo[1] );
 
         // Onto the robot, or two tiles at once: refused, nothing moves.
         From.MutableOfficial.AddEntityToTile( robot, null );
@@ -142,13 +149,14 @@ public class OrdersTests : IDisposable
     }
 
     [Fact]
-    public void AKillingShotHandsTheRobotToRemoveGameEntityFromAIWithTheKiller()
+    public void AKillingShotRemovesTheRobotThroughRemoveGameEntityFromAIWithTheKiller()
     {
         AIMutableGameEntityData Robot = robot.GetMutable( false );
         Robot.HealthLost = Robot.CalculateMaxHealth() - 1;
         int Credits = World.Instance.Credits;
         Order( AbilityType.DirectAttackOrderFromPlayer_GroundShot, Robot.CurrentMapTile, exo.Systems[0] );
         Assert.True( Robot.CalculateCurrentHealth() < -100000 );
+        Assert.Null( Robot.CurrentMapTile );
         Assert.True( robot.iHaveAlreadyLoggedMyDeath );
         Assert.Equal( 1, Game.Instance.CurrentLocalPlayerProfile.RedStats.TotalKills );
         Assert.Equal( Credits + robot.TypeData.CalculateCreditsToGrant(), World.Instance.Credits );
