@@ -11,6 +11,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
     private LoadGameMenu()
     {
         this.IsPopupAndShouldPreventOtherInput = true;
+        this.AllowsKeyboardNavigation = true;
     }
 
     public static List<string> GetSaveNames()
@@ -20,15 +21,22 @@ public class LoadGameMenu : AbstractZenmevelWindow
         return Files.ConvertAll( File => Path.GetFileNameWithoutExtension( File.Name ) );
     }
 
-    /// <summary>The list is built anew each time the menu opens.</summary>
+    /// <summary>The list is built anew each time the menu opens; the keys move down it from the newest.</summary>
     protected override void SubclassPreShow()
     {
         this.ClearAndResetWindowContent();
         this.AddLabel( 400, 30, Language.Current.GetValue( "MainMen_btnLoadSavegame" ) );
-        foreach ( string SaveName in GetSaveNames() )
-            this.AddButton( 400, 30, SaveName, delegate( bool A ) { this.Load( SaveName ); } );
-        this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } );
+        this.KeyboardNavigationMap = WindowKeyNavigationMap.Create();
+        List<string> SaveNames = GetSaveNames();
+        for ( int i = 0; i < SaveNames.Count; i++ )
+        {
+            string SaveName = SaveNames[i];
+            this.KeyboardNavigationMap.AddControl( this.AddButton( 400, 30, SaveName, delegate( bool A ) { this.Load( SaveName ); } ), 0, i, 1, 1, i == 0 );
+        }
+        this.KeyboardNavigationMap.AddControl( this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } ),
+                                               0, SaveNames.Count, 1, 1, SaveNames.Count == 0 );
         this.SetFromControls();
+        this.SetFocus();
     }
 
     protected override bool SubclassPreRender()

@@ -15,6 +15,7 @@ public class SaveGameWindow : AbstractZenmevelWindow
     private SaveGameWindow()
     {
         this.IsPopupAndShouldPreventOtherInput = true;
+        this.AllowsKeyboardNavigation = true;
     }
 
     public static string GetSaveFolder()
@@ -29,14 +30,17 @@ public class SaveGameWindow : AbstractZenmevelWindow
         this.AddLabel( 400, 30, Language.Current.GetValue( "EscapeMen_SaveGame" ) );
         this.txtSaveName = this.AddTextbox( 400, 26, "" );
         this.BeginRow();
-        this.AddButton( 198, 30, Language.Current.GetValue( "EscapeMen_SaveGame" ), delegate( bool A )
+        ZenmevelButton btnSave = this.AddButton( 198, 30, Language.Current.GetValue( "EscapeMen_SaveGame" ), delegate( bool A )
         {
             if ( this.txtSaveName.GetText() != "" )
                 this.DoSave( this.txtSaveName.GetText(), false, false );
         } );
-        this.AddButton( 198, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } );
+        ZenmevelButton btnCancel = this.AddButton( 198, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } );
         this.EndRow();
         this.SetFromControls();
+        this.KeyboardNavigationMap = WindowKeyNavigationMap.Create();
+        this.KeyboardNavigationMap.AddControl( btnSave, 0, 0, 1, 1, true );
+        this.KeyboardNavigationMap.AddControl( btnCancel, 1, 0, 1, 1, false );
     }
 
     /// <summary>Offers a name from the date and time, ready to be typed over.</summary>
@@ -44,6 +48,9 @@ public class SaveGameWindow : AbstractZenmevelWindow
     {
         this.txtSaveName.SetText( Configuration.GetFormattedDateTimeStamp( DateTime.Now ) );
         ZenmevelGUIManager.Instance.ActiveTextbox = this.txtSaveName;
+        this.SetFocus();
+        this.KeyboardNavigationMap.SetColumnManually( 0 );
+        this.KeyboardNavigationMap.SetRowManually( 0 );
     }
 
     protected override bool SubclassPreRender()
