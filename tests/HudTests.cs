@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The city bar, the store and the mission sidebar, clicked and hovered as a player would.
+/// </summary>
+public class HudTests : IDisposable
+{
+    private readonly ExoPod pod;
+    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+
+    /// <summary>A new campaign on the city map, as the new-world popup starts it.</summary>
+    public HudTests()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        if ( Game.Instance.GameSettings == null )
+            Game.Instance.GameSettings = new GameSettings();
+        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
+        SpriteFont.Initialize();
+        MissionMapTypeData.Initialize();
+        WorldMapTileTypeData.Initialize();
+        AbilityTypeData.Initialize();
+        ModuleEffectTypeData.Initialize();
+        SystemModuleComparison.Initialize();
+        GameEntityTypeData.Initialize();
+        GeneralDifficultyData.Initialize();
+        EntitySystemTypeData.Initialize();
+        SystemModuleRarityData.Initialize();
+        ModulePrefixOrSuffixTypeData.Initialize();
+        SystemModuleTypeData.Initialize();
+        CityMapNodeTypeData.Initialize();
+        CityMapTypeData.Initialize();
+        CommanderTypeData.Initialize();
+        PotionConsequenceTypeData.Initialize();
+        Game.Instance.ActualWidth = Screen.width = 1280;
+        Game.Instance.ActualHeight = Screen.height = 800;
+        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Assault1,
+            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        Game.Instance.CancelAllQueuedAbilityUses();
+        World.Instance.ThisSessionOptOutStatuses[(int)OptOutType.CustomizationAndLootHotTips] = true;
+        pod = World.Instance.AllExoPods[0];
+        Frame();
+    }
+
+    public void Dispose()
+    {
+        StoreWindow.Instance.ShouldBeDrawnNextGUIFrame = ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+        Game.Instance.CancelAllQueuedAbilityUses();
+        Game.Instance.SetLocalPlayerAccount( null );
+        Game.Instance.ClearAllTraceOfExistingGame();
+        Game.Instance.RunStatus = this.statusBefore;
+        Game.Instance.CurrentLocalPlayerProfile = null;
+        Frame();
+    }
+
+    private static void Frame()
+    {
+        ZenmevelMouseInput.Instance.UpdateMouseLocationFromUpdate();
+        ZenmevelGUIManager.Instance.Render( Game.Instance.renderer );
+    }
+
+    private static void MoveTo( Rect Bounds )
+    {
+        Input.mousePosition = new Vector3( Bounds.x + Bounds.width / 2, Screen.height - ( Bounds.y + Bounds.height / 2 ), 0 );
+    }
+
+    /// <summary>
+    /// Presses and releases a button over the middle of the rect, runs a frame, then runs the
+    /// abilities the click queued.
+    /// </summary>
+    private static void ClickAt( Rect Bounds, int Button = 0 )
+    {
+        MoveTo( Bounds );
+        foreach ( EventType type in new[] { EventType.MouseDown, EventType.MouseUp } )
+        {
+            Event.current = new Event { type = type, button = Button };
+            Game.Instance.CheckMouseInputFromGUIBeforeDrawGUI();
+        }
+        Frame();
+        Game.Instance.HandleQueuedAbilityUses();
+        Frame();
+    }
+
+    /// <summary>The screen rect of the first tile of a flow grid.</summary>
+    private static Rect FirstTile( object Window, string Name )
+    {
+        Rect grid = Field<AbstractZenmevelControl>( Window, Name ).lastAdjustedScreenBounds;
+        return new Rect( grid.x, grid.y, 74, 74 );
+    }
+
+    /// <summary>A window's own control (or array of them).</summary>
+    private static T Field<T>( object Window, string Name )
+    {
+        return (T)Window.GetType().GetField( Name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( Window );
+    }
+
+    private static SystemModule NewPart()
+    {
+        return SystemModule.CreateNewOnServerOnly( SystemModuleType.Weapons_IncreaseAttackPower_Standard, SystemModuleRarity.Common, 1, new MersenneTwister( 1 ) );
+    }
+
+    [Fact]
+    public void TheCityBarsCustomizationAndStoreButtonsOpenThoseWindows()
+    {
+        ClickAt( Field<ZenmevelButton>( CityBottomBarWindow.Instance, "customizeButton" ).lastAdjustedScreenBounds );
+        Assert.True( ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.False( CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame );
+
+        ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+        Frame();
+        ClickAt( Field<ZenmevelButton>( CityBottomBarWindow.Instance, "storeButton" ).lastAdjustedScreenBounds );
+        Assert.True( StoreWindow.Instance.ShouldBeDrawnNextGUIFrame );
+    }
+
+    [Fact]
+    public void APartGoesIntoAnEmptySlotComesOutAgainAndIsSold()
+    {
+        SystemModule part = NewPart();
+        World.Instance.InventoryParts.Add( part );
+        EntitySystem weapon = pod.GetSystemByIndex( pod.GetSystemIndexFromWeaponIndex( 0 ) );
+        Assert.Null( weapon.Modules[0] );
+        ExoCustomizationWindow.Instance.Show( 0 );
+        Frame();
+        ZenmevelButton[][] slots = Field<ZenmevelButton[][]>( ExoCustomizationWindow.Instance, "WeaponSystemModuleSlots" );
+
+        ClickAt( FirstTile( ExoCustomizationWindow.Instance, "mergedInventory_flowButtons" ) );
+        ClickAt( slots[0][0].lastAdjustedScreenBounds );
+        Assert.Same( part, weapon.Modules[0] );
+        Assert.Empty( World.Instance.InventoryParts );
+
+        ClickAt( slots[0][0].lastAdjustedScreenBounds, 1 );
+        Assert.Null( weapon.Modules[0] );
+        Assert.Equal( new[] { part }, World.Instance.InventoryParts );
+
+        ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+        StoreWindow.Instance.Show();
+        Frame();
+        ClickAt( FirstTile( StoreWindow.Instance, "ownedFlowButtons" ) );
+        Assert.Equal( new[] { part }, World.Instance.BuybackableParts );
+        Assert.Equal( part.CalculateCurrencyCost( true ), World.Instance.Credits );
+    }
+
+    [Fact]
+    public void APartIsBoughtWithEnoughCreditsAndNotWithout()
+    {
+        SystemModule part = NewPart();
+        World.Instance.BuyableParts.Add( part );
+        World.Instance.Credits = part.CalculateCurrencyCost( false ) - 1;
+        StoreWindow.Instance.Show();
+        Frame();
+
+        ClickAt( FirstTile( StoreWindow.Instance, "forSaleFlowButtons" ) );
+        Assert.Equal( new[] { part }, World.Instance.BuyableParts );
+
+        World.Instance.Credits++;
+        ClickAt( FirstTile( StoreWindow.Instance, "forSaleFlowButtons" ) );
+        Assert.Equal( new[] { part }, World.Instance.InventoryParts );
+        Assert.Equal( 0, World.Instance.Credits );
+    }
+
+    [Fact]
+    public void HoveringASidebarWeaponSetsItsRangeOverlayFlag()
+    {
+        QueuedAbilityUse start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
+        start.Magnitude = World.Instance.AllCityMapNodes.Find( Node => Node.TypeData.MissionMapType != MissionMapType.None
+            && Node.GetFogOfWarDistance() <= World.Instance.CommanderData.GetEffectiveCityMapDeploymentRange() ).PrimaryKeyID;
+        Game.Instance.QueueAbilityUse( start );
+        Game.Instance.HandleQueuedAbilityUses();
+        Frame();
+        Assert.True( MissionSidebarWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.False( CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame );
+
+        MoveTo( Field<ZenmevelButton[]>( MissionSidebarWindow.Instance, "weaponButtons" )[0].lastAdjustedScreenBounds );
+        Frame();
+        Assert.Equal( RingMenuItemType.UseSystem1, MissionSidebarWindow.Instance.HadWeaponIndexMouseoverSinceLastCheck );
+    }
+}
