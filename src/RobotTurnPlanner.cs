@@ -5,7 +5,8 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
 {
     /// <summary>
     /// The units' side of a turn, planned by the host on the AI copy of the state once the players
-    /// have acted. Robots that become alerted say so, sentries alert the robots around them, then
+    /// have acted. Robots that become alerted say so (seeing a player unit, or an ally near them
+    /// being shot, within its AlertOnShotRange), sentries alert the robots around them, then
     /// each alerted unit with an AI (player turrets and converted robots too) shoots the best target
     /// its weapons reach, or else steps toward the nearest target, once per action it has; then it
     /// helps its allies as its type says. Every step is an ActionReplay, played like the players'
@@ -48,7 +49,10 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
             {
                 GameEntity Robot = actors[i];
                 AIMutableGameEntityData Mutable = Robot.GetMutable( true );
-                if ( !Robot.HasEverBeenAlerted && Mutable.GetEffectiveIsOnAlert() )
+                if ( !Robot.HasEverBeenAlerted && ( Mutable.GetEffectiveIsOnAlert() || GetAllies( Robot, true, 8 ).Exists( delegate( GameEntity Ally )
+                    {
+                        return Ally.GetMutable( true ).HealthLost > 0 && Ally.GetMutable( true ).GetManhattanTo( Robot ) <= Ally.TypeData.AlertOnShotRange;
+                    } ) ) )
                     Add( Into, CreateTurnReplay( ActionReplayType.DoInitialAlertActions, Robot ) );
                 if ( Robot.TypeData.SentryPrimaryBroadcastAlertRange > 0 && Mutable.GetIsAnyAlertConditionMet( Robot.TypeData.SentryBroadcastTriggers )
                   && GetAllies( Robot, true, Robot.TypeData.SentryPrimaryBroadcastAlertRange ).Exists( delegate( GameEntity Ally ) { return !Ally.GetMutable( true ).ForcedAlertBySentry; } ) )
@@ -71,9 +75,10 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     Into.Add( Action );
                     Action.Execute( true );
                 }
-                if ( Mutable.CurrentMapTile != null && ( Robot.TypeData.RepairsAllAlliesWithinXRange > 0 || Robot.TypeData.ResuppliesAllAlliesWithinXRange > 0
-                  || Robot.TypeData.OnAction_AppliesTheseToNearbyBot.Count > 0 ) )
-                    Add( Into, CreateTurnReplay( ActionReplayType.DoSecondaryEveryTurnActions, Robot ) );
+                GameEntityTypeData Type = Robot.TypeData;
+                if ( Mutable.CurrentMapTile != null && ( Type.RepairsAllAlliesWithinXRange > 0 || Type.ResuppliesAllAlliesWithinXRange > 0 || Type.VampRepairsFromAllies_Range > 0
+                  || Type.OnAction_AppliesTheseToNearbyBot.Count > 0 || Type.ConvertsAllAdjacentFloorTilesToThis != WorldMapTileType.None || Type.AutomaticallySpawnsTheseWhileActive != GameEntityType.None ) )
+                    Add( Into, CreateSecondaryActions( Robot, Mutable ) );
             }
             Into.Add( CreateTurnReplay( ActionReplayType.ReduceCounters, null ) );
         }
@@ -83,6 +88,26 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
             ActionReplay Replay = new ActionReplay();
             Replay.Type = Type;
             Replay.ActingEntity = Entity;
+            return Replay;
+        }
+
+        /// <summary>A robot that spawns others gets the keys of one, for a free tile next to it, from the host now.</summary>
+        private static ActionReplay CreateSecondaryActions( GameEntity Robot, AIMutableGameEntityData Mutable )
+        {
+            ActionReplay Replay = CreateTurnReplay( ActionReplayType.DoSecondaryEveryTurnActions, Robot );
+            GameEntityTypeData Spawned = GameEntityTypeData.Lookup[(int)Robot.TypeData.AutomaticallySpawnsTheseWhileActive];
+            for ( int d = 0; d < 4 && Spawned != null && Replay.TargetTileEffective == null; d++ )
+            {
+                WorldMapTile Tile = Mutable.CurrentMapTile.GetAdjacentTileByIndex( d );
+                if ( Tile != null && Tile.GetTypeData( true ).IsOpenTerrain && Tile.MutableForAI.EntityOnThisTile == null )
+                    Replay.TargetTileEffective = Tile;
+            }
+            if ( Replay.TargetTileEffective != null )
+            {
+                Replay.NewEntityID = World.Instance.GetNextGameEntityPrimaryKeyID();
+                for ( int i = 0; i < Spawned.SystemSlots.Count; i++ )
+                    Replay.NewSystemIDs.Add( World.Instance.GetNextEntitySystemPrimaryKeyID() );
+            }
             return Replay;
         }
 
@@ -268,7 +293,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                         Alerted[i].GetMutable( IsForAI ).ForcedAlertBySentry = true;
                     break;
                 case ActionReplayType.DoSecondaryEveryTurnActions:
-                    ExecuteSecondaryActions( Robot, IsForAI );
+                    ExecuteSecondaryActions( Replay, IsForAI );
                     break;
                 case ActionReplayType.ReduceCounters:
                     if ( !IsForAI )
@@ -277,16 +302,30 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
             }
         }
 
-        /// <summary>Repairs, resupplies and the effects the robot gives the allies around it.</summary>
-        private static void ExecuteSecondaryActions( GameEntity Robot, bool IsForAI )
+        /// <summary>
+        /// Repairs, resupplies and the effects the robot gives the allies around it; its own repair
+        /// drawn from their health; the floor around it turned to its tile type; and a unit of the
+        /// type it spawns, new each turn while it is active (on the official state only).
+        /// </summary>
+        private static void ExecuteSecondaryActions( ActionReplay Replay, bool IsForAI )
         {
+            GameEntity Robot = Replay.ActingEntity;
             GameEntityTypeData Type = Robot.TypeData;
-            List<GameEntity> Allies = GetAllies( Robot, IsForAI, Math.Max( Type.OnAction_AppliesToWithinRange, Math.Max( Type.RepairsAllAlliesWithinXRange, Type.ResuppliesAllAlliesWithinXRange ) ) );
+            AIMutableGameEntityData Mutable = Robot.GetMutable( IsForAI );
+            if ( Mutable.CurrentMapTile == null || Mutable.CalculateCurrentHealth() <= 0 )
+                return;
+            List<GameEntity> Allies = GetAllies( Robot, IsForAI, Math.Max( Math.Max( Type.OnAction_AppliesToWithinRange, Type.VampRepairsFromAllies_Range ), Math.Max( Type.RepairsAllAlliesWithinXRange, Type.ResuppliesAllAlliesWithinXRange ) ) );
             bool HasBuffed = false;
             for ( int i = 0; i < Allies.Count; i++ )
             {
                 AIMutableGameEntityData Ally = Allies[i].GetMutable( IsForAI );
                 int Distance = Ally.GetManhattanTo( Robot );
+                int Drained = Distance > Type.VampRepairsFromAllies_Range ? 0 : Math.Min( Mutable.HealthLost, Ally.CalculateCurrentHealth() - 1 );
+                if ( Drained > 0 )
+                {
+                    Mutable.HealthLost -= Drained;
+                    Ally.HealthLost += Drained;
+                }
                 if ( Distance <= Type.RepairsAllAlliesWithinXRange )
                     Ally.HealthLost = Ally.DamageTakenThatIsEligibleForRegen = 0;
                 for ( int s = 0; s < Allies[i].Systems.Count && Distance <= Type.ResuppliesAllAlliesWithinXRange; s++ )
@@ -304,8 +343,20 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     HasBuffed = true;
                 }
             }
-            if ( HasBuffed && !IsForAI && Type.OnAction_SoundEffectToPlay != null && Robot.GetMutable( false ).CurrentMapTile.MutableOfficial.FogOfWarStateShared == FogOfWarState.CurrentVision )
+            if ( HasBuffed && !IsForAI && Type.OnAction_SoundEffectToPlay != null && Mutable.CurrentMapTile.MutableOfficial.FogOfWarStateShared == FogOfWarState.CurrentVision )
                 Game.Instance.QueueRandomSoundBlocking( 0, 0.75f, SoundType.VoiceLoud, 1f, Type.OnAction_SoundEffectToPlay );
+            for ( int d = 0; d < 4 && Type.ConvertsAllAdjacentFloorTilesToThis != WorldMapTileType.None; d++ )
+            {
+                WorldMapTile Tile = Mutable.CurrentMapTile.GetAdjacentTileByIndex( d );
+                if ( Tile != null && Tile.GetTypeData( IsForAI ).TileType == WorldMapTileType.Floor )
+                    Tile.GetMutable( IsForAI ).TypeData = WorldMapTileTypeData.Lookup[(int)Type.ConvertsAllAdjacentFloorTilesToThis];
+            }
+            if ( IsForAI || Replay.NewEntityID < 0 || Replay.TargetTileEffective.MutableOfficial.EntityOnThisTile != null )
+                return;
+            GameEntity Spawned = GameEntity.CreateNewWithExistingID( Replay.NewEntityID, Replay.NewSystemIDs, Type.AutomaticallySpawnsTheseWhileActive, Replay.TargetTileEffective,
+                Mutable.FactionOwnership, false, new MersenneTwister( Replay.NewEntityID ) );
+            Spawned.IsSummonedEnemyUnit = Spawned.HasEverBeenAlerted = true;
+            World.Instance.AllGameEntities.Add( Spawned );
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ public partial class World
         {
             WorldMapTile From = Exos[e].GetMutable( false ).CurrentMapTile;
             int Index = Exos[e].GetExoIndex();
-            int Range = Exos[e].TypeData.ExoBaseLineOfSightDistance;
+            int Range = this.GetExoSightRange( Exos[e] );
             for ( int x = -Range; x <= Range; x++ )
             {
                 for ( int y = -Range; y <= Range; y++ )

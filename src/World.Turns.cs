@@ -10,6 +10,8 @@ public partial class World
 {
     /// <summary>Seconds a replay takes to play back at playback speed 1.</summary>
     private const float ReplaySecondsAtSpeedOne = 0.4f;
+    /// <summary>How near a blinding robot (ClampsSightRangeOfNearbyExos) cuts an exo's sight, and to how far.</summary>
+    private const int BlindingRange = 5;
 
     /// <summary>Set when an order that ends the player's turn becomes official; the robots act once it has played.</summary>
     private bool robotTurnIsDue = false;
@@ -17,8 +19,9 @@ public partial class World
     private readonly List<ActionReplay> workingNewReplays = new List<ActionReplay>();
 
     /// <summary>
-    /// Units that died leave their tiles once their own replay is over. They stay in
-    /// AllGameEntities, so the end of the mission can still count them.
+    /// Units that died leave their tiles once their own replay is over, and what their type does
+    /// on death happens. They stay in AllGameEntities, so the end of the mission can still count
+    /// them.
     /// </summary>
     public void GeneralPerLoopCleanupOnAllMachines()
     {
@@ -27,8 +30,9 @@ public partial class World
         for ( int i = 0; i < this.AllGameEntities.Count; i++ )
         {
             GameEntity Entity = this.AllGameEntities[i];
-            if ( Entity == this.PlaybackActionReplayCurrentEntity || Entity.GetMutable( false ).CalculateCurrentHealth() > 0 )
+            if ( Entity == this.PlaybackActionReplayCurrentEntity || Entity.GetMutable( false ).CurrentMapTile == null || Entity.GetMutable( false ).CalculateCurrentHealth() > 0 )
                 continue;
+            this.DoOnDeathRules( Entity );
             for ( int Copy = 0; Copy < 2; Copy++ )
             {
                 AIMutableGameEntityData Mutable = Entity.GetMutable( Copy == 1 );
@@ -37,6 +41,57 @@ public partial class World
                 Mutable.CurrentMapTile = null;
             }
         }
+    }
+
+    /// <summary>
+    /// Score, then around the dead unit: its side alerted, an EMP disabling every system, robots
+    /// turned berserk, allies that die with it.
+    /// </summary>
+    private void DoOnDeathRules( GameEntity Dead )
+    {
+        GameEntityTypeData Type = Dead.TypeData;
+        AIMutableGameEntityData DeadMutable = Dead.GetMutable( false );
+        this.TotalScore += Type.OnDeath_ScoreToAdd;
+        for ( int i = 0; i < this.AllGameEntities.Count; i++ )
+        {
+            GameEntity Other = this.AllGameEntities[i];
+            AIMutableGameEntityData Mutable = Other.GetMutable( false );
+            if ( Other == Dead || Mutable.CurrentMapTile == null || Mutable.CalculateCurrentHealth() <= 0 )
+                continue;
+            int Distance = Mutable.GetManhattanTo( Dead );
+            bool IsAlly = Mutable.FactionOwnership == DeadMutable.FactionOwnership;
+            if ( IsAlly && Distance <= Type.AlertOnDeathRange )
+                Other.HasEverBeenAlerted = true;
+            for ( int s = 0; s < Other.Systems.Count && Distance <= Type.EMPOnDeath_Range; s++ )
+            {
+                if ( Other.Systems[s] != null )
+                    Other.Systems[s].GetMutable( false ).IsDisabled += Type.EMPOnDeath_Duration;
+            }
+            if ( Distance <= Type.OnDeath_BerserksBotsInXRange && Other.TypeData.Category != GameEntityCategory.Exo && Mutable.FactionOwnership != FactionOwnership.PlayerSquad )
+                Mutable.FactionOwnership = FactionOwnership.ThirdPartyAggressors;
+            if ( IsAlly && Distance == 1 && Other.TypeData.DiesWhenAdjacentAllyDies && Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
+            {
+                QueuedAbilityUse Use = QueuedAbilityUse.Create( AbilityType.RemoveGameEntityFromAI );
+                Use.IntMagnitude = Other.PrimaryKeyID;
+                Use.Magnitude = 1;
+                Use.TargetPoint.X = 1;
+                Game.Instance.QueueAbilityUse( Use );
+            }
+        }
+    }
+
+    /// <summary>The chassis' line-of-sight distance, cut to BlindingRange while a blinding robot is that near.</summary>
+    public int GetExoSightRange( GameEntity Exo )
+    {
+        int Range = Exo.TypeData.ExoBaseLineOfSightDistance;
+        for ( int i = 0; i < this.AllGameEntities.Count; i++ )
+        {
+            AIMutableGameEntityData Mutable = this.AllGameEntities[i].GetMutable( false );
+            if ( this.AllGameEntities[i].TypeData.ClampsSightRangeOfNearbyExos && Mutable.CurrentMapTile != null && Mutable.CalculateCurrentHealth() > 0
+              && Mutable.FactionOwnership != FactionOwnership.PlayerSquad && Mutable.GetManhattanTo( Exo ) <= BlindingRange )
+                Range = Math.Min( Range, BlindingRange );
+        }
+        return Range;
     }
 
     /// <summary>
