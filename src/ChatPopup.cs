@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The multiplayer chat line: what is typed goes out through Game.ComposeAndSendIngameChat when the
 /// confirm key or Send is pressed; the cancel key closes it unsent.
@@ -9,7 +11,6 @@ public class ChatPopup : AbstractZenmevelWindow
     private ChatPopup()
     {
         this.DrawLayer = DrawLayer.GUI_ChatPopup;
-        this.AllowsKeyboardNavigation = true;
     }
 
     public ZenmevelTextbox txtInput = null;
@@ -52,14 +53,23 @@ public class ChatPopup : AbstractZenmevelWindow
             ZenmevelGUIManager.Instance.ActiveTextbox = null;
     }
 
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
+    /// <summary>
+    /// The game takes no keys while the chat line is open (Game.ShouldDisableInput), so it watches
+    /// the confirm and cancel keys itself.
+    /// </summary>
+    public override void SubclassUpdateNonSim( bool ShouldBeDrawnNextGUIFrame )
     {
-        if ( Bind == KeyBind.Ingame_ConfirmOrAction2_UKB1 )
+        if ( !ShouldBeDrawnNextGUIFrame )
+            return;
+        if ( WasPressed( KeyBind.Ingame_ConfirmOrAction2_UKB1 ) )
             Send();
-        else if ( Bind == KeyBind.OpenMenuSlashCancel )
+        else if ( WasPressed( KeyBind.OpenMenuSlashCancel ) )
             Close();
-        else
-            return false;
-        return true;
+    }
+
+    private static bool WasPressed( KeyBind Bind )
+    {
+        KeyBindData Data = Game.Instance.GameSettings.Bindings.Bindings[Bind];
+        return Input.GetKeyDown( Data.Key1 ) || Input.GetKeyDown( Data.Key2 );
     }
 }

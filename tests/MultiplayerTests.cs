@@ -81,13 +81,16 @@ public class MultiplayerTests
             Window.HandleKeyboardNavigation( (dynamic)this.Enum( "KeyBind", "Ingame_ConfirmOrAction2_UKB1" ) );
         }
 
-        /// <summary>Says Text in the chat line, as typed.</summary>
+        /// <summary>Opens the chat line (as its key does), types Text and presses Return.</summary>
         public void Chat( string Text )
         {
             dynamic popup = this.Static( "ChatPopup", "Instance" );
             popup.Show();
             popup.txtInput.SetText( Text );
-            this.Confirm( popup );
+            dynamic keys = this.Stub( "Input" ).GetField( "KeysDown" ).GetValue( null );
+            keys.Add( (dynamic)System.Enum.Parse( this.Stub( "KeyCode" ), "Return" ) );
+            this.Frame();
+            keys.Clear();
         }
 
         public bool HasMessage( string Text )
@@ -162,7 +165,8 @@ public class MultiplayerTests
             RunUntil( () => host.World.MissionFromCityMapNodeID == nodeID && client.World.MissionFromCityMapNodeID == nodeID, host, client );
             Assert.Equal( (int)host.World.AllMapTilesAbsolutelyEverything.Count, (int)client.World.AllMapTilesAbsolutelyEverything.Count );
 
-            // Chat goes both ways.
+            // Chat goes both ways, once the fades into the mission are over (they hold the keyboard).
+            RunUntil( () => host.Game.QueuedCrossChunkEffects.Count == 0 && client.Game.QueuedCrossChunkEffects.Count == 0, host, client );
             client.Chat( "hello from the guest" );
             RunUntil( () => host.HasMessage( "hello from the guest" ) && client.HasMessage( "hello from the guest" ), host, client );
             host.Chat( "hello from the host" );
