@@ -95,8 +95,8 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         private static ActionReplay CreateSecondaryActions( GameEntity Robot, AIMutableGameEntityData Mutable )
         {
             ActionReplay Replay = CreateTurnReplay( ActionReplayType.DoSecondaryEveryTurnActions, Robot );
-            GameEntityTypeData Spawned = GameEntityTypeData.Lookup[(int)Robot.TypeData.AutomaticallySpawnsTheseWhileActive];
-            for ( int d = 0; d < 4 && Spawned != null && Replay.TargetTileEffective == null; d++ )
+            GameEntityType Spawned = Robot.TypeData.AutomaticallySpawnsTheseWhileActive;
+            for ( int d = 0; d < 4 && Spawned != GameEntityType.None && Replay.TargetTileEffective == null; d++ )
             {
                 WorldMapTile Tile = Mutable.CurrentMapTile.GetAdjacentTileByIndex( d );
                 if ( Tile != null && Tile.GetTypeData( true ).IsOpenTerrain && Tile.MutableForAI.EntityOnThisTile == null )
@@ -105,7 +105,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
             if ( Replay.TargetTileEffective != null )
             {
                 Replay.NewEntityID = World.Instance.GetNextGameEntityPrimaryKeyID();
-                for ( int i = 0; i < Spawned.SystemSlots.Count; i++ )
+                for ( int i = 0; i < GameEntityTypeData.Lookup[(int)Spawned].SystemSlots.Count; i++ )
                     Replay.NewSystemIDs.Add( World.Instance.GetNextEntitySystemPrimaryKeyID() );
             }
             return Replay;
