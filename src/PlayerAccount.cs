@@ -117,11 +117,6 @@ public class PlayerAccount
             this.queuedActionReplays_ServerOnly.Add( Replay );
     }
 
-    public ActionReplay QueuedActionReplaysForAccount_ServerOnly_Get( int Index )
-    {
-        return this.queuedActionReplays_ServerOnly[Index];
-    }
-
     public void QueuedActionReplaysForAccount_ServerOnly_Clear()
     {
         this.queuedActionReplays_ServerOnly.Clear();
@@ -130,5 +125,12 @@ public class PlayerAccount
     public int QueuedActionReplaysForAccount_ServerOnly_Count()
     {
         return this.queuedActionReplays_ServerOnly.Count;
+    }
+
+    /// <summary>The host takes them all, in order, to play them.</summary>
+    public void QueuedActionReplaysForAccount_ServerOnly_MoveAllTo( List<ActionReplay> Into )
+    {
+        Into.AddRange( this.queuedActionReplays_ServerOnly );
+        this.queuedActionReplays_ServerOnly.Clear();
     }
 }

@@ -56,8 +56,10 @@ public partial class World
         }
         this.GenerateCityMap( Configuration.PermanentRandom );
         this.AssignPotionConsequences( Configuration.PermanentRandom );
+        this.AddBossesToFinalBattle();
 
         this.RunLocallyAsHost();
+        this.QueueRestockOfStore();
         if ( this.IsIronman )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
     }
@@ -86,6 +88,8 @@ public partial class World
         if ( Account == null )
             Account = PlayerAccount.CreateBrandNew( Username );
         Game.Instance.SetLocalPlayerAccount( Account );
+        // The host is connected to its own game: its chat commands need it (Game.SendIngameChat).
+        Account.SetIsConnected( true );
         this.PerformPostWorldDeserializationDataPatchup();
         this.CheckForStartOrStopServerListening();
         Game.Instance.CancelAllQueuedAbilityUses();

@@ -182,14 +182,7 @@ public partial class World
             if ( Tile.MutableOfficial.EntityOnThisTile != null )
                 this.AllGameEntities.Add( Tile.MutableOfficial.EntityOnThisTile );
         }
-        for ( int i = 0; i < this.AllMapTilesAbsolutelyEverything.Count; i++ )
-        {
-            WorldMapTile Tile = this.AllMapTilesAbsolutelyEverything[i];
-            Tile.CalculateAdjacentMapTilesOnceOnly();
-            ZenmevelPoint Offset = Tile.MutableOfficial.ParentTileOffset;
-            if ( Offset != ZenmevelPoint.ZeroZeroPoint )
-                Tile.MutableOfficial.ParentTile = this.FindMapTileAtWorldMapLocationInWorldMapCoordinates( Tile.WorldMapCoordinateCol + Offset.X, Tile.WorldMapCoordinateRow + Offset.Y );
-        }
+        this.CalculateAdjacencyAndParentTilesOfAllMapTiles();
         Count = InputBuffer.ReadInt32();
         for ( int i = 0; i < Count; i++ )
         {
@@ -211,7 +204,7 @@ public partial class World
 
     /// <summary>
     /// The AI copies start from the official state, the first exo on the map is selected unless an
-    /// exo is, and the host of an ironman campaign saves it.
+    /// exo is, the exos' fog of war is worked out, and the host of an ironman campaign saves it.
     /// </summary>
     public void PerformPostMissionCreationOrDeserializationLogic()
     {
@@ -227,6 +220,7 @@ public partial class World
         List<GameEntity> Exos = this.AllExosOnMap;
         if ( this.GetLocalExoEntity() == null )
             this.LocalSelectedEntityID = Exos.Count > 0 ? Exos[0].PrimaryKeyID : -1;
+        this.UpdateFogOfWar();
         if ( this.IsIronman && Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
     }
