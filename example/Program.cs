@@ -18,7 +18,7 @@ public static class Program
         while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
             root = Path.GetDirectoryName( root.TrimEnd( '/', '\\' ) );
         Directory.SetCurrentDirectory( root );
-        Application.dataPath = Path.Combine( root, "AVVW_Data" );
+        Application.dataPath = Path.Combine( root, "Data" );
 
         logic = new GameObject( "Main Camera" ).AddComponent<MainCameraLogic>();
         logic.Awake();
@@ -75,8 +75,14 @@ public static class Program
                     Console.Write( "RunStatus " + Game.Instance.RunStatus + "; open:" );
                     foreach ( AbstractZenmevelWindow window in ZenmevelGUIManager.Instance.AllWindows )
                         if ( window.ShouldBeDrawnNextGUIFrame )
+                        {
                             Console.Write( " " + window.GetType().Name + " " + window.windowBoxBounds );
+                            if ( rest == "buttons" )
+                                WriteButtons( window );
+                        }
                     Console.WriteLine();
+                    if ( rest == "map" )
+                        WriteMap();
                     break;
                 case "quit":
                     Application.Quit();
@@ -84,6 +90,44 @@ public static class Program
             }
         }
         logic.OnApplicationQuit();
+    }
+
+    /// <summary>
+    /// What a player would see of a window's buttons: each visible one's text and centre point.
+    /// </summary>
+    private static void WriteButtons( AbstractZenmevelWindow Window )
+    {
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        var controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow ).GetField( "Controls", flags ).GetValue( Window );
+        foreach ( AbstractZenmevelControl control in controls )
+            if ( control is ZenmevelButton && control.IsVisible )
+                Console.Write( " [" + typeof( ZenmevelButton ).GetField( "text", flags ).GetValue( control ) + " " +
+                               (int)control.lastAdjustedScreenBounds.center.x + " " + (int)control.lastAdjustedScreenBounds.center.y + "]" );
+    }
+
+    /// <summary>
+    /// What a player would see of the map: the city-map nodes, or the units of the mission, with
+    /// their screen points.
+    /// </summary>
+    private static void WriteMap()
+    {
+        if ( !World.Instance.GetIsInMission() )
+            foreach ( CityMapNode node in World.Instance.AllCityMapNodes )
+            {
+                if ( node.CalculateShouldDraw() )
+                    WriteAt( node.TypeData.Type + " " + node.State + ( node.GetFogOfWarDistance() <=
+                             World.Instance.CommanderData.GetEffectiveCityMapDeploymentRange() ? " in reach" : "" ), node.Location );
+            }
+        else
+            foreach ( GameEntity entity in World.Instance.AllGameEntities )
+                if ( entity.GetMutable().CurrentMapTile != null )
+                    WriteAt( entity.TypeData.Type + " health " + entity.GetMutable().CalculateCurrentHealth(), entity.GetMutable().CurrentMapTile.CalculateCenterPoint() );
+    }
+
+    private static void WriteAt( string What, ZenmevelPoint WorldPoint )
+    {
+        ZenmevelPoint screen = Game.Instance.PointToCursor( WorldPoint );
+        Console.WriteLine( "  " + What + " at " + screen.X + " " + screen.Y );
     }
 
     /// <summary>

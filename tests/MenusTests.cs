@@ -27,7 +27,7 @@ public class MenusTests : IDisposable
             Directory.SetCurrentDirectory( root );
             this.game = this.LoadFromAssemblyName( new AssemblyName( "Game" ) );
             this.stubs = this.LoadFromAssemblyName( new AssemblyName( "Stubs" ) );
-            this.Type( "Application" ).GetField( "dataPath" ).SetValue( null, Path.Combine( root, "AVVW_Data" ) );
+            this.Type( "Application" ).GetField( "dataPath" ).SetValue( null, Path.Combine( root, "Data" ) );
             dynamic camera = Activator.CreateInstance( this.Type( "GameObject" ), "Main Camera" );
             this.logic = camera.GetType().GetMethod( "AddComponent" ).MakeGenericMethod( this.Type( "MainCameraLogic" ) ).Invoke( camera, null );
             this.logic.Awake();

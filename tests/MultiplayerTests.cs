@@ -23,7 +23,7 @@ public class MultiplayerTests
         public Machine( string Profile, int Port )
         {
             this.game = this.LoadFromAssemblyName( new AssemblyName( "Game" ) );
-            this.Stub( "Application" ).GetField( "dataPath" ).SetValue( null, Path.Combine( Directory.GetCurrentDirectory(), "AVVW_Data" ) );
+            this.Stub( "Application" ).GetField( "dataPath" ).SetValue( null, Path.Combine( Directory.GetCurrentDirectory(), "Data" ) );
             dynamic camera = Activator.CreateInstance( this.Stub( "GameObject" ), "Main Camera" );
             this.logic = camera.GetType().GetMethod( "AddComponent" ).MakeGenericMethod( this.game.GetType( "MainCameraLogic" ) ).Invoke( camera, null );
             this.logic.Awake();
