@@ -54,6 +54,7 @@ public class MenusTests : IDisposable
         }
 
         public dynamic Game { get { return this.Static( "Game", "Instance" ); } }
+        public dynamic World { get { return this.Static( "World", "Instance" ); } }
 
         public dynamic Window( string Name )
         {
@@ -138,6 +139,23 @@ public class MenusTests : IDisposable
                 (dynamic)this.Enum( "CommanderType", "Axis" ), exos[0].Type, exos[1].Type, exos[2].Type, exos[3].Type,
                 (dynamic)Activator.CreateInstance( typeof( List<> ).MakeGenericType( this.Type( "ConductType" ) ) ), false, false, "" );
             this.WaitForFades();
+        }
+
+        /// <summary>
+        /// Clicks the first city-map node within deployment range that holds a mission, and plays it
+        /// once it has faded in.
+        /// </summary>
+        public dynamic StartMission()
+        {
+            dynamic node = null;
+            foreach ( dynamic n in this.World.AllCityMapNodes )
+                if ( node == null && n.State.ToString() == "NotAttempted" && n.TypeData.MissionMapType.ToString() != "None" &&
+                     n.GetFogOfWarDistance() <= this.World.CommanderData.GetEffectiveCityMapDeploymentRange() )
+                    node = n;
+            this.Type( "WorldMapTile" ).GetField( "CityMapNodeBeingHoveredOver" ).SetValue( null, node );
+            Assert.True( this.Game.CheckForClickAction( true ) );
+            this.WaitForFades();
+            return node;
         }
     }
 
@@ -253,18 +271,27 @@ public class MenusTests : IDisposable
     }
 
     [Fact]
-    public void TheEscapeMenuQuitsToTheMainMenu()
+    public void TheEscapeMenuAbandonsAMissionThenQuitsToTheMainMenu()
     {
         Machine game = new Machine();
         game.StartCampaign();
+        dynamic node = game.StartMission();
+        Assert.True( game.World.GetIsInMission() );
+        game.Press( "Escape" );
+        game.Click( "EscapeMenu", "btnAbandonMission" );
+        game.Click( "ConfirmPopup", "OK" );
+        game.WaitForFades();
+        game.Click( "MissionResultWindow", "ReturnToCityMap" );
+        Assert.False( game.World.GetIsInMission() );
+        Assert.NotEqual( "NotAttempted", node.State.ToString() );
+
         game.Press( "Escape" );
         game.Click( "EscapeMenu", "EscapeMen_btnExit" );
         game.Click( "EscapeMenu", "EscapeMen_System_Quit" );
         game.Click( "ConfirmPopup", "ExitDidYouSave_Yes" );
         game.WaitForFades();
-
         Assert.Equal( "GameStart", game.Game.RunStatus.ToString() );
         Assert.True( game.Window( "MainMenu" ).ShouldBeDrawnNextGUIFrame );
-        Assert.Equal( 0, game.Static( "World", "Instance" ).AllExoPods.Count );
+        Assert.Equal( 0, game.World.AllExoPods.Count );
     }
 }
