@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -132,5 +133,44 @@ public class SettingsTests
         game.ClearKeyDownsForBeginningOfNewStep();
         game.CheckInput();
         Assert.Equal( InputSource.None, game.ActiveKeyBinds[(int)KeyBind.Debug] );
+    }
+
+    [Fact]
+    public void InARunningCampaignAHeldArrowKeyPansTheViewAndTheWheelZoomsOut()
+    {
+        if ( FreshGame.Ran( this ) )
+            return;
+        MainCameraLogic logic = new GameObject().AddComponent<MainCameraLogic>();
+        logic.Awake();
+        logic.Start();
+        Game game = Game.Instance;
+        game.GameSettings.LastProfileNameSelected = "Ann";
+        new PlayerProfile( "Ann" ).SaveToDisk();
+        Action<EventType> frame = type => //as the host runs one: Update, then OnGUI for the frame's event
+        {
+            Time.deltaTime = 1f / 60f;
+            logic.Update();
+            Event.current = new Event { type = type, delta = new Vector2( 0, type == EventType.ScrollWheel ? 1 : 0 ) }; //the wheel turned down
+            logic.OnGUI();
+        };
+        while ( !game.HasFinishedInit )
+            frame( EventType.Repaint );
+        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Assault1,
+            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        while ( game.GetHasQueuedAbilityUses() || game.QueuedCrossChunkEffects.Count > 0 )
+            frame( EventType.Repaint );
+
+        int x = game.ViewportCenterX;
+        Input.KeysHeld.Add( KeyCode.RightArrow );
+        for ( int i = 0; i < 10; i++ )
+            frame( EventType.Repaint );
+        Input.KeysHeld.Clear();
+        Assert.True( game.ViewportCenterX > x );
+
+        float zoom = game.Zoom;
+        frame( EventType.ScrollWheel );
+        for ( int i = 0; i < 30; i++ )
+            frame( EventType.Repaint );
+        Assert.True( game.Zoom < zoom );
     }
 }

@@ -1,26 +1,9 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class StartTests : IDisposable
+public class StartTests
 {
     private readonly MainCameraLogic logic = new GameObject().AddComponent<MainCameraLogic>();
-
-    public StartTests()
-    {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        string root = AppContext.BaseDirectory;
-        while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
-            root = Path.GetDirectoryName( root.TrimEnd( '/' ) );
-        Directory.SetCurrentDirectory( root );
-    }
-
-    public void Dispose()
-    {
-        foreach ( AbstractZenmevelWindow window in ZenmevelGUIManager.Instance.AllWindows )
-            window.ShouldBeDrawnNextGUIFrame = false;
-    }
 
     /// <summary>
     /// As the host does: Update, then OnGUI for the frame's Repaint; a key pressed or text typed lasts one frame.
@@ -49,6 +32,8 @@ public class StartTests : IDisposable
     [Fact]
     public void FirstStartCreatesAProfileThenTheMainMenuOpensTheNewWorldPopup()
     {
+        if ( FreshGame.Ran( this ) )
+            return;
         this.logic.Awake();
         this.logic.Start();
         this.Frames( 20 );

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+
+/// <summary>
+/// A copy of its own of the game, the engine stand-in and these tests, for a test that starts the
+/// game through MainCameraLogic: there the game starts anew, whatever other tests did to the game
+/// of this process, and leaves that game as it was.
+/// </summary>
+public sealed class FreshGame : AssemblyLoadContext
+{
+    /// <summary>
+    /// Outside a copy: runs the calling test in a new copy, with an empty per-user folder and the
+    /// install folder as the working folder, and returns true. Inside one: returns false.
+    /// </summary>
+    public static bool Ran( object Test, [CallerMemberName] string Method = null )
+    {
+        if ( GetLoadContext( typeof( FreshGame ).Assembly ) != Default )
+            return false;
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        string root = AppContext.BaseDirectory;
+        while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
+            root = Path.GetDirectoryName( root.TrimEnd( '/' ) );
+        Directory.SetCurrentDirectory( root );
+        Type copy = new FreshGame().LoadFromAssemblyName( Test.GetType().Assembly.GetName() ).GetType( Test.GetType().FullName );
+        try
+        {
+            copy.GetMethod( Method ).Invoke( Activator.CreateInstance( copy ), null );
+        }
+        catch ( TargetInvocationException e )
+        {
+            ExceptionDispatchInfo.Throw( e.InnerException );
+        }
+        return true;
+    }
+
+    protected override Assembly Load( AssemblyName Name )
+    {
+        return Name.Name == "Game" || Name.Name == "Stubs" || Name.Name == "Game.Tests" ? this.LoadFromAssemblyPath( Path.Combine( AppContext.BaseDirectory, Name.Name + ".dll" ) ) : null;
+    }
+}
