@@ -11,35 +11,15 @@ using Xunit;
 public class HudTests : IDisposable
 {
     private readonly ExoPod pod;
-    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+    private readonly RunStatus statusBefore;
 
     /// <summary>A new campaign on the city map, as the new-world popup starts it.</summary>
     public HudTests()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        if ( Game.Instance.GameSettings == null )
-            Game.Instance.GameSettings = new GameSettings();
-        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
-        SpriteFont.Initialize();
-        MissionMapTypeData.Initialize();
-        WorldMapTileTypeData.Initialize();
-        AbilityTypeData.Initialize();
-        ModuleEffectTypeData.Initialize();
-        SystemModuleComparison.Initialize();
-        GameEntityTypeData.Initialize();
-        GeneralDifficultyData.Initialize();
-        EntitySystemTypeData.Initialize();
-        SystemModuleRarityData.Initialize();
-        ModulePrefixOrSuffixTypeData.Initialize();
-        SystemModuleTypeData.Initialize();
-        CityMapNodeTypeData.Initialize();
-        CityMapTypeData.Initialize();
-        CommanderTypeData.Initialize();
-        PotionConsequenceTypeData.Initialize();
+        this.statusBefore = TestGame.Prepare();
         Game.Instance.ActualWidth = Screen.width = 1280;
         Game.Instance.ActualHeight = Screen.height = 800;
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Assault1,
-            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        TestGame.StartCampaign( GeneralDifficulty.Easy, GameEntityType.PlayerChassis_Assault1, GameEntityType.PlayerChassis_Science1, GameEntityType.None, new List<ConductType>() );
         Game.Instance.CancelAllQueuedAbilityUses();
         World.Instance.ThisSessionOptOutStatuses[(int)OptOutType.CustomizationAndLootHotTips] = true;
         pod = World.Instance.AllExoPods[0];
@@ -48,12 +28,7 @@ public class HudTests : IDisposable
 
     public void Dispose()
     {
-        StoreWindow.Instance.ShouldBeDrawnNextGUIFrame = ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
-        Game.Instance.CancelAllQueuedAbilityUses();
-        Game.Instance.SetLocalPlayerAccount( null );
-        Game.Instance.ClearAllTraceOfExistingGame();
-        Game.Instance.RunStatus = this.statusBefore;
-        Game.Instance.CurrentLocalPlayerProfile = null;
+        TestGame.Clear( this.statusBefore );
         Frame();
     }
 

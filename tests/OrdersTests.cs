@@ -13,7 +13,7 @@ public class OrdersTests : IDisposable
     private readonly GameEntity exo;
     private readonly GameEntity robot;
     private readonly ExoPod reservePod;
-    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+    private readonly RunStatus statusBefore;
 
     /// <summary>
     /// A new campaign whose first mission is started through the order that starts it; a robot is
@@ -21,26 +21,8 @@ public class OrdersTests : IDisposable
     /// </summary>
     public OrdersTests()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        if ( Game.Instance.GameSettings == null )
-            Game.Instance.GameSettings = new GameSettings();
-        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
-        MissionMapTypeData.Initialize();
-        WorldMapTileTypeData.Initialize();
-        AbilityTypeData.Initialize();
-        ModuleEffectTypeData.Initialize();
-        GameEntityTypeData.Initialize();
-        GeneralDifficultyData.Initialize();
-        EntitySystemTypeData.Initialize();
-        SystemModuleRarityData.Initialize();
-        ModulePrefixOrSuffixTypeData.Initialize();
-        SystemModuleTypeData.Initialize();
-        CityMapNodeTypeData.Initialize();
-        CityMapTypeData.Initialize();
-        CommanderTypeData.Initialize();
-        PotionConsequenceTypeData.Initialize();
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Siege1,
-            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        this.statusBefore = TestGame.Prepare();
+        TestGame.StartCampaign( GeneralDifficulty.Easy, GameEntityType.PlayerChassis_Siege1, GameEntityType.PlayerChassis_Science1, GameEntityType.None, new List<ConductType>() );
         Game.Instance.CancelAllQueuedAbilityUses();
         World World = World.Instance;
         QueuedAbilityUse Start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
@@ -58,11 +40,7 @@ public class OrdersTests : IDisposable
 
     public void Dispose()
     {
-        Game.Instance.CancelAllQueuedAbilityUses();
-        Game.Instance.SetLocalPlayerAccount( null );
-        Game.Instance.ClearAllTraceOfExistingGame();
-        Game.Instance.RunStatus = this.statusBefore;
-        Game.Instance.CurrentLocalPlayerProfile = null;
+        TestGame.Clear( this.statusBefore );
     }
 
     /// <summary>An empty open tile at that distance from the exo (that the exo sees, unless Unseen).</summary>

@@ -7,42 +7,16 @@ using Xunit;
 public class TurnsTests : IDisposable
 {
     private readonly World W = World.Instance;
-    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+    private readonly RunStatus statusBefore;
 
     public TurnsTests()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        if ( Game.Instance.GameSettings == null )
-            Game.Instance.GameSettings = new GameSettings();
-        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
-        // Startup order (Game.cs), as far as a campaign and its missions need it.
-        SpriteFont.Initialize();
-        MissionMapTypeData.Initialize();
-        WorldMapTileTypeData.Initialize();
-        AbilityTypeData.Initialize();
-        ModuleEffectTypeData.Initialize();
-        GameEntityTypeData.Initialize();
-        GeneralDifficultyData.Initialize();
-        EntitySystemTypeData.Initialize();
-        SystemModuleRarityData.Initialize();
-        ModulePrefixOrSuffixTypeData.Initialize();
-        SystemModuleTypeData.Initialize();
-        CityMapNodeTypeData.Initialize();
-        CityMapTypeData.Initialize();
-        CommanderTypeData.Initialize();
-        PotionConsequenceTypeData.Initialize();
+        this.statusBefore = TestGame.Prepare();
     }
 
     public void Dispose()
     {
-        ZenmevelGUIManager.Instance.HideAllWindows();
-        Game.Instance.QueuedCrossChunkEffects.Clear(); //the fade in from the main menu
-        GameImage.LoadingGameImages.Clear(); //the units' art, which no test here draws
-        Game.Instance.CancelAllQueuedAbilityUses();
-        Game.Instance.SetLocalPlayerAccount( null );
-        Game.Instance.ClearAllTraceOfExistingGame();
-        Game.Instance.SetRunStatus( this.statusBefore );
-        Game.Instance.CurrentLocalPlayerProfile = null;
+        TestGame.Clear( this.statusBefore );
     }
 
     /// <summary>The simulation part of Game.ProcessSimStep, in its order.</summary>
@@ -87,8 +61,7 @@ public class TurnsTests : IDisposable
 
     private void StartCampaign()
     {
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Medium, CommanderType.Axis, GameEntityTypeData.ExoList_Basic[0].Type,
-            GameEntityType.None, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        TestGame.StartCampaign( GeneralDifficulty.Medium, GameEntityTypeData.ExoList_Basic[0].Type, GameEntityType.None, GameEntityType.None, new List<ConductType>() );
         this.Frames( 3 );
     }
 

@@ -5,46 +5,23 @@ using Xunit;
 
 public class WorldCampaignTests : IDisposable
 {
-    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+    private readonly RunStatus statusBefore;
 
     public WorldCampaignTests()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        if ( Game.Instance.GameSettings == null )
-            Game.Instance.GameSettings = new GameSettings();
-        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
-        // Startup order (Game.cs), as far as a campaign needs it.
-        MissionMapTypeData.Initialize();
-        WorldMapTileTypeData.Initialize();
-        AbilityTypeData.Initialize();
-        ModuleEffectTypeData.Initialize();
-        GameEntityTypeData.Initialize();
-        GeneralDifficultyData.Initialize();
-        EntitySystemTypeData.Initialize();
-        SystemModuleRarityData.Initialize();
-        ModulePrefixOrSuffixTypeData.Initialize();
-        SystemModuleTypeData.Initialize();
-        CityMapNodeTypeData.Initialize();
-        CityMapTypeData.Initialize();
-        CommanderTypeData.Initialize();
-        PotionConsequenceTypeData.Initialize();
+        this.statusBefore = TestGame.Prepare();
     }
 
     /// <summary>Leaves no campaign, profile or queued fade behind for the tests that start the game.</summary>
     public void Dispose()
     {
-        Game.Instance.CancelAllQueuedAbilityUses();
-        Game.Instance.SetLocalPlayerAccount( null );
-        Game.Instance.ClearAllTraceOfExistingGame();
-        Game.Instance.SetRunStatus( this.statusBefore );
-        Game.Instance.CurrentLocalPlayerProfile = null;
+        TestGame.Clear( this.statusBefore );
     }
 
     private static void Start( bool IsIronman, string AutosaveName )
     {
         List<GameEntityTypeData> Exos = GameEntityTypeData.ExoList_Basic;
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Medium, CommanderType.Axis,
-            Exos[0].Type, Exos[1].Type, Exos[2].Type, GameEntityType.None, new List<ConductType> { ConductType.AutoWait }, false, IsIronman, AutosaveName );
+        TestGame.StartCampaign( GeneralDifficulty.Medium, Exos[0].Type, Exos[1].Type, Exos[2].Type, new List<ConductType> { ConductType.AutoWait }, IsIronman, AutosaveName );
     }
 
     private static string SerializedWorld()
