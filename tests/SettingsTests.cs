@@ -155,8 +155,7 @@ public class SettingsTests
         };
         while ( !game.HasFinishedInit )
             frame( EventType.Repaint );
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Assault1,
-            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        TestGame.StartCampaign( GeneralDifficulty.Easy, GameEntityType.PlayerChassis_Assault1, GameEntityType.PlayerChassis_Science1, GameEntityType.None, new List<ConductType>() );
         while ( game.GetHasQueuedAbilityUses() || game.QueuedCrossChunkEffects.Count > 0 )
             frame( EventType.Repaint );
 
