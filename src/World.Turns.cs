@@ -33,6 +33,7 @@ public partial class World
             if ( Entity == this.PlaybackActionReplayCurrentEntity || Entity.GetMutable( false ).CurrentMapTile == null || Entity.GetMutable( false ).CalculateCurrentHealth() > 0 )
                 continue;
             this.DoOnDeathRules( Entity );
+            WorldMapTile Tile = Entity.GetMutable( false ).CurrentMapTile;
             for ( int Copy = 0; Copy < 2; Copy++ )
             {
                 AIMutableGameEntityData Mutable = Entity.GetMutable( Copy == 1 );
@@ -40,6 +41,32 @@ public partial class World
                     Mutable.CurrentMapTile.GetMutable( Copy == 1 ).EntityOnThisTile = null;
                 Mutable.CurrentMapTile = null;
             }
+            if ( Entity.TypeData.Category == GameEntityCategory.Exo )
+                this.WarpInNextExo( Entity, Tile );
+        }
+    }
+
+    /// <summary>
+    /// A dead exo's tile (and the selection) goes to the next pod's exo that waits off the map, as a
+    /// switch would; with none left the mission is lost.
+    /// </summary>
+    private void WarpInNextExo( GameEntity Dead, WorldMapTile Tile )
+    {
+        int Count = this.AllExoPods.Count, Start = this.GetExoPodIndexOfEntityInMissionByExoPodID( Dead.ExoPodID );
+        for ( int n = 1; n <= Count; n++ )
+        {
+            ExoPod Pod = this.AllExoPods[( Start + n + Count ) % Count];
+            GameEntity Incoming = Pod.CurrentMissionIncarnationNotOnTheMap;
+            if ( Incoming == null || Incoming.GetMutable( false ).CalculateCurrentHealth() <= 0 )
+                continue;
+            Pod.CurrentMissionIncarnationNotOnTheMap = null;
+            Tile.GetMutable( false ).AddEntityToTile( Incoming, null );
+            Tile.GetMutable( true ).AddEntityToTile( Incoming, null );
+            this.AllGameEntities.Add( Incoming );
+            if ( this.LocalSelectedEntityID == Dead.PrimaryKeyID )
+                this.LocalSelectedEntityID = Incoming.PrimaryKeyID;
+            this.UpdateFogOfWar();
+            return;
         }
     }
 

@@ -176,4 +176,20 @@ public class OrdersTests : IDisposable
         Assert.Same( exo, exo.GetExoOrNull().CurrentMissionIncarnationNotOnTheMap );
         Assert.DoesNotContain( exo, World.Instance.AllGameEntities );
     }
+
+    [Fact]
+    public void WhenTheExoOnTheMapDiesTheReserveExoTakesItsTileAndTheMissionIsLostOnlyWhenNoneIsLeft()
+    {
+        WorldMapTile Tile = exo.GetMutable( false ).CurrentMapTile;
+        GameEntity Reserve = reservePod.CurrentMissionIncarnationNotOnTheMap;
+        exo.GetMutable( false ).HealthLost = 999999;
+        Play( QueuedAbilityUse.Create( AbilityType.WaitOrderFromPlayer ) );
+        Assert.Same( Reserve, Tile.MutableOfficial.EntityOnThisTile );
+        Assert.Equal( Reserve.PrimaryKeyID, World.Instance.LocalSelectedEntityID );
+        Assert.Equal( GameEndType.None, World.Instance.DetectedMissionEnd );
+
+        Reserve.GetMutable( false ).HealthLost = 999999;
+        Play( QueuedAbilityUse.Create( AbilityType.WaitOrderFromPlayer ) );
+        Assert.Equal( GameEndType.Loss, World.Instance.DetectedMissionEnd );
+    }
 }
