@@ -153,6 +153,8 @@ public static class Program
     {
         Input.KeysHeld.Add( Key );
         Input.KeysDown.Add( Key );
+        if ( Key == KeyCode.Backspace )
+            Input.inputString = "\b"; //as the engine reports it to the focused text box
         Frames( 1, new Event { type = EventType.KeyDown, keyCode = Key } );
     }
 
