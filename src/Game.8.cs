@@ -328,9 +328,9 @@ public partial class Game
 				case KeyBind.CycleExoForward:
 				{
 					GameEntity gameEntity2 = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-					if (gameEntity2 == null)
+					if (gameEntity2 == null || World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity2.ExoPodID) < 0)
 					{
-						// With nothing selected, both cycle directions start from index 1.
+						// With no exo selected, both cycle directions start from index 1.
 						num = 1;
 					}
 					else
@@ -364,7 +364,7 @@ public partial class Game
 				case KeyBind.CycleExoBackward:
 				{
 					GameEntity gameEntity3 = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-					if (gameEntity3 == null)
+					if (gameEntity3 == null || World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity3.ExoPodID) < 0)
 					{
 						num = 1;
 					}
@@ -807,7 +807,7 @@ public partial class Game
 		{
 			return false;
 		}
-		return true;
+		return false;
 	}
 	public void LogKeyDown(KeyBind Bind, InputSource Source, float PositiveMagnitude)
 	{

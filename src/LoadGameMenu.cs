@@ -45,6 +45,14 @@ public class LoadGameMenu : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
+    protected override bool CustomHandleKeyboard( KeyBind Bind )
+    {
+        if ( Bind != KeyBind.OpenMenuSlashCancel )
+            return false;
+        this.ShouldBeDrawnNextGUIFrame = false;
+        return true;
+    }
+
     public void Load( string SaveName )
     {
         this.ShouldBeDrawnNextGUIFrame = false;

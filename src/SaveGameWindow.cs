@@ -59,6 +59,14 @@ public class SaveGameWindow : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
+    protected override bool CustomHandleKeyboard( KeyBind Bind )
+    {
+        if ( Bind != KeyBind.OpenMenuSlashCancel )
+            return false;
+        this.ShouldBeDrawnNextGUIFrame = false;
+        return true;
+    }
+
     /// <summary>
     /// Writes the world to the save of that name; an autosave does so without a message. Quitting
     /// afterwards goes back to the main menu.

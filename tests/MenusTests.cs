@@ -271,6 +271,19 @@ public class MenusTests : IDisposable
     }
 
     [Fact]
+    public void InACampaignReturnPressesTheEscapeMenusFocusedButtonAndEscapeClosesTheSaveWindow()
+    {
+        Machine game = new Machine();
+        game.StartCampaign();
+        game.Press( "Escape" );
+        game.Press( "Return" );
+        Assert.True( game.Window( "SaveGameWindow" ).ShouldBeDrawnNextGUIFrame );
+        game.Press( "Escape" );
+        Assert.False( game.Window( "SaveGameWindow" ).ShouldBeDrawnNextGUIFrame );
+        Assert.True( game.Window( "EscapeMenu" ).ShouldBeDrawnNextGUIFrame );
+    }
+
+    [Fact]
     public void TheEscapeMenuAbandonsAMissionThenQuitsToTheMainMenu()
     {
         Machine game = new Machine();
