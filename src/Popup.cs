@@ -105,6 +105,9 @@ public class Popup : AbstractZenmevelWindow
     btnOK.childBounds.x = label.childBounds.x;
 
     btnOKAndOptOut.IsEnabled = btnOKAndOptOut.IsVisible = (OptOutType != OptOutType.None);
+    // The window is fitted to this text and the buttons side by side before they are centred in it.
+    btnOKAndOptOut.childBounds.x = btnOK.childBounds.xMax + 10;
+    SetFromControls(20, 20, true);
     if ( btnOKAndOptOut.IsVisible )
     {
       // Two buttons centre as a pair: for example with a window 600 wide, OK 200 and opt-out 150,

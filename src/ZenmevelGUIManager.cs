@@ -211,7 +211,7 @@ public class ZenmevelGUIManager
         {
             AbstractZenmevelWindow window = this.AllWindows[i];
             window.WasDrawnAtLastRender = false;
-            if ( !window.ShouldBeDrawnNextGUIFrame || window.DrawLayer < interruptLayer || !window.PrepareToRender() )
+            if ( !window.CanReceiveMouseInput || !window.ShouldBeDrawnNextGUIFrame || window.DrawLayer < interruptLayer || !window.PrepareToRender() )
                 continue;
             int at = this.drawnWindows.Count;
             while ( at > 0 && this.drawnWindows[at - 1].DrawLayer > window.DrawLayer )
@@ -247,6 +247,16 @@ public class ZenmevelGUIManager
         AbstractZenmevelControl openBefore = this.ExpandedDropdown;
         for ( int i = 0; i < this.drawnWindows.Count; i++ )
             this.drawnWindows[i].Render( R, this.drawnWindows[i] == mouseWindow, click, isDoubleClick, this.RenderFrame );
+        // Windows that take no mouse input (tooltips) come after the others, so that a control's
+        // hover in these draws shows them in this same frame.
+        for ( int i = 0; i < this.AllWindows.Count; i++ )
+        {
+            AbstractZenmevelWindow window = this.AllWindows[i];
+            if ( window.CanReceiveMouseInput || !window.ShouldBeDrawnNextGUIFrame || window.DrawLayer < interruptLayer || !window.PrepareToRender() )
+                continue;
+            window.WasDrawnAtLastRender = true;
+            window.Render( R, false, click, isDoubleClick, this.RenderFrame );
+        }
 
         // A list opened by this frame's click is only drawn; one open before takes the mouse, and a
         // click outside it, or its face no longer being drawn, closes it.

@@ -31,6 +31,23 @@ public class GuiTests : IDisposable
         }
     }
 
+    /// <summary>A tooltip's way: takes no mouse input, hides itself after each draw.</summary>
+    private class OneShotWindow : AbstractZenmevelWindow
+    {
+        public int Draws = 0;
+
+        public OneShotWindow()
+        {
+            CanReceiveMouseInput = false;
+        }
+
+        protected override void SubclassPostRender()
+        {
+            Draws++;
+            ShouldBeDrawnNextGUIFrame = false;
+        }
+    }
+
     private readonly TestWindow window = new TestWindow();
 
     public GuiTests()
@@ -107,6 +124,18 @@ public class GuiTests : IDisposable
         window.HandleKeyboardNavigation( KeyBind.Ingame_MoveViewportDown_UKB1 );
         window.HandleKeyboardNavigation( KeyBind.Ingame_ConfirmOrAction2_UKB1 );
         Assert.Equal( new[] { "C" }, window.Log );
+    }
+
+    [Fact]
+    public void AWindowShownByAHoverIsDrawnInEachFrameOfTheHover()
+    {
+        OneShotWindow tip = new OneShotWindow();
+        window.A.SetMouseoverDelegate( () => tip.ShouldBeDrawnNextGUIFrame = true );
+        Rect bounds = window.A.lastAdjustedScreenBounds;
+        Input.mousePosition = new Vector3( bounds.center.x, Screen.height - bounds.center.y, 0 );
+        for ( int i = 0; i < 3; i++ )
+            Frame();
+        Assert.Equal( 3, tip.Draws );
     }
 
     [Fact]
