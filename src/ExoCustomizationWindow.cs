@@ -1499,7 +1499,6 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         this.AutoEquipButton.IsVisible = this.AutoEquipButton.IsEnabled = !World.Instance.GetIsInMission();
         this.CustomizationButton.IsVisible = this.CustomizationButton.IsEnabled = !World.Instance.GetIsInMission();
         this.StoreButton.IsVisible = this.StoreButton.IsEnabled = !World.Instance.GetIsInMission();
-        this.WarpInExoButton.IsVisible = this.WarpInExoButton.IsEnabled = World.Instance.GetIsInMission() && exo.CurrentMissionIncarnationNotOnTheMap != null;
         this.cityMapButton.SetText(Language.Current.GetValue(World.Instance.GetIsInMission() ? "ReturnToMission" : "ReturnToCityMap"));
 
         CenterWindow();

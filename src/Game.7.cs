@@ -504,7 +504,7 @@ public partial class Game
                             ZenmevelGUIManager.Instance.AddLocalMessage(string.Format(Language.Current.GetValue("CannotUseDisabledWeapon"), lastSelectedSystem.TypeData.Name), ColorMath.LightRed);
                     }
                     else if ( World.Instance.GetCanEntityShootAtTileNow( localEntity, lastSelectedSystem, WorldMapTile.TileBeingHoveredOver, false, 
-                        Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None, true, false ) )
+                        Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] != InputSource.None, false, false ) )
                     {
                         if ( Instance.ActiveKeyBinds[(int)KeyBind.HoldToSeeAttackRangesAndGroundFire] !=
                              InputSource.None )

@@ -125,7 +125,7 @@ public partial class World
 
     /// <summary>
     /// Forgets the mission: its tiles, units, selection, replays and end state. The pods lose their
-    /// incarnations that were off the map.
+    /// incarnations that were off the map. The next draws centre the view anew, on the map's bounds.
     /// </summary>
     public void ClearAllMissionLevelData()
     {
@@ -143,6 +143,7 @@ public partial class World
         this.OfficialActionReplaysToPlay.Clear();
         this.PlaybackActionReplayCurrentEntity = null;
         this.PlaybackActionReplayPauseTimeAtEnd = 0;
+        Game.Instance.HasCenteredViewportAccumulatedTime = 0;
         this.MissionAchievementData = new MissionAchievementData();
         this.robotTurnIsDue = false;
         for ( int i = 0; i < this.AllExoPods.Count; i++ )
