@@ -524,7 +524,7 @@ public class EntitySystem {
                 WorldMapTile thisNeighbor = thisTile.GetNeighborByDirection( dir );
                 if ( thisNeighbor == null ) continue;
                 if ( thisNeighbor.GetMutable( IsForAI ).TypeData.SpecialFunction == WorldMapTileSpecialFunction.OutOfBounds ) continue;
-                if ( ToReturn[thisNeighbor.MapTilePrimaryKeyID] > 0.0f ) continue;
+                if ( ToReturn[thisNeighbor.MapTilePrimaryKeyID] != 0.0f ) continue;
 
                 float value = 0f;
                 switch ( aoeType ) {
@@ -532,11 +532,9 @@ public class EntitySystem {
                     value = Configuration.GetSplashDamageMultiplierForDistance( distance );
                     break;
                   case AOEType.Ring:
-                    // Ring only gives a value at exactly spreadRadius. Tiles nearer than that get
-                    // no entry.
-                    if ( distance != spreadRadius )
-                      continue;
-                    value = Configuration.GetSplashDamageMultiplierForDistance( distance );
+                    // Ring only gives a value at exactly spreadRadius. Tiles nearer than that are
+                    // marked -1, so the spread goes on through them, and dropped at the end.
+                    value = distance != spreadRadius ? -1f : Configuration.GetSplashDamageMultiplierForDistance( distance );
                     break;
                   case AOEType.Conical:
                     //if it is closer than the target tile is, we're not going to hit it!
@@ -545,13 +543,16 @@ public class EntitySystem {
                     value = Configuration.GetSplashDamageMultiplierForDistance( distance );
                     break;
                 }
-                if ( value <= 0f )
+                if ( value == 0f )
                   continue;
 
                 ToReturn[thisNeighbor.MapTilePrimaryKeyID] = value;
               }
             }
           }
+          for ( int i = ToReturn.GetPairCount() - 1; i >= 0; i-- )
+            if ( ToReturn.GetPairByIndex( i ).Value < 0f )
+              ToReturn.RemovePairByKey( ToReturn.GetPairByIndex( i ).Key );
           break;
         }
       // The axis is chosen from the larger of the offsets from shooter to target. For example,
@@ -746,9 +747,7 @@ public class EntitySystem {
               for ( FourDirection dir = FourDirection.North; dir < FourDirection.Length; dir++ ) {
                 WorldMapTile thisNeighbor = thisTile.GetNeighborByDirection( dir );
                 if ( thisNeighbor == null ) continue;
-                // An out-of-bounds neighbor ends this tile's direction loop, so the directions
-                // after it are not checked.
-                if ( thisNeighbor.GetMutable( IsForAI ).TypeData.SpecialFunction == WorldMapTileSpecialFunction.OutOfBounds ) break;
+                if ( thisNeighbor.GetMutable( IsForAI ).TypeData.SpecialFunction == WorldMapTileSpecialFunction.OutOfBounds ) continue;
                 if ( thisNeighbor == entData.CurrentMapTile ) continue;
                 if ( ToReturn[thisNeighbor.MapTilePrimaryKeyID] > 0.0f ) continue;
 

@@ -198,4 +198,25 @@ public class OrdersTests : IDisposable
         Assert.Same( exo, exo.GetExoOrNull().CurrentMissionIncarnationNotOnTheMap );
         Assert.DoesNotContain( exo, World.Instance.AllGameEntities );
     }
+
+    [Fact]
+    public void TheCycleKeyWithANonExoSelectedAndNoExoInReserveEnds()
+    {
+        KeyBindData.Initialize();
+        reservePod.CurrentMissionIncarnationNotOnTheMap = null;
+        World.Instance.LocalSelectedEntityID = robot.PrimaryKeyID;
+        Assert.True( System.Threading.Tasks.Task.Run( () => Game.Instance.OnKeyDownFirst( KeyBind.CycleExoForward, InputSource.Keyboard ) ).Wait( 5000 ) );
+    }
+
+    [Fact]
+    public void ARingShotHitsTheTargetAndTheTilesAtItsRadiusOnly()
+    {
+        GameEntity Eagle = GameEntity.CreateNewOnServerOnly( GameEntityType.EagleBot, Free( 1 ), FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 1 ) );
+        EntitySystem Gun = Eagle.Systems.Find( S => S.TypeData.AreaOfEffect_Type == AOEType.Ring );
+        WorldMapTile Target = robot.GetMutable( false ).CurrentMapTile;
+        ZenmevelSparseLookup<int, float> Hit = Gun.GetTilesAffectedByAOE( false, Target, false );
+        Assert.True( Hit.GetPairCount() > 1 );
+        for ( int i = 0; i < Hit.GetPairCount(); i++ )
+            Assert.Contains( World.Instance.FindMapTileByPrimaryKeyID( Hit.GetPairByIndex( i ).Key ).GetManhattanTo( Target ), new[] { 0, 2 } );
+    }
 }
