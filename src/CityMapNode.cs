@@ -584,7 +584,8 @@ public class CityMapNode
         // otherwise 0.
         NewQueue2.OriginPoint.X = ( this.TypeData.AreLevelsGrantedAfterThisMission || !WasVictory ) ? 0 : 1;
         NewQueue2.OriginPoint.Y = AchievementJustCompleted ? 1 : 0;
-        Game.Instance.QueueAbilityUse( NewQueue2 );
+        if ( Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
+            Game.Instance.QueueAbilityUse( NewQueue2 );
 
         //now test everything again for visibility.
         for ( int i = 0; i < World.Instance.AllCityMapNodes.Count; i++ )

@@ -225,7 +225,7 @@ public partial class Game
                         }
 
                         if ((Account == null || !Account.DoNotReferenceOnClient_IsConnected) &&
-                            World.Instance.AllPlayerAccounts.Count >= Instance.GameSettings.LastMaxConnectedPlayers)
+                            World.Instance.AllPlayerAccounts.FindAll(A => A.DoNotReferenceOnClient_IsConnected).Count >= Instance.GameSettings.LastMaxConnectedPlayers)
                         {
                             NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false,
                                 NetworkMessageType.C_NotifyOfRefusedLoginDueToLackOfRoom, "", ConnectionIndex);

@@ -51,6 +51,11 @@ public class MultiplayerTests
             return type.GetField( Member ) != null ? type.GetField( Member ).GetValue( null ) : type.GetProperty( Member ).GetValue( null );
         }
 
+        public object Invoke( string Type, string Method, params object[] Arguments )
+        {
+            return this.game.GetType( Type ).GetMethod( Method ).Invoke( null, Arguments );
+        }
+
         public void SetStatic( string Type, string Field, object Value )
         {
             this.game.GetType( Type ).GetField( Field ).SetValue( null, Value );
@@ -172,6 +177,18 @@ public class MultiplayerTests
             host.Chat( "hello from the host" );
             RunUntil( () => client.HasMessage( "hello from the host" ), host, client );
 
+            // The mission is won: its days pass once, on the host and on the client.
+            int daysLeft = host.World.DaysLeft - node.TypeData.DaysToElapseOnEnd;
+            host.Game.QueueAbilityUse( (dynamic)host.Invoke( "QueuedAbilityUse", "Create", host.Enum( "AbilityType", "DeclareMissionVictory" ) ) );
+            RunUntil( () => client.World.DaysLeft == daysLeft, host, client );
+            for ( int i = 0; i < 30; i++ )
+            {
+                host.Frame();
+                client.Frame();
+            }
+            Assert.Equal( daysLeft, (int)host.World.DaysLeft );
+            Assert.Equal( daysLeft, (int)client.World.DaysLeft );
+
             // The host's kick command sends the client back to its main menu with the reason.
             host.Chat( "cmd:kick_player " + guestID );
             RunUntil( () => client.HasMessage( "MessageToShowFor_C_NotifyOfAdminKick" ), host, client );
@@ -179,6 +196,7 @@ public class MultiplayerTests
             Assert.False( guestOnHost.DoNotReferenceOnClient_IsConnected );
 
             // A client of another version is refused, and told both versions.
+            object version = client.Static( "Game", "_GameVersion" );
             client.SetStatic( "Game", "_GameVersion", client.Enum( "GameVersion", "_1102" ) );
             object language = client.Static( "Language", "Current" );
             dynamic texts = language.GetType().GetField( "values", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( language );
@@ -189,6 +207,15 @@ public class MultiplayerTests
             client.Confirm( find );
             RunUntil( () => client.HasMessage( "host 1.103, you 1.102" ), host, client );
             Assert.False( client.Static( "NetworkClientWrapper", "Instance" ).IsClientRunning );
+
+            // A returning player gets in while the connected players leave room for it.
+            client.SetStatic( "Game", "_GameVersion", version );
+            host.Game.GameSettings.LastMaxConnectedPlayers = 2;
+            find.ShouldBeDrawnNextGUIFrame = true;
+            client.Frame();
+            RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
+            client.Confirm( find );
+            RunUntil( () => guestOnHost.DoNotReferenceOnClient_IsConnected, host, client );
         }
         finally
         {
