@@ -131,7 +131,7 @@ public partial class Game {
                             if (Line.StartsWith("http"))
                                 VendorURL = Line;
                             else if ( Line.StartsWith("Steamworks") )
-                                Instance.IsSteamVersion = true;
+                                IS_STEAM_VERSION = true;
                         }
                     }
                 } catch { }

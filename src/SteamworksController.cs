@@ -1,9 +1,9 @@
 using Steamworks;
 
 /// <summary>
-/// Wraps the Steam API. Steam is started only for a Steam launch (the "steam" argument sets
-/// Game.IS_STEAM_VERSION); while it does not run, achievements stay local and every call here
-/// leaves Steam alone.
+/// Wraps the Steam API. Steam is started only for a Steam launch (the "steam" argument, or a
+/// "Steamworks" line in vendor.dat, sets Game.IS_STEAM_VERSION); while it does not run,
+/// achievements stay local and every call here leaves Steam alone.
 /// </summary>
 public static class SteamworksController
 {
@@ -56,11 +56,12 @@ public static class SteamworksController
     }
 
     /// <summary>
-    /// "" when the launch may go on: it is not a Steam launch, or Steam runs. Otherwise the reason
-    /// the Steam launch is refused.
+    /// "" when the launch may go on: it is not a Steam launch, or Steam runs (started here if
+    /// vendor.dat made this a Steam launch after the start). Otherwise the reason it is refused.
     /// </summary>
     public static string RunningCheck()
     {
+        Initialize();
         if ( !Game.IS_STEAM_VERSION || isRunning )
             return "";
         return "Steam is not running. Start Steam, then launch the game from it.";

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -23,6 +25,27 @@ public class SteamTests
         {
             Game.IS_STEAM_VERSION = false;
             Application.QuitRequested = false;
+        }
+    }
+
+    [Fact]
+    public void ASteamworksLineInVendorDatMakesItASteamLaunch()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        File.WriteAllText( Configuration.GetLocalApplicationDataFolder() + "vendor.dat", "Steamworks\n" );
+        try
+        {
+            Game.Instance.CurrentMultiStageProcess = MultiStageProcessType.GameInit;
+            Game.Instance.CurrentMultiStageProcessStep = 1;
+            typeof( Game ).GetMethod( "ContinueInitializeGame", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( Game.Instance, null );
+            Assert.NotEqual( "", SteamworksController.RunningCheck() );
+        }
+        finally
+        {
+            Game.IS_STEAM_VERSION = false;
+            Game.VendorLines = null;
+            Game.Instance.CurrentMultiStageProcess = MultiStageProcessType.None;
+            Game.Instance.CurrentMultiStageProcessStep = -1;
         }
     }
 }
