@@ -26,8 +26,7 @@ public class MissionGenTests : IDisposable
         World.Instance.DaysLeft = 30;
         ExoPod.CreateNewOnServerOnly( GameEntityTypeData.ExoList_Basic[0].Type );
         ExoPod.CreateNewOnServerOnly( GameEntityTypeData.ExoList_Basic[1].Type );
-        // What the final battle and the assassination bring back.
-        World.Instance.LastMissionBots = GameEntityTypeData.RobotsWithLevels_All.Select( Data => new LastMissionBot { TypeData = Data, CountForLastMission = 2 } ).ToArray();
+        World.Instance.AddBossesToFinalBattle(); //as a new campaign has it: what the assassinations hunt
     }
 
     public void Dispose()
@@ -48,6 +47,17 @@ public class MissionGenTests : IDisposable
             Assert.NotEqual( Mission, Generate( Node, 8 ) );
         }
         Assert.Contains( "= Total Normal Bots: ", File.ReadAllText( this.userFolder + "LogicLog_MissionBotPopulation.txt" ) );
+    }
+
+    [Fact]
+    public void AFirstDayMissionOnCasualSeedsTheHandPickedNormalRobots()
+    {
+        World.Instance.Difficulty = GeneralDifficultyData.Lookup[(int)GeneralDifficulty.Casual];
+        World.Instance.DaysLeft = 50;
+        Generate( CityMapNode.CreateNewOnServerOnly( CityMapNodeType.Firefight, ZenmevelPoint.Create( 0, 0 ) ), 7 );
+        GameEntityType[] FirstDay = { GameEntityType.DumBot, GameEntityType.ThiefBot, GameEntityType.BlasterBot, GameEntityType.EagleBot, GameEntityType.HideBot };
+        Assert.All( World.Instance.AllGameEntities.Where( Entity => Entity.TypeData.Category != GameEntityCategory.Exo ),
+            Robot => Assert.True( FirstDay.Contains( Robot.TypeData.Type ) && Robot.TypeData.Category == GameEntityCategory.NormalEnemy ) );
     }
 
     [Fact]
@@ -76,6 +86,7 @@ public class MissionGenTests : IDisposable
         World.ClearAllMissionLevelData();
         Assert.True( World.GenerateNewMission( Node.PrimaryKeyID, Seed ) );
         Assert.Equal( Node.PrimaryKeyID, World.MissionFromCityMapNodeID );
+        Assert.False( World.GetIsMissionVictoryConditionSatisfied( IgnoreExoExitType.CompletelyIgnore ) ); //not won the moment it starts
         GameEntity Exo = World.AllExosOnMap.Single();
         WorldMapTile Start = Exo.GetMutable().CurrentMapTile;
         Assert.Equal( WorldMapTileType.ExoStart, Start.MutableOfficial.TypeData.TileType );
