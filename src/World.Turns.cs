@@ -626,16 +626,17 @@ public partial class World
     }
 
     /// <summary>
-    /// The final battle's bosses, one of each boss type that may fight it, for a new campaign:
-    /// assassinations hunt them before the days run out.
+    /// The final battle's bosses for a new campaign, the boss types that may fight it in turn: a full
+    /// set (BossesPerAssassinationMission) for each assassination on the city map, which hunt them
+    /// before the days run out.
     /// </summary>
     public void AddBossesToFinalBattle()
     {
-        for ( int i = 0; i < GameEntityTypeData.RobotsWithLevels_Boss.Count; i++ )
-        {
-            if ( GameEntityTypeData.RobotsWithLevels_Boss[i].CanBeInFinalBattle )
-                this.AddToFinalBattle( GameEntityTypeData.RobotsWithLevels_Boss[i] );
-        }
+        List<GameEntityTypeData> Bosses = GameEntityTypeData.RobotsWithLevels_Boss.FindAll( Data => Data.CanBeInFinalBattle );
+        int Count = this.Difficulty.BossesPerAssassinationMission *
+            Math.Max( 1, this.AllCityMapNodes.FindAll( Node => Node.TypeData.Type == CityMapNodeType.Assassination ).Count );
+        for ( int i = 0; i < Count && Bosses.Count > 0; i++ )
+            this.AddToFinalBattle( Bosses[i % Bosses.Count] );
     }
 
     /// <summary>The host asks for a new part in every store slot not on layaway.</summary>
