@@ -104,7 +104,6 @@ public partial class World
     {
         this.StartedPlayingAt = DateTime.Now;
         Game.Instance.SecondsSinceLastIronmanAutosave = 0;
-        Game.Instance.HasCenteredViewportAccumulatedTime = 0;
         this.CenterOnCurrentSelectedUnit( false, true );
     }
 

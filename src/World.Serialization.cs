@@ -221,7 +221,6 @@ public partial class World
         if ( this.GetLocalExoEntity() == null )
             this.LocalSelectedEntityID = Exos.Count > 0 ? Exos[0].PrimaryKeyID : -1;
         this.UpdateFogOfWar();
-        Game.Instance.HasCenteredViewportAccumulatedTime = 0; //the view follows the exo for a second, within the mission's bounds
         if ( this.IsIronman && Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
     }
