@@ -31,6 +31,14 @@ public abstract class AbstractZenmevelControl
     /// </summary>
     public abstract void Render( UnityRenderer R, bool IsHighlighted, float Alpha, DrawLayer Layer );
 
+    /// <summary>
+    /// Whether the point is on the control for hovering and clicks: by default its whole box.
+    /// </summary>
+    public virtual bool GetIsUnderPoint( Vector2 Point )
+    {
+        return this.lastAdjustedScreenBounds.Contains( Point );
+    }
+
     public virtual void HandleMouseover( ZenmevelPoint ScreenPoint )
     {
         if ( this.mouseoverDelegate != null )

@@ -488,7 +488,7 @@ public abstract class AbstractZenmevelWindow
             AbstractZenmevelControl control = this.Controls[i];
             control.lastAdjustedScreenBounds = new Rect( this.Bounds.x + control.childBounds.x, this.Bounds.y + control.childBounds.y,
                                                          control.childBounds.width, control.childBounds.height );
-            if ( HasTheMouse && control.IsVisible && control.lastAdjustedScreenBounds.Contains( mouse ) )
+            if ( HasTheMouse && control.IsVisible && control.GetIsUnderPoint( mouse ) )
                 hovered = control;
         }
         AbstractZenmevelControl focused = this.KeyboardNavigationMap != null && ZenmevelGUIManager.Instance.WindowTakingKeyboardInput == this ?

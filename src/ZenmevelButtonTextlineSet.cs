@@ -56,6 +56,17 @@ public class ZenmevelButtonTextlineSet : AbstractZenmevelControl
         }
     }
 
+    /// <summary>
+    /// Only the lines drawn take the mouse, so a control under the empty rest of the box still gets it.
+    /// </summary>
+    public override bool GetIsUnderPoint( Vector2 Point )
+    {
+        for ( int i = 0; i < this.drawnLineBounds.Count; i++ )
+            if ( this.drawnLineBounds[i].Contains( Point ) )
+                return true;
+        return false;
+    }
+
     private TextLine GetLineAt( ZenmevelPoint ScreenPoint )
     {
         for ( int i = 0; i < this.drawnLineBounds.Count && i < this.items.Count; i++ )

@@ -93,6 +93,16 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
+    public void AButtonUnderTheEmptyPartOfALineSetStillTakesTheClick()
+    {
+        ZenmevelButtonTextlineSet Lines = window.AddButtonTextlineSet( 100, 200, null, null );
+        Lines.childBounds = new Rect( window.A.childBounds.x, window.A.childBounds.y, 100, 200 );
+        Frame();
+        ClickAt( window.C.lastAdjustedScreenBounds );
+        Assert.Equal( new[] { "C" }, window.Log );
+    }
+
+    [Fact]
     public void PopupOkClickedWithTheMouseRunsTheDelegateAndCloses()
     {
         bool okClicked = false;
