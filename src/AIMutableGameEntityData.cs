@@ -345,11 +345,22 @@ public class AIMutableGameEntityData
         return Damage > 0 ? Damage : 0;
     }
 
-    /// <summary>With MissesEveryXShots X, every Xth attack the unit makes misses.</summary>
+    /// <summary>
+    /// With MissesEveryXShots X, every Xth attack the unit makes misses. Every shot of a player unit
+    /// misses while a living unit of another side with CausesAllPlayerShotsWithinXDistanceToMiss
+    /// is that near it.
+    /// </summary>
     public bool GetWillMissNextShot( EntitySystem WithSystem )
     {
         int MissEvery = Mathf.RoundToInt( WithSystem.GetMutable( this.isForAI ).GetSystemScopeStat( ModuleEffectType.MissesEveryXShots, 0 ) );
-        return MissEvery > 0 && ( this.NumberOfAttacksMade + 1 ) % MissEvery == 0;
+        if ( MissEvery > 0 && ( this.NumberOfAttacksMade + 1 ) % MissEvery == 0 )
+            return true;
+        return this.FactionOwnership == FactionOwnership.PlayerSquad && World.Instance.AllGameEntities.Exists( delegate( GameEntity Jammer )
+        {
+            AIMutableGameEntityData Mutable = Jammer.GetMutable( this.isForAI );
+            return Jammer.TypeData.CausesAllPlayerShotsWithinXDistanceToMiss > 0 && Mutable.CurrentMapTile != null && Mutable.CalculateCurrentHealth() > 0
+                && Mutable.FactionOwnership != FactionOwnership.PlayerSquad && Mutable.GetManhattanTo( this.entity ) <= Jammer.TypeData.CausesAllPlayerShotsWithinXDistanceToMiss;
+        } );
     }
 
     public int GetAttackPowerOnBiggestGunICouldFireForTooltipsOnly()

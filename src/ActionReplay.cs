@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using AssemblyCSharp.Assets.Code.AI_Scripting;
 using CustomLogic;
 using UnityEngine;
 
@@ -251,6 +252,8 @@ public class ActionReplay
         }
         if ( !IsForAI && this.ActingEntity.TypeData.Category == GameEntityCategory.Exo )
             World.Instance.UpdateFogOfWar();
+        if ( !IsForAI && this.ActingEntity.TypeData.VoicePlayedOnMove != null && Data.FogOfWarStateShared == FogOfWarState.CurrentVision )
+            Game.Instance.QueueRandomSoundBlocking( 0, 0.75f, SoundType.VoiceLoud, 1f, this.ActingEntity.TypeData.VoicePlayedOnMove );
     }
 
     private void ExecuteHack( AIMutableGameEntityData Actor, bool IsForAI )
@@ -278,16 +281,17 @@ public class ActionReplay
     {
         AIMutableSystemData System = this.ActingEntitySystem.GetMutable( IsForAI );
         EntitySystemTypeData SystemType = this.ActingEntitySystem.TypeData;
+        WorldMapTile Target = this.GetShotTarget( Actor, IsForAI );
         if ( Actor.GetWillMissNextShot( this.ActingEntitySystem ) )
         {
             if ( !IsForAI )
-                this.TargetTileEffective.AddFloatingText( Language.Current.GetValue( "ShotMissed" ), ColorMath.White );
+                Target.AddFloatingText( Language.Current.GetValue( "ShotMissed" ), ColorMath.White );
         }
         else
         {
-            ZenmevelSparseLookup<int, float> Tiles = this.ActingEntitySystem.GetTilesAffectedByAOE( IsForAI, this.TargetTileEffective, this.UsingAlternateFireMode );
+            ZenmevelSparseLookup<int, float> Tiles = this.ActingEntitySystem.GetTilesAffectedByAOE( IsForAI, Target, this.UsingAlternateFireMode );
             if ( Tiles.GetPairCount() == 0 )
-                Tiles[this.TargetTileEffective.MapTilePrimaryKeyID] = 1f;
+                Tiles[Target.MapTilePrimaryKeyID] = 1f;
             List<WorldMapTile> PiecesHit = new List<WorldMapTile>();
             for ( int i = 0; i < Tiles.GetPairCount(); i++ )
             {
@@ -297,7 +301,7 @@ public class ActionReplay
                 GameEntity Victim = Data.EntityOnThisTile;
                 // Splash spares the shooter's side unless the weapon hits friends too.
                 if ( Victim != null && ( SystemType.AreaOfEffect_CanDamageFriends || Victim.GetMutable( IsForAI ).FactionOwnership != Actor.FactionOwnership )
-                    && !( Tile != this.TargetTileEffective && Victim.TypeData.IsImmuneToSplashDamage ) )
+                    && !( Tile != Target && Victim.TypeData.IsImmuneToSplashDamage ) )
                     this.HitEntity( Victim, Actor.CalculateDamageIDoToHim( Victim, this.ActingEntitySystem, Pair.Value, false ), Actor, IsForAI );
                 WorldMapTile Piece = Data.ParentTile ?? Tile;
                 if ( Data.TypeData.MaxHealth > 0 && !PiecesHit.Contains( Piece ) && ( SystemType.AreaOfEffect_CanDamageFriends || Data.FactionOwnership != Actor.FactionOwnership ) )
@@ -316,13 +320,55 @@ public class ActionReplay
             Actor.CurrentlyInStealth = false;
             Actor.BrokeStealthLastTurn = true;
         }
+        // Robots that hide when a player unit attacks near them stay hidden for at least that many turns.
+        for ( int i = 0; i < World.Instance.AllGameEntities.Count && Actor.FactionOwnership == FactionOwnership.PlayerSquad; i++ )
+        {
+            GameEntity Robot = World.Instance.AllGameEntities[i];
+            AIMutableGameEntityData Mutable = Robot.GetMutable( IsForAI );
+            if ( Robot.TypeData.GainRobotStealthWhenNearbyPlayerAttack_Range > 0 && Mutable.CurrentMapTile != null && Mutable.CalculateCurrentHealth() > 0
+              && Mutable.FactionOwnership != FactionOwnership.PlayerSquad && Mutable.GetManhattanTo( this.ActingEntity ) <= Robot.TypeData.GainRobotStealthWhenNearbyPlayerAttack_Range )
+                Mutable.RobotOnly_RobotStealthTimeLeft = Math.Max( Mutable.RobotOnly_RobotStealthTimeLeft, Robot.TypeData.GainRobotStealthWhenNearbyPlayerAttack_Amount );
+        }
+    }
+
+    /// <summary>
+    /// Every ShootsRandomOtherDirectionEveryXShots-th shot of the type flies off at the same distance
+    /// in one of the three other directions (the aim turned a quarter, a half or three quarters
+    /// round the shooter), one whose blast spares the real target when the type prefers that; the
+    /// real target when no such tile is on the map.
+    /// </summary>
+    private WorldMapTile GetShotTarget( AIMutableGameEntityData Actor, bool IsForAI )
+    {
+        GameEntityTypeData Type = this.ActingEntity.TypeData;
+        WorldMapTile From = Actor.CurrentMapTile, To = this.TargetTileEffective;
+        if ( Type.ShootsRandomOtherDirectionEveryXShots <= 0 || ( Actor.NumberOfAttacksMade + 1 ) % Type.ShootsRandomOtherDirectionEveryXShots != 0 )
+            return To;
+        List<WorldMapTile> Astray = new List<WorldMapTile>(), Sparing = new List<WorldMapTile>();
+        int X = To.WorldMapCoordinateCol - From.WorldMapCoordinateCol, Y = To.WorldMapCoordinateRow - From.WorldMapCoordinateRow;
+        for ( int Turn = 1; Turn < 4; Turn++ )
+        {
+            int Turned = X;
+            X = -Y;
+            Y = Turned;
+            WorldMapTile Tile = World.Instance.FindMapTileAtWorldMapLocationInWorldMapCoordinates( From.WorldMapCoordinateCol + X, From.WorldMapCoordinateRow + Y );
+            if ( Tile == null || Tile.GetMutable( IsForAI ).TypeData.SpecialFunction == WorldMapTileSpecialFunction.OutOfBounds )
+                continue;
+            Astray.Add( Tile );
+            if ( this.ActingEntitySystem.GetTilesAffectedByAOE( IsForAI, Tile, this.UsingAlternateFireMode )[To.MapTilePrimaryKeyID] <= 0 )
+                Sparing.Add( Tile );
+        }
+        if ( Type.WhenShootingRandomOtherDirectionPreferNotHittingActualTarget && Sparing.Count > 0 )
+            Astray = Sparing;
+        return Astray.Count == 0 ? To : Astray[random.Next( 0, Astray.Count )];
     }
 
     /// <summary>The damage, then the effects the weapon, the shooter and the victim attach to a hit.</summary>
     private void HitEntity( GameEntity Victim, float Damage, AIMutableGameEntityData Actor, bool IsForAI )
     {
         AIMutableGameEntityData VictimData = Victim.GetMutable( IsForAI );
-        this.DealDamage( Victim, Damage, Actor.FactionOwnership, this.ActingEntity.TypeData.Type, IsForAI );
+        this.DealHitDamage( Victim, Damage, Actor.FactionOwnership, IsForAI );
+        if ( !IsForAI )
+            World.Instance.Credits += Mathf.RoundToInt( this.ActingEntity.TypeData.OnIHitSomethingElse_GrantXPercentOfCreditValue * this.ActingEntity.TypeData.CalculateCreditsToGrant() );
         if ( !Victim.TypeData.IsImmuneToWeaponCausedDebuffs )
         {
             AddEffects( Victim, VictimData, this.ActingEntitySystem.TypeData.OnHit_ApplyToTarget );
@@ -340,6 +386,27 @@ public class ActionReplay
         // least a turn).
         if ( random.Next( 0, 100 ) < this.ActingEntitySystem.TypeData.PercentChanceOfSystemDamageOnHit )
             DisableRandomSystem( Victim, IsForAI, Math.Max( 1, this.ActingEntitySystem.TypeData.Cooldown ), false );
+    }
+
+    /// <summary>
+    /// A living ally whose RedirectsDamageFromAlliesToSelf_Range reaches the victim takes the whole
+    /// hit instead; a victim that redirects damage to its allies keeps its share, and its living
+    /// allies in range split the rest.
+    /// </summary>
+    private void DealHitDamage( GameEntity Victim, float Damage, FactionOwnership KillerFaction, bool IsForAI )
+    {
+        GameEntity Shield = RobotTurnPlanner.GetAllies( Victim, IsForAI, int.MaxValue ).Find( delegate( GameEntity Ally )
+        {
+            return Ally.GetMutable( IsForAI ).GetManhattanTo( Victim ) <= Ally.TypeData.RedirectsDamageFromAlliesToSelf_Range;
+        } );
+        if ( Shield != null )
+            Victim = Shield;
+        GameEntityTypeData Type = Victim.TypeData;
+        List<GameEntity> Sharing = Type.RedirectsAllDamageToAllies_Range > 0 ? RobotTurnPlanner.GetAllies( Victim, IsForAI, Type.RedirectsAllDamageToAllies_Range ) : new List<GameEntity>();
+        float Passed = Sharing.Count == 0 ? 0 : Damage * ( 1f - Type.RedirectsAllDamageToAllies_PercentToTake );
+        for ( int i = 0; i < Sharing.Count; i++ )
+            this.DealDamage( Sharing[i], Passed / Sharing.Count, KillerFaction, this.ActingEntity.TypeData.Type, IsForAI );
+        this.DealDamage( Victim, Damage - Passed, KillerFaction, this.ActingEntity.TypeData.Type, IsForAI );
     }
 
     private static void AddEffects( GameEntity Entity, AIMutableGameEntityData Data, List<ModuleEffect> Effects )

@@ -1410,8 +1410,8 @@ public class GameEntityTypeData
 
                     this.BaseMaxHealth = 10;
 
-                    // Each hit takes half of this bot's credit value, and the bot has only 10
-                    // health.
+                    // Each hit it lands grants the players half of this bot's credit value, and
+                    // the bot has only 10 health.
                     this.OnIHitSomethingElse_GrantXPercentOfCreditValue = 0.5f;
 
                     this.SystemSlots.Add(new EntitySystemSlot(EntitySystemType.DefaultPropulsion, EntitySystemCategory.Propulsion));

@@ -9,8 +9,9 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
     /// being shot, within its AlertOnShotRange), sentries alert the robots around them, then
     /// each alerted unit with an AI (player turrets and converted robots too) shoots the best target
     /// its weapons reach, or else steps toward the nearest target, once per action it has; then it
-    /// helps its allies as its type says. Every step is an ActionReplay, played like the players'
-    /// own; the turn ends with one that counts down everyone's timers.
+    /// helps its allies as its type says. A shot may earn the units around it a free one (Play).
+    /// Every step is an ActionReplay, played like the players' own; the turn ends with one that
+    /// counts down everyone's timers.
     /// </summary>
     public static class RobotTurnPlanner
     {
@@ -35,13 +36,11 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         public static void PlanTurn( List<ActionReplay> Into )
         {
             World W = World.Instance;
-            for ( int i = 0; i < W.AllMapTilesAbsolutelyEverything.Count; i++ )
-                W.AllMapTilesAbsolutelyEverything[i].MutableOfficial.CopyTo( W.AllMapTilesAbsolutelyEverything[i].MutableForAI, true );
+            CopyOfficialToAI();
             actors.Clear();
             for ( int i = 0; i < W.AllGameEntities.Count; i++ )
             {
                 GameEntity Entity = W.AllGameEntities[i];
-                Entity.CopyAllMutableFromOfficialToForAI();
                 if ( Entity.TypeData.Category != GameEntityCategory.Exo && !Entity.TypeData.DoesNotHaveAI && Entity.GetMutable( true ).CurrentMapTile != null )
                     actors.Add( Entity );
             }
@@ -72,8 +71,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     ActionReplay Action = PlanAction( Robot, Mutable );
                     if ( Action == null )
                         break;
-                    Into.Add( Action );
-                    Action.Execute( true );
+                    Play( Into, Action, false );
                 }
                 GameEntityTypeData Type = Robot.TypeData;
                 if ( Mutable.CurrentMapTile != null && ( Type.RepairsAllAlliesWithinXRange > 0 || Type.ResuppliesAllAlliesWithinXRange > 0 || Type.VampRepairsFromAllies_Range > 0
@@ -81,6 +79,64 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     Add( Into, CreateSecondaryActions( Robot, Mutable ) );
             }
             Into.Add( CreateTurnReplay( ActionReplayType.ReduceCounters, null ) );
+        }
+
+        private static void CopyOfficialToAI()
+        {
+            World W = World.Instance;
+            for ( int i = 0; i < W.AllMapTilesAbsolutelyEverything.Count; i++ )
+                W.AllMapTilesAbsolutelyEverything[i].MutableOfficial.CopyTo( W.AllMapTilesAbsolutelyEverything[i].MutableForAI, true );
+            for ( int i = 0; i < W.AllGameEntities.Count; i++ )
+                W.AllGameEntities[i].CopyAllMutableFromOfficialToForAI();
+        }
+
+        /// <summary>
+        /// Plans, after each of the players' shots in Replays, the free actions it earns the units
+        /// around it (see Play). Only when such a unit is on the map; the AI copy is set to the
+        /// official state first.
+        /// </summary>
+        public static void AddFreeActions( List<ActionReplay> Replays )
+        {
+            if ( !World.Instance.AllGameEntities.Exists( delegate( GameEntity Entity )
+                {
+                    return Entity.GetMutable( false ).CurrentMapTile != null && ( Entity.TypeData.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 || Entity.TypeData.GetsFreeActionWhenShotIsMissedWithinXRange > 0 );
+                } ) )
+                return;
+            CopyOfficialToAI();
+            List<ActionReplay> Given = new List<ActionReplay>( Replays );
+            Replays.Clear();
+            for ( int i = 0; i < Given.Count; i++ )
+                Play( Replays, Given[i], false );
+        }
+
+        /// <summary>
+        /// Adds the replay and carries it out on the AI copy. A shot that is not itself free then
+        /// earns the alert units around it a free one: a shot at the best target for a type that
+        /// gets one whenever something fires within its range of it, an action of any kind for a
+        /// type that gets one when a shot that misses lands within its range.
+        /// </summary>
+        private static void Play( List<ActionReplay> Into, ActionReplay Replay, bool IsFree )
+        {
+            GameEntity Shooter = Replay.ActingEntity;
+            bool IsShot = Replay.Type == ActionReplayType.AttackTile_DirectShot || Replay.Type == ActionReplayType.AttackTile_GroundShot;
+            bool Missed = IsShot && Replay.IsValidToExecute( true ) && Shooter.GetMutable( true ).GetWillMissNextShot( Replay.ActingEntitySystem );
+            Into.Add( Replay );
+            Replay.Execute( true );
+            for ( int i = 0; i < World.Instance.AllGameEntities.Count && IsShot && !IsFree; i++ )
+            {
+                GameEntity Other = World.Instance.AllGameEntities[i];
+                AIMutableGameEntityData Mutable = Other.GetMutable( true );
+                GameEntityTypeData Type = Other.TypeData;
+                if ( Other == Shooter || Mutable.CurrentMapTile == null || Mutable.CalculateCurrentHealth() <= 0 || !Mutable.GetEffectiveIsOnAlert() )
+                    continue;
+                ActionReplay Free = null;
+                if ( Type.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 && Mutable.GetManhattanTo( Shooter ) <= Type.GetsFreeShotWheneverSomethingFiresWithinXRange )
+                    Free = PlanAttack( Other, Mutable );
+                else if ( Missed && Type.GetsFreeActionWhenShotIsMissedWithinXRange > 0 && Mutable.CurrentMapTile.GetManhattanTo( Replay.TargetTileEffective ) <= Type.GetsFreeActionWhenShotIsMissedWithinXRange )
+                    Free = PlanAction( Other, Mutable );
+                if ( Free != null )
+                    Play( Into, Free, true );
+            }
         }
 
         private static ActionReplay CreateTurnReplay( ActionReplayType Type, GameEntity Entity )
@@ -258,7 +314,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         }
 
         /// <summary>The living units of the entity's side within Range steps, itself left out.</summary>
-        private static List<GameEntity> GetAllies( GameEntity Entity, bool IsForAI, int Range )
+        public static List<GameEntity> GetAllies( GameEntity Entity, bool IsForAI, int Range )
         {
             List<GameEntity> Result = new List<GameEntity>();
             AIMutableGameEntityData Mutable = Entity.GetMutable( IsForAI );

@@ -151,7 +151,8 @@ public class SystemModule
 
     /// <summary>
     /// As a positive value, lowered by the ReducesSystemPowerUsage effects of the system it sits
-    /// in (as EntitySystem.GetEffectivePowerConsumption counts it); never below 0.
+    /// in (as EntitySystem.GetEffectivePowerConsumption counts it); never below 0. The
+    /// TriplePowerCost conduct triples it.
     /// </summary>
     public int GetEffectivePowerConsumption(bool IsForAI)
     {
@@ -160,6 +161,8 @@ public class SystemModule
         if (this.ParentSystem != null)
             reduction = Mathf.RoundToInt(this.ParentSystem.GetMutable(IsForAI).GetSumOfAllEffectsOfType(ModuleEffectType.ReducesSystemPowerUsage));
         int consumption = -this.PowerBalanceImpact - reduction;
+        if (World.Instance.EnabledConducts.Contains(ConductType.TriplePowerCost))
+            consumption *= 3;
         return consumption > 0 ? consumption : 0;
     }
 

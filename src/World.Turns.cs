@@ -12,6 +12,9 @@ public partial class World
     private const float ReplaySecondsAtSpeedOne = 0.4f;
     /// <summary>How near a blinding robot (ClampsSightRangeOfNearbyExos) cuts an exo's sight, and to how far.</summary>
     private const int BlindingRange = 5;
+    /// <summary>Under the AutoWait conduct, the seconds the players' turn may go without an order before the local exo waits by itself.</summary>
+    private const float AutoWaitSeconds = 5f;
+    private float secondsWithoutOrder = 0;
 
     /// <summary>Set when an order that ends the player's turn becomes official; the robots act once it has played.</summary>
     private bool robotTurnIsDue = false;
@@ -127,6 +130,7 @@ public partial class World
                 else if ( Replay.Type != ActionReplayType.PopupMessage && Replay.Type != ActionReplayType.SwitchToExo )
                     this.robotTurnIsDue = true;
             }
+            RobotTurnPlanner.AddFreeActions( this.workingNewReplays );
             this.MakeReplaysOfficial( this.workingNewReplays );
             return;
         }
@@ -165,6 +169,7 @@ public partial class World
     /// </summary>
     public void ContinuePlayBackOfCurrentActionReplayEntity()
     {
+        this.CountTowardAutoWait();
         while ( this.GetIsInMission() && this.OfficialActionReplaysToPlay.Count > 0 )
         {
             ActionReplay Replay = this.OfficialActionReplaysToPlay[0];
@@ -197,6 +202,22 @@ public partial class World
             this.OfficialActionReplaysToPlay.RemoveAt( 0 );
         }
         this.PlaybackActionReplayCurrentEntity = null;
+    }
+
+    /// <summary>The players' turn runs while the game runs in a mission and nothing is ordered, due or played back.</summary>
+    private void CountTowardAutoWait()
+    {
+        if ( !this.EnabledConducts.Contains( ConductType.AutoWait ) || !this.GetIsInMission() || this.DetectedMissionEnd != GameEndType.None || this.robotTurnIsDue
+          || this.OfficialActionReplaysToPlay.Count > 0 || Game.Instance.RunStatus != RunStatus.Running || Game.Instance.GetHasQueuedAbilityUses() )
+        {
+            this.secondsWithoutOrder = 0;
+            return;
+        }
+        this.secondsWithoutOrder += Game.Instance.GameDeltaTime;
+        if ( this.secondsWithoutOrder < AutoWaitSeconds )
+            return;
+        this.secondsWithoutOrder = 0;
+        Game.Helper_DoActualLocalWaitLogic();
     }
 
     private float GetPlaybackSeconds( ActionReplay Replay, bool IsTurnReplay )

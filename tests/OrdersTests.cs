@@ -10,8 +10,8 @@ using Xunit;
 /// </summary>
 public class OrdersTests : IDisposable
 {
-    private readonly GameEntity exo;
-    private readonly GameEntity robot;
+    internal readonly GameEntity exo;
+    internal readonly GameEntity robot;
     private readonly ExoPod reservePod;
     private readonly RunStatus statusBefore = Game.Instance.RunStatus;
 
@@ -66,7 +66,7 @@ public class OrdersTests : IDisposable
     }
 
     /// <summary>An empty open tile at that distance from the exo (that the exo sees, unless Unseen).</summary>
-    private WorldMapTile Free( int Distance, bool Unseen = false )
+    internal WorldMapTile Free( int Distance, bool Unseen = false )
     {
         WorldMapTile From = exo.GetMutable( false ).CurrentMapTile;
         return World.Instance.AllMapTilesInPlay.Find( Tile => Tile.GetManhattanTo( From ) == Distance && Tile.MutableOfficial.TypeData.IsOpenTerrain
@@ -74,7 +74,7 @@ public class OrdersTests : IDisposable
     }
 
     /// <summary>Queues the order for the exo and plays it; returns the use.</summary>
-    private QueuedAbilityUse Order( AbilityType Type, WorldMapTile Target, EntitySystem WithSystem = null )
+    internal QueuedAbilityUse Order( AbilityType Type, WorldMapTile Target, EntitySystem WithSystem = null )
     {
         QueuedAbilityUse Use = QueuedAbilityUse.Create( Type );
         Use.IntMagnitude = exo.PrimaryKeyID;
@@ -85,7 +85,7 @@ public class OrdersTests : IDisposable
     }
 
     /// <summary>Queues the use and runs the game's steps (Game.ProcessSimStep) until all has played.</summary>
-    private static QueuedAbilityUse Play( QueuedAbilityUse Use )
+    internal static QueuedAbilityUse Play( QueuedAbilityUse Use )
     {
         World W = World.Instance;
         Game.Instance.GameDeltaTime = 10;
