@@ -13,7 +13,7 @@ public class OrdersTests : IDisposable
     internal readonly GameEntity exo;
     internal readonly GameEntity robot;
     private readonly ExoPod reservePod;
-    private readonly RunStatus statusBefore = Game.Instance.RunStatus;
+    private readonly RunStatus statusBefore;
 
     /// <summary>
     /// A new campaign whose first mission is started through the order that starts it; a robot is
@@ -21,26 +21,8 @@ public class OrdersTests : IDisposable
     /// </summary>
     public OrdersTests()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        if ( Game.Instance.GameSettings == null )
-            Game.Instance.GameSettings = new GameSettings();
-        Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
-        MissionMapTypeData.Initialize();
-        WorldMapTileTypeData.Initialize();
-        AbilityTypeData.Initialize();
-        ModuleEffectTypeData.Initialize();
-        GameEntityTypeData.Initialize();
-        GeneralDifficultyData.Initialize();
-        EntitySystemTypeData.Initialize();
-        SystemModuleRarityData.Initialize();
-        ModulePrefixOrSuffixTypeData.Initialize();
-        SystemModuleTypeData.Initialize();
-        CityMapNodeTypeData.Initialize();
-        CityMapTypeData.Initialize();
-        CommanderTypeData.Initialize();
-        PotionConsequenceTypeData.Initialize();
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, GameEntityType.PlayerChassis_Siege1,
-            GameEntityType.PlayerChassis_Science1, GameEntityType.None, GameEntityType.None, new List<ConductType>(), false, false, "" );
+        this.statusBefore = TestGame.Prepare();
+        TestGame.StartCampaign( GeneralDifficulty.Easy, GameEntityType.PlayerChassis_Siege1, GameEntityType.PlayerChassis_Science1, GameEntityType.None, new List<ConductType>() );
         Game.Instance.CancelAllQueuedAbilityUses();
         World World = World.Instance;
         QueuedAbilityUse Start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
@@ -58,11 +40,7 @@ public class OrdersTests : IDisposable
 
     public void Dispose()
     {
-        Game.Instance.CancelAllQueuedAbilityUses();
-        Game.Instance.SetLocalPlayerAccount( null );
-        Game.Instance.ClearAllTraceOfExistingGame();
-        Game.Instance.RunStatus = this.statusBefore;
-        Game.Instance.CurrentLocalPlayerProfile = null;
+        TestGame.Clear( this.statusBefore );
     }
 
     /// <summary>An empty open tile at that distance from the exo (that the exo sees, unless Unseen).</summary>
@@ -197,5 +175,42 @@ public class OrdersTests : IDisposable
         Assert.Same( Reserve, Tile.MutableOfficial.EntityOnThisTile );
         Assert.Same( exo, exo.GetExoOrNull().CurrentMissionIncarnationNotOnTheMap );
         Assert.DoesNotContain( exo, World.Instance.AllGameEntities );
+    }
+
+    [Fact]
+    public void WhenTheExoOnTheMapDiesTheReserveExoTakesItsTileAndTheMissionIsLostOnlyWhenNoneIsLeft()
+    {
+        WorldMapTile Tile = exo.GetMutable( false ).CurrentMapTile;
+        GameEntity Reserve = reservePod.CurrentMissionIncarnationNotOnTheMap;
+        exo.GetMutable( false ).HealthLost = 999999;
+        Play( QueuedAbilityUse.Create( AbilityType.WaitOrderFromPlayer ) );
+        Assert.Same( Reserve, Tile.MutableOfficial.EntityOnThisTile );
+        Assert.Equal( Reserve.PrimaryKeyID, World.Instance.LocalSelectedEntityID );
+        Assert.Equal( GameEndType.None, World.Instance.DetectedMissionEnd );
+
+        Reserve.GetMutable( false ).HealthLost = 999999;
+        Play( QueuedAbilityUse.Create( AbilityType.WaitOrderFromPlayer ) );
+        Assert.Equal( GameEndType.Loss, World.Instance.DetectedMissionEnd );
+    }
+
+    [Fact]
+    public void TheCycleKeyWithANonExoSelectedAndNoExoInReserveEnds()
+    {
+        KeyBindData.Initialize();
+        reservePod.CurrentMissionIncarnationNotOnTheMap = null;
+        World.Instance.LocalSelectedEntityID = robot.PrimaryKeyID;
+        Assert.True( System.Threading.Tasks.Task.Run( () => Game.Instance.OnKeyDownFirst( KeyBind.CycleExoForward, InputSource.Keyboard ) ).Wait( 5000 ) );
+    }
+
+    [Fact]
+    public void ARingShotHitsTheTargetAndTheTilesAtItsRadiusOnly()
+    {
+        GameEntity Eagle = GameEntity.CreateNewOnServerOnly( GameEntityType.EagleBot, Free( 1 ), FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 1 ) );
+        EntitySystem Gun = Eagle.Systems.Find( S => S.TypeData.AreaOfEffect_Type == AOEType.Ring );
+        WorldMapTile Target = robot.GetMutable( false ).CurrentMapTile;
+        ZenmevelSparseLookup<int, float> Hit = Gun.GetTilesAffectedByAOE( false, Target, false );
+        Assert.True( Hit.GetPairCount() > 1 );
+        for ( int i = 0; i < Hit.GetPairCount(); i++ )
+            Assert.Contains( World.Instance.FindMapTileByPrimaryKeyID( Hit.GetPairByIndex( i ).Key ).GetManhattanTo( Target ), new[] { 0, 2 } );
     }
 }
