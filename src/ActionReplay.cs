@@ -289,6 +289,8 @@ public class ActionReplay
         }
         else
         {
+            if ( !IsForAI && Target.MutableOfficial.FogOfWarStateShared == FogOfWarState.CurrentVision )
+                Game.Instance.PlayRandomSound( SoundType.GeneralSound, SystemType.SoundEffectsToPlayOnAttackHit );
             ZenmevelSparseLookup<int, float> Tiles = this.ActingEntitySystem.GetTilesAffectedByAOE( IsForAI, Target, this.UsingAlternateFireMode );
             if ( Tiles.GetPairCount() == 0 )
                 Tiles[Target.MapTilePrimaryKeyID] = 1f;
@@ -300,7 +302,7 @@ public class ActionReplay
                 AIMutableMapTileData Data = Tile.GetMutable( IsForAI );
                 GameEntity Victim = Data.EntityOnThisTile;
                 // Splash spares the shooter's side unless the weapon hits friends too.
-                if ( Victim != null && ( SystemType.AreaOfEffect_CanDamageFriends || Victim.GetMutable( IsForAI ).FactionOwnership != Actor.FactionOwnership )
+                if ( Victim != null && Victim.GetMutable( IsForAI ).CalculateCurrentHealth() > 0 && ( SystemType.AreaOfEffect_CanDamageFriends || Victim.GetMutable( IsForAI ).FactionOwnership != Actor.FactionOwnership )
                     && !( Tile != Target && Victim.TypeData.IsImmuneToSplashDamage ) )
                     this.HitEntity( Victim, Actor.CalculateDamageIDoToHim( Victim, this.ActingEntitySystem, Pair.Value, false ), Actor, IsForAI );
                 WorldMapTile Piece = Data.ParentTile ?? Tile;
@@ -329,6 +331,17 @@ public class ActionReplay
               && Mutable.FactionOwnership != FactionOwnership.PlayerSquad && Mutable.GetManhattanTo( this.ActingEntity ) <= Robot.TypeData.GainRobotStealthWhenNearbyPlayerAttack_Range )
                 Mutable.RobotOnly_RobotStealthTimeLeft = Math.Max( Mutable.RobotOnly_RobotStealthTimeLeft, Robot.TypeData.GainRobotStealthWhenNearbyPlayerAttack_Amount );
         }
+    }
+
+    /// <summary>
+    /// A system that TriggersOnDeath fires at its dead owner's own tile, a shot with its splash
+    /// (official state; chance drawn from the owner's key).
+    /// </summary>
+    public static void FireOnDeath( GameEntity Dead, EntitySystem System )
+    {
+        ActionReplay Replay = Create_AttackTile_GroundShot( Dead, Dead.GetMutable( false ).CurrentMapTile, System, Dead.PrimaryKeyID, false );
+        random.ReinitializeWithSeed( Replay.MessageID );
+        Replay.ExecuteAttack( Dead.GetMutable( false ), false );
     }
 
     /// <summary>

@@ -147,6 +147,7 @@ public partial class World
             .AddItem( this.MapRandomSeed )
             .AddItem( this.RobotPopulation )
             .AddItem( (int)this.DetectedMissionEnd )
+            .AddItem( this.FreeRespawnsUsedThisMission )
             .AddItem( this.CurrentMissionMapDefinition != null );
         if ( this.CurrentMissionMapDefinition != null )
             this.CurrentMissionMapDefinition.SerializeTo( Buffer, IsForSendingOverNetwork );
@@ -172,6 +173,7 @@ public partial class World
         this.MapRandomSeed = InputBuffer.ReadInt32();
         this.RobotPopulation = InputBuffer.ReadInt32();
         this.DetectedMissionEnd = (GameEndType)InputBuffer.ReadInt32();
+        this.FreeRespawnsUsedThisMission = InputBuffer.ReadInt32();
         if ( InputBuffer.ReadBool() )
             this.CurrentMissionMapDefinition = MissionMapDefinition.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion );
         int Count = InputBuffer.ReadInt32();

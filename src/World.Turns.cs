@@ -24,7 +24,8 @@ public partial class World
     /// <summary>
     /// Units that died leave their tiles once their own replay is over, and what their type does
     /// on death happens. They stay in AllGameEntities, so the end of the mission can still count
-    /// them.
+    /// them. An exo the commander's free respawns bring back waits until RemoveGameEntityFromAI
+    /// has made its death official here, which would otherwise kill it again.
     /// </summary>
     public void GeneralPerLoopCleanupOnAllMachines()
     {
@@ -35,6 +36,9 @@ public partial class World
             GameEntity Entity = this.AllGameEntities[i];
             if ( Entity == this.PlaybackActionReplayCurrentEntity || Entity.GetMutable( false ).CurrentMapTile == null || Entity.GetMutable( false ).CalculateCurrentHealth() > 0 )
                 continue;
+            bool Respawns = Entity.TypeData.Category == GameEntityCategory.Exo && this.FreeRespawnsUsedThisMission < this.CommanderData.FreeRespawnsPerMission;
+            if ( Respawns && !Entity.iHaveAlreadyLoggedMyDeath )
+                continue;
             this.DoOnDeathRules( Entity );
             WorldMapTile Tile = Entity.GetMutable( false ).CurrentMapTile;
             for ( int Copy = 0; Copy < 2; Copy++ )
@@ -44,9 +48,29 @@ public partial class World
                     Mutable.CurrentMapTile.GetMutable( Copy == 1 ).EntityOnThisTile = null;
                 Mutable.CurrentMapTile = null;
             }
-            if ( Entity.TypeData.Category == GameEntityCategory.Exo )
+            if ( Respawns )
+                this.RespawnExo( Entity, Tile );
+            else if ( Entity.TypeData.Category == GameEntityCategory.Exo )
                 this.WarpInNextExo( Entity, Tile );
         }
+    }
+
+    /// <summary>
+    /// A free respawn: the exo comes back with full health on a free tile of the start area (on
+    /// the tile where it fell when none is free).
+    /// </summary>
+    private void RespawnExo( GameEntity Exo, WorldMapTile Fallen )
+    {
+        this.FreeRespawnsUsedThisMission++;
+        Exo.iHaveAlreadyLoggedMyDeath = false;
+        WorldMapTile Tile = this.AllMapTilesInPlay.Find( T => T.MutableOfficial.TypeData.TileType == WorldMapTileType.ExoStart && T.MutableOfficial.EntityOnThisTile == null ) ?? Fallen;
+        for ( int Copy = 0; Copy < 2; Copy++ )
+        {
+            AIMutableGameEntityData Mutable = Exo.GetMutable( Copy == 1 );
+            Mutable.HealthLost = Mutable.DamageTakenThatIsEligibleForRegen = 0;
+            Tile.GetMutable( Copy == 1 ).AddEntityToTile( Exo, null );
+        }
+        this.UpdateFogOfWar();
     }
 
     /// <summary>
@@ -75,7 +99,7 @@ public partial class World
 
     /// <summary>
     /// Score, then around the dead unit: its side alerted, an EMP disabling every system, robots
-    /// turned berserk, allies that die with it.
+    /// turned berserk, allies that die with it; last, its systems that trigger on death fire.
     /// </summary>
     private void DoOnDeathRules( GameEntity Dead )
     {
@@ -107,6 +131,11 @@ public partial class World
                 Use.TargetPoint.X = 1;
                 Game.Instance.QueueAbilityUse( Use );
             }
+        }
+        for ( int s = 0; s < Dead.Systems.Count; s++ )
+        {
+            if ( Dead.Systems[s] != null && Dead.Systems[s].TypeData.TriggersOnDeath )
+                ActionReplay.FireOnDeath( Dead, Dead.Systems[s] );
         }
     }
 
@@ -213,6 +242,11 @@ public partial class World
                     this.playbackStartPoint = Replay.ActingEntity.CalculateDrawLocation();
             }
             float Seconds = this.GetPlaybackSeconds( Replay, IsTurnReplay );
+            if ( Replay.TimeProgressNonSim == 0 && Seconds > 0 && Replay.ActingEntitySystem != null )
+            {
+                Game.Instance.PlayRandomSound( SoundType.GeneralSound, Replay.ActingEntitySystem.TypeData.SoundEffectsToPlayOnAttack );
+                Game.Instance.PlayRandomSound( SoundType.GeneralSound, Replay.ActingEntitySystem.TypeData.SoundEffectsToPlayOnAttackSecondary );
+            }
             Replay.TimeProgressNonSim = Seconds <= 0 ? 1f : Replay.TimeProgressNonSim + Game.Instance.GameDeltaTime / Seconds;
             if ( !Replay.HasDoneThePassTheHalfwayPointAction && Replay.TimeProgressNonSim >= 0.5f )
             {
@@ -675,8 +709,10 @@ public partial class World
 
     /// <summary>
     /// None for the type or the node type means any; a node that makes one kind of system gives
-    /// parts for it. Loot may come out rarer than Rarity, one step at a time by chance; a store
-    /// part has exactly that rarity. The item level follows the tile level of the campaign day.
+    /// parts for it. Loot may come out rarer than Rarity, one step at a time by chance (the
+    /// commander's LootQualityMultiplier scales that chance); a store part has exactly that rarity,
+    /// and under GetsBetterVarietyFromStore a type the store does not hold yet while there is one.
+    /// The item level follows the tile level of the campaign day.
     /// </summary>
     public SystemModule GenerateNewRandomLootPart( SystemModuleType ModuleType, CityMapNodeType NodeType, SystemModuleRarity Rarity, bool isSilent = false, bool isPartForStore = false )
     {
@@ -691,11 +727,14 @@ public partial class World
                 if ( !Type.IsDeprecated && ( Type.Category & Categories ) != 0 )
                     Types.Add( Type );
             }
+            List<SystemModuleTypeData> NotInStore = Types.FindAll( Type => !this.BuyableParts.Exists( Part => Part.TypeData == Type ) );
+            if ( isPartForStore && this.CommanderData.GetsBetterVarietyFromStore && NotInStore.Count > 0 )
+                Types = NotInStore;
             ModuleType = Types[Random.Next( 0, Types.Count )].Type;
         }
         if ( Rarity == SystemModuleRarity.None )
             Rarity = SystemModuleRarity.Common;
-        while ( !isPartForStore && Rarity < SystemModuleRarity.Legendary && Random.Next( 0, 100 ) < 20 )
+        while ( !isPartForStore && Rarity < SystemModuleRarity.Legendary && Random.Next( 0, 100 ) < 20 * this.CommanderData.LootQualityMultiplier )
             Rarity++;
         return SystemModule.CreateNewOnServerOnly( ModuleType, Rarity, WorldMapTile.GetTileLevel(), Random );
     }

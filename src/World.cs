@@ -54,6 +54,8 @@ public partial class World
     public int MapRandomSeed = 0;
     public int RobotPopulation = 0;
     public GameEndType DetectedMissionEnd = GameEndType.None;
+    /// <summary>Of the commander's FreeRespawnsPerMission.</summary>
+    public int FreeRespawnsUsedThisMission = 0;
     /// <summary>The layout the mission was generated from; null when none is kept.</summary>
     public MissionMapDefinition CurrentMissionMapDefinition = null;
     public readonly List<WorldMapTile> AllMapTilesAbsolutelyEverything = new List<WorldMapTile>();
@@ -133,6 +135,7 @@ public partial class World
         this.MapRandomSeed = 0;
         this.RobotPopulation = 0;
         this.DetectedMissionEnd = GameEndType.None;
+        this.FreeRespawnsUsedThisMission = 0;
         this.CurrentMissionMapDefinition = null;
         this.AllMapTilesAbsolutelyEverything.Clear();
         this.AllMapTilesInPlay.Clear();
