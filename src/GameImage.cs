@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
@@ -49,7 +48,7 @@ public class GameImage : IGameImage
     private readonly string relativePath;
     private readonly CompressionType compression;
     private readonly bool shouldLoadEvenOnServer;
-    private Task<byte[]> readTask;
+    private ZenmevelAsyncFile read;
 
     /// <summary>
     /// Name is a path under RuntimeData without ".png" when NameIsFullPath, else a name under Images/.
@@ -128,7 +127,7 @@ public class GameImage : IGameImage
             this.FailedToLoad = true;
             return false;
         }
-        this.readTask = File.ReadAllBytesAsync( file );
+        this.read = ZenmevelAsyncFile.StartReading( file );
         this.IsCurrentlyLoading = true;
         return true;
     }
@@ -138,10 +137,10 @@ public class GameImage : IGameImage
     /// </summary>
     public bool CheckLoad()
     {
-        if ( this.readTask != null && this.readTask.IsCompleted )
+        if ( this.read != null && this.read.IsDone )
         {
             Texture2D texture = new Texture2D( 2, 2 );
-            if ( this.readTask.IsCompletedSuccessfully && texture.LoadImage( this.readTask.Result ) )
+            if ( this.read.Data != null && texture.LoadImage( this.read.Data ) )
             {
                 texture.wrapMode = this.WrapMode;
                 Game.Instance.SetGameImageCompression( this.compression, texture );
@@ -150,7 +149,7 @@ public class GameImage : IGameImage
             }
             else
                 this.FailedToLoad = true;
-            this.readTask = null;
+            this.read = null;
             this.IsCurrentlyLoading = false;
         }
         return this.Texture != null || this.FailedToLoad;
