@@ -572,12 +572,13 @@ public partial class Game
     {
         RunStatus OldStatus = RunStatus;
         RunStatus = Status;
-        // A running game has its HUD: the city bar on the city map, the sidebar in a mission. Each
-        // follows the game from then on by itself (PerformPreGUILogic).
+        // A running game has its HUD: the city bar on the city map, the sidebar in a mission. A window
+        // joins the GUI manager only when first touched, and nothing may have touched these yet; from
+        // here on each shows itself by its own rule (PerformPreGUILogic).
         if ( Status == RunStatus.Running )
         {
-            CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame = !World.Instance.GetIsInMission();
-            MissionSidebarWindow.Instance.ShouldBeDrawnNextGUIFrame = World.Instance.GetIsInMission();
+            CityBottomBarWindow.Instance.PerformPreGUILogic();
+            MissionSidebarWindow.Instance.PerformPreGUILogic();
         }
     }
 
