@@ -52,7 +52,6 @@ public class GuiTests : IDisposable
 
     public GuiTests()
     {
-        SpriteFont.Initialize();
         Game.Instance.ActualWidth = Screen.width = 1280;
         Game.Instance.ActualHeight = Screen.height = 800;
         window.ShouldBeDrawnNextGUIFrame = true;

@@ -162,7 +162,6 @@ public class MenusTests : IDisposable
     public MenusTests()
     {
         Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        SpriteFont.Initialize();
         Game.Instance.ActualWidth = Screen.width = 1280;
         Game.Instance.ActualHeight = Screen.height = 800;
         Game.Instance.GameSettings = GameSettings.LoadFromDisk();

@@ -15,7 +15,6 @@ public static class TestGame
         if ( Game.Instance.GameSettings == null )
             Game.Instance.GameSettings = new GameSettings();
         Game.Instance.CurrentLocalPlayerProfile = new PlayerProfile( "Tester" );
-        SpriteFont.Initialize();
         MissionMapTypeData.Initialize();
         WorldMapTileTypeData.Initialize();
         AbilityTypeData.Initialize();
