@@ -72,6 +72,11 @@ public abstract class AbstractZenmevelWindow
     /// </summary>
     public ZenmevelButtonClickDelegate MouseUpInsideThisWindowDelegate = null;
     public WindowKeyNavigationMap KeyboardNavigationMap = null;
+    /// <summary>
+    /// The control the cancel bind clicks (the window's Cancel, Back or Close button), unless
+    /// CustomHandleKeyboard takes the bind.
+    /// </summary>
+    protected AbstractZenmevelControl CancelControl = null;
     public Rect Bounds = new Rect( FRAME_PADDING, FRAME_PADDING, 0, 0 );
     /// <summary>
     /// With it off, the Add* factories leave every control at 0,0 for the window to place.
@@ -173,13 +178,19 @@ public abstract class AbstractZenmevelWindow
 
     #region Keyboard
     /// <summary>
-    /// Offers a bind to CustomHandleKeyboard first; then, with a navigation map, the viewport arrows
-    /// move the focus and the confirm bind clicks the focused control. Returns whether it was handled.
+    /// Offers a bind to CustomHandleKeyboard first; then the cancel bind clicks CancelControl, and,
+    /// with a navigation map, the viewport arrows move the focus and the confirm bind clicks the
+    /// focused control. Returns whether it was handled.
     /// </summary>
     public bool HandleKeyboardNavigation( KeyBind Bind )
     {
         if ( this.CustomHandleKeyboard( Bind ) )
             return true;
+        if ( Bind == KeyBind.OpenMenuSlashCancel && this.CancelControl != null )
+        {
+            this.CancelControl.HandleClick( ZenmevelMouseInput.Instance.ScreenPoint, false, false, false );
+            return true;
+        }
         if ( this.KeyboardNavigationMap == null )
             return false;
         switch ( Bind )

@@ -30,7 +30,7 @@ public class AchievementsWindow : AbstractZenmevelWindow
             ZenmevelGUIManager.Instance.AddLineToNextTooltip( (string)Item.Tag, TooltipLinePriorityType.Normal );
         } );
         lstAchievements.TextOffsetY = -18;
-        AddButton( 150, 30, Language.Current.GetValue( "Close" ), ( bool WasRightClick ) => Close() );
+        CancelControl = AddButton( 150, 30, Language.Current.GetValue( "Close" ), ( bool WasRightClick ) => Close() );
         SetFromControls();
     }
 
@@ -66,13 +66,5 @@ public class AchievementsWindow : AbstractZenmevelWindow
     {
         ShouldBeDrawnNextGUIFrame = false;
         EscapeMenu.Instance.Show();
-    }
-
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        Close();
-        return true;
     }
 }

@@ -26,7 +26,7 @@ public class ConfirmPopup : AbstractZenmevelWindow
     {
         label = AddLabel( 20, 20, "" );
         btnOK = AddButton( 150, 30, "", this.HandleOKClick );
-        btnCancel = AddButton( 150, 30, "", this.HandleCancelClick );
+        CancelControl = btnCancel = AddButton( 150, 30, "", this.HandleCancelClick );
         KeyboardNavigationMap = WindowKeyNavigationMap.Create();
         KeyboardNavigationMap.AddControl( btnOK, 0, 0, 1, 1, true );
         KeyboardNavigationMap.AddControl( btnCancel, 1, 0, 1, 1, false );
@@ -81,13 +81,5 @@ public class ConfirmPopup : AbstractZenmevelWindow
         ShouldBeDrawnNextGUIFrame = false;
         if ( cancelDelegate != null )
             cancelDelegate( WasRightClick );
-    }
-
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        HandleCancelClick( false );
-        return true;
     }
 }

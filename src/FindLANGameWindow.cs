@@ -42,6 +42,7 @@ public class FindLANGameWindow : AbstractZenmevelWindow
         KeyboardNavigationMap.AddControl( btnJoin, 0, 0, 1, 1, true );
         KeyboardNavigationMap.AddControl( btnSearch, 1, 0, 1, 1, false );
         KeyboardNavigationMap.AddControl( btnBack, 2, 0, 1, 1, false );
+        CancelControl = btnBack;
     }
 
     protected override void SubclassPreShow()
@@ -56,13 +57,6 @@ public class FindLANGameWindow : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        ShouldBeDrawnNextGUIFrame = false;
-        return true;
-    }
 
     public void ClearServers()
     {

@@ -33,7 +33,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
             string SaveName = SaveNames[i];
             this.KeyboardNavigationMap.AddControl( this.AddButton( 400, 30, SaveName, delegate( bool A ) { this.Load( SaveName ); } ), 0, i, 1, 1, i == 0 );
         }
-        this.KeyboardNavigationMap.AddControl( this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } ),
+        this.KeyboardNavigationMap.AddControl( this.CancelControl = this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } ),
                                                0, SaveNames.Count, 1, 1, SaveNames.Count == 0 );
         this.SetFromControls();
         this.SetFocus();
@@ -45,13 +45,6 @@ public class LoadGameMenu : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        this.ShouldBeDrawnNextGUIFrame = false;
-        return true;
-    }
 
     public void Load( string SaveName )
     {

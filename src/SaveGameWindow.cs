@@ -41,6 +41,7 @@ public class SaveGameWindow : AbstractZenmevelWindow
         this.KeyboardNavigationMap = WindowKeyNavigationMap.Create();
         this.KeyboardNavigationMap.AddControl( btnSave, 0, 0, 1, 1, true );
         this.KeyboardNavigationMap.AddControl( btnCancel, 1, 0, 1, 1, false );
+        this.CancelControl = btnCancel;
     }
 
     /// <summary>Offers a name from the date and time, ready to be typed over.</summary>
@@ -59,13 +60,6 @@ public class SaveGameWindow : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        this.ShouldBeDrawnNextGUIFrame = false;
-        return true;
-    }
 
     /// <summary>
     /// Writes the world to the save of that name; an autosave does so without a message. Quitting

@@ -74,7 +74,7 @@ public class SettingsMenu : AbstractZenmevelWindow
         AddSettingToggle( "Settings_MouseZoomInCenterOnCursor", s => s.MouseZoomInCenterOnCursor, ( s, v ) => s.MouseZoomInCenterOnCursor = v );
         AddSettingToggle( "Settings_KeyboardZoomInCenterOnCursor", s => s.KeyboardZoomInCenterOnCursor, ( s, v ) => s.KeyboardZoomInCenterOnCursor = v );
         AddLabel( 5, 20, "" ); //Spacer
-        AddButton( 150, 30, Language.Current.GetValue( "Close" ), ( bool WasRightClick ) => Close() );
+        CancelControl = AddButton( 150, 30, Language.Current.GetValue( "Close" ), ( bool WasRightClick ) => Close() );
         EndVerticalGroupWithinRow();
         EndRow();
         SetFromControls();
@@ -183,13 +183,5 @@ public class SettingsMenu : AbstractZenmevelWindow
     {
         ShouldBeDrawnNextGUIFrame = false;
         EscapeMenu.Instance.Show();
-    }
-
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        Close();
-        return true;
     }
 }

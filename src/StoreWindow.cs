@@ -37,7 +37,7 @@ public class StoreWindow : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         BeginRow();
-        AddButton( 110, 26, Language.Current.GetValue( "ReturnToCityMap" ), delegate( bool RightClick ) {
+        CancelControl = AddButton( 110, 26, Language.Current.GetValue( "ReturnToCityMap" ), delegate( bool RightClick ) {
             ShouldBeDrawnNextGUIFrame = false;
         } );
         AddButton( 110, 26, Language.Current.GetValue( "ReturnToCustomization" ), delegate( bool RightClick ) {
@@ -108,13 +108,6 @@ public class StoreWindow : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        ShouldBeDrawnNextGUIFrame = false;
-        return true;
-    }
 
     private static void QueueStoreAbility( AbilityType Type, SystemModule Module )
     {

@@ -27,7 +27,7 @@ public class TextboxInputPopup : AbstractZenmevelWindow
         txtInput = AddTextbox( 400, 26, "" );
         BeginRow();
         btnOK = AddButton( 198, 30, Language.Current.GetValue( "OK" ), this.HandleOKClick );
-        btnCancel = AddButton( 198, 30, Language.Current.GetValue( "Cancel" ), this.HandleCancelClick );
+        CancelControl = btnCancel = AddButton( 198, 30, Language.Current.GetValue( "Cancel" ), this.HandleCancelClick );
         EndRow();
         SetFromControls();
         KeyboardNavigationMap = WindowKeyNavigationMap.Create();
@@ -77,13 +77,5 @@ public class TextboxInputPopup : AbstractZenmevelWindow
         Close();
         if ( cancelDelegate != null )
             cancelDelegate( WasRightClick );
-    }
-
-    protected override bool CustomHandleKeyboard( KeyBind Bind )
-    {
-        if ( Bind != KeyBind.OpenMenuSlashCancel )
-            return false;
-        HandleCancelClick( false );
-        return true;
     }
 }
