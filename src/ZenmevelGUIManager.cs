@@ -300,6 +300,7 @@ public class ZenmevelGUIManager
         if ( this.tooltipLines.Count == 0 )
             return;
         string[] texts = new string[this.tooltipLines.Count];
+        int[] heights = new int[texts.Length];
         int width = 0, height = 0;
         for ( int i = 0; i < texts.Length; i++ )
         {
@@ -307,7 +308,7 @@ public class ZenmevelGUIManager
             texts[i] = line.DrawnText;
             ZenmevelSize size = R.MeasureAndWordWrapSpriteText( ref texts[i], line.MaxWidth, line.Font, line.CharacterSize );
             width = Mathf.Max( width, size.Width );
-            height += size.Height;
+            height += heights[i] = size.Height;
         }
         ZenmevelPoint mouse = ZenmevelMouseInput.Instance.ScreenPoint;
         int x = mouse.X + 16 + Offset.X, y = mouse.Y + Offset.Y;
@@ -324,7 +325,7 @@ public class ZenmevelGUIManager
         {
             TextLine line = this.tooltipLines[i];
             R.DrawSpriteText( texts[i], x + 8, y, line.CharacterSize, line.TextColor, line.Font, DrawIn.ScreenUnits, DrawLayer.GUI_TooltipWindows );
-            y += R.MeasureSpriteText( texts[i], line.Font, line.CharacterSize ).Height;
+            y += heights[i];
         }
     }
     #endregion
