@@ -230,7 +230,7 @@ public class ZenmevelGUIManager
         for ( int i = this.drawnWindows.Count - 1; i >= 0 && !mouseOnDropdown; i-- )
         {
             AbstractZenmevelWindow window = this.drawnWindows[i];
-            if ( window.CanReceiveMouseInput && window.windowBoxBounds.Contains( point ) )
+            if ( window.windowBoxBounds.Contains( point ) )
             {
                 mouseWindow = window;
                 break;
