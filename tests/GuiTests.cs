@@ -65,21 +65,31 @@ public class GuiTests : IDisposable
         Frame();
     }
 
-    private static void Frame()
+    /// <summary>
+    /// The game's mouse update and a GUI frame. With MoveTo and ClickAt it drives the windows of the
+    /// menu and HUD tests as well.
+    /// </summary>
+    internal static void Frame()
     {
         ZenmevelMouseInput.Instance.UpdateMouseLocationFromUpdate();
         ZenmevelGUIManager.Instance.Render( Game.Instance.renderer );
     }
 
-    /// <summary>
-    /// Presses and releases the left button over the middle of the rect, then runs a frame.
-    /// </summary>
-    private static void ClickAt( Rect Bounds )
+    internal static void MoveTo( Rect Bounds )
     {
         Input.mousePosition = new Vector3( Bounds.x + Bounds.width / 2, Screen.height - ( Bounds.y + Bounds.height / 2 ), 0 );
+    }
+
+    /// <summary>
+    /// Presses and releases a button (the left one by default) over the middle of the rect, then runs
+    /// a frame.
+    /// </summary>
+    internal static void ClickAt( Rect Bounds, int Button = 0 )
+    {
+        MoveTo( Bounds );
         foreach ( EventType type in new[] { EventType.MouseDown, EventType.MouseUp } )
         {
-            Event.current = new Event { type = type, button = 0 };
+            Event.current = new Event { type = type, button = Button };
             Game.Instance.CheckMouseInputFromGUIBeforeDrawGUI();
         }
         Frame();
@@ -141,8 +151,7 @@ public class GuiTests : IDisposable
     {
         OneShotWindow tip = new OneShotWindow();
         window.A.SetMouseoverDelegate( () => tip.ShouldBeDrawnNextGUIFrame = true );
-        Rect bounds = window.A.lastAdjustedScreenBounds;
-        Input.mousePosition = new Vector3( bounds.center.x, Screen.height - bounds.center.y, 0 );
+        MoveTo( window.A.lastAdjustedScreenBounds );
         for ( int i = 0; i < 3; i++ )
             Frame();
         Assert.Equal( 3, tip.Draws );

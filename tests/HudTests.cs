@@ -23,24 +23,13 @@ public class HudTests : IDisposable
         Game.Instance.CancelAllQueuedAbilityUses();
         World.Instance.ThisSessionOptOutStatuses[(int)OptOutType.CustomizationAndLootHotTips] = true;
         pod = World.Instance.AllExoPods[0];
-        Frame();
+        GuiTests.Frame();
     }
 
     public void Dispose()
     {
         TestGame.Clear( this.statusBefore );
-        Frame();
-    }
-
-    private static void Frame()
-    {
-        ZenmevelMouseInput.Instance.UpdateMouseLocationFromUpdate();
-        ZenmevelGUIManager.Instance.Render( Game.Instance.renderer );
-    }
-
-    private static void MoveTo( Rect Bounds )
-    {
-        Input.mousePosition = new Vector3( Bounds.x + Bounds.width / 2, Screen.height - ( Bounds.y + Bounds.height / 2 ), 0 );
+        GuiTests.Frame();
     }
 
     /// <summary>
@@ -49,15 +38,9 @@ public class HudTests : IDisposable
     /// </summary>
     private static void ClickAt( Rect Bounds, int Button = 0 )
     {
-        MoveTo( Bounds );
-        foreach ( EventType type in new[] { EventType.MouseDown, EventType.MouseUp } )
-        {
-            Event.current = new Event { type = type, button = Button };
-            Game.Instance.CheckMouseInputFromGUIBeforeDrawGUI();
-        }
-        Frame();
+        GuiTests.ClickAt( Bounds, Button );
         Game.Instance.HandleQueuedAbilityUses();
-        Frame();
+        GuiTests.Frame();
     }
 
     /// <summary>The screen rect of the first tile of a flow grid.</summary>
@@ -86,7 +69,7 @@ public class HudTests : IDisposable
         Assert.False( CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame );
 
         ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
-        Frame();
+        GuiTests.Frame();
         ClickAt( Field<ZenmevelButton>( CityBottomBarWindow.Instance, "storeButton" ).lastAdjustedScreenBounds );
         Assert.True( StoreWindow.Instance.ShouldBeDrawnNextGUIFrame );
     }
@@ -99,7 +82,7 @@ public class HudTests : IDisposable
         EntitySystem weapon = pod.GetSystemByIndex( pod.GetSystemIndexFromWeaponIndex( 0 ) );
         Assert.Null( weapon.Modules[0] );
         ExoCustomizationWindow.Instance.Show( 0 );
-        Frame();
+        GuiTests.Frame();
         ZenmevelButton[][] slots = Field<ZenmevelButton[][]>( ExoCustomizationWindow.Instance, "WeaponSystemModuleSlots" );
 
         ClickAt( FirstTile( ExoCustomizationWindow.Instance, "mergedInventory_flowButtons" ) );
@@ -113,7 +96,7 @@ public class HudTests : IDisposable
 
         ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
         StoreWindow.Instance.Show();
-        Frame();
+        GuiTests.Frame();
         ClickAt( FirstTile( StoreWindow.Instance, "ownedFlowButtons" ) );
         Assert.Equal( new[] { part }, World.Instance.BuybackableParts );
         Assert.Equal( part.CalculateCurrencyCost( true ), World.Instance.Credits );
@@ -126,7 +109,7 @@ public class HudTests : IDisposable
         World.Instance.BuyableParts.Add( part );
         World.Instance.Credits = part.CalculateCurrencyCost( false ) - 1;
         StoreWindow.Instance.Show();
-        Frame();
+        GuiTests.Frame();
 
         ClickAt( FirstTile( StoreWindow.Instance, "forSaleFlowButtons" ) );
         Assert.Equal( new[] { part }, World.Instance.BuyableParts );
@@ -145,12 +128,12 @@ public class HudTests : IDisposable
             && Node.GetFogOfWarDistance() <= World.Instance.CommanderData.GetEffectiveCityMapDeploymentRange() ).PrimaryKeyID;
         Game.Instance.QueueAbilityUse( start );
         Game.Instance.HandleQueuedAbilityUses();
-        Frame();
+        GuiTests.Frame();
         Assert.True( MissionSidebarWindow.Instance.ShouldBeDrawnNextGUIFrame );
         Assert.False( CityBottomBarWindow.Instance.ShouldBeDrawnNextGUIFrame );
 
-        MoveTo( Field<ZenmevelButton[]>( MissionSidebarWindow.Instance, "weaponButtons" )[0].lastAdjustedScreenBounds );
-        Frame();
+        GuiTests.MoveTo( Field<ZenmevelButton[]>( MissionSidebarWindow.Instance, "weaponButtons" )[0].lastAdjustedScreenBounds );
+        GuiTests.Frame();
         Assert.Equal( RingMenuItemType.UseSystem1, MissionSidebarWindow.Instance.HadWeaponIndexMouseoverSinceLastCheck );
     }
 }

@@ -171,27 +171,10 @@ public class MenusTests : IDisposable
     public void Dispose()
     {
         ZenmevelGUIManager.Instance.HideAllWindows();
-        Frame();
+        GuiTests.Frame();
         Screen.SetResolution( 1280, 800, false );
         Game.Instance.RunStatus = RunStatus.GameStart;
         Game.Instance.CurrentLocalPlayerProfile = null;
-    }
-
-    private static void Frame()
-    {
-        ZenmevelMouseInput.Instance.UpdateMouseLocationFromUpdate();
-        ZenmevelGUIManager.Instance.Render( Game.Instance.renderer );
-    }
-
-    private static void ClickAt( Rect Bounds )
-    {
-        Input.mousePosition = new Vector3( Bounds.x + Bounds.width / 2, Screen.height - ( Bounds.y + Bounds.height / 2 ), 0 );
-        foreach ( EventType type in new[] { EventType.MouseDown, EventType.MouseUp } )
-        {
-            Event.current = new Event { type = type, button = 0 };
-            Game.Instance.CheckMouseInputFromGUIBeforeDrawGUI();
-        }
-        Frame();
     }
 
     /// <summary>
@@ -200,11 +183,11 @@ public class MenusTests : IDisposable
     /// </summary>
     private static void ClickButton( AbstractZenmevelWindow Window, string Text )
     {
-        Frame();
+        GuiTests.Frame();
         BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
         List<AbstractZenmevelControl> controls = (List<AbstractZenmevelControl>)typeof( AbstractZenmevelWindow ).GetField( "Controls", hidden ).GetValue( Window );
         FieldInfo text = typeof( ZenmevelButton ).GetField( "text", hidden );
-        ClickAt( controls.Find( c => c.IsVisible && c is ZenmevelButton && (string)text.GetValue( c ) == Text ).lastAdjustedScreenBounds );
+        GuiTests.ClickAt( controls.Find( c => c.IsVisible && c is ZenmevelButton && (string)text.GetValue( c ) == Text ).lastAdjustedScreenBounds );
     }
 
     /// <summary>
@@ -226,12 +209,12 @@ public class MenusTests : IDisposable
     {
         SettingsMenu menu = SettingsMenu.Instance;
         menu.ShouldBeDrawnNextGUIFrame = true;
-        Frame();
-        ClickAt( menu.chkFullscreen.lastAdjustedScreenBounds );
+        GuiTests.Frame();
+        GuiTests.ClickAt( menu.chkFullscreen.lastAdjustedScreenBounds );
         Assert.True( Screen.fullScreen );
         Rect face = menu.cboSoundVolume.lastAdjustedScreenBounds;
-        ClickAt( face );
-        ClickAt( new Rect( face.x, face.yMax + 3 * 20, face.width, 20 ) ); //the fourth choice, 30%
+        GuiTests.ClickAt( face );
+        GuiTests.ClickAt( new Rect( face.x, face.yMax + 3 * 20, face.width, 20 ) ); //the fourth choice, 30%
 
         Game.Instance.GameSettings = GameSettings.LoadFromDisk();
         Assert.True( Game.Instance.GameSettings.IsFullscreen );
