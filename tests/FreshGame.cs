@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using UnityEngine;
 
 /// <summary>
 /// A copy of its own of the game, the engine stand-in and these tests, for a test that starts the
@@ -35,6 +36,33 @@ public sealed class FreshGame : AssemblyLoadContext
             ExceptionDispatchInfo.Throw( e.InnerException );
         }
         return true;
+    }
+
+    /// <summary>
+    /// As the host runs a frame: Update, then OnGUI for the frame's event (if not a Repaint) and the
+    /// Repaint; a key pressed or text typed lasts one frame.
+    /// </summary>
+    public static void Frame( MainCameraLogic Logic, EventType Type = EventType.Repaint )
+    {
+        Time.deltaTime = 1f / 60f;
+        Logic.Update();
+        foreach ( EventType type in Type == EventType.Repaint ? new[] { Type } : new[] { Type, EventType.Repaint } )
+        {
+            Event.current = new Event { type = type };
+            Logic.OnGUI();
+        }
+        Input.KeysDown.Clear();
+        Input.KeysHeld.Clear();
+        Input.inputString = "";
+    }
+
+    /// <summary>A key pressed in one frame and seen released in the next.</summary>
+    public static void Press( MainCameraLogic Logic, KeyCode Key )
+    {
+        Input.KeysDown.Add( Key );
+        Input.KeysHeld.Add( Key );
+        Frame( Logic );
+        Frame( Logic );
     }
 
     protected override Assembly Load( AssemblyName Name )
