@@ -28,7 +28,6 @@ namespace UnityEngine
         public static string dataPath = "";
         /// <summary>Set by Quit: the host stops its frame loop.</summary>
         public static bool QuitRequested = false;
-        internal static LogCallback logCallback;
 
         public static RuntimePlatform platform
         {
@@ -42,7 +41,8 @@ namespace UnityEngine
 
         public static void Quit() { QuitRequested = true; }
 
-        public static void RegisterLogCallback( LogCallback handler ) { logCallback = handler; }
+        /// <summary>Nothing is logged through the engine here (see Debug), so handler is never called.</summary>
+        public static void RegisterLogCallback( LogCallback handler ) { }
 
         /// <summary>Writes a black PNG of Screen.width by Screen.height to filename.</summary>
         public static void CaptureScreenshot( string filename )

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.AudioClip and AudioSource): nothing is heard; a played clip counts as
-// playing until its length has passed in Time.time (or until stopped, when looping).
+// playing until its length has passed in Time.time or it is stopped.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -12,13 +12,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
         private bool playing;
         private float startedAt;
 
         public bool isPlaying
         {
-            get { return this.playing && this.clip != null && ( this.loop || Time.time - this.startedAt < this.clip.length ); }
+            get { return this.playing && this.clip != null && Time.time - this.startedAt < this.clip.length; }
         }
 
         public void Play()

@@ -20,24 +20,10 @@ namespace UnityEngine
 
         public Color( float r, float g, float b ) : this( r, g, b, 1f ) { }
 
-        public static Color red { get { return new Color( 1f, 0f, 0f, 1f ); } }
-        public static Color green { get { return new Color( 0f, 1f, 0f, 1f ); } }
-        public static Color blue { get { return new Color( 0f, 0f, 1f, 1f ); } }
         public static Color white { get { return new Color( 1f, 1f, 1f, 1f ); } }
         public static Color black { get { return new Color( 0f, 0f, 0f, 1f ); } }
-        public static Color yellow { get { return new Color( 1f, 0.92156863f, 0.015686275f, 1f ); } }
-        public static Color cyan { get { return new Color( 0f, 1f, 1f, 1f ); } }
-        public static Color magenta { get { return new Color( 1f, 0f, 1f, 1f ); } }
-        public static Color gray { get { return new Color( 0.5f, 0.5f, 0.5f, 1f ); } }
-        public static Color grey { get { return new Color( 0.5f, 0.5f, 0.5f, 1f ); } }
-        public static Color clear { get { return new Color( 0f, 0f, 0f, 0f ); } }
 
-        public static Color operator +( Color a, Color b ) { return new Color( a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a ); }
-        public static Color operator -( Color a, Color b ) { return new Color( a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a ); }
         public static Color operator *( Color a, Color b ) { return new Color( a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a ); }
-        public static Color operator *( Color a, float b ) { return new Color( a.r * b, a.g * b, a.b * b, a.a * b ); }
-        public static Color operator *( float b, Color a ) { return new Color( a.r * b, a.g * b, a.b * b, a.a * b ); }
-        public static Color operator /( Color a, float b ) { return new Color( a.r / b, a.g / b, a.b / b, a.a / b ); }
 
         /// <summary>Equal when the squared distance of the four components is below 1e-10, as in the engine.</summary>
         public static bool operator ==( Color lhs, Color rhs )

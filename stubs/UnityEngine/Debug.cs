@@ -1,7 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Debug and LogType): log lines go to standard error and to the
-// callback registered with Application.RegisterLogCallback.
-using System;
-
+// Stand-in for the Unity engine (UnityEngine.Debug and LogType): the game logs through its own ZenmevelDebugging;
+// Game.5.cs names Debug only in a using alias, so nothing is logged here and no log callback is ever called.
 namespace UnityEngine
 {
     public enum LogType
@@ -15,17 +13,5 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log( object message ) { Write( message, LogType.Log ); }
-        public static void LogWarning( object message ) { Write( message, LogType.Warning ); }
-        public static void LogError( object message ) { Write( message, LogType.Error ); }
-        public static void LogException( Exception exception ) { Write( exception, LogType.Exception ); }
-
-        private static void Write( object message, LogType type )
-        {
-            string text = message == null ? "Null" : message.ToString();
-            Console.Error.WriteLine( text );
-            if ( Application.logCallback != null )
-                Application.logCallback( text, Environment.StackTrace, type );
-        }
     }
 }

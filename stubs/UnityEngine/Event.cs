@@ -12,8 +12,7 @@ namespace UnityEngine
         KeyUp = 5,
         ScrollWheel = 6,
         Repaint = 7,
-        Layout = 8,
-        Used = 12
+        Layout = 8
     }
 
     public class Event
@@ -29,19 +28,10 @@ namespace UnityEngine
         /// <summary>The wheel's movement for ScrollWheel (y is positive when scrolled down), or the drag's.</summary>
         public Vector2 delta;
         public KeyCode keyCode;
-        public char character;
-        public bool shift;
-        public bool control;
-        public bool alt;
 
         public bool isMouse
         {
             get { return this.type == EventType.MouseDown || this.type == EventType.MouseUp || this.type == EventType.MouseMove || this.type == EventType.MouseDrag; }
         }
-
-        public bool isKey { get { return this.type == EventType.KeyDown || this.type == EventType.KeyUp; } }
-
-        /// <summary>Marks the event as handled, so later handlers see Used.</summary>
-        public void Use() { this.type = EventType.Used; }
     }
 }

@@ -5,13 +5,11 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Texture2D background;
-        public Color textColor = Color.black;
     }
 
     public class GUIStyle
     {
         public GUIStyleState normal = new GUIStyleState();
-        public GUIStyleState hover = new GUIStyleState();
         public GUIStyleState active = new GUIStyleState();
         public GUIStyleState focused = new GUIStyleState();
     }

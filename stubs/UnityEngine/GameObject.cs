@@ -8,13 +8,12 @@ namespace UnityEngine
         public readonly Transform transform;
         private readonly List<Component> components = new List<Component>();
 
-        public GameObject() : this( "GameObject" ) { }
-
-        public GameObject( string name )
+        public GameObject()
         {
-            this.name = name;
             this.transform = this.AddComponent<Transform>();
         }
+
+        public GameObject( string name ) : this() { }
 
         /// <summary>The engine's old shortcut to the AudioSource on this object (null when it has none).</summary>
         public AudioSource audio { get { return this.GetComponent<AudioSource>(); } }
@@ -39,7 +38,5 @@ namespace UnityEngine
     public class Transform : Component
     {
         public Vector3 position;
-        public Quaternion rotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
     }
 }

@@ -3,16 +3,14 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        /// <summary>Every name is found: the holder only keeps the name.</summary>
-        public static Shader Find( string name ) { return new Shader { name = name }; }
+        /// <summary>Every name is found.</summary>
+        public static Shader Find( string name ) { return new Shader(); }
     }
 
     public class Material : Object
     {
-        public Shader shader;
         public Texture mainTexture;
-        public Color color = Color.white;
 
-        public Material( Shader shader ) { this.shader = shader; }
+        public Material( Shader shader ) { }
     }
 }

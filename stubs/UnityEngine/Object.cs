@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name = "";
-
         public static void Destroy( Object obj ) { }
-        public static void DontDestroyOnLoad( Object target ) { }
     }
 
     public class Component : Object

@@ -18,61 +18,14 @@ namespace UnityEngine
             this.height = height;
         }
 
-        /// <summary>Setting a minimum edge moves it and keeps the opposite edge, as in the engine.</summary>
-        public float xMin
-        {
-            get { return this.x; }
-            set { this.width = this.x + this.width - value; this.x = value; }
-        }
-
-        public float yMin
-        {
-            get { return this.y; }
-            set { this.height = this.y + this.height - value; this.y = value; }
-        }
-
-        public float xMax
-        {
-            get { return this.x + this.width; }
-            set { this.width = value - this.x; }
-        }
-
-        public float yMax
-        {
-            get { return this.y + this.height; }
-            set { this.height = value - this.y; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2( this.x, this.y ); }
-            set { this.x = value.x; this.y = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2( this.width, this.height ); }
-            set { this.width = value.x; this.height = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2( this.x + this.width / 2f, this.y + this.height / 2f ); }
-            set { this.x = value.x - this.width / 2f; this.y = value.y - this.height / 2f; }
-        }
+        public float xMax { get { return this.x + this.width; } }
+        public float yMax { get { return this.y + this.height; } }
+        public Vector2 center { get { return new Vector2( this.x + this.width / 2f, this.y + this.height / 2f ); } }
 
         /// <summary>The minimum edges are inside and the maximum edges are not.</summary>
         public bool Contains( Vector2 point )
         {
-            return point.x >= this.xMin && point.x < this.xMax && point.y >= this.yMin && point.y < this.yMax;
-        }
-
-        public bool Contains( Vector3 point ) { return this.Contains( new Vector2( point.x, point.y ) ); }
-
-        /// <summary>True when the two share some area; touching edges do not count.</summary>
-        public bool Overlaps( Rect other )
-        {
-            return other.xMax > this.xMin && other.xMin < this.xMax && other.yMax > this.yMin && other.yMin < this.yMax;
+            return point.x >= this.x && point.x < this.xMax && point.y >= this.y && point.y < this.yMax;
         }
 
         public static bool operator ==( Rect lhs, Rect rhs )

@@ -34,7 +34,5 @@ namespace UnityEngine
         }
 
         public void Compress( bool highQuality ) { }
-
-        public void Apply() { }
     }
 }
