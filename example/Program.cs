@@ -40,10 +40,7 @@ public static class Program
                     if ( args.Length > 2 )
                         MoveMouse( int.Parse( args[1] ), int.Parse( args[2] ) );
                     int button = args[0] == "right" ? 1 : 0;
-                    Input.MouseButtonsHeld[button] = Input.MouseButtonsDown[button] = true;
                     Frames( 1, MouseEvent( EventType.MouseDown, button ) );
-                    Input.MouseButtonsHeld[button] = false;
-                    Input.MouseButtonsUp[button] = true;
                     Frames( 1, MouseEvent( EventType.MouseUp, button ) );
                     Frames( 2 );
                     break;
@@ -161,13 +158,12 @@ public static class Program
     private static void Release( KeyCode Key )
     {
         Input.KeysHeld.Remove( Key );
-        Input.KeysUp.Add( Key );
         Frames( 1, new Event { type = EventType.KeyUp, keyCode = Key } );
     }
 
     /// <summary>
     /// Runs Count frames: Update, then OnGUI for each given event and a closing Repaint. What was
-    /// pressed, released, typed or scrolled lasts one frame.
+    /// pressed, typed or scrolled lasts one frame.
     /// </summary>
     private static void Frames( int Count, params Event[] Events )
     {
@@ -184,9 +180,6 @@ public static class Program
                 logic.OnGUI();
             }
             Input.KeysDown.Clear();
-            Input.KeysUp.Clear();
-            for ( int b = 0; b < 3; b++ )
-                Input.MouseButtonsDown[b] = Input.MouseButtonsUp[b] = false;
             Input.inputString = "";
             Input.mouseScrollDelta = Vector2.zero;
         }
