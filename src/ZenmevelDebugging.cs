@@ -12,7 +12,7 @@ public static class ZenmevelDebugging
     {
         if ( Verbosity == Verbosity.Displayed )
             Console.Error.WriteLine( Text );
-        Configuration.WriteToInfoFile( "DebugLog.txt", DateTime.Now.ToString( "HH:mm:ss " ) + Text + Environment.NewLine, true, LOG_FILE_MAX_BYTES );
+        Configuration.WriteToInfoFile( "DebugLog.txt", Configuration.ToTimeWithSecondsString( DateTime.Now ) + " " + Text + Environment.NewLine, true, LOG_FILE_MAX_BYTES );
     }
 
     /// <summary>
