@@ -3,7 +3,8 @@ using Steamworks;
 /// <summary>
 /// Wraps the Steam API. Steam is started only for a Steam launch (the "steam" argument, or a
 /// "Steamworks" line in vendor.dat, sets Game.IS_STEAM_VERSION); while it does not run,
-/// achievements stay local and every call here leaves Steam alone.
+/// achievements stay local (the game sends them only while IsRunningAchievements) and the other
+/// calls here leave Steam alone.
 /// </summary>
 public static class SteamworksController
 {
@@ -69,15 +70,13 @@ public static class SteamworksController
 
     public static void SetAchievement( string Name )
     {
-        if ( isRunningAchievements )
-            SteamUserStats.SetAchievement( Name );
+        SteamUserStats.SetAchievement( Name );
     }
 
     /// <summary>Sends the achievements set so far to Steam.</summary>
     public static void FinishSetAchievements()
     {
-        if ( isRunningAchievements )
-            SteamUserStats.StoreStats();
+        SteamUserStats.StoreStats();
     }
 
     public static void Shutdown()
