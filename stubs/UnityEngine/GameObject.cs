@@ -26,7 +26,7 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>() where T : Component
+        private T GetComponent<T>() where T : Component
         {
             foreach ( Component component in this.components )
                 if ( component is T )

@@ -11,10 +11,5 @@ namespace UnityEngine
         public GameObject gameObject;
 
         public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
-
-        public T GetComponent<T>() where T : Component
-        {
-            return gameObject == null ? null : gameObject.GetComponent<T>();
-        }
     }
 }
