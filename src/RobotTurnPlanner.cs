@@ -118,22 +118,23 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         private static void Play( List<ActionReplay> Into, ActionReplay Replay, bool IsFree )
         {
             GameEntity Shooter = Replay.ActingEntity;
-            bool IsShot = Replay.Type == ActionReplayType.AttackTile_DirectShot || Replay.Type == ActionReplayType.AttackTile_GroundShot;
+            bool IsShot = !IsFree && ( Replay.Type == ActionReplayType.AttackTile_DirectShot || Replay.Type == ActionReplayType.AttackTile_GroundShot );
             bool Missed = IsShot && Replay.IsValidToExecute( true ) && Shooter.GetMutable( true ).GetWillMissNextShot( Replay.ActingEntitySystem );
             Into.Add( Replay );
             Replay.Execute( true );
-            for ( int i = 0; i < World.Instance.AllGameEntities.Count && IsShot && !IsFree; i++ )
+            for ( int i = 0; i < World.Instance.AllGameEntities.Count && IsShot; i++ )
             {
                 GameEntity Other = World.Instance.AllGameEntities[i];
                 AIMutableGameEntityData Mutable = Other.GetMutable( true );
                 GameEntityTypeData Type = Other.TypeData;
-                if ( Other == Shooter || Mutable.CurrentMapTile == null || Mutable.CalculateCurrentHealth() <= 0 || !Mutable.GetEffectiveIsOnAlert() )
+                if ( Other == Shooter || Mutable.CurrentMapTile == null )
                     continue;
-                ActionReplay Free = null;
-                if ( Type.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 && Mutable.GetManhattanTo( Shooter ) <= Type.GetsFreeShotWheneverSomethingFiresWithinXRange )
-                    Free = PlanAttack( Other, Mutable );
-                else if ( Missed && Type.GetsFreeActionWhenShotIsMissedWithinXRange > 0 && Mutable.CurrentMapTile.GetManhattanTo( Replay.TargetTileEffective ) <= Type.GetsFreeActionWhenShotIsMissedWithinXRange )
-                    Free = PlanAction( Other, Mutable );
+                // The range rules first: they rule out nearly every unit, the alert check is costly.
+                bool FiredNear = Type.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 && Mutable.GetManhattanTo( Shooter ) <= Type.GetsFreeShotWheneverSomethingFiresWithinXRange;
+                bool MissedNear = Missed && Type.GetsFreeActionWhenShotIsMissedWithinXRange > 0 && Mutable.CurrentMapTile.GetManhattanTo( Replay.TargetTileEffective ) <= Type.GetsFreeActionWhenShotIsMissedWithinXRange;
+                if ( ( !FiredNear && !MissedNear ) || Mutable.CalculateCurrentHealth() <= 0 || !Mutable.GetEffectiveIsOnAlert() )
+                    continue;
+                ActionReplay Free = FiredNear ? PlanAttack( Other, Mutable ) : PlanAction( Other, Mutable );
                 if ( Free != null )
                     Play( Into, Free, true );
             }
