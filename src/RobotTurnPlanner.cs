@@ -200,6 +200,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                 AIMutableSystemData Data = System == null ? null : System.GetMutable( true );
                 if ( Data == null || Data.IsDisabled > 0 || Data.CalculateCurrentAmmo() <= 0 || Data.GetEffectiveAttackPower() <= 0 )
                     continue;
+                float Power = Data.GetEffectiveAttackPower();
                 int Range = Data.GetEffectiveAttackRange();
                 for ( int x = -Range; x <= Range; x++ )
                 {
@@ -208,7 +209,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                         WorldMapTile Tile = World.Instance.FindMapTileAtWorldMapLocationInWorldMapCoordinates( From.WorldMapCoordinateCol + x, From.WorldMapCoordinateRow + y );
                         if ( Tile == null || Tile == From || !GetIsTargetFor( Robot, Tile, System ) )
                             continue;
-                        float Priority = Tile.WorkingPriority, Power = Data.GetEffectiveAttackPower();
+                        float Priority = Tile.WorkingPriority;
                         int Distance = Math.Abs( x ) + Math.Abs( y );
                         if ( BestTile != null && ( Priority < BestPriority || ( Priority == BestPriority && ( Power < BestPower || ( Power == BestPower && Distance >= BestDistance ) ) ) ) )
                             continue;
