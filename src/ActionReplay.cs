@@ -27,7 +27,7 @@ public class ActionReplay
     public AbilityType AbilityType = AbilityType.None;
     public string Message = "";
     public string SecondaryMessage = "";
-    /// <summary>The keys a placed turret and its systems get, taken by the host when the replay is made.</summary>
+    /// <summary>The keys a placed turret or a spawned robot and its systems get, taken by the host when the replay is made.</summary>
     public int NewEntityID = -1;
     public readonly List<int> NewSystemIDs = new List<int>();
     /// <summary>Playback progress from 0 to 1.</summary>
@@ -94,12 +94,16 @@ public class ActionReplay
         ActionReplay Replay = Create( ActionReplayType.ExecuteAbility, Entity, TargetTile, MessageID );
         Replay.AbilityType = Ability;
         if ( Ability == AbilityType.DeploySentryTurret )
-        {
-            Replay.NewEntityID = World.Instance.GetNextGameEntityPrimaryKeyID();
-            for ( int i = 0; i < GameEntityTypeData.Lookup[(int)GameEntityType.PlayerTurret].SystemSlots.Count; i++ )
-                Replay.NewSystemIDs.Add( World.Instance.GetNextEntitySystemPrimaryKeyID() );
-        }
+            Replay.ReserveKeysFor( GameEntityType.PlayerTurret );
         return Replay;
+    }
+
+    /// <summary>Takes the keys GameEntity.CreateNewWithExistingID gives a unit of the type and its systems.</summary>
+    public void ReserveKeysFor( GameEntityType Type )
+    {
+        this.NewEntityID = World.Instance.GetNextGameEntityPrimaryKeyID();
+        for ( int i = 0; i < GameEntityTypeData.Lookup[(int)Type].SystemSlots.Count; i++ )
+            this.NewSystemIDs.Add( World.Instance.GetNextEntitySystemPrimaryKeyID() );
     }
 
     public static ActionReplay Create_PopupMessage( GameEntity Entity, string Message, string SecondaryMessage, int MessageID )

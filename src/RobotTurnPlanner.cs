@@ -160,11 +160,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     Replay.TargetTileEffective = Tile;
             }
             if ( Replay.TargetTileEffective != null )
-            {
-                Replay.NewEntityID = World.Instance.GetNextGameEntityPrimaryKeyID();
-                for ( int i = 0; i < GameEntityTypeData.Lookup[(int)Spawned].SystemSlots.Count; i++ )
-                    Replay.NewSystemIDs.Add( World.Instance.GetNextEntitySystemPrimaryKeyID() );
-            }
+                Replay.ReserveKeysFor( Spawned );
             return Replay;
         }
 
