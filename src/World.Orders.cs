@@ -55,8 +55,11 @@ public partial class World
             this.workingTilesByUsage[Usage] = Result = new List<WorldMapTile>();
         Result.Clear();
         List<WorldMapTile> Reached = new List<WorldMapTile>();
+        // Looked up for every neighbour: a set, as a list search would grow with the square of the area.
+        HashSet<WorldMapTile> IsReached = new HashSet<WorldMapTile>();
         Center.WorkingDistance = 0;
         Reached.Add( Center );
+        IsReached.Add( Center );
         for ( int i = 0; i < Reached.Count; i++ )
         {
             WorldMapTile Tile = Reached[i];
@@ -67,12 +70,13 @@ public partial class World
             for ( int d = 0; d < 4; d++ )
             {
                 WorldMapTile Next = Tile.GetAdjacentTileByIndex( d );
-                if ( Next == null || Reached.Contains( Next ) )
+                if ( Next == null || IsReached.Contains( Next ) )
                     continue;
                 if ( !IncludeTilesThatCannotBeEntered && !Next.GetCanBeEnteredBy( Entity, IsForAI, ConsiderAlliedUnitsBlocking, ConsiderEnemyUnitsBlocking ) )
                     continue;
                 Next.WorkingDistance = Tile.WorkingDistance + 1;
                 Reached.Add( Next );
+                IsReached.Add( Next );
             }
         }
         return Result;
