@@ -10,7 +10,6 @@ using System.IO;
 /// </summary>
 public class ParticlePatternData
 {
-    public ParticlePattern Pattern;
     public readonly List<NonSimEffectSpawningProfile> PerFrameNonSimEffectSpawningProfiles = new List<NonSimEffectSpawningProfile>();
     public readonly List<NonSimEffectSpawningProfile> OnDeathNonSimEffectSpawningProfiles = new List<NonSimEffectSpawningProfile>();
 
@@ -23,10 +22,7 @@ public class ParticlePatternData
             return;
         HasInitialized = true;
         for ( ParticlePattern Pattern = ParticlePattern.None + 1; Pattern < ParticlePattern.Length; Pattern++ )
-        {
             Lookup[(int)Pattern] = new ParticlePatternData();
-            Lookup[(int)Pattern].Pattern = Pattern;
-        }
         ReadAllExternalConfigurationDataFromDisk();
     }
 
