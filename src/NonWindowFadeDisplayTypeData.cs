@@ -9,7 +9,6 @@ public class NonWindowFadeDisplayTypeData
 {
     private const float FADE_IN_PER_SECOND = 4f;
 
-    public NonWindowFadeDisplayType Type;
     private float Alpha = 0f;
     private int LastDrawCycle = -1;
     private static int DrawCycle = 0;
@@ -23,10 +22,7 @@ public class NonWindowFadeDisplayTypeData
             return;
         HasInitialized = true;
         for ( NonWindowFadeDisplayType Type = (NonWindowFadeDisplayType)0; Type < NonWindowFadeDisplayType.Length; Type++ )
-        {
             Lookup[(int)Type] = new NonWindowFadeDisplayTypeData();
-            Lookup[(int)Type].Type = Type;
-        }
     }
 
     /// <summary>
