@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class NonSimEffectTypeData
 {
-    public string Name;
     public OtherAnimator Animator;
     public float SecondsToLive;
 
@@ -16,7 +15,6 @@ public class NonSimEffectTypeData
 
     private NonSimEffectTypeData( string Name, int Frames, float SecondsToLive )
     {
-        this.Name = Name;
         this.SecondsToLive = SecondsToLive;
         this.Animator = OtherAnimator.Create( "Particles/" + Name, Frames, false, Frames / SecondsToLive, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, 64, SpriteDict.d64 );
         Lookup[Name] = this;
