@@ -20,11 +20,7 @@ public sealed class FreshGame : AssemblyLoadContext
     {
         if ( GetLoadContext( typeof( FreshGame ).Assembly ) != Default )
             return false;
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
-        string root = AppContext.BaseDirectory;
-        while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
-            root = Path.GetDirectoryName( root.TrimEnd( '/' ) );
-        Directory.SetCurrentDirectory( root );
+        EnterInstallFolder();
         Type copy = new FreshGame().LoadFromAssemblyName( Test.GetType().Assembly.GetName() ).GetType( Test.GetType().FullName );
         try
         {
@@ -35,6 +31,16 @@ public sealed class FreshGame : AssemblyLoadContext
             ExceptionDispatchInfo.Throw( e.InnerException );
         }
         return true;
+    }
+
+    /// <summary>An empty per-user folder, and the install folder (beside the data folder) as the working folder.</summary>
+    public static void EnterInstallFolder()
+    {
+        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        string root = AppContext.BaseDirectory;
+        while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
+            root = Path.GetDirectoryName( root.TrimEnd( '/' ) );
+        Directory.SetCurrentDirectory( root );
     }
 
     protected override Assembly Load( AssemblyName Name )

@@ -5,24 +5,25 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.Loader;
 using Xunit;
 
 /// <summary>
 /// A host and a client on loopback in one process: each is its own copy of the game and the engine
-/// stand-in, loaded apart so that each has its own Game, World and windows, and each runs frame by
+/// stand-in (a FreshGame), so that each has its own Game, World and windows, and each runs frame by
 /// frame through MainCameraLogic as the engine would.
 /// </summary>
 public class MultiplayerTests
 {
-    private sealed class Machine : AssemblyLoadContext
+    private sealed class Machine
     {
-        private readonly Assembly game;
+        private readonly Assembly game, stubs;
         private readonly dynamic logic;
 
         public Machine( string Profile, int Port )
         {
-            this.game = this.LoadFromAssemblyName( new AssemblyName( "Game" ) );
+            FreshGame copy = new FreshGame();
+            this.game = copy.LoadFromAssemblyName( new AssemblyName( "Game" ) );
+            this.stubs = copy.LoadFromAssemblyName( new AssemblyName( "Stubs" ) );
             this.Stub( "Application" ).GetField( "dataPath" ).SetValue( null, Path.Combine( Directory.GetCurrentDirectory(), "Data" ) );
             dynamic camera = Activator.CreateInstance( this.Stub( "GameObject" ), "Main Camera" );
             this.logic = camera.GetType().GetMethod( "AddComponent" ).MakeGenericMethod( this.game.GetType( "MainCameraLogic" ) ).Invoke( camera, null );
@@ -35,14 +36,9 @@ public class MultiplayerTests
                 this.Frame();
         }
 
-        protected override Assembly Load( AssemblyName Name )
-        {
-            return Name.Name == "Game" || Name.Name == "Stubs" ? this.LoadFromAssemblyPath( Path.Combine( AppContext.BaseDirectory, Name.Name + ".dll" ) ) : null;
-        }
-
         private Type Stub( string Name )
         {
-            return this.LoadFromAssemblyName( new AssemblyName( "Stubs" ) ).GetType( "UnityEngine." + Name );
+            return this.stubs.GetType( "UnityEngine." + Name );
         }
 
         public dynamic Static( string Type, string Member )
@@ -123,12 +119,8 @@ public class MultiplayerTests
     [Fact]
     public void ClientFindsAndJoinsTheHostPlaysChatsIsKickedAndAnotherVersionIsRefused()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
         string oldDirectory = Directory.GetCurrentDirectory();
-        string root = AppContext.BaseDirectory;
-        while ( !Directory.Exists( Path.Combine( root, "RuntimeData" ) ) )
-            root = Path.GetDirectoryName( root.TrimEnd( '/', '\\' ) );
-        Directory.SetCurrentDirectory( root );
+        FreshGame.EnterInstallFolder();
         TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
         probe.Start();
         int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
