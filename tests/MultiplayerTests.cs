@@ -140,9 +140,14 @@ public class MultiplayerTests
 
             // The client's join window finds the host and joins the first one found.
             dynamic find = client.Static( "FindLANGameWindow", "Instance" );
-            find.ShouldBeDrawnNextGUIFrame = true;
-            RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
-            client.Confirm( find );
+            Action join = () =>
+            {
+                find.ShouldBeDrawnNextGUIFrame = true;
+                client.Frame();
+                RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
+                client.Confirm( find );
+            };
+            join();
             RunUntil( () => client.Game.RunStatus.ToString() == "Running" && client.Game.LocalPlayerAccount != null, host, client );
             Assert.Equal( (int)host.World.AllCityMapNodes.Count, (int)client.World.AllCityMapNodes.Count );
             Assert.Equal( "Guest", (string)client.Game.LocalPlayerAccount.Username );
@@ -193,20 +198,14 @@ public class MultiplayerTests
             object language = client.Static( "Language", "Current" );
             dynamic texts = language.GetType().GetField( "values", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( language );
             texts["MessageToShowFor_C_NotifyOfRefusedLoginDueToVersionMismatch"] = "host {0}, you {1}";
-            find.ShouldBeDrawnNextGUIFrame = true;
-            client.Frame();
-            RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
-            client.Confirm( find );
+            join();
             RunUntil( () => client.HasMessage( "host 1.103, you 1.102" ), host, client );
             Assert.False( client.Static( "NetworkClientWrapper", "Instance" ).IsClientRunning );
 
             // A returning player gets in while the connected players leave room for it.
             client.SetStatic( "Game", "_GameVersion", version );
             host.Game.GameSettings.LastMaxConnectedPlayers = 2;
-            find.ShouldBeDrawnNextGUIFrame = true;
-            client.Frame();
-            RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
-            client.Confirm( find );
+            join();
             RunUntil( () => guestOnHost.DoNotReferenceOnClient_IsConnected, host, client );
         }
         finally
