@@ -36,7 +36,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         public static void PlanTurn( List<ActionReplay> Into )
         {
             World W = World.Instance;
-            CopyOfficialToAI();
+            W.CopyAllMutableFromOfficialToForAI();
             actors.Clear();
             for ( int i = 0; i < W.AllGameEntities.Count; i++ )
             {
@@ -81,15 +81,6 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
             Into.Add( CreateTurnReplay( ActionReplayType.ReduceCounters, null ) );
         }
 
-        private static void CopyOfficialToAI()
-        {
-            World W = World.Instance;
-            for ( int i = 0; i < W.AllMapTilesAbsolutelyEverything.Count; i++ )
-                W.AllMapTilesAbsolutelyEverything[i].MutableOfficial.CopyTo( W.AllMapTilesAbsolutelyEverything[i].MutableForAI, true );
-            for ( int i = 0; i < W.AllGameEntities.Count; i++ )
-                W.AllGameEntities[i].CopyAllMutableFromOfficialToForAI();
-        }
-
         /// <summary>
         /// Plans, after each of the players' shots in Replays, the free actions it earns the units
         /// around it (see Play). Only when such a unit is on the map; the AI copy is set to the
@@ -102,7 +93,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     return Entity.GetMutable( false ).CurrentMapTile != null && ( Entity.TypeData.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 || Entity.TypeData.GetsFreeActionWhenShotIsMissedWithinXRange > 0 );
                 } ) )
                 return;
-            CopyOfficialToAI();
+            World.Instance.CopyAllMutableFromOfficialToForAI();
             List<ActionReplay> Given = new List<ActionReplay>( Replays );
             Replays.Clear();
             for ( int i = 0; i < Given.Count; i++ )

@@ -210,10 +210,7 @@ public partial class World
     /// </summary>
     public void PerformPostMissionCreationOrDeserializationLogic()
     {
-        for ( int i = 0; i < this.AllMapTilesAbsolutelyEverything.Count; i++ )
-            this.AllMapTilesAbsolutelyEverything[i].MutableOfficial.CopyTo( this.AllMapTilesAbsolutelyEverything[i].MutableForAI, true );
-        for ( int i = 0; i < this.AllGameEntities.Count; i++ )
-            this.AllGameEntities[i].CopyAllMutableFromOfficialToForAI();
+        this.CopyAllMutableFromOfficialToForAI();
         for ( int i = 0; i < this.AllExoPods.Count; i++ )
         {
             if ( this.AllExoPods[i].CurrentMissionIncarnationNotOnTheMap != null )
@@ -225,5 +222,14 @@ public partial class World
         this.UpdateFogOfWar();
         if ( this.IsIronman && Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
             SaveGameWindow.Instance.DoSave( this.AutosaveName, true, false );
+    }
+
+    /// <summary>The AI copy of every tile and of every unit on the map starts again from the official state.</summary>
+    public void CopyAllMutableFromOfficialToForAI()
+    {
+        for ( int i = 0; i < this.AllMapTilesAbsolutelyEverything.Count; i++ )
+            this.AllMapTilesAbsolutelyEverything[i].MutableOfficial.CopyTo( this.AllMapTilesAbsolutelyEverything[i].MutableForAI, true );
+        for ( int i = 0; i < this.AllGameEntities.Count; i++ )
+            this.AllGameEntities[i].CopyAllMutableFromOfficialToForAI();
     }
 }
