@@ -71,7 +71,6 @@ public class WorldCampaignTests : IDisposable
         Assert.True( W.GenerateNewMission( Node.PrimaryKeyID, 7 ) );
         int Units = W.AllGameEntities.Count;
         int Pieces = W.AllMapTilesInPlay.FindAll( Tile => Tile.MutableOfficial.ParentTile != null ).Count;
-        W.UpdateFogOfWar(); //as a mission under way has it
         string Saved = SerializedWorld();
 
         SaveGameWindow.Instance.DoSave( "Slot", false, false );
