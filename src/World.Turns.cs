@@ -414,19 +414,12 @@ public partial class World
                     return Tile.MutableOfficial.TypeData.TileType == WorldMapTileType.HumanCryopod && GetPiece( Tile ).MutableOfficial.CalculateCurrentHealth() > 0;
                 } ) > 0;
                 break;
-            case MissionVictoryConditionType.ReactorDestroyed: Objective = this.GetAreAllDestroyed( WorldMapTileType.RobotReactor ); break;
-            case MissionVictoryConditionType.InvincibleRobotControlComputerDestroyed: Objective = this.GetAreAllDestroyed( WorldMapTileType.InvincibleRobotControlComputer ); break;
-            case MissionVictoryConditionType.RobotCommandComputerDestroyed: Objective = this.GetAreAllDestroyed( WorldMapTileType.RobotCommandComputer ); break;
-            case MissionVictoryConditionType.RobotFabricationMachineDestroyed: Objective = this.GetAreAllDestroyed( WorldMapTileType.RobotFabricationMachine ); break;
-            case MissionVictoryConditionType.LargeFuelDepotTankDestroyed: Objective = this.GetAreAllDestroyed( WorldMapTileType.LargeFuelDepotTank ); break;
-            case MissionVictoryConditionType.StandingNextToArmory: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.Armory, true ); break;
-            case MissionVictoryConditionType.StandingNextToConstructionVehicle: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.ConstructionVehicle, true ); break;
-            case MissionVictoryConditionType.StandingNextToPartsFabricator: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.PartsFabricator, true ); break;
-            case MissionVictoryConditionType.StandingNextToScienceStation: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.ScienceStation, true ); break;
-            case MissionVictoryConditionType.StandingNextToShieldworks: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.Shieldworks, true ); break;
-            case MissionVictoryConditionType.StandingNextToReactorFabricator: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.ReactorFabricator, true ); break;
-            case MissionVictoryConditionType.StandingNextToPropulsionLab: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.PropulsionLab, true ); break;
-            default: Objective = this.GetIsExoOnOrNextTo( WorldMapTileType.BahamutDevice, true ); break;
+            case MissionVictoryConditionType.ReactorDestroyed:
+            case MissionVictoryConditionType.InvincibleRobotControlComputerDestroyed:
+            case MissionVictoryConditionType.RobotCommandComputerDestroyed:
+            case MissionVictoryConditionType.RobotFabricationMachineDestroyed:
+            case MissionVictoryConditionType.LargeFuelDepotTankDestroyed: Objective = this.GetAreAllDestroyed( InteriorGenerator.GetObjectiveTileType( Condition ) ); break;
+            default: Objective = this.GetIsExoOnOrNextTo( InteriorGenerator.GetObjectiveTileType( Condition ), true ); break;
         }
         if ( IgnoreExoExit != IgnoreExoExitType.DoNotIgnore || !HasExit )
             return Objective;
