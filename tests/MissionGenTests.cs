@@ -6,21 +6,13 @@ using Xunit;
 
 public class MissionGenTests : IDisposable
 {
+    private readonly RunStatus statusBefore;
     private readonly string userFolder;
 
     public MissionGenTests()
     {
-        Environment.SetEnvironmentVariable( "XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName );
+        this.statusBefore = TestGame.Prepare();
         this.userFolder = Configuration.GetLocalApplicationDataFolder();
-        // Startup order (Game.cs), as far as mission generation needs it.
-        MissionMapTypeData.Initialize();
-        WorldMapTileTypeData.Initialize();
-        AbilityTypeData.Initialize();
-        ModuleEffectTypeData.Initialize();
-        GameEntityTypeData.Initialize();
-        GeneralDifficultyData.Initialize();
-        EntitySystemTypeData.Initialize();
-        CityMapNodeTypeData.Initialize();
         World.Instance.ClearAllState();
         World.Instance.Difficulty = GeneralDifficultyData.Lookup[(int)GeneralDifficulty.Medium];
         World.Instance.DaysLeft = 30;
@@ -31,7 +23,7 @@ public class MissionGenTests : IDisposable
 
     public void Dispose()
     {
-        World.Instance.ClearAllState();
+        TestGame.Clear( this.statusBefore );
     }
 
     [Fact]
