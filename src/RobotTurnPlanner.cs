@@ -36,7 +36,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         public static void PlanTurn( List<ActionReplay> Into )
         {
             World W = World.Instance;
-            CopyOfficialToAI();
+            W.CopyAllMutableFromOfficialToForAI();
             actors.Clear();
             for ( int i = 0; i < W.AllGameEntities.Count; i++ )
             {
@@ -81,15 +81,6 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
             Into.Add( CreateTurnReplay( ActionReplayType.ReduceCounters, null ) );
         }
 
-        private static void CopyOfficialToAI()
-        {
-            World W = World.Instance;
-            for ( int i = 0; i < W.AllMapTilesAbsolutelyEverything.Count; i++ )
-                W.AllMapTilesAbsolutelyEverything[i].MutableOfficial.CopyTo( W.AllMapTilesAbsolutelyEverything[i].MutableForAI, true );
-            for ( int i = 0; i < W.AllGameEntities.Count; i++ )
-                W.AllGameEntities[i].CopyAllMutableFromOfficialToForAI();
-        }
-
         /// <summary>
         /// Plans, after each of the players' shots in Replays, the free actions it earns the units
         /// around it (see Play). Only when such a unit is on the map; the AI copy is set to the
@@ -102,7 +93,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     return Entity.GetMutable( false ).CurrentMapTile != null && ( Entity.TypeData.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 || Entity.TypeData.GetsFreeActionWhenShotIsMissedWithinXRange > 0 );
                 } ) )
                 return;
-            CopyOfficialToAI();
+            World.Instance.CopyAllMutableFromOfficialToForAI();
             List<ActionReplay> Given = new List<ActionReplay>( Replays );
             Replays.Clear();
             for ( int i = 0; i < Given.Count; i++ )
@@ -118,22 +109,23 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
         private static void Play( List<ActionReplay> Into, ActionReplay Replay, bool IsFree )
         {
             GameEntity Shooter = Replay.ActingEntity;
-            bool IsShot = Replay.Type == ActionReplayType.AttackTile_DirectShot || Replay.Type == ActionReplayType.AttackTile_GroundShot;
+            bool IsShot = !IsFree && ( Replay.Type == ActionReplayType.AttackTile_DirectShot || Replay.Type == ActionReplayType.AttackTile_GroundShot );
             bool Missed = IsShot && Replay.IsValidToExecute( true ) && Shooter.GetMutable( true ).GetWillMissNextShot( Replay.ActingEntitySystem );
             Into.Add( Replay );
             Replay.Execute( true );
-            for ( int i = 0; i < World.Instance.AllGameEntities.Count && IsShot && !IsFree; i++ )
+            for ( int i = 0; i < World.Instance.AllGameEntities.Count && IsShot; i++ )
             {
                 GameEntity Other = World.Instance.AllGameEntities[i];
                 AIMutableGameEntityData Mutable = Other.GetMutable( true );
                 GameEntityTypeData Type = Other.TypeData;
-                if ( Other == Shooter || Mutable.CurrentMapTile == null || Mutable.CalculateCurrentHealth() <= 0 || !Mutable.GetEffectiveIsOnAlert() )
+                if ( Other == Shooter || Mutable.CurrentMapTile == null )
                     continue;
-                ActionReplay Free = null;
-                if ( Type.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 && Mutable.GetManhattanTo( Shooter ) <= Type.GetsFreeShotWheneverSomethingFiresWithinXRange )
-                    Free = PlanAttack( Other, Mutable );
-                else if ( Missed && Type.GetsFreeActionWhenShotIsMissedWithinXRange > 0 && Mutable.CurrentMapTile.GetManhattanTo( Replay.TargetTileEffective ) <= Type.GetsFreeActionWhenShotIsMissedWithinXRange )
-                    Free = PlanAction( Other, Mutable );
+                // The range rules first: they rule out nearly every unit, the alert check is costly.
+                bool FiredNear = Type.GetsFreeShotWheneverSomethingFiresWithinXRange > 0 && Mutable.GetManhattanTo( Shooter ) <= Type.GetsFreeShotWheneverSomethingFiresWithinXRange;
+                bool MissedNear = Missed && Type.GetsFreeActionWhenShotIsMissedWithinXRange > 0 && Mutable.CurrentMapTile.GetManhattanTo( Replay.TargetTileEffective ) <= Type.GetsFreeActionWhenShotIsMissedWithinXRange;
+                if ( ( !FiredNear && !MissedNear ) || Mutable.CalculateCurrentHealth() <= 0 || !Mutable.GetEffectiveIsOnAlert() )
+                    continue;
+                ActionReplay Free = FiredNear ? PlanAttack( Other, Mutable ) : PlanAction( Other, Mutable );
                 if ( Free != null )
                     Play( Into, Free, true );
             }
@@ -159,11 +151,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     Replay.TargetTileEffective = Tile;
             }
             if ( Replay.TargetTileEffective != null )
-            {
-                Replay.NewEntityID = World.Instance.GetNextGameEntityPrimaryKeyID();
-                for ( int i = 0; i < GameEntityTypeData.Lookup[(int)Spawned].SystemSlots.Count; i++ )
-                    Replay.NewSystemIDs.Add( World.Instance.GetNextEntitySystemPrimaryKeyID() );
-            }
+                Replay.ReserveKeysFor( Spawned );
             return Replay;
         }
 
@@ -199,6 +187,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                 AIMutableSystemData Data = System == null ? null : System.GetMutable( true );
                 if ( Data == null || Data.IsDisabled > 0 || Data.CalculateCurrentAmmo() <= 0 || Data.GetEffectiveAttackPower() <= 0 )
                     continue;
+                float Power = Data.GetEffectiveAttackPower();
                 int Range = Data.GetEffectiveAttackRange();
                 for ( int x = -Range; x <= Range; x++ )
                 {
@@ -207,7 +196,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                         WorldMapTile Tile = World.Instance.FindMapTileAtWorldMapLocationInWorldMapCoordinates( From.WorldMapCoordinateCol + x, From.WorldMapCoordinateRow + y );
                         if ( Tile == null || Tile == From || !GetIsTargetFor( Robot, Tile, System ) )
                             continue;
-                        float Priority = Tile.WorkingPriority, Power = Data.GetEffectiveAttackPower();
+                        float Priority = Tile.WorkingPriority;
                         int Distance = Math.Abs( x ) + Math.Abs( y );
                         if ( BestTile != null && ( Priority < BestPriority || ( Priority == BestPriority && ( Power < BestPower || ( Power == BestPower && Distance >= BestDistance ) ) ) ) )
                             continue;

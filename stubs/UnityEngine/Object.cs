@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name = "";
-
         public static void Destroy( Object obj ) { }
-        public static void DontDestroyOnLoad( Object target ) { }
     }
 
     public class Component : Object
@@ -14,10 +11,5 @@ namespace UnityEngine
         public GameObject gameObject;
 
         public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
-
-        public T GetComponent<T>() where T : Component
-        {
-            return gameObject == null ? null : gameObject.GetComponent<T>();
-        }
     }
 }
