@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -69,6 +72,40 @@ public sealed class FreshGame : AssemblyLoadContext
         Input.KeysHeld.Add( Key );
         Frame( Logic );
         Frame( Logic );
+    }
+
+    /// <summary>
+    /// The game started as the host does for a player who has played before, and a new campaign
+    /// begun from its main menu, played once the city map has faded in.
+    /// </summary>
+    public static MainCameraLogic StartCampaign()
+    {
+        MainCameraLogic logic = new GameObject( "Main Camera" ).AddComponent<MainCameraLogic>();
+        logic.Awake();
+        logic.Start();
+        Game.Instance.GameSettings.LastProfileNameSelected = "Ann";
+        new PlayerProfile( "Ann" ).SaveToDisk();
+        while ( !Game.Instance.HasFinishedInit )
+            Frame( logic );
+        List<GameEntityTypeData> exos = GameEntityTypeData.ExoList_Basic;
+        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, exos[0].Type, exos[1].Type, exos[2].Type,
+                                                       exos[3].Type, new List<ConductType>(), false, false, "" );
+        WaitForFades( logic );
+        return logic;
+    }
+
+    /// <summary>
+    /// Lets the orders given and the screen fades (which hold the keys back) run out, as a player
+    /// waits for them.
+    /// </summary>
+    public static void WaitForFades( MainCameraLogic Logic )
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while ( ( Game.Instance.GetHasQueuedAbilityUses() || Game.Instance.QueuedCrossChunkEffects.Count > 0 ) && watch.Elapsed.TotalSeconds < 15 )
+        {
+            Frame( Logic );
+            Thread.Sleep( 1 ); //images load in the background
+        }
     }
 
     protected override Assembly Load( AssemblyName Name )

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -51,20 +49,6 @@ public class MenusTests : IDisposable
     private MainCameraLogic logic;
 
     /// <summary>
-    /// Lets the orders given and the screen fades (which hold the keys back) run out, as a player
-    /// waits for them.
-    /// </summary>
-    private void WaitForFades()
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while ( ( Game.Instance.GetHasQueuedAbilityUses() || Game.Instance.QueuedCrossChunkEffects.Count > 0 ) && watch.Elapsed.TotalSeconds < 15 )
-        {
-            FreshGame.Frame( this.logic );
-            Thread.Sleep( 1 ); //images load in the background
-        }
-    }
-
-    /// <summary>
     /// Clicks the button of the window that reads Text through the host's frames, once the window has
     /// been drawn.
     /// </summary>
@@ -75,25 +59,6 @@ public class MenusTests : IDisposable
         FreshGame.Frame( this.logic, EventType.MouseDown );
         FreshGame.Frame( this.logic, EventType.MouseUp );
         FreshGame.Frame( this.logic );
-    }
-
-    /// <summary>
-    /// In a FreshGame: the game started as the host does for a player who has played before, and a
-    /// new campaign begun from its main menu, played once the city map has faded in.
-    /// </summary>
-    private void StartCampaign()
-    {
-        this.logic = new GameObject( "Main Camera" ).AddComponent<MainCameraLogic>();
-        this.logic.Awake();
-        this.logic.Start();
-        Game.Instance.GameSettings.LastProfileNameSelected = "Ann";
-        new PlayerProfile( "Ann" ).SaveToDisk();
-        while ( !Game.Instance.HasFinishedInit )
-            FreshGame.Frame( this.logic );
-        List<GameEntityTypeData> exos = GameEntityTypeData.ExoList_Basic;
-        MainMenu.Instance.StartGameButton_HandleClick( CityMapType.PortCity, GeneralDifficulty.Easy, CommanderType.Axis, exos[0].Type, exos[1].Type, exos[2].Type,
-                                                       exos[3].Type, new List<ConductType>(), false, false, "" );
-        this.WaitForFades();
     }
 
     /// <summary>
@@ -164,7 +129,7 @@ public class MenusTests : IDisposable
     {
         if ( FreshGame.Ran( this ) )
             return;
-        this.StartCampaign();
+        this.logic = FreshGame.StartCampaign();
         FreshGame.Press( this.logic, KeyCode.Escape );
         FreshGame.Press( this.logic, KeyCode.Return );
         Assert.True( SaveGameWindow.Instance.ShouldBeDrawnNextGUIFrame );
@@ -178,17 +143,17 @@ public class MenusTests : IDisposable
     {
         if ( FreshGame.Ran( this ) )
             return;
-        this.StartCampaign();
+        this.logic = FreshGame.StartCampaign();
         CityMapNode node = World.Instance.AllCityMapNodes.Find( n => n.State == CityMapNodeState.NotAttempted && n.TypeData.MissionMapType != MissionMapType.None &&
             n.GetFogOfWarDistance() <= World.Instance.CommanderData.GetEffectiveCityMapDeploymentRange() );
         WorldMapTile.CityMapNodeBeingHoveredOver = node; //its click starts the mission
         Assert.True( Game.Instance.CheckForClickAction( true ) );
-        this.WaitForFades();
+        FreshGame.WaitForFades( this.logic );
         Assert.True( World.Instance.GetIsInMission() );
         FreshGame.Press( this.logic, KeyCode.Escape );
         this.HostClick( EscapeMenu.Instance, "btnAbandonMission" );
         this.HostClick( ConfirmPopup.Instance, "OK" );
-        this.WaitForFades();
+        FreshGame.WaitForFades( this.logic );
         this.HostClick( MissionResultWindow.Instance, "ReturnToCityMap" );
         Assert.False( World.Instance.GetIsInMission() );
         Assert.NotEqual( CityMapNodeState.NotAttempted, node.State );
@@ -197,7 +162,7 @@ public class MenusTests : IDisposable
         this.HostClick( EscapeMenu.Instance, "EscapeMen_btnExit" );
         this.HostClick( EscapeMenu.Instance, "EscapeMen_System_Quit" );
         this.HostClick( ConfirmPopup.Instance, "ExitDidYouSave_Yes" );
-        this.WaitForFades();
+        FreshGame.WaitForFades( this.logic );
         Assert.Equal( RunStatus.GameStart, Game.Instance.RunStatus );
         Assert.True( MainMenu.Instance.ShouldBeDrawnNextGUIFrame );
         Assert.Equal( 0, World.Instance.AllExoPods.Count );

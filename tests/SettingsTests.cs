@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -140,12 +139,8 @@ public class SettingsTests
     {
         if ( FreshGame.Ran( this ) )
             return;
-        MainCameraLogic logic = new GameObject().AddComponent<MainCameraLogic>();
-        logic.Awake();
-        logic.Start();
+        MainCameraLogic logic = FreshGame.StartCampaign();
         Game game = Game.Instance;
-        game.GameSettings.LastProfileNameSelected = "Ann";
-        new PlayerProfile( "Ann" ).SaveToDisk();
         Action<EventType> frame = type => //as the host runs one: Update, then OnGUI for the frame's event
         {
             Time.deltaTime = 1f / 60f;
@@ -153,11 +148,6 @@ public class SettingsTests
             Event.current = new Event { type = type, delta = new Vector2( 0, type == EventType.ScrollWheel ? 1 : 0 ) }; //the wheel turned down
             logic.OnGUI();
         };
-        while ( !game.HasFinishedInit )
-            frame( EventType.Repaint );
-        TestGame.StartCampaign( GeneralDifficulty.Easy, GameEntityType.PlayerChassis_Assault1, GameEntityType.PlayerChassis_Science1, GameEntityType.None, new List<ConductType>() );
-        while ( game.GetHasQueuedAbilityUses() || game.QueuedCrossChunkEffects.Count > 0 )
-            frame( EventType.Repaint );
 
         int x = game.ViewportCenterX;
         Input.KeysHeld.Add( KeyCode.RightArrow );
