@@ -3,8 +3,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The parts store of the city map: the parts for sale (the store's stock, then what was sold to it
 /// and can be bought back) and the player's own parts (unequipped, then archived). A left click buys
-/// or sells, a right click on the store's stock puts the part on layaway or takes it off. Every
-/// change goes through the store abilities (Ability.cs), which call
+/// or sells; with the LayawayModifier key held, a click on the store's stock puts the part on layaway
+/// or takes it off. Every change goes through the store abilities (Ability.cs), which call
 /// HandleNotificationOfChangeFromAbilityProcessing.
 /// </summary>
 public class StoreWindow : AbstractZenmevelWindow
@@ -56,7 +56,9 @@ public class StoreWindow : AbstractZenmevelWindow
         forSaleFlowButtons = AddFlowButtons( FLOW_BUTTONS_WIDTH, FLOW_BUTTONS_HEIGHT, 74, 74, null,
             delegate( TextLine line, bool IsDoubleClick, bool IsRightClick ) {
                 SystemModule module = (SystemModule)line.Tag;
-                if ( !IsRightClick )
+                if ( IsRightClick )
+                    return;
+                if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.LayawayModifier] == InputSource.None )
                     QueueStoreAbility( AbilityType.BuyItem, module );
                 // Only the store's own stock can be held back on layaway, not what was sold to it.
                 else if ( World.Instance.BuyableParts.Contains( module ) )

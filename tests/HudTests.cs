@@ -121,6 +121,30 @@ public class HudTests : IDisposable
     }
 
     [Fact]
+    public void AClickWithTheLayawayKeyHeldPutsAStorePartOnLayawayAndTakesItOff()
+    {
+        SystemModule part = NewPart();
+        World.Instance.BuyableParts.Add( part );
+        World.Instance.Credits = part.CalculateCurrencyCost( false );
+        StoreWindow.Instance.Show();
+        GuiTests.Frame();
+
+        KeyBindData.Initialize();
+        CustomAxisInternalData.Initialize();
+        CustomAxisData.Initialize();
+        Input.KeysHeld.Add( KeyCode.LeftAlt ); //LayawayModifier, read as the frame's Update reads it
+        Game.Instance.CheckInput();
+        ClickAt( FirstTile( StoreWindow.Instance, "forSaleFlowButtons" ) );
+        Assert.True( part.IsOnLayaway );
+        ClickAt( FirstTile( StoreWindow.Instance, "forSaleFlowButtons" ) );
+        Input.KeysHeld.Clear();
+        Game.Instance.ClearKeyDownsForBeginningOfNewStep();
+        Assert.False( part.IsOnLayaway );
+        Assert.Equal( new[] { part }, World.Instance.BuyableParts );
+        Assert.Equal( part.CalculateCurrencyCost( false ), World.Instance.Credits );
+    }
+
+    [Fact]
     public void HoveringASidebarWeaponSetsItsRangeOverlayFlag()
     {
         QueuedAbilityUse start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
