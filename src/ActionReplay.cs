@@ -459,7 +459,7 @@ public class ActionReplay
     /// A unit brought to 0 health pays its credits when the players killed it, and the host
     /// queues RemoveGameEntityFromAI with the killer's side and type.
     /// </summary>
-    private void DealDamage( GameEntity Victim, float Damage, FactionOwnership KillerFaction, GameEntityType KillerType, bool IsForAI )
+    public void DealDamage( GameEntity Victim, float Damage, FactionOwnership KillerFaction, GameEntityType KillerType, bool IsForAI )
     {
         AIMutableGameEntityData Data = Victim.GetMutable( IsForAI );
         if ( Damage <= 0 || Data.CalculateCurrentHealth() <= 0 )

@@ -342,7 +342,7 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     break;
                 case ActionReplayType.ReduceCounters:
                     if ( !IsForAI )
-                        ReduceCounters();
+                        ReduceCounters( Replay );
                     break;
             }
         }
@@ -406,10 +406,11 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
 
         /// <summary>
         /// The end of a turn for every unit on the map: paralysis, robot stealth, system cooldowns
-        /// and timed effects run down, shields regenerate the damage they may, and an exo in
-        /// stealth spends a stored stealth turn or drops out of it.
+        /// and timed effects run down, shields regenerate the damage they may, a tile that stays
+        /// (electric floor, not a mine) hurts the unit standing on it, and an exo in stealth spends
+        /// a stored stealth turn or drops out of it.
         /// </summary>
-        private static void ReduceCounters()
+        private static void ReduceCounters( ActionReplay Replay )
         {
             for ( int i = 0; i < World.Instance.AllGameEntities.Count; i++ )
             {
@@ -438,6 +439,9 @@ namespace AssemblyCSharp.Assets.Code.AI_Scripting
                     Mutable.HealthLost -= Heal;
                     Mutable.DamageTakenThatIsEligibleForRegen -= Heal;
                 }
+                AIMutableMapTileData Tile = Mutable.CurrentMapTile.MutableOfficial;
+                if ( !Tile.TypeData.ShouldDisappearAfterDoingDamage )
+                    Replay.DealDamage( Entity, Tile.GetEffectiveAttackPower(), Tile.FactionOwnership, GameEntityType.None, false );
                 if ( Mutable.CurrentlyInStealth )
                 {
                     if ( Mutable.GetEffectiveCanDoAnotherStealthAction() )

@@ -142,6 +142,26 @@ public class OrdersTests : IDisposable
     }
 
     [Fact]
+    public void ElectricFloorHurtsTheUnitOnItAtEachTurnsEndUntilItWalksOff()
+    {
+        AIMutableGameEntityData Exo = exo.GetMutable( false );
+        foreach ( GameEntity Entity in World.Instance.AllGameEntities.FindAll( Entity => Entity != exo ) )
+            Entity.GetMutable( false ).ParalysisTimeRemaining = 99;
+        Exo.CurrentMapTile.MutableOfficial.TypeData = WorldMapTileTypeData.Lookup[(int)WorldMapTileType.ElectricFloor];
+        int Damage = Exo.CurrentMapTile.MutableOfficial.GetEffectiveAttackPower();
+        Order( AbilityType.WaitOrderFromPlayer, null );
+        Order( AbilityType.WaitOrderFromPlayer, null );
+        Assert.True( Damage > 0 );
+        // The second turn's end first regenerates what the shields may of the first one's damage.
+        Assert.Equal( 2 * Damage - Math.Min( Damage, Exo.GetUnitScopeStatInt( ModuleEffectType.IncreaseAutohealPerTurn ) ), Exo.HealthLost );
+
+        int Lost = Exo.HealthLost;
+        Order( AbilityType.KeySingleTileMovementOrderFromPlayer, Free( 1 ) );
+        Order( AbilityType.WaitOrderFromPlayer, null );
+        Assert.True( Exo.HealthLost <= Lost );
+    }
+
+    [Fact]
     public void AHackOpensALockedDoorOnlyWhileTheExoHasTheHackingPoints()
     {
         WorldMapTile Door = Free( 1 );
