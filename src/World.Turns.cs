@@ -597,8 +597,8 @@ public partial class World
     /// when the shorter-campaign conduct doubled a one-day mission, LevelsGranted is false after a
     /// victory at a node that grants no robot levels. Each day the robot factories raise
     /// ManufacturingLevel and the robot types gain the difficulty's levels; once the days have run
-    /// out, what they build joins the final battle. Then the store is restocked. Every machine
-    /// runs this, so all chance comes from Seed.
+    /// out, what they build joins the final battle until it is won. Then the store is restocked.
+    /// Every machine runs this, so all chance comes from Seed.
     /// </summary>
     public void ElapseDays( int Days, bool NotCitySkipAchievement, int Seed, bool LevelsGranted )
     {
@@ -611,7 +611,7 @@ public partial class World
             this.ManufacturingLevel += this.Difficulty.ManufacturingLevelIncreasesPerDay;
             if ( LevelsGranted )
                 this.GrantRobotLevels( this.Difficulty.EnemyLevelsPerDay, Random );
-            if ( this.DaysLeft <= 0 )
+            if ( this.DaysLeft <= 0 && ( WasCountingDown || !this.GetIsCampaignVictoryConditionSatisfied() ) )
                 this.AddToFinalBattle( WasCountingDown ? this.ManufacturingLevel : this.Difficulty.ManufacturingLevelIncreasesPerDay, Random );
         }
         this.QueueRestockOfStore();

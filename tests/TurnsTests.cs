@@ -151,4 +151,20 @@ public class TurnsTests : IDisposable
             Bot.CountForLastMission = 0;
         Assert.True( W.GetIsCampaignVictoryConditionSatisfied() );
     }
+
+    [Fact]
+    public void WinningTheFinalBattleOnceTheDaysHaveRunOutWinsTheCampaign()
+    {
+        CityMapNode Node;
+        GameEntity Robot, FarRobot;
+        this.StartMission( CityMapNodeType.HomeCommandDefense, out Node, out Robot, out FarRobot );
+        W.DaysLeft = 0;
+        Robot.GetMutable( false ).HealthLost = FarRobot.GetMutable( false ).HealthLost = 999999999;
+        this.Frames( 2 );
+        Assert.Equal( GameEndType.Win, W.DetectedMissionEnd );
+        MissionResultWindow.Instance.ExitCurrentMission();
+        Game.Instance.ProcessSimStep();
+        Assert.Equal( GameEndType.Win, W.DetectedCampaignEnd );
+        Assert.Contains( "CampaignWon", MissionResultWindow.Instance.ResultLines );
+    }
 }
