@@ -26,6 +26,7 @@ public partial class World
             .AddItem( this.WorldSecondActuallyPlayed )
             .AddItem( (int)this.DetectedCampaignEnd )
             .AddItem( this.CampaignAchievementData.HasHQEverTakenDamage )
+            .AddItem( this.CampaignAchievementData.HasAnyExoEverBeenDestroyed )
             .AddItem( this.GlobalLastCityMapNodePrimaryKeyID )
             .AddItem( this.GlobalLastEntitySystemPrimaryKeyID )
             .AddItem( this.GlobalLastExoPodPrimaryKeyID )
@@ -84,6 +85,7 @@ public partial class World
         this.WorldSecondActuallyPlayed = InputBuffer.ReadFloat();
         this.DetectedCampaignEnd = (GameEndType)InputBuffer.ReadInt32();
         this.CampaignAchievementData.HasHQEverTakenDamage = InputBuffer.ReadBool();
+        this.CampaignAchievementData.HasAnyExoEverBeenDestroyed = InputBuffer.ReadBool();
         this.GlobalLastCityMapNodePrimaryKeyID = InputBuffer.ReadInt32();
         this.GlobalLastEntitySystemPrimaryKeyID = InputBuffer.ReadInt32();
         this.GlobalLastExoPodPrimaryKeyID = InputBuffer.ReadInt32();
@@ -138,8 +140,8 @@ public partial class World
     }
 
     /// <summary>
-    /// The mission's state, its layout, every tile with the unit on it, and the exos waiting off the
-    /// map with the key of their pod.
+    /// The mission's state, its layout, every tile with the unit on it, the exos waiting off the map
+    /// with the key of their pod, and what the mission achievements have noted.
     /// </summary>
     public void SerializeMissionDataTo( ZenmevelSerializationBuffer Buffer, bool IsForSendingOverNetwork )
     {
@@ -161,6 +163,11 @@ public partial class World
             Buffer.AddItem( Waiting[i].PrimaryKeyID );
             Waiting[i].CurrentMissionIncarnationNotOnTheMap.SerializeTo( Buffer, IsForSendingOverNetwork );
         }
+        Buffer.AddItem( this.MissionAchievementData.HasUsedStandardWeapon )
+            .AddItem( this.MissionAchievementData.HasKilledBossWithOtherThanPistol )
+            .AddItem( this.MissionAchievementData.ExoTypesThatActed.Count );
+        for ( int i = 0; i < this.MissionAchievementData.ExoTypesThatActed.Count; i++ )
+            Buffer.AddItem( (int)this.MissionAchievementData.ExoTypesThatActed[i] );
     }
 
     /// <summary>
@@ -191,6 +198,11 @@ public partial class World
             ExoPod Pod = this.FindExoPodByID( InputBuffer.ReadInt32() );
             Pod.CurrentMissionIncarnationNotOnTheMap = GameEntity.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion );
         }
+        this.MissionAchievementData.HasUsedStandardWeapon = InputBuffer.ReadBool();
+        this.MissionAchievementData.HasKilledBossWithOtherThanPistol = InputBuffer.ReadBool();
+        Count = InputBuffer.ReadInt32();
+        for ( int i = 0; i < Count; i++ )
+            this.MissionAchievementData.ExoTypesThatActed.Add( (GameEntityType)InputBuffer.ReadInt32() );
     }
 
     /// <summary>

@@ -71,6 +71,9 @@ public class WorldCampaignTests : IDisposable
         Assert.True( W.GenerateNewMission( Node.PrimaryKeyID, 7 ) );
         int Units = W.AllGameEntities.Count;
         int Pieces = W.AllMapTilesInPlay.FindAll( Tile => Tile.MutableOfficial.ParentTile != null ).Count;
+        W.CampaignAchievementData.HasAnyExoEverBeenDestroyed = W.MissionAchievementData.HasUsedStandardWeapon = true;
+        W.MissionAchievementData.ExoTypesThatActed.Add( W.AllExoPods[0].ChassisTypeData.Type );
+        W.AllExoPods[0].GetEntityInMission().GetMutable().SpentStealthTurns = 1;
         string Saved = SerializedWorld();
 
         SaveGameWindow.Instance.DoSave( "Slot", false, false );
@@ -87,6 +90,8 @@ public class WorldCampaignTests : IDisposable
         Assert.Same( Exo, W.AllExoPods[0].GetEntityInMission() );
         Assert.NotNull( Exo.GetMutable().CurrentMapTile.MapTileToNorth ?? Exo.GetMutable().CurrentMapTile.MapTileToSouth );
         Assert.NotNull( W.AllExoPods[1].CurrentMissionIncarnationNotOnTheMap );
+        Assert.True( W.CampaignAchievementData.HasAnyExoEverBeenDestroyed && W.MissionAchievementData.HasUsedStandardWeapon && Exo.GetMutable().SpentStealthTurns == 1 );
+        Assert.Equal( new[] { W.AllExoPods[0].ChassisTypeData.Type }, W.MissionAchievementData.ExoTypesThatActed );
     }
 
     [Fact]
