@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using UnityEngine;
 
 /// <summary>
 /// The player's settings for this installation, kept in Settings.txt in the per-user folder as one
@@ -47,10 +48,16 @@ public class GameSettings
 
     #region Controls
     /// <summary>
-    /// Made from the defaults by KeyBindData.Initialize; until then no key is read.
+    /// Made from the defaults and BoundKeys1/2 by KeyBindData.Initialize; until then no key is read.
     /// </summary>
     [NonSerialized]
     public InputBindings Bindings = null;
+    /// <summary>
+    /// Indexed by KeyBind: the Key1 and Key2 of every bind, saved when one is changed on
+    /// InputBindingsMenu; empty until then, which leaves the defaults.
+    /// </summary>
+    public readonly List<KeyCode> BoundKeys1 = new List<KeyCode>();
+    public readonly List<KeyCode> BoundKeys2 = new List<KeyCode>();
     [NonSerialized]
     public ControlMode CurrentControlMode = ControlMode.KeyboardAction;
     public int DoubleTapMilliseconds = 300;
