@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The game's settings, as a player changes them: display and sound in the left column, view and
-/// camera controls in the right. Each change goes into Game.Instance.GameSettings, is saved to disk
-/// and applied at once; the choices are read back from the settings each time the menu opens.
+/// camera controls and the button to InputBindingsMenu in the right. Each change goes into
+/// Game.Instance.GameSettings, is saved to disk and applied at once; the choices are read back from
+/// the settings each time the menu opens.
 /// </summary>
 public class SettingsMenu : AbstractZenmevelWindow
 {
@@ -73,6 +74,11 @@ public class SettingsMenu : AbstractZenmevelWindow
         AddSettingChoice( "Settings_KeyboardDirectZoomSpeed", Steps( 5, 40, 5 ), v => ( v / 10f ).ToString( "0.0" ), s => Mathf.RoundToInt( s.KeyboardDirectZoomSpeed * 10 ), ( s, v ) => s.KeyboardDirectZoomSpeed = v / 10f );
         AddSettingToggle( "Settings_MouseZoomInCenterOnCursor", s => s.MouseZoomInCenterOnCursor, ( s, v ) => s.MouseZoomInCenterOnCursor = v );
         AddSettingToggle( "Settings_KeyboardZoomInCenterOnCursor", s => s.KeyboardZoomInCenterOnCursor, ( s, v ) => s.KeyboardZoomInCenterOnCursor = v );
+        AddButton( 300, 24, Language.Current.GetValue( "Settings_InputBindings" ), ( bool WasRightClick ) =>
+        {
+            ShouldBeDrawnNextGUIFrame = false;
+            InputBindingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+        } );
         AddLabel( 5, 20, "" ); //Spacer
         CancelControl = AddButton( 150, 30, Language.Current.GetValue( "Close" ), ( bool WasRightClick ) => Close() );
         EndVerticalGroupWithinRow();

@@ -135,6 +135,29 @@ public class SettingsTests
     }
 
     [Fact]
+    public void AKeyRebindOnThePanelIsSavedAndInForceAgainAfterARestart()
+    {
+        UseEmptyUserFolder();
+        Game.Instance.GameSettings = GameSettings.LoadFromDisk();
+        KeyBindData.Initialize();
+        Action<KeyCode> press = key => //the next key while the edit window for the wait's first key is open
+        {
+            EditInputBindingWindow.Instance.Show( Game.Instance.GameSettings.Bindings.Bindings[KeyBind.WaitOneTurn], KeyBindMappingType.Keyboard1 );
+            Input.KeysDown.Add( key );
+            ZenmevelGUIManager.Instance.UpdateNonSim();
+            Input.KeysDown.Clear();
+        };
+        press( KeyCode.Escape );
+        Assert.Equal( KeyCode.Space, Game.Instance.GameSettings.Bindings.Bindings[KeyBind.WaitOneTurn].Key1 );
+        press( KeyCode.P );
+
+        //a restart: the settings come from disk and the binds are made anew
+        Game.Instance.GameSettings = GameSettings.LoadFromDisk();
+        KeyBindData.Initialize();
+        Assert.Equal( KeyCode.P, Game.Instance.GameSettings.Bindings.Bindings[KeyBind.WaitOneTurn].Key1 );
+    }
+
+    [Fact]
     public void InARunningCampaignAHeldArrowKeyPansTheViewAndTheWheelZoomsOut()
     {
         if ( FreshGame.Ran( this ) )
