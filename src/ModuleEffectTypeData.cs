@@ -153,7 +153,8 @@ public class ModuleEffectTypeData
     {
         if (this.IsSystemScopeStat)
             return Mutable.GetSystemScopeStat(this.Type, 0f);
-        return Mutable.ParentSystem.GetParentExo().GetUnitScopeStat(this.Type, 0f);
+        ExoPod exo = Mutable.ParentSystem.GetParentExo();
+        return exo == null ? 0f : exo.GetUnitScopeStat(this.Type, 0f);
     }
 
     /// <summary>

@@ -138,6 +138,27 @@ public class TurnsTests : IDisposable
     }
 
     [Fact]
+    public void StandingByTheBahamutDeviceWinsAndUpgradesTheExoWhileTheSidebarStillDrawsIt()
+    {
+        CityMapNode Node;
+        GameEntity Robot, FarRobot;
+        GameEntity Exo = this.StartMission( CityMapNodeType.Bahamut, out Node, out Robot, out FarRobot );
+        GameEntityTypeData Chassis = W.AllExoPods[0].ChassisTypeData;
+        Node.UpgradesExoType = Chassis.Type;
+        WorldMapTile Device = W.AllMapTilesInPlay.Find( T => T.MutableOfficial.TypeData.TileType == WorldMapTileType.BahamutDevice );
+        W.AllMapTilesInPlay.Find( T => T.MutableOfficial.TypeData.IsOpenTerrain && T.MutableOfficial.EntityOnThisTile == null && T.GetIsNeighborTo( Device ) )
+            .MutableOfficial.AddEntityToTile( Exo, null );
+
+        this.Frames( 3 );
+        GuiTests.Frame();
+        Assert.True( MissionSidebarWindow.Instance.ShouldBeDrawnNextGUIFrame );
+        Assert.Equal( GameEndType.Win, W.DetectedMissionEnd );
+        Assert.Contains( "ExoUpgraded", MissionResultWindow.Instance.ResultLines );
+        MissionResultWindow.Instance.ExitCurrentMission();
+        Assert.Equal( Chassis.UpgradesIntoType, W.AllExoPods[0].ChassisTypeData.Type );
+    }
+
+    [Fact]
     public void WhenTheDaysRunOutWhatTheRobotsBuiltJoinsTheFinalBattleWhichWinsTheCampaignOnceEmpty()
     {
         this.StartCampaign();
