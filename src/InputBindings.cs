@@ -48,6 +48,9 @@ public class InputBindings
 
     public void CheckKeys()
     {
+        //cleared only as the keys are read anew, so that the binds held stay set while the frame is drawn
+        //(the range displays), in OnGUI (mouse panning) and for the mouse press handled before this call
+        Game.Instance.ClearKeyDownsForBeginningOfNewStep();
         CheckKeys_keyboardBindingsToFire.Clear();
         CheckKeys_keyBindsSuppressedByOverridingSpecificityOrContextBindingThisCall.Clear();
         foreach (KeyBindData data in this.Bindings.Values)

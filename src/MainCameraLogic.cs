@@ -76,9 +76,6 @@ public class MainCameraLogic : MonoBehaviour
         game.ActualHeight = Game.GetScreenHeight();
         game.SetOrthographicPerfect();
 
-        // Cleared before the keys are read rather than after the step, so that the binds held this
-        // frame are still set while it is drawn (the range displays) and in OnGUI (mouse panning).
-        game.ClearKeyDownsForBeginningOfNewStep();
         game.CheckInput();
         if (game.CurrentMultiStageProcess != MultiStageProcessType.None)
             game.ContinueMultiStageProcess();

@@ -48,16 +48,16 @@ public sealed class FreshGame : AssemblyLoadContext
     }
 
     /// <summary>
-    /// As the host runs a frame: Update, then OnGUI for the frame's event (if not a Repaint) and the
-    /// Repaint; a key pressed or text typed lasts one frame.
+    /// As the host runs a frame: Update, then OnGUI for the frame's event (if not a Repaint, of the
+    /// mouse button given) and the Repaint; a key pressed or held or text typed lasts one frame.
     /// </summary>
-    public static void Frame( MainCameraLogic Logic, EventType Type = EventType.Repaint )
+    public static void Frame( MainCameraLogic Logic, EventType Type = EventType.Repaint, int Button = 0 )
     {
         Time.deltaTime = 1f / 60f;
         Logic.Update();
         foreach ( EventType type in Type == EventType.Repaint ? new[] { Type } : new[] { Type, EventType.Repaint } )
         {
-            Event.current = new Event { type = type };
+            Event.current = new Event { type = type, button = Button };
             Logic.OnGUI();
         }
         Input.KeysDown.Clear();

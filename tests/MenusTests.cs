@@ -124,6 +124,21 @@ public class MenusTests : IDisposable
         Assert.False( World.Instance.IsMultiplayer || NetworkServerWrapper.Instance.IsServerRunning );
     }
 
+    /// <summary>
+    /// A new campaign, and the mission of a node in reach started as its click starts it; returns the node.
+    /// </summary>
+    private CityMapNode StartMission()
+    {
+        this.logic = FreshGame.StartCampaign();
+        CityMapNode node = World.Instance.AllCityMapNodes.Find( n => n.State == CityMapNodeState.NotAttempted && n.TypeData.MissionMapType != MissionMapType.None &&
+            n.GetFogOfWarDistance() <= World.Instance.CommanderData.GetEffectiveCityMapDeploymentRange() );
+        WorldMapTile.CityMapNodeBeingHoveredOver = node;
+        Assert.True( Game.Instance.CheckForClickAction( true ) );
+        FreshGame.WaitForFades( this.logic );
+        Assert.True( World.Instance.GetIsInMission() );
+        return node;
+    }
+
     [Fact]
     public void InACampaignReturnPressesTheEscapeMenusFocusedButtonAndEscapeClosesTheSaveWindow()
     {
@@ -143,13 +158,7 @@ public class MenusTests : IDisposable
     {
         if ( FreshGame.Ran( this ) )
             return;
-        this.logic = FreshGame.StartCampaign();
-        CityMapNode node = World.Instance.AllCityMapNodes.Find( n => n.State == CityMapNodeState.NotAttempted && n.TypeData.MissionMapType != MissionMapType.None &&
-            n.GetFogOfWarDistance() <= World.Instance.CommanderData.GetEffectiveCityMapDeploymentRange() );
-        WorldMapTile.CityMapNodeBeingHoveredOver = node; //its click starts the mission
-        Assert.True( Game.Instance.CheckForClickAction( true ) );
-        FreshGame.WaitForFades( this.logic );
-        Assert.True( World.Instance.GetIsInMission() );
+        CityMapNode node = this.StartMission();
         FreshGame.Press( this.logic, KeyCode.Escape );
         this.HostClick( EscapeMenu.Instance, "btnAbandonMission" );
         this.HostClick( ConfirmPopup.Instance, "OK" );
@@ -166,5 +175,26 @@ public class MenusTests : IDisposable
         Assert.Equal( RunStatus.GameStart, Game.Instance.RunStatus );
         Assert.True( MainMenu.Instance.ShouldBeDrawnNextGUIFrame );
         Assert.Equal( 0, World.Instance.AllExoPods.Count );
+    }
+
+    [Fact]
+    public void ARightClickOnAnEmptyTileWithTheGroundFireKeyHeldFiresAtTheGround()
+    {
+        if ( FreshGame.Ran( this ) )
+            return;
+        this.StartMission();
+        GameEntity exo = World.Instance.GetLocalExoEntity();
+        WorldMapTile from = exo.GetMutable( false ).CurrentMapTile;
+        WorldMapTile tile = World.Instance.AllMapTilesInPlay.Find( t => t.GetManhattanTo( from ) == 1 && t.MutableOfficial.TypeData.IsOpenTerrain && t.MutableOfficial.EntityOnThisTile == null );
+        ZenmevelPoint at = Game.Instance.PointToCursor( tile.CalculateCenterPoint() );
+        Input.mousePosition = new Vector3( at.X, Screen.height - at.Y, 0 );
+        foreach ( EventType type in new[] { EventType.MouseDown, EventType.MouseUp, EventType.Repaint } )
+        {
+            Input.KeysHeld.Add( KeyCode.LeftControl );
+            FreshGame.Frame( this.logic, type, 1 );
+        }
+        for ( int i = 0; i < 30; i++ ) //the shot's replay
+            FreshGame.Frame( this.logic );
+        Assert.Equal( 1, exo.GetMutable( false ).NumberOfAttacksMade );
     }
 }
