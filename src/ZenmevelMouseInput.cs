@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// The mouse as the game and the GUI see it. The GUI events (OnGUI) press and release the buttons:
 /// a press leaves an unhandled "first" event for the game, a release leaves a click for the next GUI
-/// frame. Each update reads the position from the engine, with the origin turned to the top left,
-/// and offers the pending events to the game's mouse handlers, which consume what they use.
+/// frame if the press was on the GUI too. Each update reads the position from the engine, with the
+/// origin turned to the top left, and offers the pending events to the game's mouse handlers, which
+/// consume what they use.
 /// </summary>
 public class ZenmevelMouseInput
 {
@@ -72,7 +73,8 @@ public class ZenmevelMouseInput
         ClickType button = this.ForGUI_GetClickType();
         if ( this.ExtendedUseEvent.type == EventType.MouseDown )
         {
-            this.isOngoingConsumed = this.isMouseUpConsumed = false;
+            this.isOngoingConsumed = false;
+            this.isMouseUpConsumed = !ZenmevelGUIManager.Instance.GetIsPointInsideGUI( this.ScreenPoint );
             if ( button == ClickType.Left )
                 this.isLeftHeld = this.IsUnhandledLeftMouseDownFirstEvent = true;
             else if ( button == ClickType.Right )

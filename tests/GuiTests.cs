@@ -123,6 +123,22 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
+    public void AReleaseClicksNoWindowThatItsPressOpened()
+    {
+        window.ShouldBeDrawnNextGUIFrame = false;
+        Frame();
+        MoveTo( window.B.lastAdjustedScreenBounds );
+        foreach ( EventType type in new[] { EventType.MouseDown, EventType.MouseUp } )
+        {
+            Event.current = new Event { type = type };
+            Game.Instance.CheckMouseInputFromGUIBeforeDrawGUI();
+            window.ShouldBeDrawnNextGUIFrame = true; //as a handler of the press opens it
+            Frame();
+        }
+        Assert.Empty( window.Log );
+    }
+
+    [Fact]
     public void DropdownSetFromCodeCallsNoDelegateButAPlayersPickDoes()
     {
         window.Dropdown.SetItems( new List<string> { "x", "y" } );
