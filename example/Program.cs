@@ -9,6 +9,7 @@ public static class Program
 {
     private const float FRAME_SECONDS = 1f / 60f;
     private static MainCameraLogic logic;
+    private static int frameCount = 0;
 
     public static void Main()
     {
@@ -170,7 +171,7 @@ public static class Program
         for ( int i = 0; i < Count && !Application.QuitRequested; i++ )
         {
             Time.deltaTime = FRAME_SECONDS;
-            Time.time += FRAME_SECONDS;
+            Time.time = ++frameCount * FRAME_SECONDS; //not summed, which gathers float error: 60 frames to each second
             logic.Update();
             List<Event> all = new List<Event>( i == 0 ? Events : new Event[0] );
             all.Add( new Event { type = EventType.Repaint } );

@@ -61,6 +61,7 @@ public class MainCameraLogic : MonoBehaviour
     {
         Game game = Game.Instance;
         this.isFirstGUICallOfFrame = true;
+        CountFrame();
 
         // The per-frame debugger (NumberOfDebuggingStepsRemaining: -1 off, 0 holding, above 0 the
         // frames still to run) steps the simulation by a fixed time.
@@ -86,6 +87,29 @@ public class MainCameraLogic : MonoBehaviour
         game.UpdateNonFixedAnimations();
         game.InitializeGUIIfNotInitialized();
         game.UpdateDisplay(true);
+    }
+
+    /// <summary>
+    /// Counts the frame; each time Time.time passes a whole second, that second's count joins the last
+    /// four (Game.FramesPerSecond, newest first) and Game.AverageFramesPerSecond becomes their mean.
+    /// </summary>
+    private static void CountFrame()
+    {
+        Game.numberOfFrames++;
+        if ((int)Time.time <= Game.lastUpdateSecond)
+            return;
+        Game.lastUpdateSecond = (int)Time.time;
+        Array.Copy(Game.FramesPerSecond, 0, Game.FramesPerSecond, 1, Game.FramesPerSecond.Length - 1);
+        Game.FramesPerSecond[0] = Game.numberOfFrames;
+        Game.numberOfFrames = 0;
+        int seconds = 0, frames = 0;
+        foreach (int count in Game.FramesPerSecond)
+            if (count > 0)
+            {
+                seconds++;
+                frames += count;
+            }
+        Game.AverageFramesPerSecond = (float)frames / seconds;
     }
 
     public void OnGUI()

@@ -31,4 +31,19 @@ public class StartTests
         FreshGame.Press( this.logic, KeyCode.Return ); //the first button: a new world
         Assert.True( StartNewWorldPopup.Instance.ShouldBeDrawnNextGUIFrame );
     }
+
+    [Fact]
+    public void SixtyFramesToEachSecondReadAsSixtyFramesPerSecond()
+    {
+        if ( FreshGame.Ran( this ) )
+            return;
+        this.logic.Awake();
+        this.logic.Start();
+        for ( int frame = 1; frame <= 5 * 60; frame++ )
+        {
+            Time.time = frame / 60f; //as the host runs 60 frames to each second
+            FreshGame.Frame( this.logic );
+        }
+        Assert.Equal( 60f, Game.AverageFramesPerSecond );
+    }
 }
