@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -122,6 +124,15 @@ public class MenusTests : IDisposable
 
         ClickButton( EscapeMenu.Instance, "btnToggleMultiplayer_On" );
         Assert.False( World.Instance.IsMultiplayer || NetworkServerWrapper.Instance.IsServerRunning );
+
+        // Another game listens on the port: the error file is written and this game goes on.
+        TcpListener other = new TcpListener( IPAddress.Loopback, 28971 );
+        other.Start();
+        ClickButton( EscapeMenu.Instance, "btnToggleMultiplayer_Off" );
+        other.Stop();
+        Assert.False( NetworkServerWrapper.Instance.IsServerRunning );
+        Assert.True( File.Exists( Configuration.GetLocalApplicationDataFolder() + "NetworkServerErrors.txt" ) );
+        ClickButton( EscapeMenu.Instance, "btnToggleMultiplayer_On" );
     }
 
     [Fact]

@@ -52,7 +52,8 @@ namespace Lidgren.Network
             if ( this.listener == null )
                 return;
             this.listener.Stop();
-            this.discovery.Close();
+            if ( this.discovery != null )
+                this.discovery.Close();
             this.listener = null;
             this.discovery = null;
             List<NetConnection> closing;
