@@ -6,7 +6,8 @@ using Lidgren.Network;
 /// <summary>
 /// The host's end of LAN multiplayer: listens on GameSettings.NetworkPort and exchanges the
 /// game's messages (a NetworkMessageType byte and a string) with the connected clients. Each
-/// connection gets the next connection index for as long as the server runs; -1 is the host itself.
+/// connection gets the next connection index, not used again when hosting is turned off and on (a
+/// disconnected account keeps its last one); -1 is the host itself.
 /// </summary>
 public class NetworkServerWrapper
 {
@@ -128,7 +129,6 @@ public class NetworkServerWrapper
             if ( this.connections[i] != null )
                 this.HandleDrop( i );
         }
-        this.connections.Clear();
     }
 
     public string GetPerformanceString()

@@ -139,15 +139,15 @@ public class MultiplayerTests
             Assert.True( host.Static( "NetworkServerWrapper", "Instance" ).IsServerRunning );
 
             // The client's join window finds the host and joins the first one found.
-            dynamic find = client.Static( "FindLANGameWindow", "Instance" );
-            Action join = () =>
+            Action<Machine> join = Joining =>
             {
+                dynamic find = Joining.Static( "FindLANGameWindow", "Instance" );
                 find.ShouldBeDrawnNextGUIFrame = true;
-                client.Frame();
-                RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, client );
-                client.Confirm( find );
+                Joining.Frame();
+                RunUntil( () => (int)find.GetType().GetField( "serversFound", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( find ) == 1, host, Joining );
+                Joining.Confirm( find );
             };
-            join();
+            join( client );
             RunUntil( () => client.Game.RunStatus.ToString() == "Running" && client.Game.LocalPlayerAccount != null, host, client );
             Assert.Equal( (int)host.World.AllCityMapNodes.Count, (int)client.World.AllCityMapNodes.Count );
             Assert.Equal( "Guest", (string)client.Game.LocalPlayerAccount.Username );
@@ -192,20 +192,29 @@ public class MultiplayerTests
             Assert.Equal( "GameStart", client.Game.RunStatus.ToString() );
             Assert.False( guestOnHost.DoNotReferenceOnClient_IsConnected );
 
+            // The host turns hosting off and on; a new player joins and chats under her own account.
+            host.Static( "NetworkServerWrapper", "Instance" ).ShutDown( false );
+            host.Static( "NetworkServerWrapper", "Instance" ).StartListening();
+            Machine carol = new Machine( "Carol", port );
+            join( carol );
+            RunUntil( () => carol.Game.RunStatus.ToString() == "Running" && carol.Game.QueuedCrossChunkEffects.Count == 0, host, carol );
+            carol.Chat( "hello from carol" );
+            RunUntil( () => host.HasMessage( "Carol: [#ffffff]hello from carol" ), host, carol );
+
             // A client of another version is refused, and told both versions.
             object version = client.Static( "Game", "_GameVersion" );
             client.SetStatic( "Game", "_GameVersion", client.Enum( "GameVersion", "_1102" ) );
             object language = client.Static( "Language", "Current" );
             dynamic texts = language.GetType().GetField( "values", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( language );
             texts["MessageToShowFor_C_NotifyOfRefusedLoginDueToVersionMismatch"] = "host {0}, you {1}";
-            join();
+            join( client );
             RunUntil( () => client.HasMessage( "host 1.103, you 1.102" ), host, client );
             Assert.False( client.Static( "NetworkClientWrapper", "Instance" ).IsClientRunning );
 
             // A returning player gets in while the connected players leave room for it.
             client.SetStatic( "Game", "_GameVersion", version );
-            host.Game.GameSettings.LastMaxConnectedPlayers = 2;
-            join();
+            host.Game.GameSettings.LastMaxConnectedPlayers = 3;
+            join( client );
             RunUntil( () => guestOnHost.DoNotReferenceOnClient_IsConnected, host, client );
         }
         finally
