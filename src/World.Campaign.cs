@@ -66,10 +66,11 @@ public partial class World
 
     /// <summary>
     /// Replaces whatever runs with the campaign a save file holds, on this machine as single player
-    /// or host.
+    /// or host: a joined client leaves its host.
     /// </summary>
     public void LoadCampaign( ZenmevelDeserializationBuffer InputBuffer )
     {
+        NetworkClientWrapper.Instance.ShutDown( false );
         Game.Instance.ClearAllTraceOfExistingGame();
         this.DeserializeWorldMetadataFrom( InputBuffer, false );
         this.RunLocallyAsHost();

@@ -201,6 +201,13 @@ public class MultiplayerTests
             carol.Chat( "hello from carol" );
             RunUntil( () => host.HasMessage( "Carol: [#ffffff]hello from carol" ), host, carol );
 
+            // Carol loads a save of her own: she leaves the host and plays it alone.
+            dynamic carolOnHost = host.World.FindPlayerAccountByCustomerIDAndUsername( "Carol" );
+            carol.Static( "SaveGameWindow", "Instance" ).DoSave( "Carol's own", false, false );
+            carol.Static( "LoadGameMenu", "Instance" ).Load( "Carol's own" );
+            RunUntil( () => !carolOnHost.DoNotReferenceOnClient_IsConnected, host, carol );
+            Assert.Equal( "Running", carol.Game.RunStatus.ToString() );
+
             // A client of another version is refused, and told both versions.
             object version = client.Static( "Game", "_GameVersion" );
             client.SetStatic( "Game", "_GameVersion", client.Enum( "GameVersion", "_1102" ) );
@@ -213,7 +220,7 @@ public class MultiplayerTests
 
             // A returning player gets in while the connected players leave room for it.
             client.SetStatic( "Game", "_GameVersion", version );
-            host.Game.GameSettings.LastMaxConnectedPlayers = 3;
+            host.Game.GameSettings.LastMaxConnectedPlayers = 2;
             join( client );
             RunUntil( () => guestOnHost.DoNotReferenceOnClient_IsConnected, host, client );
         }
