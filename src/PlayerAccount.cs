@@ -85,9 +85,11 @@ public class PlayerAccount
         NetworkServerWrapper.Instance.DropConnection( this.CurrentConnectionIndex, "Disconnected by the host" );
     }
 
-    /// <summary>Tells the client why, then drops it.</summary>
+    /// <summary>Tells the client why, then drops it; the host's own account has no client and stays.</summary>
     public void KickPlayer( bool DueToSomeoneElseConnectingWithSameName )
     {
+        if ( this.CurrentConnectionIndex < 0 )
+            return;
         NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, DueToSomeoneElseConnectingWithSameName ?
             NetworkMessageType.C_NotifyOfAdminKickDueToSomeoneElseConnectingWithSameName : NetworkMessageType.C_NotifyOfAdminKick, "", this.CurrentConnectionIndex );
         this.HandleAccountHasDisconnected();

@@ -186,7 +186,8 @@ public class MultiplayerTests
             Assert.Equal( daysLeft, (int)host.World.DaysLeft );
             Assert.Equal( daysLeft, (int)client.World.DaysLeft );
 
-            // The host's kick command sends the client back to its main menu with the reason.
+            // The host's kick command, after one that named the host itself, sends the client back to its main menu with the reason.
+            host.Chat( "cmd:kick_player " + host.Game.LocalPlayerAccount.PlayerPrimaryKeyID );
             host.Chat( "cmd:kick_player " + guestID );
             RunUntil( () => client.HasMessage( "MessageToShowFor_C_NotifyOfAdminKick" ), host, client );
             Assert.Equal( "GameStart", client.Game.RunStatus.ToString() );
