@@ -669,6 +669,10 @@ public static class Ability
 					for (int j = 0; j < exoPod.Systems.Count; j++)
 					{
 						EntitySystem entitySystem = exoPod.Systems[j];
+						if (entitySystem == null)
+						{
+							continue;
+						}
 						EntitySystem entitySystem2 = null;
 						for (int k = 0; k < exoPod2.Systems.Count; k++)
 						{
@@ -1086,6 +1090,10 @@ public static class Ability
 			for (int n = 0; n < exoPod.Systems.Count; n++)
 			{
 				EntitySystem entitySystem = exoPod.Systems[n];
+				if (entitySystem == null)
+				{
+					continue;
+				}
 				for (int num = 0; num < entitySystem.Modules.Count; num++)
 				{
 					SystemModule systemModule = entitySystem.Modules[num];

@@ -472,7 +472,7 @@ public class EntitySystem {
       ExoPod Exo = World.Instance.AllExoPods[i];
       for ( int j = 0; j < Exo.Systems.Count; j++ ) {
         EntitySystem System = Exo.Systems[j];
-        if ( System.PrimaryKeyID != this.PrimaryKeyID ) continue;
+        if ( System == null || System.PrimaryKeyID != this.PrimaryKeyID ) continue;
         return Exo;
       }
     }

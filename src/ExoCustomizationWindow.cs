@@ -251,6 +251,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
 
                     for (int SystemIndex = 0; SystemIndex < exo.Systems.Count; SystemIndex++) {
                         EntitySystem system = exo.GetSystemByIndex(SystemIndex);
+                        if (system == null) continue;
                         for (int ModuleIndex = 0; ModuleIndex < system.Modules.Count; ModuleIndex++) {
                             SystemModule mod = system.Modules[ModuleIndex];
                             if (mod == null) continue;
@@ -1390,7 +1391,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         for (int i = 0; i < exo.Systems.Count; i++)
         {
             EntitySystem sys = exo.GetSystemByIndex(i);
-            if (sys.TypeData.Category != EntitySystemCategory.Weapon)
+            if (sys == null || sys.TypeData.Category != EntitySystemCategory.Weapon)
                 continue;
 
             StatsButtonSet.AddItem(new TextLine(" ", Smallfont, SmallfontSize, ZenmevelColors.White));
@@ -1797,8 +1798,10 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
             }
         }
 
-        // The title is written on the first button even when that button is hidden.
-        SetTextForSystemFirstSlotButton(system, buttonArray[0]);
+        // The title is written on the first button even when that button is hidden; a pod without
+        // this system has none.
+        if (system != null)
+            SetTextForSystemFirstSlotButton(system, buttonArray[0]);
     }
 
     public void ReShow()
@@ -2232,6 +2235,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
                     if (exo.IsPermanentlyDead) continue;
                     for (int systemIndex = 0; systemIndex < exo.Systems.Count; systemIndex++) {
                         EntitySystem system = exo.Systems[systemIndex];
+                        if (system == null) continue;
                         for (int moduleIndex = 0; moduleIndex < system.Modules.Count; moduleIndex++) {
                             SystemModule module = system.Modules[moduleIndex];
                             if (module == null) continue;

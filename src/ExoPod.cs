@@ -185,7 +185,7 @@ public class ExoPod
         int WeaponCounter = -1;
         for ( int i = 0; i < BaseSystemList.Count; i++ )
         {
-            if ( BaseSystemList[i].TypeData.Category != EntitySystemCategory.Weapon )
+            if ( BaseSystemList[i] == null || BaseSystemList[i].TypeData.Category != EntitySystemCategory.Weapon )
                 continue;
 
             WeaponCounter++;
@@ -202,7 +202,7 @@ public class ExoPod
 
         for ( int i = 0; i < BaseSystemList.Count; i++ )
         {
-            if ( BaseSystemList[i].TypeData.Category != Category )
+            if ( BaseSystemList[i] == null || BaseSystemList[i].TypeData.Category != Category )
                 continue;
             return i; //found it!
         }
@@ -215,7 +215,7 @@ public class ExoPod
 
         for ( int i = 0; i < BaseSystemList.Count; i++ )
         {
-            if ( BaseSystemList[i].TypeData.Category != Category )
+            if ( BaseSystemList[i] == null || BaseSystemList[i].TypeData.Category != Category )
                 continue;
             return BaseSystemList[i]; //found it!
         }
@@ -228,7 +228,7 @@ public class ExoPod
 
         for ( int i = 0; i < BaseSystemList.Count; i++ )
         {
-            if ( BaseSystemList[i].PrimaryKeyID == ID )
+            if ( BaseSystemList[i] != null && BaseSystemList[i].PrimaryKeyID == ID )
                 return BaseSystemList[i]; //found it!
         }
         return null; //failed
@@ -242,6 +242,7 @@ public class ExoPod
         for ( int i = 0; i < BaseSystemList.Count; i++ )
         {
             EntitySystem es = BaseSystemList[i];
+            if ( es == null ) continue;
 
             PowerGenerated += es.TypeData.BasePowerBalance;
             for ( int w = 0; w < es.Modules.Count; w++ )
@@ -269,6 +270,7 @@ public class ExoPod
         for ( int i = 0; i < BaseSystemList.Count; i++ )
         {
             EntitySystem es = BaseSystemList[i];
+            if ( es == null ) continue;
             for ( int w = 0; w < es.Modules.Count; w++ )
             {
                 SystemModule em = es.Modules[w];
@@ -298,7 +300,7 @@ public class ExoPod
 
     /// <summary>
     /// Sums one effect across all stored systems plus the chassis's own effects, then applies any
-    /// enhancing stat. Uses Systems, not the in-mission list, and expects no null entries.
+    /// enhancing stat. Uses Systems, not the in-mission list, and skips empty slots.
     /// </summary>
     public float GetUnitScopeStat( ModuleEffectType StatType, float BaseValue )
     {
@@ -308,7 +310,8 @@ public class ExoPod
 
         float Result = 0;
         for ( int i = 0; i < this.Systems.Count; i++ )
-            Result += this.Systems[i].GetMutable( false ).GetSumOfAllEffectsOfType( StatType );
+            if ( this.Systems[i] != null )
+                Result += this.Systems[i].GetMutable( false ).GetSumOfAllEffectsOfType( StatType );
 
         //also add in intrinsic effects
         Result += this.ChassisTypeData.GetSumOfInherentEffectsOfType( StatType );

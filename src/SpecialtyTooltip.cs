@@ -457,7 +457,7 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
                     for ( int i = 0; i < this.ParentGameEntity.Systems.Count; i++ )
                     {
                         EntitySystem System = this.ParentGameEntity.Systems[i];
-                        if ( !System.TypeData.GetIsWeapon() )
+                        if ( System == null || !System.TypeData.GetIsWeapon() )
                             continue;
                         AIMutableSystemData SystemMutable = System.GetMutable( false );
 
@@ -577,7 +577,7 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
             for ( int i = 0; i < this.ParentExoPod.Systems.Count; i++ )
             {
                 EntitySystem System = this.ParentExoPod.Systems[i];
-                if ( !System.TypeData.GetIsWeapon() )
+                if ( System == null || !System.TypeData.GetIsWeapon() )
                     continue;
                 AIMutableSystemData SystemMutable = System.GetMutable( false );
                 AddAutosizedOneLineLabel( 20, String.Format( Language.Current.GetValue("UnitStatsRow1ForExoPodOnCityMap_Weapon"), System.TypeData.Name, SystemMutable.GetEffectiveAttackPower(), SystemMutable.GetEffectiveAttackRange(), SystemMutable.GetEffectiveMaxAmmo() ), BitmapFontType.MirForParagraphs, mediumTextSize );

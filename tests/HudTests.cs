@@ -145,6 +145,25 @@ public class HudTests : IDisposable
     }
 
     [Fact]
+    public void APodWithEmptySystemSlotsSkipsThemInItsStatsAndItsCustomization()
+    {
+        int power = pod.GetPowerGenerated() - pod.Systems[pod.GetSystemIndexForCategory( EntitySystemCategory.Reactor )].TypeData.BasePowerBalance;
+        int secondWeapon = pod.GetSystemIndexFromWeaponIndex( 1 ), health = pod.GetEffectiveMaxHealth();
+        pod.Systems[pod.GetSystemIndexForCategory( EntitySystemCategory.Reactor )] = null; //as a save with these slots empty loads them
+        pod.Systems[pod.GetSystemIndexFromWeaponIndex( 0 )] = null;
+        Assert.Equal( secondWeapon, pod.GetSystemIndexFromWeaponIndex( 0 ) );
+        Assert.Equal( -1, pod.GetSystemIndexForCategory( EntitySystemCategory.Reactor ) );
+        Assert.Equal( power, pod.GetPowerGenerated() );
+        Assert.Equal( health, pod.GetEffectiveMaxHealth() );
+
+        ExoCustomizationWindow.Instance.Show( 0 );
+        GuiTests.Frame();
+        ZenmevelButton[] reactorSlots = Field<ZenmevelButton[]>( ExoCustomizationWindow.Instance, "ReactorSystemModuleSlots" );
+        Assert.False( reactorSlots[0].IsVisible );
+        ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+    }
+
+    [Fact]
     public void HoveringASidebarWeaponSetsItsRangeOverlayFlag()
     {
         QueuedAbilityUse start = QueuedAbilityUse.Create( AbilityType.StartMissionAtCityMapNode );
