@@ -381,13 +381,13 @@ public class EntitySystem {
   }
 
   /// <summary>
-  /// Float stat line, shown as a whole percentage: 0.255 is shown as "26". Unlike the int version,
-  /// a line whose value does not change is never drawn here.
+  /// Float stat line, shown as a whole percentage: 0.255 is shown as "26". Skipped when the value does
+  /// not change, unless it is forced; unlike the int version, a forced line is drawn at 0 too.
   /// </summary>
   private static bool Helper_CheckForWritingStatToBuffer( ZenmevelDoubleBufferedLabel[] BufferLabels, ref int NextBufferIndex, float currentStatValue, float proposedStatValue, string statLocaKey,
                                                           bool ShowIncreaseInRed, string PrefixStringIfActuallyDrawingLine, bool DrawEvenIfNoChange ) {
     if (currentStatValue == 0f && proposedStatValue == 0f && !DrawEvenIfNoChange) return false;
-    if ( currentStatValue == proposedStatValue )
+    if ( currentStatValue == proposedStatValue && !DrawEvenIfNoChange )
       return false;
 
     if (PrefixStringIfActuallyDrawingLine != "") {
@@ -538,7 +538,7 @@ public class EntitySystem {
                     break;
                   case AOEType.Conical:
                     //if it is closer than the target tile is, we're not going to hit it!
-                    if ( thisNeighbor.GetManhattanTo( entData ) > TargetTile.GetManhattanTo( entData ) )
+                    if ( thisNeighbor.GetManhattanTo( entData ) < TargetTile.GetManhattanTo( entData ) )
                       continue;
                     value = Configuration.GetSplashDamageMultiplierForDistance( distance );
                     break;

@@ -234,6 +234,20 @@ public class OrdersTests : IDisposable
     }
 
     [Fact]
+    public void AConicalShotSplashesOnlyTilesNoNearerToTheShooterThanTheTarget()
+    {
+        GameEntity Ninja = GameEntity.CreateNewOnServerOnly( GameEntityType.NinjaBot, Free( 1 ), FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 1 ) );
+        EntitySystem Gun = Ninja.Systems.Find( S => S != null && S.TypeData.AreaOfEffect_Type == AOEType.Conical );
+        WorldMapTile From = Ninja.GetMutable( false ).CurrentMapTile;
+        WorldMapTile Target = World.Instance.AllMapTilesInPlay.Find( T => T.GetManhattanTo( From ) == 3 && System.Linq.Enumerable.All( new[] { 0, 1, 2, 3 },
+            D => T.GetNeighborByDirection( (FourDirection)D ) != null && T.GetNeighborByDirection( (FourDirection)D ).MutableOfficial.TypeData.SpecialFunction != WorldMapTileSpecialFunction.OutOfBounds ) );
+        ZenmevelSparseLookup<int, float> Hit = Gun.GetTilesAffectedByAOE( false, Target, false );
+        Assert.True( Hit.GetPairCount() > 1 );
+        for ( int i = 0; i < Hit.GetPairCount(); i++ )
+            Assert.True( World.Instance.FindMapTileByPrimaryKeyID( Hit.GetPairByIndex( i ).Key ).GetManhattanTo( From ) >= Target.GetManhattanTo( From ) );
+    }
+
+    [Fact]
     public void ARingShotHitsTheTargetAndTheTilesAtItsRadiusOnly()
     {
         GameEntity Eagle = GameEntity.CreateNewOnServerOnly( GameEntityType.EagleBot, Free( 1 ), FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 1 ) );
