@@ -1645,7 +1645,6 @@ public class GameEntityTypeData
         // _Sensor. Renaming an enum value therefore requires renaming its files.
         this.Animator = OtherAnimator.Create("Units/" + this.StringForImagesAndNames, framesInAnim, isMovementSoundLoud, animationSpeed, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, 128, pixelCount);
         if (needsStealthAnimator) this.AnimatorStealth = OtherAnimator.Create("Units/" + this.StringForImagesAndNames + "_Stealth", framesInAnim, isMovementSoundLoud, animationSpeed, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, 128, pixelCount);
-        this.AnimatorExhaust = null;
 
         if (needsImageDeactivated) this.ImageDeactivated = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Deactivated", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp);
         if (needsSensor) this.ImageSensor = Game.Instance.LoadImage("Units/" + this.StringForImagesAndNames + "_Sensor", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp);

@@ -38,10 +38,11 @@ public class TablesPartsTests
     }
 
     [Fact]
-    public void EverySlotOfEveryUnitTypeHasSystemDataOfItsCategoryAndTheExportListsEveryRatedUnit()
+    public void EveryUnitTypeHasTheExhaustAndSystemDataOfItsCategoryInEachSlotAndTheExportListsEveryRatedUnit()
     {
         for ( GameEntityType Type = GameEntityType.None + 1; Type < GameEntityType.Length; Type++ )
         {
+            Assert.Same( GameEntityTypeData.animBasicExhaust, GameEntityTypeData.Lookup[(int)Type].AnimatorExhaust );
             foreach ( EntitySystemSlot Slot in GameEntityTypeData.Lookup[(int)Type].SystemSlots )
                 Assert.Equal( Slot.Category, EntitySystemTypeData.Lookup[(int)Slot.DefaultSystemType].Category );
         }
