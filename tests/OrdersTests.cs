@@ -234,6 +234,20 @@ public class OrdersTests : IDisposable
     }
 
     [Fact]
+    public void TheCustomizationOffersToWarpInTheReserveExoOnlyWhileManualSwitchingIsAllowed()
+    {
+        World.Instance.ThisSessionOptOutStatuses[(int)OptOutType.CustomizationAndLootHotTips] = true;
+        ExoCustomizationWindow.Instance.Show( 1 );
+        GuiTests.Frame();
+        ZenmevelButton Warp = (ZenmevelButton)typeof( ExoCustomizationWindow ).GetField( "WarpInExoButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue( ExoCustomizationWindow.Instance );
+        Assert.True( Warp.IsVisible );
+        World.Instance.EnabledConducts.Add( ConductType.CannotManuallySwitchExos );
+        GuiTests.Frame();
+        Assert.False( Warp.IsVisible );
+        ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+    }
+
+    [Fact]
     public void AConicalShotSplashesOnlyTilesNoNearerToTheShooterThanTheTarget()
     {
         GameEntity Ninja = GameEntity.CreateNewOnServerOnly( GameEntityType.NinjaBot, Free( 1 ), FactionOwnership.RobotArmy, -1, false, new MersenneTwister( 1 ) );
