@@ -335,24 +335,22 @@ public partial class Game
 					}
 					else
 					{
-						// The search starts one past the current pod and wraps across indices 0 to
-						// 3. It stops at the first pod whose incarnation is not on the map, or
-						// after one full lap back to the start index. This way the loop always
-						// ends, even when no pod qualifies.
+						// The search starts one past the current pod and wraps across the pods. It
+						// stops at the first pod whose incarnation is not on the map, or after one
+						// full lap back to the start index. This way the loop always ends, even when
+						// no pod qualifies.
 						num = World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity2.ExoPodID);
 						int num2 = num;
 						num++;
-						if (num > 3)
+						if (num >= World.Instance.AllExoPods.Count)
 						{
 							num = 0;
 						}
-						// The fixed wrap assumes AllExoPods holds at least four entries. Index
-						// access happens before the count check further down.
 						ExoPod exoPod = World.Instance.AllExoPods[num];
 						while (exoPod.CurrentMissionIncarnationNotOnTheMap == null && num != num2)
 						{
 							num++;
-							if (num > 3)
+							if (num >= World.Instance.AllExoPods.Count)
 							{
 								num = 0;
 							}
@@ -375,7 +373,7 @@ public partial class Game
 						num--;
 						if (num < 0)
 						{
-							num = 3;
+							num = World.Instance.AllExoPods.Count - 1;
 						}
 						ExoPod exoPod2 = World.Instance.AllExoPods[num];
 						while (exoPod2.CurrentMissionIncarnationNotOnTheMap == null && num != num2)
@@ -383,7 +381,7 @@ public partial class Game
 							num--;
 							if (num < 0)
 							{
-								num = 3;
+								num = World.Instance.AllExoPods.Count - 1;
 							}
 							exoPod2 = World.Instance.AllExoPods[num];
 						}

@@ -151,12 +151,12 @@ public class GameEntity
             }
         }
 
-        // Starting counters are set on the official state and then copied over, so both states
+        // Starting counters are set on the requested state and then copied over, so both states
         // start the same whatever IsForAI was.
-        toReturn.MutableOfficial.NumberOfAttacksMade = toReturn.TypeData.StartingNumberOfAttacksMade;
-        toReturn.MutableOfficial.NumberOfActionsTaken = 0;
+        mutable.NumberOfAttacksMade = toReturn.TypeData.StartingNumberOfAttacksMade;
+        mutable.NumberOfActionsTaken = 0;
 
-        toReturn.MutableOfficial.CopyTo(toReturn.MutableForAI);
+        mutable.CopyTo(toReturn.GetMutable(!IsForAI));
         return toReturn;
     }
     #endregion
