@@ -205,7 +205,6 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityHasNoTile;
 				}
-				playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
 				WorldMapTile worldMapTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
 				if (worldMapTile == null)
 				{
@@ -233,6 +232,7 @@ public static class Ability
 				}
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
+					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
 					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;

@@ -33,8 +33,7 @@ public class Achievement
             AllAchievements.Add( achievement );
         }
         
-        // Unlike the two collections cleared above, this list is not cleared here, so each further
-        // call to Initialize appends the whole sequence again.
+        AchievementTypesInDisplayOrder.Clear();
         AchievementTypesInDisplayOrder.Add( AchievementType.WinCampaign_Casual );
         AchievementTypesInDisplayOrder.Add( AchievementType.WinCampaign_Easy );
         AchievementTypesInDisplayOrder.Add( AchievementType.WinCampaign_Medium );

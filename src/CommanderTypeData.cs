@@ -102,6 +102,8 @@ public class CommanderTypeData
 	{
 		if (Portrait != null)
 			Portrait.CheckIfNeedsToLoad();
+		if (PortraitSmall != null)
+			PortraitSmall.CheckIfNeedsToLoad();
 	}
 
 	public int GetMaxNumberOfStoreParts()

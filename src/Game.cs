@@ -616,16 +616,15 @@ public partial class Game {
 
         InitializeSound(Filename);
         RefPair<AudioClip, DateTime> RelevantPair;
-        // The sound is loaded first so that its clip length is known. When the clip is missing,
-        // nothing is queued and no block is set.
+        // The sound is loaded first. When the clip is missing, nothing is queued and no block is
+        // set.
         if (!InstantSounds.TryGetValue(Filename, out RelevantPair) || RelevantPair == null || RelevantPair.LeftItem == null) return;
 
-        // The block lasts as long as the clip itself. SecondsToBlockFor and the delay range are
-        // not used here, and the queue delay is always 0.
-        MoreSoundsBlockedUntil = DateTime.Now.AddSeconds(RelevantPair.LeftItem.length);
+        // The block lasts SecondsToBlockFor; the delay is drawn once, between MinDelay and MaxDelay.
+        MoreSoundsBlockedUntil = DateTime.Now.AddSeconds(SecondsToBlockFor);
 
         QueuedSounds.Add(RefPair<RefPair<string, SoundType>, float>.Create(RefPair<string, SoundType>.Create(Filename, Type), 
-            0f));
+            Configuration.PermanentRandom.NextFloat(MinDelay, MaxDelay)));
     }
 
 
@@ -681,9 +680,9 @@ public partial class Game {
         return PlaySound(Filename, SoundType.GeneralSound, true, 200);
     }
     /// <summary>
-    /// This always returns true, even for an empty name, a disabled or missing sound, or when no
-    /// sound object is free. The loops above therefore stop after their first file. The two
-    /// arguments that control replay and timing are not read here.
+    /// This returns true for an empty name or disabled sound, and false for a missing sound, one
+    /// that may still be playing when that is not wanted, or when no sound object is free; the loops
+    /// above then try their next file. MaxMsPerSound is not read here.
     /// </summary>
     public bool PlaySound(string Filename, SoundType Type, bool PlayEvenIfMightAlreadyBePlaying, int MaxMsPerSound) {
         if ( Filename == "" || GameSettings.DisableSound )
@@ -691,7 +690,8 @@ public partial class Game {
 
         InitializeSound(Filename);
         RefPair<AudioClip, DateTime> RelevantPair;
-        if (!InstantSounds.TryGetValue(Filename, out RelevantPair) || RelevantPair == null || RelevantPair.LeftItem == null) return true;
+        if (!InstantSounds.TryGetValue(Filename, out RelevantPair) || RelevantPair == null || RelevantPair.LeftItem == null) return false;
+        if (!PlayEvenIfMightAlreadyBePlaying && IsSoundPotentiallyPlaying(Filename)) return false;
 
         GameObject SoundObject = GetFirstAvailableSoundObject();
 
@@ -703,7 +703,7 @@ public partial class Game {
             SoundObject.audio.clip = RelevantPair.LeftItem;
             SoundObject.audio.Play();
         }
-        return true;
+        return SoundObject != null;
     }
 
     public void InitializeSound(string Filename) {
