@@ -386,7 +386,6 @@ public class EntitySystem {
   /// </summary>
   private static bool Helper_CheckForWritingStatToBuffer( ZenmevelDoubleBufferedLabel[] BufferLabels, ref int NextBufferIndex, float currentStatValue, float proposedStatValue, string statLocaKey,
                                                           bool ShowIncreaseInRed, string PrefixStringIfActuallyDrawingLine, bool DrawEvenIfNoChange ) {
-    if (currentStatValue == 0f && proposedStatValue == 0f && !DrawEvenIfNoChange) return false;
     if ( currentStatValue == proposedStatValue && !DrawEvenIfNoChange )
       return false;
 
