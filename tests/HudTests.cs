@@ -51,7 +51,7 @@ public class HudTests : IDisposable
     }
 
     /// <summary>A window's own control (or array of them).</summary>
-    private static T Field<T>( object Window, string Name )
+    internal static T Field<T>( object Window, string Name )
     {
         return (T)Window.GetType().GetField( Name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( Window );
     }

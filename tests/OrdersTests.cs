@@ -239,7 +239,7 @@ public class OrdersTests : IDisposable
         World.Instance.ThisSessionOptOutStatuses[(int)OptOutType.CustomizationAndLootHotTips] = true;
         ExoCustomizationWindow.Instance.Show( 1 );
         GuiTests.Frame();
-        ZenmevelButton Warp = (ZenmevelButton)typeof( ExoCustomizationWindow ).GetField( "WarpInExoButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue( ExoCustomizationWindow.Instance );
+        ZenmevelButton Warp = HudTests.Field<ZenmevelButton>( ExoCustomizationWindow.Instance, "WarpInExoButton" );
         Assert.True( Warp.IsVisible );
         World.Instance.EnabledConducts.Add( ConductType.CannotManuallySwitchExos );
         GuiTests.Frame();
