@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-// Game.cs, Game.4.cs and WorldMapTile.cs import these namespaces; they hold no types.
+// Game.cs, Game.DrawWorldMap.cs and WorldMapTile.cs import these namespaces; they hold no types.
 namespace ZenmevelTypes
 {
 }

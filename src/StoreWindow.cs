@@ -105,7 +105,7 @@ public class StoreWindow : AbstractZenmevelWindow
     protected override bool SubclassPreRender()
     {
         creditsLabel.SetText( string.Format( Language.Current.GetValue( "StoreCredits" ), World.Instance.Credits ), BitmapFontType.SpaceExplorerBlackOutline, 15 );
-        // Game.3.cs places the side art against this window's bounds.
+        // Game.Draw.cs places the side art against this window's bounds.
         CenterWindow();
         return base.SubclassPreRender();
     }

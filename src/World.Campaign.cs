@@ -77,7 +77,7 @@ public partial class World
     }
 
     /// <summary>
-    /// What a client does on receiving the world (Game.9.cs C_SendWorldData), for a campaign made or
+    /// What a client does on receiving the world (Game.Network.cs C_SendWorldData), for a campaign made or
     /// loaded here: running, the profile's account as the local one, the same patchup (which also
     /// applies the difficulty), listening for players when multiplayer, the fade in from the menu.
     /// </summary>

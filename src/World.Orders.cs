@@ -10,7 +10,7 @@ public partial class World
 
     /// <summary>
     /// The orders pass false for overkill and isDummyTarget; the hover previews pass overkill true,
-    /// and both true to mark tiles that are eligible but out of range (Game.4.cs). A direct shot
+    /// and both true to mark tiles that are eligible but out of range (Game.DrawWorldMap.cs). A direct shot
     /// needs a living unit or a building on the tile unless overkill is set; range is ignored for
     /// a dummy target. The shooter must see the tile.
     /// </summary>

@@ -800,7 +800,7 @@ public enum InputBindingContext
 	Length
 }
 /// <summary>
-/// MusicTypeData.Lookup is indexed by these numbers (Game.2.cs picks 1 to 4 by game state).
+/// MusicTypeData.Lookup is indexed by these numbers (Game.Update.cs picks 1 to 4 by game state).
 /// </summary>
 public enum MusicType
 {
@@ -883,7 +883,7 @@ public enum RingMenuItemStatus
 	Disabled
 }
 /// <summary>
-/// UseSystemN is the Nth weapon of the unit; cycling (Game.8.cs) counts on them being consecutive
+/// UseSystemN is the Nth weapon of the unit; cycling (Game.KeyInput.cs) counts on them being consecutive
 /// and below WaitOneTurn. Length means no item.
 /// </summary>
 public enum RingMenuItemType

@@ -105,7 +105,7 @@ public class OrdersTests : IDisposable
         WorldMapTile From = exo.GetMutable( false ).CurrentMapTile;
         WorldMapTile To = Free( 1 );
         Order( AbilityType.KeySingleTileMovementOrderFromPlayer, To );
-        // The arrow keys' facings (Game.8.cs): North 0, East 90, South 180, West 270; a move sways up to 6 below.
+        // The arrow keys' facings (Game.KeyInput.cs): North 0, East 90, South 180, West 270; a move sways up to 6 below.
         float Off = exo.FacingDegreesOfLastOfficialAction - (int)From.GetDirectionByNeighbor( To ) * 90;
         Assert.InRange( ( Off + 366 ) % 360, 0, 6 );
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Debug and LogType): the game logs through its own ZenmevelDebugging;
-// Game.5.cs names Debug only in a using alias, so nothing is logged here and no log callback is ever called.
+// Game.Viewport.cs names Debug only in a using alias, so nothing is logged here and no log callback is ever called.
 namespace UnityEngine
 {
     public enum LogType
