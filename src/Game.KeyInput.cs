@@ -6,8 +6,8 @@ public partial class Game
 	{
 		try
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool isDoubleTap = false;
+			bool isTripleTap = false;
 			// This guard comes before the binding lookup below, because that lookup dereferences
 			// GameSettings.
 			if (this.ShouldDisableInput || Game.Instance == null || Game.Instance.GameSettings == null)
@@ -48,34 +48,34 @@ public partial class Game
 			}
 			else
 			{
-				System.DateTime dateTime = this.lastButtonDownFirstTime;
+				System.DateTime previousPressTime = this.lastButtonDownFirstTime;
 				this.lastButtonDownFirstBind = Bind;
 				this.lastButtonDownFirstTime = System.DateTime.Now;
 				// A repeat press of the same bind counts as a double tap only if it comes within
 				// DoubleTapMilliseconds of the previous press of that bind. A press of any other
 				// bind in between resets the chain.
-				flag = ((System.DateTime.Now - dateTime).TotalMilliseconds <= (double)Game.Instance.GameSettings.DoubleTapMilliseconds);
+				isDoubleTap = ((System.DateTime.Now - previousPressTime).TotalMilliseconds <= (double)Game.Instance.GameSettings.DoubleTapMilliseconds);
 				if (this.nextToLastButtonDownFirstBind != Bind)
 				{
 					this.nextToLastButtonDownFirstBind = Bind;
-					this.nextToLastButtonDownFirstTime = dateTime;
+					this.nextToLastButtonDownFirstTime = previousPressTime;
 				}
 				else
 				{
 					// The history shifts down one slot before the triple test. This means four
 					// fast presses in a row read as a triple, then another triple.
-					System.DateTime dateTime2 = this.nextToLastButtonDownFirstTime;
+					System.DateTime pressBeforePreviousTime = this.nextToLastButtonDownFirstTime;
 					this.nextToLastButtonDownFirstBind = Bind;
-					this.nextToLastButtonDownFirstTime = dateTime;
+					this.nextToLastButtonDownFirstTime = previousPressTime;
 					// A triple needs both gaps inside the window. For example, with a 300 ms
 					// window, presses at 0, 200 and 450 ms give a triple, while 0, 400 and 600 ms
 					// give only a double.
-					flag2 = (flag && (dateTime - dateTime2).TotalMilliseconds <= (double)Game.Instance.GameSettings.DoubleTapMilliseconds);
+					isTripleTap = (isDoubleTap && (previousPressTime - pressBeforePreviousTime).TotalMilliseconds <= (double)Game.Instance.GameSettings.DoubleTapMilliseconds);
 					// Triple and double are kept exclusive, so a handler never sees both flags set
 					// for one press.
-					if (flag2)
+					if (isTripleTap)
 					{
-						flag = false;
+						isDoubleTap = false;
 					}
 				}
 			}
@@ -144,17 +144,17 @@ public partial class Game
 				}
 				// The folder is created on demand, so the first screenshot works on a clean
 				// install.
-				string text = Configuration.GetLocalApplicationDataFolder() + "Screenshots/";
-				if (!System.IO.Directory.Exists(text))
+				string screenshotFolder = Configuration.GetLocalApplicationDataFolder() + "Screenshots/";
+				if (!System.IO.Directory.Exists(screenshotFolder))
 				{
-					System.IO.Directory.CreateDirectory(text);
+					System.IO.Directory.CreateDirectory(screenshotFolder);
 				}
-				string text2 = text + "Screenshot_" + Configuration.GetFormattedDateTimeStamp(System.DateTime.Now) + ".png";
+				string screenshotPath = screenshotFolder + "Screenshot_" + Configuration.GetFormattedDateTimeStamp(System.DateTime.Now) + ".png";
 				try
 				{
 					// The capture is written asynchronously by the engine. A failure that happens
 					// later on disk is not caught here.
-					UnityEngine.Application.CaptureScreenshot(text2);
+					UnityEngine.Application.CaptureScreenshot(screenshotPath);
 				}
 				catch (System.Exception ex)
 				{
@@ -214,8 +214,8 @@ public partial class Game
 					{
 						break;
 					}
-					GameEntity gameEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-					if (gameEntity == null)
+					GameEntity selectedEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
+					if (selectedEntity == null)
 					{
 						break;
 					}
@@ -224,16 +224,16 @@ public partial class Game
 					// Facing is in degrees clockwise from up: up is 0, right is 90, down is 180
 					// and left is 270.
 					case KeyBind.Ingame_MoveViewportUp_UKB1:
-						gameEntity.FacingDegreesOfLastOfficialAction = 0f;
+						selectedEntity.FacingDegreesOfLastOfficialAction = 0f;
 						break;
 					case KeyBind.Ingame_MoveViewportDown_UKB1:
-						gameEntity.FacingDegreesOfLastOfficialAction = 180f;
+						selectedEntity.FacingDegreesOfLastOfficialAction = 180f;
 						break;
 					case KeyBind.Ingame_MoveViewportLeft_UKB1:
-						gameEntity.FacingDegreesOfLastOfficialAction = 270f;
+						selectedEntity.FacingDegreesOfLastOfficialAction = 270f;
 						break;
 					case KeyBind.Ingame_MoveViewportRight_UKB1:
-						gameEntity.FacingDegreesOfLastOfficialAction = 90f;
+						selectedEntity.FacingDegreesOfLastOfficialAction = 90f;
 						break;
 					}
 				}
@@ -322,16 +322,16 @@ public partial class Game
 				{
 					break;
 				}
-				int num;
+				int podIndex;
 				switch (Bind)
 				{
 				case KeyBind.CycleExoForward:
 				{
-					GameEntity gameEntity2 = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-					if (gameEntity2 == null || World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity2.ExoPodID) < 0)
+					GameEntity selectedEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
+					if (selectedEntity == null || World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(selectedEntity.ExoPodID) < 0)
 					{
 						// With no exo selected, both cycle directions start from index 1.
-						num = 1;
+						podIndex = 1;
 					}
 					else
 					{
@@ -339,83 +339,83 @@ public partial class Game
 						// stops at the first pod whose incarnation is not on the map, or after one
 						// full lap back to the start index. This way the loop always ends, even when
 						// no pod qualifies.
-						num = World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity2.ExoPodID);
-						int num2 = num;
-						num++;
-						if (num >= World.Instance.AllExoPods.Count)
+						podIndex = World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(selectedEntity.ExoPodID);
+						int startIndex = podIndex;
+						podIndex++;
+						if (podIndex >= World.Instance.AllExoPods.Count)
 						{
-							num = 0;
+							podIndex = 0;
 						}
-						ExoPod exoPod = World.Instance.AllExoPods[num];
-						while (exoPod.CurrentMissionIncarnationNotOnTheMap == null && num != num2)
+						ExoPod pod = World.Instance.AllExoPods[podIndex];
+						while (pod.CurrentMissionIncarnationNotOnTheMap == null && podIndex != startIndex)
 						{
-							num++;
-							if (num >= World.Instance.AllExoPods.Count)
+							podIndex++;
+							if (podIndex >= World.Instance.AllExoPods.Count)
 							{
-								num = 0;
+								podIndex = 0;
 							}
-							exoPod = World.Instance.AllExoPods[num];
+							pod = World.Instance.AllExoPods[podIndex];
 						}
 					}
 					break;
 				}
 				case KeyBind.CycleExoBackward:
 				{
-					GameEntity gameEntity3 = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-					if (gameEntity3 == null || World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity3.ExoPodID) < 0)
+					GameEntity selectedEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
+					if (selectedEntity == null || World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(selectedEntity.ExoPodID) < 0)
 					{
-						num = 1;
+						podIndex = 1;
 					}
 					else
 					{
-						num = World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(gameEntity3.ExoPodID);
-						int num2 = num;
-						num--;
-						if (num < 0)
+						podIndex = World.Instance.GetExoPodIndexOfEntityInMissionByExoPodID(selectedEntity.ExoPodID);
+						int startIndex = podIndex;
+						podIndex--;
+						if (podIndex < 0)
 						{
-							num = World.Instance.AllExoPods.Count - 1;
+							podIndex = World.Instance.AllExoPods.Count - 1;
 						}
-						ExoPod exoPod2 = World.Instance.AllExoPods[num];
-						while (exoPod2.CurrentMissionIncarnationNotOnTheMap == null && num != num2)
+						ExoPod pod = World.Instance.AllExoPods[podIndex];
+						while (pod.CurrentMissionIncarnationNotOnTheMap == null && podIndex != startIndex)
 						{
-							num--;
-							if (num < 0)
+							podIndex--;
+							if (podIndex < 0)
 							{
-								num = World.Instance.AllExoPods.Count - 1;
+								podIndex = World.Instance.AllExoPods.Count - 1;
 							}
-							exoPod2 = World.Instance.AllExoPods[num];
+							pod = World.Instance.AllExoPods[podIndex];
 						}
 					}
 					break;
 				}
 				case KeyBind.SwitchToExo_1_UKB1:
-					num = 0;
+					podIndex = 0;
 					break;
 				case KeyBind.SwitchToExo_2_UKB1:
-					num = 1;
+					podIndex = 1;
 					break;
 				case KeyBind.SwitchToExo_3_UKB1:
-					num = 2;
+					podIndex = 2;
 					break;
 				case KeyBind.SwitchToExo_4_UKB1:
-					num = 3;
+					podIndex = 3;
 					break;
 				default:
-					num = 3;
+					podIndex = 3;
 					break;
 				}
 				// This is the only bounds check on the chosen index. It protects the direct-select
 				// keys when fewer than four pods exist.
-				if (num < 0 || num >= World.Instance.AllExoPods.Count)
+				if (podIndex < 0 || podIndex >= World.Instance.AllExoPods.Count)
 				{
 					break;
 				}
-				ExoPod exoPod3 = World.Instance.AllExoPods[num];
-				if (exoPod3 == null)
+				ExoPod targetPod = World.Instance.AllExoPods[podIndex];
+				if (targetPod == null)
 				{
 					break;
 				}
-				Helper_DoSwitchToExo(exoPod3);
+				Helper_DoSwitchToExo(targetPod);
 				break;
 			}
 			case KeyBind.SwitchToRingMenuItem_WeaponSystem1_UKB1:
@@ -438,8 +438,8 @@ public partial class Game
 				{
 					break;
 				}
-				GameEntity gameEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-				if (gameEntity == null)
+				GameEntity selectedEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
+				if (selectedEntity == null)
 				{
 					break;
 				}
@@ -464,24 +464,24 @@ public partial class Game
 					ringMenuItemType = RingMenuItemType.UseSystem5;
 					break;
 				case KeyBind.CycleWeaponForward:
-					ringMenuItemType = gameEntity.LastRingMenuItemType + 1;
+					ringMenuItemType = selectedEntity.LastRingMenuItemType + 1;
 					// Cycling forward past the last weapon system, or onto a slot that does not
 					// apply to this unit, wraps to system 1. Slots from WaitOneTurn upward are
 					// never reached by cycling.
-					if (ringMenuItemType >= RingMenuItemType.WaitOneTurn || !ringMenuItemType.GetIsApplicableTo(gameEntity, false))
+					if (ringMenuItemType >= RingMenuItemType.WaitOneTurn || !ringMenuItemType.GetIsApplicableTo(selectedEntity, false))
 					{
 						ringMenuItemType = RingMenuItemType.UseSystem1;
 					}
 					break;
 				case KeyBind.CycleWeaponBackward:
-					ringMenuItemType = gameEntity.LastRingMenuItemType - 1;
-					if (ringMenuItemType < RingMenuItemType.UseSystem1 || !ringMenuItemType.GetIsApplicableTo(gameEntity, false))
+					ringMenuItemType = selectedEntity.LastRingMenuItemType - 1;
+					if (ringMenuItemType < RingMenuItemType.UseSystem1 || !ringMenuItemType.GetIsApplicableTo(selectedEntity, false))
 					{
 						// Cycling backward wraps to the highest applicable system. It steps down
 						// from system 5 and stops at system 1 even if that also does not apply.
 						// The applicability check below then rejects the choice.
 						ringMenuItemType = RingMenuItemType.UseSystem5;
-						while (!ringMenuItemType.GetIsApplicableTo(gameEntity, false) && ringMenuItemType != RingMenuItemType.UseSystem1)
+						while (!ringMenuItemType.GetIsApplicableTo(selectedEntity, false) && ringMenuItemType != RingMenuItemType.UseSystem1)
 						{
 							ringMenuItemType--;
 						}
@@ -492,13 +492,13 @@ public partial class Game
 				{
 					break;
 				}
-				if (!ringMenuItemType.GetIsApplicableTo(gameEntity, false))
+				if (!ringMenuItemType.GetIsApplicableTo(selectedEntity, false))
 				{
 					break;
 				}
 				// Only the remembered ring menu choice changes here. Using the weapon is a
 				// separate action.
-				gameEntity.LastRingMenuItemType = ringMenuItemType;
+				selectedEntity.LastRingMenuItemType = ringMenuItemType;
 				break;
 			}
 			case KeyBind.Debug_RegenerateGameAndMission:
@@ -551,20 +551,20 @@ public partial class Game
 					ZenmevelGUIManager.Instance.WindowTakingKeyboardInput.HandleKeyboardNavigation(KeyBind.Ingame_ConfirmOrAction2_UKB1);
 					break;
 				}
-				bool flag3 = false;
+				bool handledByWindow = false;
 				for (int i = 0; i < ZenmevelGUIManager.Instance.AllWindows.Count; i++)
 				{
-					AbstractZenmevelWindow abstractZenmevelWindow = ZenmevelGUIManager.Instance.AllWindows[i];
-					if (abstractZenmevelWindow.ShouldBeDrawnNextGUIFrame)
+					AbstractZenmevelWindow window = ZenmevelGUIManager.Instance.AllWindows[i];
+					if (window.ShouldBeDrawnNextGUIFrame)
 					{
-						if (abstractZenmevelWindow.HandleKeyboardNavigation(KeyBind.Ingame_ConfirmOrAction2_UKB1))
+						if (window.HandleKeyboardNavigation(KeyBind.Ingame_ConfirmOrAction2_UKB1))
 						{
-							flag3 = true;
+							handledByWindow = true;
 							break;
 						}
 					}
 				}
-				if (flag3)
+				if (handledByWindow)
 				{
 					break;
 				}
@@ -592,22 +592,22 @@ public partial class Game
 				}
 				else
 				{
-					bool flag4 = false;
-					for (int j = 0; j < ZenmevelGUIManager.Instance.AllWindows.Count; j++)
+					bool handledByWindow = false;
+					for (int i = 0; i < ZenmevelGUIManager.Instance.AllWindows.Count; i++)
 					{
-						AbstractZenmevelWindow abstractZenmevelWindow2 = ZenmevelGUIManager.Instance.AllWindows[j];
-						if (abstractZenmevelWindow2.ShouldBeDrawnNextGUIFrame)
+						AbstractZenmevelWindow window = ZenmevelGUIManager.Instance.AllWindows[i];
+						if (window.ShouldBeDrawnNextGUIFrame)
 						{
 							// Open windows are offered the bind itself, so Escape closes a window
 							// that handles it before the escape menu opens.
-							if (abstractZenmevelWindow2.HandleKeyboardNavigation(Bind))
+							if (window.HandleKeyboardNavigation(Bind))
 							{
-								flag4 = true;
+								handledByWindow = true;
 								break;
 							}
 						}
 					}
-					if (flag4)
+					if (handledByWindow)
 					{
 						break;
 					}
@@ -621,7 +621,7 @@ public partial class Game
 			}
 			}
 		}
-		catch (System.Exception ex2)
+		catch (System.Exception ex)
 		{
 			ZenmevelDebugging.ZenmevelDebugLogSingleLine(string.Concat(new object[]
 			{
@@ -630,7 +630,7 @@ public partial class Game
 				" Source:",
 				Source,
 				" \n",
-				ex2.ToString()
+				ex.ToString()
 			}), Verbosity.Displayed);
 		}
 	}
@@ -650,102 +650,102 @@ public partial class Game
 		{
 			return;
 		}
-		ZenmevelCharacterBuffer zenmevelCharacterBuffer = new ZenmevelCharacterBuffer();
-		zenmevelCharacterBuffer.Add("= Called ExportCurrentMissionBotDistribution:").Add(Environment.NewLine).Add("GameVersion:").Add(Configuration.GetCurrentGameVersion().ToString()).Add(Environment.NewLine).Add("Timestamp:").Add(System.DateTime.Now.ToString()).Add(Environment.NewLine).Add("Mission Node Type:").Add(cityMapNode.TypeData.Type.ToString()).Add(Environment.NewLine).Add("Days Left:").Add(World.Instance.DaysLeft);
+		ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
+		buffer.Add("= Called ExportCurrentMissionBotDistribution:").Add(Environment.NewLine).Add("GameVersion:").Add(Configuration.GetCurrentGameVersion().ToString()).Add(Environment.NewLine).Add("Timestamp:").Add(System.DateTime.Now.ToString()).Add(Environment.NewLine).Add("Mission Node Type:").Add(cityMapNode.TypeData.Type.ToString()).Add(Environment.NewLine).Add("Days Left:").Add(World.Instance.DaysLeft);
 		System.Collections.Generic.List<GameEntityTypeData> list = new System.Collections.Generic.List<GameEntityTypeData>();
-		ZenmevelSparseLookup<GameEntityCategory, int> zenmevelSparseLookup = ZenmevelSparseLookup<GameEntityCategory, int>.Create();
-		ZenmevelSparseLookup<GameEntityCategory, int> zenmevelSparseLookup2 = ZenmevelSparseLookup<GameEntityCategory, int>.Create();
-		ZenmevelSparseLookup<GameEntityCategory, int> zenmevelSparseLookup3 = ZenmevelSparseLookup<GameEntityCategory, int>.Create();
-		ZenmevelSparseLookup<GameEntityType, int> zenmevelSparseLookup4 = ZenmevelSparseLookup<GameEntityType, int>.Create();
+		ZenmevelSparseLookup<GameEntityCategory, int> maxRatingByCategory = ZenmevelSparseLookup<GameEntityCategory, int>.Create();
+		ZenmevelSparseLookup<GameEntityCategory, int> ratingTotalByCategory = ZenmevelSparseLookup<GameEntityCategory, int>.Create();
+		ZenmevelSparseLookup<GameEntityCategory, int> countByCategory = ZenmevelSparseLookup<GameEntityCategory, int>.Create();
+		ZenmevelSparseLookup<GameEntityType, int> countByType = ZenmevelSparseLookup<GameEntityType, int>.Create();
 		// Only types inside this enum range are scanned. Each one is counted against every live
 		// entity, so the cost is the number of types times the number of entities.
 		for (GameEntityType type = GameEntityType.PlayerChassis_Science1; type < GameEntityType.Length; type++)
 		{
-			GameEntityTypeData gameEntityTypeData = GameEntityTypeData.Lookup[(int)type];
-			if (gameEntityTypeData.Category == GameEntityCategory.NormalEnemy || gameEntityTypeData.Category == GameEntityCategory.SpecialSeedingEnemy || gameEntityTypeData.Category == GameEntityCategory.BossEnemy)
+			GameEntityTypeData typeData = GameEntityTypeData.Lookup[(int)type];
+			if (typeData.Category == GameEntityCategory.NormalEnemy || typeData.Category == GameEntityCategory.SpecialSeedingEnemy || typeData.Category == GameEntityCategory.BossEnemy)
 			{
 				// A rating of zero or less excludes the type. This also keeps the division below
 				// from dividing by zero.
-				if (gameEntityTypeData.PITARating > 0)
+				if (typeData.PITARating > 0)
 				{
-					int num = 0;
+					int countPresent = 0;
 					for (int j = 0; j < World.Instance.AllGameEntities.Count; j++)
 					{
-						GameEntity gameEntity = World.Instance.AllGameEntities[j];
-						if (gameEntity.TypeData.Type == gameEntityTypeData.Type)
+						GameEntity entity = World.Instance.AllGameEntities[j];
+						if (entity.TypeData.Type == typeData.Type)
 						{
-							num++;
+							countPresent++;
 						}
 					}
-					if (num <= 0)
+					if (countPresent <= 0)
 					{
 						continue;
 					}
-					zenmevelSparseLookup4[gameEntityTypeData.Type] = zenmevelSparseLookup4[gameEntityTypeData.Type] + num;
-					zenmevelSparseLookup3[gameEntityTypeData.Category] = zenmevelSparseLookup3[gameEntityTypeData.Category] + num;
-					zenmevelSparseLookup2[gameEntityTypeData.Category] = zenmevelSparseLookup2[gameEntityTypeData.Category] + gameEntityTypeData.PITARating;
+					countByType[typeData.Type] = countByType[typeData.Type] + countPresent;
+					countByCategory[typeData.Category] = countByCategory[typeData.Category] + countPresent;
+					ratingTotalByCategory[typeData.Category] = ratingTotalByCategory[typeData.Category] + typeData.PITARating;
 					// This records the highest rating seen per category. It is the numerator of
 					// each type's inverse weight.
-					if (gameEntityTypeData.PITARating > zenmevelSparseLookup[gameEntityTypeData.Category])
+					if (typeData.PITARating > maxRatingByCategory[typeData.Category])
 					{
-						zenmevelSparseLookup[gameEntityTypeData.Category] = gameEntityTypeData.PITARating;
+						maxRatingByCategory[typeData.Category] = typeData.PITARating;
 					}
-					list.Add(gameEntityTypeData);
+					list.Add(typeData);
 				}
 			}
 		}
-		ZenmevelSparseLookup<GameEntityType, float> zenmevelSparseLookup5 = ZenmevelSparseLookup<GameEntityType, float>.Create();
-		ZenmevelSparseLookup<GameEntityCategory, float> zenmevelSparseLookup6 = ZenmevelSparseLookup<GameEntityCategory, float>.Create();
-		for (int k = 0; k < list.Count; k++)
+		ZenmevelSparseLookup<GameEntityType, float> weightByType = ZenmevelSparseLookup<GameEntityType, float>.Create();
+		ZenmevelSparseLookup<GameEntityCategory, float> weightTotalByCategory = ZenmevelSparseLookup<GameEntityCategory, float>.Create();
+		for (int i = 0; i < list.Count; i++)
 		{
-			GameEntityTypeData gameEntityTypeData2 = list[k];
+			GameEntityTypeData typeData = list[i];
 			// The weight is inversely proportional to the rating. For example, with a category
 			// maximum of 10, types rated 10, 5 and 2 get weights 1, 2 and 5, so the weakest type
 			// is expected most often.
-			float num2 = (float)zenmevelSparseLookup[gameEntityTypeData2.Category] / (float)gameEntityTypeData2.PITARating;
-			zenmevelSparseLookup5[gameEntityTypeData2.Type] = num2;
-			zenmevelSparseLookup6[gameEntityTypeData2.Category] = zenmevelSparseLookup6[gameEntityTypeData2.Category] + num2;
+			float weight = (float)maxRatingByCategory[typeData.Category] / (float)typeData.PITARating;
+			weightByType[typeData.Type] = weight;
+			weightTotalByCategory[typeData.Category] = weightTotalByCategory[typeData.Category] + weight;
 		}
 		list.Sort(Helper_SortExportBotDistributionCountByPITARatingDesc);
-		zenmevelCharacterBuffer.Add(Environment.NewLine).Add("Normal Bot Count:").Add(zenmevelSparseLookup3[GameEntityCategory.NormalEnemy]);
-		zenmevelCharacterBuffer.Add(Environment.NewLine).Add("Special-Seeding Bot Count:").Add(zenmevelSparseLookup3[GameEntityCategory.SpecialSeedingEnemy]);
-		zenmevelCharacterBuffer.Add(Environment.NewLine).Add("Boss Bot Count:").Add(zenmevelSparseLookup3[GameEntityCategory.BossEnemy]);
-		zenmevelCharacterBuffer.Add(Environment.NewLine);
-		zenmevelCharacterBuffer.Add("BotType");
-		zenmevelCharacterBuffer.Add("\t").Add("Category");
-		zenmevelCharacterBuffer.Add("\t").Add("CountPresent");
-		zenmevelCharacterBuffer.Add("\t").Add("PITAR");
-		zenmevelCharacterBuffer.Add("\t").Add("ExpectedPercentageOfCategory");
-		zenmevelCharacterBuffer.Add("\t").Add("ActualPercentageOfCategory");
-		for (int l = 0; l < list.Count; l++)
+		buffer.Add(Environment.NewLine).Add("Normal Bot Count:").Add(countByCategory[GameEntityCategory.NormalEnemy]);
+		buffer.Add(Environment.NewLine).Add("Special-Seeding Bot Count:").Add(countByCategory[GameEntityCategory.SpecialSeedingEnemy]);
+		buffer.Add(Environment.NewLine).Add("Boss Bot Count:").Add(countByCategory[GameEntityCategory.BossEnemy]);
+		buffer.Add(Environment.NewLine);
+		buffer.Add("BotType");
+		buffer.Add("\t").Add("Category");
+		buffer.Add("\t").Add("CountPresent");
+		buffer.Add("\t").Add("PITAR");
+		buffer.Add("\t").Add("ExpectedPercentageOfCategory");
+		buffer.Add("\t").Add("ActualPercentageOfCategory");
+		for (int i = 0; i < list.Count; i++)
 		{
-			GameEntityTypeData gameEntityTypeData3 = list[l];
-			int num3 = zenmevelSparseLookup3[gameEntityTypeData3.Category];
-			if (num3 > 0)
+			GameEntityTypeData typeData = list[i];
+			int categoryCount = countByCategory[typeData.Category];
+			if (categoryCount > 0)
 			{
 				// The actual share is the present count over the category's total count. For
 				// example, 3 of 12 gives 0.25.
-				float num4 = (float)zenmevelSparseLookup4[gameEntityTypeData3.Type] / (float)num3;
-				int num5 = zenmevelSparseLookup2[gameEntityTypeData3.Category];
-				if (num5 > 0)
+				float actualShare = (float)countByType[typeData.Type] / (float)categoryCount;
+				int categoryRatingTotal = ratingTotalByCategory[typeData.Category];
+				if (categoryRatingTotal > 0)
 				{
 					// The expected share is the weight divided by the category's weight total.
 					// With the weights above, the total is 8, so the expected shares are 0.125,
 					// 0.25 and 0.625.
-					float num6 = zenmevelSparseLookup5[gameEntityTypeData3.Type] / zenmevelSparseLookup6[gameEntityTypeData3.Category];
-					zenmevelCharacterBuffer.Add(Environment.NewLine);
-					zenmevelCharacterBuffer.Add(gameEntityTypeData3.Type.ToString());
-					zenmevelCharacterBuffer.Add("\t").Add(gameEntityTypeData3.Category.ToString());
-					zenmevelCharacterBuffer.Add("\t").Add(zenmevelSparseLookup4[gameEntityTypeData3.Type]);
-					zenmevelCharacterBuffer.Add("\t").Add(gameEntityTypeData3.PITARating);
-					zenmevelCharacterBuffer.Add("\t").Add(num6.ToString("0.###"));
-					zenmevelCharacterBuffer.Add("\t").Add(num4.ToString("0.###"));
+					float expectedShare = weightByType[typeData.Type] / weightTotalByCategory[typeData.Category];
+					buffer.Add(Environment.NewLine);
+					buffer.Add(typeData.Type.ToString());
+					buffer.Add("\t").Add(typeData.Category.ToString());
+					buffer.Add("\t").Add(countByType[typeData.Type]);
+					buffer.Add("\t").Add(typeData.PITARating);
+					buffer.Add("\t").Add(expectedShare.ToString("0.###"));
+					buffer.Add("\t").Add(actualShare.ToString("0.###"));
 				}
 			}
 		}
-		zenmevelCharacterBuffer.Add(Environment.NewLine).Add(Environment.NewLine);
+		buffer.Add(Environment.NewLine).Add(Environment.NewLine);
 		// The report is written to an info file with a size cap of 2 MB.
-		Configuration.WriteToInfoFile("LogicLog_CurrentMissionBotDistribution.txt", zenmevelCharacterBuffer.ToString(), false, 2097152);
+		Configuration.WriteToInfoFile("LogicLog_CurrentMissionBotDistribution.txt", buffer.ToString(), false, 2097152);
 	}
 	/// <summary>
 	/// This queues a switch to the given pod. It does nothing when player actions are disallowed,
@@ -762,20 +762,20 @@ public partial class Game
 		{
 			return;
 		}
-		int num = World.Instance.LocalSelectedEntityID;
+		int sourceEntityID = World.Instance.LocalSelectedEntityID;
 		// With no selection, the first pod that has an entity in the mission is used as the switch
 		// source.
-		if (num == -1)
+		if (sourceEntityID == -1)
 		{
 			for (int i = 0; i < World.Instance.AllExoPods.Count; i++)
 			{
-				ExoPod exoPod2 = World.Instance.AllExoPods[i];
-				if (exoPod2.CurrentMissionIncarnationNotOnTheMap == null)
+				ExoPod pod = World.Instance.AllExoPods[i];
+				if (pod.CurrentMissionIncarnationNotOnTheMap == null)
 				{
-					GameEntity entityInMissionByExoPodID2 = World.Instance.GetEntityInMissionByExoPodID(exoPod2.PrimaryKeyID);
-					if (entityInMissionByExoPodID2 != null)
+					GameEntity podEntity = World.Instance.GetEntityInMissionByExoPodID(pod.PrimaryKeyID);
+					if (podEntity != null)
 					{
-						num = entityInMissionByExoPodID2.PrimaryKeyID;
+						sourceEntityID = podEntity.PrimaryKeyID;
 						break;
 					}
 				}
@@ -783,7 +783,7 @@ public partial class Game
 		}
 		QueuedAbilityUse queuedAbilityUse = QueuedAbilityUse.Create(AbilityType.StartSwitchToExo);
 		// The source entity travels in IntMagnitude and the target pod id in TargetPoint.X.
-		queuedAbilityUse.IntMagnitude = num;
+		queuedAbilityUse.IntMagnitude = sourceEntityID;
 		queuedAbilityUse.TargetPoint.X = exoPod.PrimaryKeyID;
 		Game.Instance.QueueAbilityUse(queuedAbilityUse);
 	}
@@ -869,39 +869,39 @@ public partial class Game
 				{
 					break;
 				}
-				WorldMapTile worldMapTile = localExoEntity.GetMutable(false).CurrentMapTile;
+				WorldMapTile fromTile = localExoEntity.GetMutable(false).CurrentMapTile;
 				// Near the end of the local unit's move replay, the next step is planned from the
 				// move's target tile. This lets a held direction chain moves without waiting for
 				// the animation to finish.
 				if (World.Instance.PlaybackActionReplay != null && World.Instance.PlaybackActionReplay.Type == ActionReplayType.MoveSingle && World.Instance.PlaybackActionReplay.ActingEntity == localExoEntity && World.Instance.PlaybackActionReplay.TimeProgressNonSim >= 0.9f)
 				{
-					worldMapTile = World.Instance.PlaybackActionReplay.TargetTileEffective;
+					fromTile = World.Instance.PlaybackActionReplay.TargetTileEffective;
 				}
-				if (worldMapTile == null)
+				if (fromTile == null)
 				{
 					break;
 				}
-				FourDirection fourDirection = FourDirection.Length;
+				FourDirection direction = FourDirection.Length;
 				switch (Bind)
 				{
 				case KeyBind.Ingame_MoveExoUp:
-					fourDirection = FourDirection.North;
+					direction = FourDirection.North;
 					break;
 				case KeyBind.Ingame_MoveExoDown:
-					fourDirection = FourDirection.South;
+					direction = FourDirection.South;
 					break;
 				case KeyBind.Ingame_MoveExoLeft:
-					fourDirection = FourDirection.West;
+					direction = FourDirection.West;
 					break;
 				case KeyBind.Ingame_MoveExoRight:
-					fourDirection = FourDirection.East;
+					direction = FourDirection.East;
 					break;
 				}
-				if (fourDirection == FourDirection.Length)
+				if (direction == FourDirection.Length)
 				{
 					break;
 				}
-				Helper_GiveMovementOrder(fourDirection);
+				Helper_GiveMovementOrder(direction);
 				break;
 			}
 		}
@@ -923,37 +923,37 @@ public partial class Game
 		{
 			// Pan speed shrinks as zoom grows, but never drops below 1. For example, a base speed
 			// of 10 at zoom 4 gives ceil(2.5), which is 3 per second.
-			int num = UnityEngine.Mathf.CeilToInt(this.GameSettings.BasePanSpeed / this.Zoom);
-			if (num < 1)
+			int panSpeed = UnityEngine.Mathf.CeilToInt(this.GameSettings.BasePanSpeed / this.Zoom);
+			if (panSpeed < 1)
 			{
-				num = 1;
+				panSpeed = 1;
 			}
 			if (this.ActiveKeyBinds[29] != InputSource.None)
 			{
-				num *= 2;
+				panSpeed *= 2;
 			}
 			// Up takes priority over down and right over left, so opposite keys held together do
 			// not cancel out.
 			if (Game.Instance.ActiveKeyBinds[18] != InputSource.None)
 			{
-				this.viewportCenterYActual -= (float)num * Game.Instance.GameDeltaTime;
+				this.viewportCenterYActual -= (float)panSpeed * Game.Instance.GameDeltaTime;
 			}
 			else
 			{
 				if (Game.Instance.ActiveKeyBinds[17] != InputSource.None)
 				{
-					this.viewportCenterYActual += (float)num * Game.Instance.GameDeltaTime;
+					this.viewportCenterYActual += (float)panSpeed * Game.Instance.GameDeltaTime;
 				}
 			}
 			if (Game.Instance.ActiveKeyBinds[16] != InputSource.None)
 			{
-				this.viewportCenterXActual += (float)num * Game.Instance.GameDeltaTime;
+				this.viewportCenterXActual += (float)panSpeed * Game.Instance.GameDeltaTime;
 			}
 			else
 			{
 				if (Game.Instance.ActiveKeyBinds[15] != InputSource.None)
 				{
-					this.viewportCenterXActual -= (float)num * Game.Instance.GameDeltaTime;
+					this.viewportCenterXActual -= (float)panSpeed * Game.Instance.GameDeltaTime;
 				}
 			}
 			// The pan binds are cleared each pass, so they must be set again by key-down logging
