@@ -17,8 +17,7 @@ public partial class Game
 			// While a cutscene plays, every bind is swallowed except cancel, which ends the scene.
 			if (Cutscene.CurrentScene != null)
 			{
-				KeyBind keyBind = Bind;
-				if (keyBind != KeyBind.OpenMenuSlashCancel)
+				if (Bind != KeyBind.OpenMenuSlashCancel)
 				{
 					return;
 				}
@@ -54,7 +53,7 @@ public partial class Game
 				// A repeat press of the same bind counts as a double tap only if it comes within
 				// DoubleTapMilliseconds of the previous press of that bind. A press of any other
 				// bind in between resets the chain.
-				isDoubleTap = ((System.DateTime.Now - previousPressTime).TotalMilliseconds <= (double)Game.Instance.GameSettings.DoubleTapMilliseconds);
+				isDoubleTap = ((System.DateTime.Now - previousPressTime).TotalMilliseconds <= Game.Instance.GameSettings.DoubleTapMilliseconds);
 				if (this.nextToLastButtonDownFirstBind != Bind)
 				{
 					this.nextToLastButtonDownFirstBind = Bind;
@@ -70,7 +69,7 @@ public partial class Game
 					// A triple needs both gaps inside the window. For example, with a 300 ms
 					// window, presses at 0, 200 and 450 ms give a triple, while 0, 400 and 600 ms
 					// give only a double.
-					isTripleTap = (isDoubleTap && (previousPressTime - pressBeforePreviousTime).TotalMilliseconds <= (double)Game.Instance.GameSettings.DoubleTapMilliseconds);
+					isTripleTap = (isDoubleTap && (previousPressTime - pressBeforePreviousTime).TotalMilliseconds <= Game.Instance.GameSettings.DoubleTapMilliseconds);
 					// Triple and double are kept exclusive, so a handler never sees both flags set
 					// for one press.
 					if (isTripleTap)
@@ -166,11 +165,10 @@ public partial class Game
 			case KeyBind.MarkAllLocalMessagesAsNew:
 			{
 				ZenmevelGUIManager guiManager = ZenmevelGUIManager.Instance;
-				MessageLogScale messageLogScale = guiManager.CurrentMessageLogScale;
 				// This cycles the message log scale up one step and wraps back to Off after
-				// Everything. It relies on the enum values between Off and Everything being
+				// Full. It relies on the enum values between Off and Full being
 				// contiguous.
-				guiManager.CurrentMessageLogScale = messageLogScale + 1;
+				guiManager.CurrentMessageLogScale = guiManager.CurrentMessageLogScale + 1;
 				if (ZenmevelGUIManager.Instance.CurrentMessageLogScale > MessageLogScale.Full)
 				{
 					ZenmevelGUIManager.Instance.CurrentMessageLogScale = MessageLogScale.Off;
@@ -936,24 +934,24 @@ public partial class Game
 			// not cancel out.
 			if (Game.Instance.ActiveKeyBinds[18] != InputSource.None)
 			{
-				this.viewportCenterYActual -= (float)panSpeed * Game.Instance.GameDeltaTime;
+				this.viewportCenterYActual -= panSpeed * Game.Instance.GameDeltaTime;
 			}
 			else
 			{
 				if (Game.Instance.ActiveKeyBinds[17] != InputSource.None)
 				{
-					this.viewportCenterYActual += (float)panSpeed * Game.Instance.GameDeltaTime;
+					this.viewportCenterYActual += panSpeed * Game.Instance.GameDeltaTime;
 				}
 			}
 			if (Game.Instance.ActiveKeyBinds[16] != InputSource.None)
 			{
-				this.viewportCenterXActual += (float)panSpeed * Game.Instance.GameDeltaTime;
+				this.viewportCenterXActual += panSpeed * Game.Instance.GameDeltaTime;
 			}
 			else
 			{
 				if (Game.Instance.ActiveKeyBinds[15] != InputSource.None)
 				{
-					this.viewportCenterXActual -= (float)panSpeed * Game.Instance.GameDeltaTime;
+					this.viewportCenterXActual -= panSpeed * Game.Instance.GameDeltaTime;
 				}
 			}
 			// The pan binds are cleared each pass, so they must be set again by key-down logging
