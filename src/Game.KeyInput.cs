@@ -570,7 +570,7 @@ public partial class Game
 				{
 					// If no window consumed the confirm, it is stored with its source for the
 					// direct-control pass, which clears this slot.
-					Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[20] = Source;
+					Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[(int)KeyBind.Ingame_ConfirmOrAction2_UKB1] = Source;
 				}
 				break;
 			}
@@ -926,44 +926,44 @@ public partial class Game
 			{
 				panSpeed = 1;
 			}
-			if (this.ActiveKeyBinds[29] != InputSource.None)
+			if (this.ActiveKeyBinds[(int)KeyBind.Shift] != InputSource.None)
 			{
 				panSpeed *= 2;
 			}
 			// Up takes priority over down and right over left, so opposite keys held together do
 			// not cancel out.
-			if (Game.Instance.ActiveKeyBinds[18] != InputSource.None)
+			if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportUp_UKB1] != InputSource.None)
 			{
 				this.viewportCenterYActual -= panSpeed * Game.Instance.GameDeltaTime;
 			}
 			else
 			{
-				if (Game.Instance.ActiveKeyBinds[17] != InputSource.None)
+				if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportDown_UKB1] != InputSource.None)
 				{
 					this.viewportCenterYActual += panSpeed * Game.Instance.GameDeltaTime;
 				}
 			}
-			if (Game.Instance.ActiveKeyBinds[16] != InputSource.None)
+			if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportRight_UKB1] != InputSource.None)
 			{
 				this.viewportCenterXActual += panSpeed * Game.Instance.GameDeltaTime;
 			}
 			else
 			{
-				if (Game.Instance.ActiveKeyBinds[15] != InputSource.None)
+				if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportLeft_UKB1] != InputSource.None)
 				{
 					this.viewportCenterXActual -= panSpeed * Game.Instance.GameDeltaTime;
 				}
 			}
 			// The pan binds are cleared each pass, so they must be set again by key-down logging
 			// to keep panning.
-			Game.Instance.ActiveKeyBinds[18] = InputSource.None;
-			Game.Instance.ActiveKeyBinds[17] = InputSource.None;
-			Game.Instance.ActiveKeyBinds[16] = InputSource.None;
-			Game.Instance.ActiveKeyBinds[15] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportUp_UKB1] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportDown_UKB1] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportRight_UKB1] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[(int)KeyBind.Ingame_MoveViewportLeft_UKB1] = InputSource.None;
 		}
-		if (Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[20] != InputSource.None)
+		if (Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[(int)KeyBind.Ingame_ConfirmOrAction2_UKB1] != InputSource.None)
 		{
-			Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[20] = InputSource.None;
+			Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[(int)KeyBind.Ingame_ConfirmOrAction2_UKB1] = InputSource.None;
 		}
 	}
 	public void MouseWheel(float MouseWheelDelta)
