@@ -366,15 +366,15 @@ public partial class Game
 
                 //Pick the music for the current state
                 if (ComicWindow.Instance.ShouldBeDrawnNextGUIFrame)
-                    currentMusicTypeData = MusicTypeData.Lookup[4];
+                    currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.Comic];
                 else if (RunStatus == RunStatus.GameStart)
-                    currentMusicTypeData = MusicTypeData.Lookup[1];
+                    currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.MainMenu];
                 else
                 {
                     if (World.Instance.GetIsInMission())
-                        currentMusicTypeData = MusicTypeData.Lookup[2];
+                        currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.Mission];
                     else
-                        currentMusicTypeData = MusicTypeData.Lookup[3];
+                        currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.CityMap];
                 }
 
                 if (DateTime.Now < MusicPausedUntil)
@@ -454,14 +454,14 @@ public partial class Game
         }
     }
 
-    public void SetGameImageCompression(CompressionType Type, Texture2D texture1)
+    public void SetGameImageCompression(CompressionType Type, Texture2D Texture)
     {
         switch (Type)
         {
             case CompressionType.AlwaysCompressed:
                 // Only AlwaysCompressed changes the texture. Compress(true) asks Unity for
                 // high-quality compression.
-                texture1.Compress(true);
+                Texture.Compress(true);
                 break;
             default:
                 //don't do any other compression level (yet)
