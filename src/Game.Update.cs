@@ -411,7 +411,7 @@ public partial class Game
                             // the budget is full, this track is passed over and a later frame
                             // takes the next one.
                             if (Instance.inProgressWWWCount < MAX_INPROGRESS_WWW)
-                                currentMusic = new GameMusic(MusicName, currentMusicTypeData.Type, FullMaxZoom, 0.005f);
+                                currentMusic = new GameMusic(MusicName, currentMusicTypeData.Type, 0.2f, 0.005f);
                         }
                     }
                     if (currentMusic != null)
@@ -421,7 +421,7 @@ public partial class Game
                         if (Instance.CurrentMultiStageProcess == MultiStageProcessType.None && !MusicIsPaused)
                             currentMusic.EnsurePlaying();
                         else
-                            currentMusic.Pause(FullMaxZoom);
+                            currentMusic.Pause(0.2f);
                     }
                 }
             }
@@ -431,7 +431,7 @@ public partial class Game
                 if (Instance.CurrentMultiStageProcess == MultiStageProcessType.None)
                     currentAmbientTrack.EnsurePlaying();
                 else
-                    currentAmbientTrack.Pause(FullMaxZoom);
+                    currentAmbientTrack.Pause(0.2f);
                 if (currentAmbientTrack.HasCompleted)
                 {
                     currentAmbientTrack.Destroy();
@@ -841,9 +841,9 @@ public partial class Game
         else if ( ShouldJustFadeOut )
             Instance.AddNonSimLargeDebris( new NonSimLargeDebris( Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 0, 2, 0, 999 ) );
         else if( DoGiantSmite )
-            Instance.AddNonSimLargeDebris( new NonSimLargeDebris( Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 300, 1, 0, 999 ) ).SetToFlyOffInAnUpwardsDirection( MIN_WIDTH * Direction, 1600 * Direction );
+            Instance.AddNonSimLargeDebris( new NonSimLargeDebris( Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 300, 1, 0, 999 ) ).SetToFlyOffInAnUpwardsDirection( 800 * Direction, 1600 * Direction );
         else
-            Instance.AddNonSimLargeDebris( new NonSimLargeDebris( Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 200, 0, 0, 0.5f ) ).SetToFlyOffInAnUpwardsDirection( MIN_HEIGHT * Direction, 1200 * Direction );
+            Instance.AddNonSimLargeDebris( new NonSimLargeDebris( Img, LocationCenter.X, LocationCenter.Y, false, false, RotationDegrees, 200, 0, 0, 0.5f ) ).SetToFlyOffInAnUpwardsDirection( 600 * Direction, 1200 * Direction );
     }
 
     public void DoStandardDebrisDropSplitInHalf( ZenmevelPoint LocationCenter, IGameImage Img, bool DoGiantSmite, float RotationDegrees )
