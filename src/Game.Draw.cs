@@ -168,9 +168,9 @@ public partial class Game
 
                     // Side art is placed against the store window when it shows, otherwise against
                     // the customization window.
-                    AbstractZenmevelWindow tooltip = ExoCustomizationWindow.Instance;
+                    AbstractZenmevelWindow adjacentWindow = ExoCustomizationWindow.Instance;
                     if(StoreWindow.Instance.ShouldBeDrawnNextGUIFrame)
-                        tooltip = StoreWindow.Instance;
+                        adjacentWindow = StoreWindow.Instance;
 
 
                     var imgScaleY = ActualHeight / 1280f;
@@ -181,14 +181,14 @@ public partial class Game
                     var offset = -50 * imgScaleY;
                     var imgWidth = 768 * imgScaleY;
                     var thisx = ActualWidth + 10 - imgWidth;
-                    if(thisx + offset < tooltip.Bounds.xMax) thisx = tooltip.Bounds.xMax - offset;
+                    if(thisx + offset < adjacentWindow.Bounds.xMax) thisx = adjacentWindow.Bounds.xMax - offset;
                     renderer.DrawImageScaled( imgNextToInventory, Mathf.RoundToInt( thisx), 0, ColorMath.FromAlphaAndColor( ColorMath.White, MainMenuImageAlpha ),
                         ShaderType.Normal, 0, 0, imgScaleY, DrawFrom.UpperLeftScreen, DrawLayer.PreGUI_FreestandingStuffUnsorted );
 
                     thisx = -10;
                     // The left copy is moved so that it ends at least 50 before the window's left
                     // edge.
-                    if(thisx + imgWidth - offset > tooltip.Bounds.x) thisx = tooltip.Bounds.x - imgWidth + offset;
+                    if(thisx + imgWidth - offset > adjacentWindow.Bounds.x) thisx = adjacentWindow.Bounds.x - imgWidth + offset;
                     renderer.DrawImageScaled( imgNextToInventory, Mathf.RoundToInt( thisx), 0, ColorMath.FromAlphaAndColor( ColorMath.White, MainMenuImageAlpha ),
                         ShaderType.Normal, 0, 0, imgScaleY, true, false, false, DrawFrom.UpperLeftScreen, AnchorLocation.Center, DrawLayer.PreGUI_FreestandingStuffUnsorted );
 
@@ -235,12 +235,12 @@ public partial class Game
                 item.Render( renderer, DrawLayer.NonSimEffects_PreCentralTileLayersBySeries );
             }
 
-            var now = DateTime.Now.AddSeconds( -2 );
+            var cutoff = DateTime.Now.AddSeconds( -2 );
             // Iterates backwards so RemoveAt does not skip entries. Entries older than two
             // wall-clock seconds are dropped.
             for ( int i = NonSimPointsLoggedRecently.Count - 1; i >= 0; i-- )
             {
-                if ( NonSimPointsLoggedRecently[i].RightItem <= now )
+                if ( NonSimPointsLoggedRecently[i].RightItem <= cutoff )
                     NonSimPointsLoggedRecently.RemoveAt( i );
             }
 

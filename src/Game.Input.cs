@@ -489,10 +489,10 @@ public partial class Game
 
                         // The target is the hovered entity's tile, not the entity, so the order
                         // stays tied to a map position.
-                        WorldMapTile sourceTile =
+                        WorldMapTile targetTile =
                             WorldMapTile.EntityBeingHoveredOver.GetMutable( false ).CurrentMapTile;
                         if ( !DoNotActuallyExecuteAction)
-                            Game.Helper_DoClickAttackOrderLogic( lastSelectedSystem, localEntity, sourceTile);
+                            Game.Helper_DoClickAttackOrderLogic( lastSelectedSystem, localEntity, targetTile);
                     }
                 }
                 else if ( WorldMapTile.TileBeingHoveredOver != null )
@@ -512,10 +512,10 @@ public partial class Game
                         else
                             AbilityTypeThatWouldResult = AbilityType.DirectAttackOrderFromPlayer_DirectShot;
 
-                        WorldMapTile sourceTile =
+                        WorldMapTile targetTile =
                             WorldMapTile.TileBeingHoveredOver;
                         if ( !DoNotActuallyExecuteAction )
-                            Game.Helper_DoClickAttackOrderLogic( lastSelectedSystem, localEntity, sourceTile );
+                            Game.Helper_DoClickAttackOrderLogic( lastSelectedSystem, localEntity, targetTile );
                     }
                 }            
             }
