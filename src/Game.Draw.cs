@@ -27,14 +27,14 @@ public partial class Game
             // Audio sources follow the camera to the screen centre.
             if ( Instance.musicObj != null )
                 Instance.musicObj.transform.position = pos;
-            foreach ( var obj in Instance.soundObjs )
+            foreach ( var soundObj in Instance.soundObjs )
             {
-                if ( obj != null )
-                    obj.transform.position = pos;
+                if ( soundObj != null )
+                    soundObj.transform.position = pos;
             }
-            foreach ( var obj in audioObjects )
+            foreach ( var audioObject in audioObjects )
             {
-                obj.transform.position = pos;
+                audioObject.transform.position = pos;
             }
 
 

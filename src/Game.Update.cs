@@ -34,18 +34,18 @@ public partial class Game
     //ever actually pick one that was already full.    We're using so few at the moment.
     public static GameObject GetFirstAvailableSoundObject()
     {
-        GameObject Obj;
+        GameObject SoundObject;
 
         // Returns the first slot with an AudioSource that is not playing. It returns null when
         // every slot is busy or unusable, so callers must check.
         for ( int i = 0; i < Instance.soundObjs.Length; i++)
         {
-            Obj = Instance.soundObjs[i];
+            SoundObject = Instance.soundObjs[i];
 
-            if (Obj == null || Obj.audio == null || Obj.audio.isPlaying)
+            if (SoundObject == null || SoundObject.audio == null || SoundObject.audio.isPlaying)
                 continue;
 
-            return Obj;
+            return SoundObject;
         }
 
         return null;
