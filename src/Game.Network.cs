@@ -63,7 +63,7 @@ public partial class Game
         }
 
         //if the precision mode is on, then do double the zoom actions, since this generally is ending up too slow
-        if (! (this.ActiveKeyBinds[29] == InputSource.None))
+        if (! (this.ActiveKeyBinds[(int)KeyBind.Shift] == InputSource.None))
             Ticks *= 2;
 
         if (ZoomOut)

@@ -500,10 +500,10 @@ public partial class Game
         if ( ZenmevelGUIManager.Instance.GetHasOpenWindow(false, false, false) )
             return;
 
-        // Bind slots 13 and 14 zoom in and out. Slot 29 doubles the speed. Any key or mouse zoom
-        // cancels a pending target zoom.
-        bool zoomIn = ActiveKeyBinds[ 13 ] == InputSource.Keyboard || ActiveKeyBinds[ 13 ] == InputSource.Mouse;
-        bool zoomOut = ActiveKeyBinds[ 14 ] == InputSource.Keyboard || ActiveKeyBinds[ 14 ] == InputSource.Mouse;
+        // SmoothZoomIn and SmoothZoomOut zoom in and out. Shift doubles the speed. Any key or mouse
+        // zoom cancels a pending target zoom.
+        bool zoomIn = ActiveKeyBinds[ (int)KeyBind.SmoothZoomIn ] == InputSource.Keyboard || ActiveKeyBinds[ (int)KeyBind.SmoothZoomIn ] == InputSource.Mouse;
+        bool zoomOut = ActiveKeyBinds[ (int)KeyBind.SmoothZoomOut ] == InputSource.Keyboard || ActiveKeyBinds[ (int)KeyBind.SmoothZoomOut ] == InputSource.Mouse;
         if ( zoomIn || zoomOut )
         {
             this.targetZoom = 0;
@@ -511,7 +511,7 @@ public partial class Game
             this.isTargetZooming = false;
 
             float speed = GameSettings.KeyboardDirectZoomSpeed;
-            if ( ActiveKeyBinds[ 29 ] != InputSource.None )
+            if ( ActiveKeyBinds[ (int)KeyBind.Shift ] != InputSource.None )
                 speed *= 2;
             // Below zoom 0.5 the speed scales down with zoom. Example: at zoom 0.25 it is halved,
             // so zooming far out does not jump.
@@ -536,12 +536,12 @@ public partial class Game
             {
                 // Measures the world point under the cursor before and after the zoom. The centre
                 // is then shifted by the difference, so that point stays under the cursor. This is
-                // skipped while the LAYER_CLIPPED_TO_GAMEPLAY bind is held.
+                // skipped while the CenterOnExo bind is held.
                 ZenmevelPoint startingWorldPointForZoomOnCursor = Instance.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
                 float zoomTo = this.Zoom + speed;
                 this.SetZoomInner(zoomTo);
 
-                if ( GameSettings.KeyboardZoomInCenterOnCursor && ActiveKeyBinds[LAYER_CLIPPED_TO_GAMEPLAY] == InputSource.None )
+                if ( GameSettings.KeyboardZoomInCenterOnCursor && ActiveKeyBinds[(int)KeyBind.CenterOnExo] == InputSource.None )
                 {
                     ZenmevelPoint endingWorldPointForZoomOnCursor = Instance.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
                     int newViewportCenterX = ViewportCenterX + (startingWorldPointForZoomOnCursor.X - endingWorldPointForZoomOnCursor.X);
@@ -588,7 +588,7 @@ public partial class Game
                         this.isTargetZooming = false;
                     }
 
-                    if ( !this.isCenterZooming && ActiveKeyBinds[LAYER_CLIPPED_TO_GAMEPLAY] == InputSource.None )
+                    if ( !this.isCenterZooming && ActiveKeyBinds[(int)KeyBind.CenterOnExo] == InputSource.None )
                     {
                         ZenmevelPoint endingWorldPointForZoomOnCursor = Instance.PointFromCursor(nonCenterZoomScreenPoint);
                         int newViewportCenterX = ViewportCenterX + (startingWorldPointForZoomOnCursor.X - endingWorldPointForZoomOnCursor.X);
@@ -687,7 +687,7 @@ public partial class Game
         if (zoomMoveDistance < 1)
             zoomMoveDistance = 1;
 
-        if ( ActiveKeyBinds[ 29 ] != InputSource.None )
+        if ( ActiveKeyBinds[ (int)KeyBind.Shift ] != InputSource.None )
             zoomMoveDistance *= 2;
 
         int newViewportCenterX = ViewportCenterX;
