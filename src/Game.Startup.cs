@@ -506,7 +506,7 @@ public partial class Game {
         defButtonExoInUse           = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defButtonBlack              = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defButtonClear              = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
-        defButtonDark               = new Sprite9PartMeshDefinition( 9, 12, 98, LAYER_SECONDARY ).Offsets(0,-2).Padding(9, 10, 10, 9);
+        defButtonDark               = new Sprite9PartMeshDefinition( 9, 12, 98, 26 ).Offsets(0,-2).Padding(9, 10, 10, 9);
         defButtonHighlighted        = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defMenuTab                  = new Sprite9PartMeshDefinition(7, 12, 90, 16).Padding(4, 8, 8, 8);
         defMenuTabHighlighted       = new Sprite9PartMeshDefinition(7, 12, 90, 16).Padding(4, 8, 8, 8);
@@ -515,7 +515,7 @@ public partial class Game {
         defHorizontalSlider         = new Sprite9PartMeshDefinition(0, 4, 10, 0);
         defTextbox                  = new Sprite9PartMeshDefinition( 8, 8, 19, 19 ); //19 rather than 18 to eliminate seam from the box under a dropdown
         defSingleSelectLabel        = new Sprite9PartMeshDefinition( 8, 11, 28, 36 ).Padding(6, 12, 32, 6);
-        defSingleSelectEntry        = new Sprite9PartMeshDefinition( 9, 12, 98, LAYER_SECONDARY ).Offsets(0, -2).Padding(9, 10, 10, 9);
+        defSingleSelectEntry        = new Sprite9PartMeshDefinition( 9, 12, 98, 26 ).Offsets(0, -2).Padding(9, 10, 10, 9);
 
         defCommon                   = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defCommonHighlighted        = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
