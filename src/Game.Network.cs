@@ -15,11 +15,11 @@ public partial class Game
         {
             this.zoomTable = new float[Instance.GameSettings.ZoomIncrements + 1];
             this.lastZoomTableIncrements = Instance.GameSettings.ZoomIncrements;
-            int TenthOfArraySize = this.zoomTable.Length / 6;
-            int QuarterOfArraySize = TenthOfArraySize + TenthOfArraySize;
-            int HalfOfArraySize = TenthOfArraySize + TenthOfArraySize + TenthOfArraySize;
-            FInt firstDelta = (FInt.FromParts(1, 0) - FInt.FromParts(0, 400)) / TenthOfArraySize;
-            FInt secondDelta = (FInt.FromParts(0, 400) - FInt.FromParts(0, 150)) / QuarterOfArraySize;
+            int SixthOfArraySize = this.zoomTable.Length / 6;
+            int ThirdOfArraySize = SixthOfArraySize + SixthOfArraySize;
+            int HalfOfArraySize = SixthOfArraySize + SixthOfArraySize + SixthOfArraySize;
+            FInt firstDelta = (FInt.FromParts(1, 0) - FInt.FromParts(0, 400)) / SixthOfArraySize;
+            FInt secondDelta = (FInt.FromParts(0, 400) - FInt.FromParts(0, 150)) / ThirdOfArraySize;
             FInt thirdDelta = (FInt.FromParts(0, 150) - FInt.FromParts(0, 8 )) / (HalfOfArraySize);
 
             //where this might init, must do a failsafe on the smallest values
@@ -33,7 +33,7 @@ public partial class Game
             {
                 this.zoomTable[i] = curValue;
                 
-                if (i < TenthOfArraySize)
+                if (i < SixthOfArraySize)
                     curValue -= firstDelta.ToFloatNonSim();
                 else if (i < HalfOfArraySize)
                     curValue -= secondDelta.ToFloatNonSim();
@@ -105,8 +105,8 @@ public partial class Game
 
     public ZenmevelPoint PointToCursor(ZenmevelPoint P)
     {
-        ZenmevelPoint P2 = PointToCursor(P.X, P.Y);
-        return ZenmevelPoint.Create(P2.X, P2.Y);
+        ZenmevelPoint CursorPoint = PointToCursor(P.X, P.Y);
+        return ZenmevelPoint.Create(CursorPoint.X, CursorPoint.Y);
     }
     public ZenmevelPoint PointToCursor(int X, int Y)
     {
@@ -174,9 +174,9 @@ public partial class Game
 
     public void ServerReceivingData(int ConnectionIndex, NetworkMessageType Type, string Message)
     {
-        PlayerAccount P = World.Instance.GetPlayerAccountByConnectionIndex(ConnectionIndex);
-        if (P != null)
-            P.ServerOnly_NoteJustReceivedMessageFromThisAccount();
+        PlayerAccount Sender = World.Instance.GetPlayerAccountByConnectionIndex(ConnectionIndex);
+        if (Sender != null)
+            Sender.ServerOnly_NoteJustReceivedMessageFromThisAccount();
 
         try
         {
@@ -242,10 +242,10 @@ public partial class Game
                                 Account.SerializeTo(TempBuffer, true);
                                 for (int i = 0; i < World.Instance.AllPlayerAccounts.Count; i++)
                                 {
-                                    PlayerAccount P2 = World.Instance.AllPlayerAccounts[i];
-                                    if (P2 == Account)
+                                    PlayerAccount OtherAccount = World.Instance.AllPlayerAccounts[i];
+                                    if (OtherAccount == Account)
                                         continue;
-                                    P2.ServerOnlySendMessageToThisAccount(NetworkMessageType.C_NotifyOfNewPlayerAccount, TempBuffer);
+                                    OtherAccount.ServerOnlySendMessageToThisAccount(NetworkMessageType.C_NotifyOfNewPlayerAccount, TempBuffer);
                                 }
                             }
                         }
@@ -256,8 +256,8 @@ public partial class Game
                             Account.SlotOnServer = -1;
                             for (int i = 0; i < 8; i++)
                             {
-                                PlayerAccount P2 = World.Instance.GetPlayerAccountBySlotOnServer(i);
-                                if (P2 == null || !P2.DoNotReferenceOnClient_IsConnected)
+                                PlayerAccount SlotHolder = World.Instance.GetPlayerAccountBySlotOnServer(i);
+                                if (SlotHolder == null || !SlotHolder.DoNotReferenceOnClient_IsConnected)
                                 { Account.SlotOnServer = i; break; }
                             }
 
@@ -311,7 +311,7 @@ public partial class Game
                                 break;
                             }
 
-                            if (P == null)
+                            if (Sender == null)
                                 break;
 
                             string chatText;
@@ -321,13 +321,13 @@ public partial class Game
                                 DataBuffer.ReadInt32();
                                 chatText = DataBuffer.ReadString();
                             }
-                            TemporaryBuffer.AddItem(P.PlayerPrimaryKeyID);
+                            TemporaryBuffer.AddItem(Sender.PlayerPrimaryKeyID);
                             TemporaryBuffer.AddItem(chatText);
 
                             if (chatText != null && chatText.StartsWith("cmd:"))
                             {
                                 //in-chat admin commands are only run for the host; from other players this is ordinary chat
-                                AddIngameChatMessageRaw(P.PlayerPrimaryKeyID, chatText);
+                                AddIngameChatMessageRaw(Sender.PlayerPrimaryKeyID, chatText);
                                 World.Instance.ServerOnlySendToAllPlayers(NetworkMessageType.C_ChatMessage,
                                     TemporaryBuffer);
                             }
