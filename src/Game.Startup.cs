@@ -229,25 +229,25 @@ public partial class Game {
     /// matches any ability type.
     /// </summary>
     public bool GetAreThereAnyPendingAbilityUsesForEntity( PlayerAccount Account, params AbilityType[] AbilityTypesToCheckFor ) {
-        PlayerAccount account;
-        QueuedAbilityUse u;
+        PlayerAccount sendingAccount;
+        QueuedAbilityUse use;
         for ( int i = 0; i < this.queuedAbilityUses.Count; i++ ) {
-            u = this.queuedAbilityUses[i];
-            account = World.Instance.GetPlayerAccountByPrimaryID( u.SendingPlayerAccountID );
-            if ( account != Account ) continue;
+            use = this.queuedAbilityUses[i];
+            sendingAccount = World.Instance.GetPlayerAccountByPrimaryID( use.SendingPlayerAccountID );
+            if ( sendingAccount != Account ) continue;
             if ( AbilityTypesToCheckFor != null ) {
-                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, u.AbilityTypeData.Type ) ) {
+                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, use.AbilityTypeData.Type ) ) {
                     continue;
                 }
             }
             return true;
         }
         for ( int i = 0; i < this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse.Count; i++ ) {
-            u = this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse[i];
-            account = World.Instance.GetPlayerAccountByPrimaryID( u.SendingPlayerAccountID );
-            if ( account != Account ) continue;
+            use = this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse[i];
+            sendingAccount = World.Instance.GetPlayerAccountByPrimaryID( use.SendingPlayerAccountID );
+            if ( sendingAccount != Account ) continue;
             if ( AbilityTypesToCheckFor != null ) {
-                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, u.AbilityTypeData.Type ) ) {
+                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, use.AbilityTypeData.Type ) ) {
                     continue;
                 }
             }
