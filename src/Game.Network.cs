@@ -100,7 +100,7 @@ public partial class Game
 
     public int GetWorldDistanceFromScreenDistance(int Distance)
     {
-        return Mathf.RoundToInt(((float)Distance) / Zoom);
+        return Mathf.RoundToInt(Distance / Zoom);
     }
 
     public ZenmevelPoint PointToCursor(ZenmevelPoint P)
@@ -113,8 +113,8 @@ public partial class Game
         X -= ViewportX;
         Y -= ViewportY;
 
-        X = Mathf.RoundToInt(((float)X) * Zoom);
-        Y = Mathf.RoundToInt(((float)Y) * Zoom);
+        X = Mathf.RoundToInt(X * Zoom);
+        Y = Mathf.RoundToInt(Y * Zoom);
 
         return ZenmevelPoint.Create(X, Y);
     }
@@ -430,7 +430,7 @@ public partial class Game
             if (!Char.IsDigit(BriefMessageTypeInt[i]))
                 return;
         int Converted = Convert.ToInt32(BriefMessageTypeInt);
-        if (Converted > (int)Byte.MaxValue)
+        if (Converted > Byte.MaxValue)
             return; //this will prevent an error on the cast below
 
         Type = (NetworkMessageType)(byte)Converted;

@@ -111,13 +111,13 @@ public partial class Game
             int extraOverlayY = DoExtraOverlayY ? ExtraOverlayAmount : 0;
             int extraOverlayXLeft = DoExtraOverlayX ? ExtraOverlayAmount : 0;
             int extraOverlayYUp = DoExtraOverlayY ? ExtraOverlayAmount : 0;
-            int fullWidth = (int)(columns * WidthPerTile);
-            int fullHeight = (int)(curRow * HeightPerTile);
+            int fullWidth = columns * WidthPerTile;
+            int fullHeight = curRow * HeightPerTile;
             int x = -extraOverlayXLeft + originaCurTile.MapTileRectangleInWorldCoordinates.X + OffsetX;
             int y = -extraOverlayYUp + originaCurTile.MapTileRectangleInWorldCoordinates.Y + OffsetY;
 
             //then submit our wonderous creation
-            renderer.DrawImage( ImageToDraw, x, y, Diffuse, ShaderType, RotationDegrees, 0, FlipX, FlipY, NextCTLUVX - x, NextCTLUVY - (y + fullHeight - extraOverlayYUp), (float)(fullWidth + extraOverlayXLeft + extraOverlayX), (float)(fullHeight + extraOverlayYUp + extraOverlayY), false, UVUseType.ExtendedTiled, DrawFrom.UpperLeftGameUnits, AnchorLocation.Center, DrawLayer );
+            renderer.DrawImage( ImageToDraw, x, y, Diffuse, ShaderType, RotationDegrees, 0, FlipX, FlipY, NextCTLUVX - x, NextCTLUVY - (y + fullHeight - extraOverlayYUp), fullWidth + extraOverlayXLeft + extraOverlayX, fullHeight + extraOverlayYUp + extraOverlayY, false, UVUseType.ExtendedTiled, DrawFrom.UpperLeftGameUnits, AnchorLocation.Center, DrawLayer );
         }//for each tile overall            
     }
 

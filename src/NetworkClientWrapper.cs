@@ -194,7 +194,7 @@ public sealed class NetworkClientWrapper
         {
             // For example, 30,000 of 120,000 characters gives 25.0%. The value is clamped to 0–100
             // because the last chunk can overshoot the expected length.
-            double progress = (double)workingMessageData.Length / (double)this.workingExpectedMessageLength;
+            double progress = (double)workingMessageData.Length / this.workingExpectedMessageLength;
             if ( progress < 0 ) progress = 0;
             if ( progress > 1 ) progress = 1;
             progress *= 100;
