@@ -229,25 +229,25 @@ public partial class Game {
     /// matches any ability type.
     /// </summary>
     public bool GetAreThereAnyPendingAbilityUsesForEntity( PlayerAccount Account, params AbilityType[] AbilityTypesToCheckFor ) {
-        PlayerAccount account;
-        QueuedAbilityUse u;
+        PlayerAccount sendingAccount;
+        QueuedAbilityUse use;
         for ( int i = 0; i < this.queuedAbilityUses.Count; i++ ) {
-            u = this.queuedAbilityUses[i];
-            account = World.Instance.GetPlayerAccountByPrimaryID( u.SendingPlayerAccountID );
-            if ( account != Account ) continue;
+            use = this.queuedAbilityUses[i];
+            sendingAccount = World.Instance.GetPlayerAccountByPrimaryID( use.SendingPlayerAccountID );
+            if ( sendingAccount != Account ) continue;
             if ( AbilityTypesToCheckFor != null ) {
-                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, u.AbilityTypeData.Type ) ) {
+                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, use.AbilityTypeData.Type ) ) {
                     continue;
                 }
             }
             return true;
         }
         for ( int i = 0; i < this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse.Count; i++ ) {
-            u = this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse[i];
-            account = World.Instance.GetPlayerAccountByPrimaryID( u.SendingPlayerAccountID );
-            if ( account != Account ) continue;
+            use = this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse[i];
+            sendingAccount = World.Instance.GetPlayerAccountByPrimaryID( use.SendingPlayerAccountID );
+            if ( sendingAccount != Account ) continue;
             if ( AbilityTypesToCheckFor != null ) {
-                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, u.AbilityTypeData.Type ) ) {
+                if ( !ZenmevelArrayMethods.Contains( AbilityTypesToCheckFor, use.AbilityTypeData.Type ) ) {
                     continue;
                 }
             }
@@ -506,7 +506,7 @@ public partial class Game {
         defButtonExoInUse           = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defButtonBlack              = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defButtonClear              = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
-        defButtonDark               = new Sprite9PartMeshDefinition( 9, 12, 98, LAYER_SECONDARY ).Offsets(0,-2).Padding(9, 10, 10, 9);
+        defButtonDark               = new Sprite9PartMeshDefinition( 9, 12, 98, 26 ).Offsets(0,-2).Padding(9, 10, 10, 9);
         defButtonHighlighted        = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defMenuTab                  = new Sprite9PartMeshDefinition(7, 12, 90, 16).Padding(4, 8, 8, 8);
         defMenuTabHighlighted       = new Sprite9PartMeshDefinition(7, 12, 90, 16).Padding(4, 8, 8, 8);
@@ -515,7 +515,7 @@ public partial class Game {
         defHorizontalSlider         = new Sprite9PartMeshDefinition(0, 4, 10, 0);
         defTextbox                  = new Sprite9PartMeshDefinition( 8, 8, 19, 19 ); //19 rather than 18 to eliminate seam from the box under a dropdown
         defSingleSelectLabel        = new Sprite9PartMeshDefinition( 8, 11, 28, 36 ).Padding(6, 12, 32, 6);
-        defSingleSelectEntry        = new Sprite9PartMeshDefinition( 9, 12, 98, LAYER_SECONDARY ).Offsets(0, -2).Padding(9, 10, 10, 9);
+        defSingleSelectEntry        = new Sprite9PartMeshDefinition( 9, 12, 98, 26 ).Offsets(0, -2).Padding(9, 10, 10, 9);
 
         defCommon                   = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
         defCommonHighlighted        = new Sprite9PartMeshDefinition( 15, 15, 22, 24 ).Offsets(0, 0).Padding(14, 15, 6, 14);
