@@ -37,19 +37,19 @@ public static class Ability
 		{
 			throw new Exception("Ability.TryExecute:" + QueuedAbilityUse.AbilityTypeData.Type + ": IsActuallySimulatingThisAsChunkOwner is false but Result.ResultType has not been populated!");
 		}
-		AbilityUseResultType result = TryExecuteInner(QueuedAbilityUse, Result);
+		AbilityUseResultType resultType = TryExecuteInner(QueuedAbilityUse, Result);
 		if (Result.IsBeingGeneratedByThisProcess)
 		{
-			Result.ResultType = result;
+			Result.ResultType = resultType;
 		}
-		else if (Result.ResultType != result)
+		else if (Result.ResultType != resultType)
 		{
-			bool flag = QueuedAbilityUse.AbilityTypeData.ResultTypesThatDoNotRepresentBugsIfPlaybackReturnsThemInsteadOfWhatGenerationReturned.Contains(result);
+			bool flag = QueuedAbilityUse.AbilityTypeData.ResultTypesThatDoNotRepresentBugsIfPlaybackReturnsThemInsteadOfWhatGenerationReturned.Contains(resultType);
 			if (!flag)
 			{
 				if (Game.Instance.IsDeveloperMode)
 				{
-					ZenmevelDebugging.ProcessAssertionFailure("Ability.TryExecute:" + QueuedAbilityUse.AbilityTypeData.Type + ": client's result type '" + result + "' does not match owner's result type '" + Result.ResultType + "'");
+					ZenmevelDebugging.ProcessAssertionFailure("Ability.TryExecute:" + QueuedAbilityUse.AbilityTypeData.Type + ": client's result type '" + resultType + "' does not match owner's result type '" + Result.ResultType + "'");
 				}
 				return AbilityUseResultType.ExceptionOccurredDoNotEchoUnderAnyCircumstances;
 			}
@@ -60,7 +60,7 @@ public static class Ability
 	private static AbilityUseResultType TryExecuteInner(QueuedAbilityUse QueuedAbilityUse, AbilityUseResult Result)
 	{
 		AbilityTypeData effectiveTypeData = GetEffectiveTypeData(QueuedAbilityUse.AbilityTypeData.Type);
-		PlayerAccount playerAccountByPrimaryID = World.Instance.GetPlayerAccountByPrimaryID(QueuedAbilityUse.SendingPlayerAccountID);
+		PlayerAccount sendingAccount = World.Instance.GetPlayerAccountByPrimaryID(QueuedAbilityUse.SendingPlayerAccountID);
 		try
 		{
 			switch (effectiveTypeData.Type)
@@ -183,8 +183,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				GameEntity gameEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity == null)
+				GameEntity actingEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (actingEntity == null)
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
@@ -192,11 +192,11 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				if (gameEntity.GetMutable().CurrentMapTile == null)
+				if (actingEntity.GetMutable().CurrentMapTile == null)
 				{
-					gameEntity.GetMutable(false).CopyTo(gameEntity.GetMutable());
+					actingEntity.GetMutable(false).CopyTo(actingEntity.GetMutable());
 				}
-				AIMutableGameEntityData mutable = gameEntity.GetMutable();
+				AIMutableGameEntityData mutable = actingEntity.GetMutable();
 				if (mutable.CurrentMapTile == null)
 				{
 					return AbilityUseResultType.EntityHasNoTile;
@@ -205,8 +205,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityHasNoTile;
 				}
-				WorldMapTile worldMapTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
-				if (worldMapTile == null)
+				WorldMapTile targetTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
+				if (targetTile == null)
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
@@ -214,7 +214,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
-				if (!worldMapTile.GetCanBeEnteredBy(gameEntity, false, true, true))
+				if (!targetTile.GetCanBeEnteredBy(actingEntity, false, true, true))
 				{
 					return AbilityUseResultType.EntityCannotEnterTile;
 				}
@@ -222,7 +222,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityCannotEnterTile;
 				}
-				if (!worldMapTile.GetCanEntityMoveHereInOneTurn(gameEntity, false))
+				if (!targetTile.GetCanEntityMoveHereInOneTurn(actingEntity, false))
 				{
 					return AbilityUseResultType.EntityCannotPathThere;
 				}
@@ -232,18 +232,18 @@ public static class Ability
 				}
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
-					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Clear();
+					if (!sendingAccount.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					ActionReplay actionReplay = ActionReplay.Create_MoveSingle(gameEntity, worldMapTile, QueuedAbilityUse.MessageID);
+					ActionReplay actionReplay = ActionReplay.Create_MoveSingle(actingEntity, targetTile, QueuedAbilityUse.MessageID);
 					if (!actionReplay.IsValidToExecute())
 					{
 						return AbilityUseResultType.ActionIsNotValidToExecute;
 					}
 					actionReplay.IsFromDirectOrder = true;
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 				}
 				else
 				{
@@ -268,8 +268,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				GameEntity gameEntity3 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity3 == null)
+				GameEntity actingEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (actingEntity == null)
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
@@ -279,16 +279,16 @@ public static class Ability
 				}
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
-					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Clear();
+					if (!sendingAccount.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					if (gameEntity3 != null)
+					if (actingEntity != null)
 					{
-						ActionReplay actionReplay2 = ActionReplay.Create_Wait(gameEntity3, QueuedAbilityUse.MessageID);
-						actionReplay2.IsFromDirectOrder = true;
-						playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay2);
+						ActionReplay actionReplay = ActionReplay.Create_Wait(actingEntity, QueuedAbilityUse.MessageID);
+						actionReplay.IsFromDirectOrder = true;
+						sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 					}
 				}
 				else if (Result.ResultType == AbilityUseResultType.PlayerCannotAddActionReplay)
@@ -307,8 +307,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				GameEntity gameEntity2 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity2 == null)
+				GameEntity actingEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (actingEntity == null)
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
@@ -316,7 +316,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				AIMutableGameEntityData mutable2 = gameEntity2.GetMutable(false);
+				AIMutableGameEntityData mutable2 = actingEntity.GetMutable(false);
 				if (mutable2.CurrentMapTile == null)
 				{
 					return AbilityUseResultType.EntityHasNoTile;
@@ -325,8 +325,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityHasNoTile;
 				}
-				WorldMapTile worldMapTile2 = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
-				if (worldMapTile2 == null)
+				WorldMapTile targetTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
+				if (targetTile == null)
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
@@ -334,8 +334,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
-				AIMutableMapTileData mutable3 = worldMapTile2.GetMutable(false);
-				if (!worldMapTile2.GetIsDoor(false) && !mutable3.TypeData.IsHackableComputer)
+				AIMutableMapTileData targetTileData = targetTile.GetMutable(false);
+				if (!targetTile.GetIsDoor(false) && !targetTileData.TypeData.IsHackableComputer)
 				{
 					return AbilityUseResultType.WorldMapTileIsNotDoor;
 				}
@@ -345,14 +345,14 @@ public static class Ability
 				}
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
-					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Clear();
+					if (!sendingAccount.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					ActionReplay actionReplay3 = ActionReplay.Create_Hack(gameEntity2, worldMapTile2, QueuedAbilityUse.MessageID);
-					actionReplay3.IsFromDirectOrder = true;
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay3);
+					ActionReplay actionReplay = ActionReplay.Create_Hack(actingEntity, targetTile, QueuedAbilityUse.MessageID);
+					actionReplay.IsFromDirectOrder = true;
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 				}
 				else if (Result.ResultType == AbilityUseResultType.PlayerCannotAddActionReplay)
 				{
@@ -371,8 +371,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				GameEntity gameEntity5 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity5 == null)
+				GameEntity actingEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (actingEntity == null)
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
@@ -380,9 +380,9 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				AIMutableGameEntityData mutable4 = gameEntity5.GetMutable(false);
-				WorldMapTile worldMapTile3 = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
-				if (worldMapTile3 == null)
+				AIMutableGameEntityData mutable4 = actingEntity.GetMutable(false);
+				WorldMapTile targetTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
+				if (targetTile == null)
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
@@ -390,7 +390,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.WorldMapTileNotFound;
 				}
-				EntitySystem entitySystem = gameEntity5.FindSystemByPrimaryKeyID(QueuedAbilityUse.OriginPoint.X);
+				EntitySystem entitySystem = actingEntity.FindSystemByPrimaryKeyID(QueuedAbilityUse.OriginPoint.X);
 				if (entitySystem == null)
 				{
 					return AbilityUseResultType.SystemNotFound;
@@ -399,30 +399,30 @@ public static class Ability
 				{
 					return AbilityUseResultType.SystemNotFound;
 				}
-				AIMutableSystemData mutable5 = entitySystem.GetMutable(false);
+				AIMutableSystemData systemData = entitySystem.GetMutable(false);
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
-					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Clear();
+					if (!sendingAccount.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					while (mutable5.GetEffectiveAttackPower() > 0 && mutable5.GetEffectiveAttackRange() > 0 && mutable5.CalculateCurrentAmmo() > 0 && mutable5.IsDisabled == 0 && World.Instance.GetCanEntityShootAtTileNow(gameEntity5, entitySystem, worldMapTile3, false, effectiveTypeData.Type == AbilityType.DirectAttackOrderFromPlayer_GroundShot, overkill: false, isDummyTarget: false))
+					while (systemData.GetEffectiveAttackPower() > 0 && systemData.GetEffectiveAttackRange() > 0 && systemData.CalculateCurrentAmmo() > 0 && systemData.IsDisabled == 0 && World.Instance.GetCanEntityShootAtTileNow(actingEntity, entitySystem, targetTile, false, effectiveTypeData.Type == AbilityType.DirectAttackOrderFromPlayer_GroundShot, overkill: false, isDummyTarget: false))
 					{
 						switch (effectiveTypeData.Type)
 						{
 						case AbilityType.DirectAttackOrderFromPlayer_DirectShot:
 						{
-							ActionReplay actionReplay4 = ActionReplay.Create_AttackTile_DirectShot(gameEntity5, worldMapTile3, entitySystem, QueuedAbilityUse.MessageID, QueuedAbilityUse.RelatedBool);
-							actionReplay4.IsFromDirectOrder = true;
-							playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay4);
+							ActionReplay actionReplay = ActionReplay.Create_AttackTile_DirectShot(actingEntity, targetTile, entitySystem, QueuedAbilityUse.MessageID, QueuedAbilityUse.RelatedBool);
+							actionReplay.IsFromDirectOrder = true;
+							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 							break;
 						}
 						case AbilityType.DirectAttackOrderFromPlayer_GroundShot:
 						{
-							ActionReplay actionReplay5 = ActionReplay.Create_AttackTile_GroundShot(gameEntity5, worldMapTile3, entitySystem, QueuedAbilityUse.MessageID, QueuedAbilityUse.RelatedBool);
-							actionReplay5.IsFromDirectOrder = true;
-							playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay5);
+							ActionReplay actionReplay = ActionReplay.Create_AttackTile_GroundShot(actingEntity, targetTile, entitySystem, QueuedAbilityUse.MessageID, QueuedAbilityUse.RelatedBool);
+							actionReplay.IsFromDirectOrder = true;
+							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 							break;
 						}
 						}
@@ -445,8 +445,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				GameEntity gameEntity4 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity4 == null)
+				GameEntity actingEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (actingEntity == null)
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
@@ -456,18 +456,18 @@ public static class Ability
 				}
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
-					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Clear();
+					if (!sendingAccount.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					ActionReplay actionReplay6 = ActionReplay.Create_SwitchToExo(gameEntity4, QueuedAbilityUse.TargetPoint.X);
-					if (!actionReplay6.IsValidToExecute())
+					ActionReplay actionReplay = ActionReplay.Create_SwitchToExo(actingEntity, QueuedAbilityUse.TargetPoint.X);
+					if (!actionReplay.IsValidToExecute())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					actionReplay6.IsFromDirectOrder = true;
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay6);
+					actionReplay.IsFromDirectOrder = true;
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 				}
 				else if (Result.ResultType == AbilityUseResultType.PlayerCannotAddActionReplay)
 				{
@@ -498,20 +498,20 @@ public static class Ability
 			case AbilityType.DeclareMissionDefeat:
 			{
 				World.Instance.HandleLocalMissionLoss();
-				CityMapNode cityMapNode2 = World.Instance.FindCityMapNodeByID(World.Instance.MissionFromCityMapNodeID);
-				if (cityMapNode2 != null)
+				CityMapNode cityMapNode = World.Instance.FindCityMapNodeByID(World.Instance.MissionFromCityMapNodeID);
+				if (cityMapNode != null)
 				{
-					cityMapNode2.ProcessConclusionOfMission(false);
+					cityMapNode.ProcessConclusionOfMission(false);
 				}
 				break;
 			}
 			case AbilityType.DeclareMissionVictory:
 			{
 				World.Instance.HandleLocalMissionVictory();
-				CityMapNode cityMapNode3 = World.Instance.FindCityMapNodeByID(World.Instance.MissionFromCityMapNodeID);
-				if (cityMapNode3 != null)
+				CityMapNode cityMapNode = World.Instance.FindCityMapNodeByID(World.Instance.MissionFromCityMapNodeID);
+				if (cityMapNode != null)
 				{
-					cityMapNode3.ProcessConclusionOfMission(true);
+					cityMapNode.ProcessConclusionOfMission(true);
 				}
 				break;
 			}
@@ -559,13 +559,13 @@ public static class Ability
 				{
 					Game.Instance.PlaySound("LootChest");
 				}
-				GameEntity gameEntity2 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity2 != null)
+				GameEntity entity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (entity != null)
 				{
-					AIMutableGameEntityData mutable = gameEntity2.GetMutable(false);
+					AIMutableGameEntityData mutable = entity.GetMutable(false);
 					if (mutable.CurrentMapTile != null)
 					{
-						gameEntity2.AddFloatingText(systemModule.GetDisplayName(), ColorMath.White);
+						entity.AddFloatingText(systemModule.GetDisplayName(), ColorMath.White);
 					}
 				}
 				if (ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame)
@@ -580,8 +580,8 @@ public static class Ability
 			}
 			case AbilityType.PopulateBuyableItem:
 			{
-				int intMagnitude = QueuedAbilityUse.IntMagnitude;
-				if (intMagnitude < 0 || intMagnitude >= World.Instance.CommanderData.GetMaxNumberOfStoreParts())
+				int storeIndex = QueuedAbilityUse.IntMagnitude;
+				if (storeIndex < 0 || storeIndex >= World.Instance.CommanderData.GetMaxNumberOfStoreParts())
 				{
 					return AbilityUseResultType.StoreIndexInvalid;
 				}
@@ -589,12 +589,12 @@ public static class Ability
 				{
 					return AbilityUseResultType.StoreIndexInvalid;
 				}
-				SystemModule systemModule2 = null;
-				if (intMagnitude < World.Instance.BuyableParts.Count)
+				SystemModule currentPart = null;
+				if (storeIndex < World.Instance.BuyableParts.Count)
 				{
-					systemModule2 = World.Instance.BuyableParts[intMagnitude];
+					currentPart = World.Instance.BuyableParts[storeIndex];
 				}
-				if (systemModule2 != null && systemModule2.IsOnLayaway)
+				if (currentPart != null && currentPart.IsOnLayaway)
 				{
 					return AbilityUseResultType.StoreIndexIsOnLayaway;
 				}
@@ -602,33 +602,33 @@ public static class Ability
 				{
 					return AbilityUseResultType.StoreIndexIsOnLayaway;
 				}
-				SystemModule systemModule4;
+				SystemModule newPart;
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					SystemModuleRarity systemModuleRarity2 = ((systemModule2 != null) ? systemModule2.RarityData.Type : World.Instance.CommanderData.GetRarityOfNextStoreItem());
-					if (systemModuleRarity2 != SystemModuleRarity.None)
+					SystemModuleRarity rarity = ((currentPart != null) ? currentPart.RarityData.Type : World.Instance.CommanderData.GetRarityOfNextStoreItem());
+					if (rarity != SystemModuleRarity.None)
 					{
-						systemModule4 = World.Instance.GenerateNewRandomLootPart(SystemModuleType.None, CityMapNodeType.None, systemModuleRarity2, isSilent: false, isPartForStore: true);
-						Result.NewlyCreatedSystemModule = systemModule4;
+						newPart = World.Instance.GenerateNewRandomLootPart(SystemModuleType.None, CityMapNodeType.None, rarity, isSilent: false, isPartForStore: true);
+						Result.NewlyCreatedSystemModule = newPart;
 					}
 					else
 					{
-						systemModule4 = null;
+						newPart = null;
 					}
 				}
 				else
 				{
-					systemModule4 = Result.NewlyCreatedSystemModule;
+					newPart = Result.NewlyCreatedSystemModule;
 				}
-				if (systemModule4 != null)
+				if (newPart != null)
 				{
-					if (intMagnitude < World.Instance.BuyableParts.Count)
+					if (storeIndex < World.Instance.BuyableParts.Count)
 					{
-						World.Instance.BuyableParts[intMagnitude] = systemModule4;
+						World.Instance.BuyableParts[storeIndex] = newPart;
 					}
 					else
 					{
-						World.Instance.BuyableParts.Add(systemModule4);
+						World.Instance.BuyableParts.Add(newPart);
 					}
 					if (StoreWindow.Instance.ShouldBeDrawnNextGUIFrame)
 					{
@@ -660,12 +660,12 @@ public static class Ability
 				GameEntityTypeData gameEntityTypeData = GameEntityTypeData.Lookup[(int)exoPod.ChassisTypeData.UpgradesIntoType];
 				ZenmevelGUIManager.Instance.AddLocalMessage(string.Format(Language.Current.GetValue("ExoUpgraded"), gameEntityTypeData.Name), ColorMath.White);
 				MissionResultWindow.Instance.AddResultListLine(string.Format(Language.Current.GetValue("ExoUpgraded"), gameEntityTypeData.Name));
-				ExoPod exoPod2;
+				ExoPod upgradedExoPod;
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					exoPod2 = ExoPod.CreateNewOnServerOnly(exoPod.ChassisTypeData.UpgradesIntoType);
-					exoPod2.Name = exoPod.Name;
-					Result.NewlyCreatedExoPod = exoPod2;
+					upgradedExoPod = ExoPod.CreateNewOnServerOnly(exoPod.ChassisTypeData.UpgradesIntoType);
+					upgradedExoPod.Name = exoPod.Name;
+					Result.NewlyCreatedExoPod = upgradedExoPod;
 					for (int j = 0; j < exoPod.Systems.Count; j++)
 					{
 						EntitySystem entitySystem = exoPod.Systems[j];
@@ -673,13 +673,13 @@ public static class Ability
 						{
 							continue;
 						}
-						EntitySystem entitySystem2 = null;
-						for (int k = 0; k < exoPod2.Systems.Count; k++)
+						EntitySystem matchingSystem = null;
+						for (int k = 0; k < upgradedExoPod.Systems.Count; k++)
 						{
-							EntitySystem entitySystem3 = exoPod2.Systems[k];
-							if (entitySystem3.TypeData.Type == entitySystem.TypeData.Type)
+							EntitySystem candidateSystem = upgradedExoPod.Systems[k];
+							if (candidateSystem.TypeData.Type == entitySystem.TypeData.Type)
 							{
-								entitySystem2 = entitySystem3;
+								matchingSystem = candidateSystem;
 								break;
 							}
 							switch (entitySystem.TypeData.Category)
@@ -688,28 +688,28 @@ public static class Ability
 							case EntitySystemCategory.Shields:
 							case EntitySystemCategory.Computer:
 							case EntitySystemCategory.Reactor:
-								if (entitySystem3.TypeData.Category == entitySystem.TypeData.Category)
+								if (candidateSystem.TypeData.Category == entitySystem.TypeData.Category)
 								{
-									entitySystem2 = entitySystem3;
+									matchingSystem = candidateSystem;
 								}
 								break;
 							}
-							if (entitySystem2 != null)
+							if (matchingSystem != null)
 							{
 								break;
 							}
 						}
-						if (entitySystem2 == null)
+						if (matchingSystem == null)
 						{
 							continue;
 						}
 						for (int l = 0; l < entitySystem.Modules.Count; l++)
 						{
-							SystemModule systemModule5 = entitySystem.Modules[l];
-							if (systemModule5 != null)
+							SystemModule systemModule = entitySystem.Modules[l];
+							if (systemModule != null)
 							{
-								entitySystem2.Modules[l] = systemModule5;
-								systemModule5.SetParentSystem(entitySystem2);
+								matchingSystem.Modules[l] = systemModule;
+								systemModule.SetParentSystem(matchingSystem);
 								entitySystem.Modules[l] = null;
 							}
 						}
@@ -717,10 +717,10 @@ public static class Ability
 				}
 				else
 				{
-					exoPod2 = Result.NewlyCreatedExoPod;
+					upgradedExoPod = Result.NewlyCreatedExoPod;
 				}
-				World.Instance.AllExoPods.Remove(exoPod2);
-				World.Instance.AllExoPods[World.Instance.AllExoPods.IndexOf(exoPod)] = exoPod2;
+				World.Instance.AllExoPods.Remove(upgradedExoPod);
+				World.Instance.AllExoPods[World.Instance.AllExoPods.IndexOf(exoPod)] = upgradedExoPod;
 				break;
 			}
 			case AbilityType.ElapseDays:
@@ -736,12 +736,12 @@ public static class Ability
 				{
 					return AbilityUseResultType.MissionInProgress;
 				}
-				int magnitude3 = QueuedAbilityUse.Magnitude;
-				int x = QueuedAbilityUse.TargetPoint.X;
-				int y = QueuedAbilityUse.TargetPoint.Y;
-				int x2 = QueuedAbilityUse.OriginPoint.X;
-				ExoPod exoPod3 = World.Instance.FindExoPodByID(magnitude3);
-				if (exoPod3 == null)
+				int exoPodID = QueuedAbilityUse.Magnitude;
+				int systemIndex = QueuedAbilityUse.TargetPoint.X;
+				int moduleSlotIndex = QueuedAbilityUse.TargetPoint.Y;
+				int partID = QueuedAbilityUse.OriginPoint.X;
+				ExoPod exoPod = World.Instance.FindExoPodByID(exoPodID);
+				if (exoPod == null)
 				{
 					return AbilityUseResultType.ExoNotFound;
 				}
@@ -749,8 +749,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.ExoNotFound;
 				}
-				EntitySystem systemByIndex = exoPod3.GetSystemByIndex(x);
-				if (systemByIndex == null)
+				EntitySystem targetSystem = exoPod.GetSystemByIndex(systemIndex);
+				if (targetSystem == null)
 				{
 					return AbilityUseResultType.SystemNotFound;
 				}
@@ -758,7 +758,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.SystemNotFound;
 				}
-				if (y < 0 || y >= systemByIndex.Modules.Count)
+				if (moduleSlotIndex < 0 || moduleSlotIndex >= targetSystem.Modules.Count)
 				{
 					return AbilityUseResultType.ModuleSlotNotFound;
 				}
@@ -766,19 +766,19 @@ public static class Ability
 				{
 					return AbilityUseResultType.ModuleSlotNotFound;
 				}
-				SystemModule systemModule6 = systemByIndex.Modules[y];
-				if (systemModule6 != null)
+				SystemModule previousModule = targetSystem.Modules[moduleSlotIndex];
+				if (previousModule != null)
 				{
-					systemByIndex.Modules[y] = null;
-					systemModule6.SetParentSystem(null);
-					World.Instance.InventoryParts.Add(systemModule6);
+					targetSystem.Modules[moduleSlotIndex] = null;
+					previousModule.SetParentSystem(null);
+					World.Instance.InventoryParts.Add(previousModule);
 				}
-				SystemModule systemModule7 = World.Instance.FindPartByID(SystemModuleStorageType.Inventory, x2);
-				if (systemModule7 != null)
+				SystemModule newModule = World.Instance.FindPartByID(SystemModuleStorageType.Inventory, partID);
+				if (newModule != null)
 				{
-					World.Instance.InventoryParts.Remove(systemModule7);
-					systemByIndex.Modules[y] = systemModule7;
-					systemModule7.SetParentSystem(systemByIndex);
+					World.Instance.InventoryParts.Remove(newModule);
+					targetSystem.Modules[moduleSlotIndex] = newModule;
+					newModule.SetParentSystem(targetSystem);
 				}
 				if (ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame)
 				{
@@ -795,38 +795,38 @@ public static class Ability
 			case AbilityType.BuyItem:
 			case AbilityType.SellItem:
 			{
-				SystemModuleStorageType systemModuleStorageType = SystemModuleStorageType.None;
-				SystemModuleStorageType systemModuleStorageType2 = SystemModuleStorageType.None;
-				SystemModuleStorageType systemModuleStorageType3 = SystemModuleStorageType.None;
+				SystemModuleStorageType fromStorage = SystemModuleStorageType.None;
+				SystemModuleStorageType fallbackFromStorage = SystemModuleStorageType.None;
+				SystemModuleStorageType toStorage = SystemModuleStorageType.None;
 				switch (effectiveTypeData.Type)
 				{
 				case AbilityType.ArchivePart:
-					systemModuleStorageType = SystemModuleStorageType.Inventory;
-					systemModuleStorageType3 = SystemModuleStorageType.Archive;
+					fromStorage = SystemModuleStorageType.Inventory;
+					toStorage = SystemModuleStorageType.Archive;
 					break;
 				case AbilityType.UnarchivePart:
-					systemModuleStorageType = SystemModuleStorageType.Archive;
-					systemModuleStorageType3 = SystemModuleStorageType.Inventory;
+					fromStorage = SystemModuleStorageType.Archive;
+					toStorage = SystemModuleStorageType.Inventory;
 					break;
 				case AbilityType.BuyItem:
-					systemModuleStorageType = SystemModuleStorageType.Buyable;
-					systemModuleStorageType2 = SystemModuleStorageType.Buybackable;
-					systemModuleStorageType3 = SystemModuleStorageType.Inventory;
+					fromStorage = SystemModuleStorageType.Buyable;
+					fallbackFromStorage = SystemModuleStorageType.Buybackable;
+					toStorage = SystemModuleStorageType.Inventory;
 					break;
 				case AbilityType.SellItem:
-					systemModuleStorageType = SystemModuleStorageType.Inventory;
-					systemModuleStorageType2 = SystemModuleStorageType.Archive;
-					systemModuleStorageType3 = SystemModuleStorageType.Buybackable;
+					fromStorage = SystemModuleStorageType.Inventory;
+					fallbackFromStorage = SystemModuleStorageType.Archive;
+					toStorage = SystemModuleStorageType.Buybackable;
 					break;
 				}
-				int intMagnitude2 = QueuedAbilityUse.IntMagnitude;
-				SystemModule systemModule5 = World.Instance.FindPartByID(systemModuleStorageType, intMagnitude2);
-				if (systemModule5 == null)
+				int partID = QueuedAbilityUse.IntMagnitude;
+				SystemModule systemModule = World.Instance.FindPartByID(fromStorage, partID);
+				if (systemModule == null)
 				{
-					systemModuleStorageType = systemModuleStorageType2;
-					systemModule5 = World.Instance.FindPartByID(systemModuleStorageType, intMagnitude2);
+					fromStorage = fallbackFromStorage;
+					systemModule = World.Instance.FindPartByID(fromStorage, partID);
 				}
-				if (systemModule5 == null)
+				if (systemModule == null)
 				{
 					return AbilityUseResultType.ModuleNotFound;
 				}
@@ -837,7 +837,7 @@ public static class Ability
 				switch (effectiveTypeData.Type)
 				{
 				case AbilityType.BuyItem:
-					if (systemModule5.CalculateCurrencyCost(isSelling: false) > World.Instance.Credits)
+					if (systemModule.CalculateCurrencyCost(isSelling: false) > World.Instance.Credits)
 					{
 						return AbilityUseResultType.ModuleTooExpensive;
 					}
@@ -845,16 +845,16 @@ public static class Ability
 					{
 						return AbilityUseResultType.ModuleTooExpensive;
 					}
-					World.Instance.Credits -= systemModule5.CalculateCurrencyCost(isSelling: false);
+					World.Instance.Credits -= systemModule.CalculateCurrencyCost(isSelling: false);
 					break;
 				case AbilityType.SellItem:
-					World.Instance.Credits += systemModule5.CalculateCurrencyCost(isSelling: true);
+					World.Instance.Credits += systemModule.CalculateCurrencyCost(isSelling: true);
 					break;
 				}
-				List<SystemModule> partListByStorageType = World.Instance.GetPartListByStorageType(systemModuleStorageType);
-				List<SystemModule> partListByStorageType2 = World.Instance.GetPartListByStorageType(systemModuleStorageType3);
-				partListByStorageType.Remove(systemModule5);
-				partListByStorageType2.Add(systemModule5);
+				List<SystemModule> fromList = World.Instance.GetPartListByStorageType(fromStorage);
+				List<SystemModule> toList = World.Instance.GetPartListByStorageType(toStorage);
+				fromList.Remove(systemModule);
+				toList.Add(systemModule);
 				if (ExoCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame)
 				{
 					ExoCustomizationWindow.Instance.HandleNotificationOfChangeFromAbilityProcessing();
@@ -868,9 +868,9 @@ public static class Ability
 			case AbilityType.PutItemInLayaway:
 			case AbilityType.RemoveItemFromLayaway:
 			{
-				int intMagnitude3 = QueuedAbilityUse.IntMagnitude;
-				SystemModule systemModule8 = World.Instance.FindPartByID(SystemModuleStorageType.Buyable, intMagnitude3);
-				if (systemModule8 == null)
+				int partID = QueuedAbilityUse.IntMagnitude;
+				SystemModule systemModule = World.Instance.FindPartByID(SystemModuleStorageType.Buyable, partID);
+				if (systemModule == null)
 				{
 					return AbilityUseResultType.ModuleNotFound;
 				}
@@ -881,10 +881,10 @@ public static class Ability
 				switch (effectiveTypeData.Type)
 				{
 				case AbilityType.PutItemInLayaway:
-					systemModule8.IsOnLayaway = true;
+					systemModule.IsOnLayaway = true;
 					break;
 				case AbilityType.RemoveItemFromLayaway:
-					systemModule8.IsOnLayaway = false;
+					systemModule.IsOnLayaway = false;
 					break;
 				}
 				if (StoreWindow.Instance.ShouldBeDrawnNextGUIFrame)
@@ -909,8 +909,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				GameEntity gameEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity == null)
+				GameEntity actingEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (actingEntity == null)
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
@@ -918,30 +918,30 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				WorldMapTile worldMapTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
+				WorldMapTile targetTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Clear();
-					if (!playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
+					sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Clear();
+					if (!sendingAccount.QueuedActionReplaysForAccount_ServerOnly_CanAdd())
 					{
 						return AbilityUseResultType.PlayerCannotAddActionReplay;
 					}
-					if (gameEntity != null)
+					if (actingEntity != null)
 					{
-						ActionReplay actionReplay = ActionReplay.Create_ExecuteAbility(gameEntity, worldMapTile, effectiveTypeData.Type, QueuedAbilityUse.MessageID);
+						ActionReplay actionReplay = ActionReplay.Create_ExecuteAbility(actingEntity, targetTile, effectiveTypeData.Type, QueuedAbilityUse.MessageID);
 						actionReplay.IsFromDirectOrder = true;
 						if (!actionReplay.IsValidToExecute())
 						{
 							string value = Language.Current.GetValue("AbilityFailure_" + QueuedAbilityUse.AbilityTypeData.Type);
-							actionReplay = ActionReplay.Create_PopupMessage(gameEntity, value, "", QueuedAbilityUse.MessageID);
-							playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
+							actionReplay = ActionReplay.Create_PopupMessage(actingEntity, value, "", QueuedAbilityUse.MessageID);
+							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 						}
 						else
 						{
-							playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
+							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 							string value2 = Language.Current.GetValue("AbilitySuccess_" + QueuedAbilityUse.AbilityTypeData.Type);
-							actionReplay = ActionReplay.Create_PopupMessage(gameEntity, value2, "", QueuedAbilityUse.MessageID);
-							playerAccountByPrimaryID.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
+							actionReplay = ActionReplay.Create_PopupMessage(actingEntity, value2, "", QueuedAbilityUse.MessageID);
+							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 						}
 					}
 				}
@@ -963,43 +963,43 @@ public static class Ability
 				}
 				FactionOwnership newOwner = (FactionOwnership)QueuedAbilityUse.OriginPoint.X;
 				GameEntityType newType = (GameEntityType)QueuedAbilityUse.OriginPoint.Y;
-				bool flag = QueuedAbilityUse.Magnitude != 1;
-				GameEntity gameEntity6 = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
-				if (gameEntity6 != null)
+				bool shouldLogDeath = QueuedAbilityUse.Magnitude != 1;
+				GameEntity removedEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
+				if (removedEntity != null)
 				{
-					gameEntity6.GetMutable(false).HealthLost = gameEntity6.GetMutable(false).CalculateMaxHealth() + 1000000;
-					if (gameEntity6.GetMutable(false).CurrentMapTile != null && gameEntity6.GetMutable(false).CurrentMapTile.GetMutable(false).FogOfWarStateShared != FogOfWarState.NeverSeen)
+					removedEntity.GetMutable(false).HealthLost = removedEntity.GetMutable(false).CalculateMaxHealth() + 1000000;
+					if (removedEntity.GetMutable(false).CurrentMapTile != null && removedEntity.GetMutable(false).CurrentMapTile.GetMutable(false).FogOfWarStateShared != FogOfWarState.NeverSeen)
 					{
-						Game.Instance.DoStandardDebrisDropSplitInHalf(gameEntity6.CalculateCenterLocationPlusLerp(), gameEntity6.TypeData.Animator.Image, false, gameEntity6.FacingDegreesOfLastOfficialAction);
+						Game.Instance.DoStandardDebrisDropSplitInHalf(removedEntity.CalculateCenterLocationPlusLerp(), removedEntity.TypeData.Animator.Image, false, removedEntity.FacingDegreesOfLastOfficialAction);
 					}
-					if (flag)
+					if (shouldLogDeath)
 					{
-						gameEntity6.LogDeathOfMyself(newOwner, newType);
+						removedEntity.LogDeathOfMyself(newOwner, newType);
 					}
 					else
 					{
-						gameEntity6.iHaveAlreadyLoggedMyDeath = true;
+						removedEntity.iHaveAlreadyLoggedMyDeath = true;
 					}
 				}
-				if (QueuedAbilityUse.TargetPoint.X >= 1 && gameEntity6 != null)
+				if (QueuedAbilityUse.TargetPoint.X >= 1 && removedEntity != null)
 				{
-					ActionReplay.DoUnitDeathSound(gameEntity6.TypeData);
+					ActionReplay.DoUnitDeathSound(removedEntity.TypeData);
 				}
 				break;
 			}
 			case AbilityType.PlayExitCrossChunkEffectFromMainMenu:
-				if (!HasFadedOut(QueuedAbilityUse, playerAccountByPrimaryID, ForceUseMainMenuBackground: true, MakeEntityInvincible: true, Result))
+				if (!HasFadedOut(QueuedAbilityUse, sendingAccount, ForceUseMainMenuBackground: true, MakeEntityInvincible: true, Result))
 				{
 					return AbilityUseResultType.DeferExecution;
 				}
-				if (Game.Instance.LocalPlayerAccount == playerAccountByPrimaryID)
+				if (Game.Instance.LocalPlayerAccount == sendingAccount)
 				{
 					Game.Instance.AddQueuedCrossChunkEffect(new CrossChunkEffect(isStart: false));
 				}
 				break;
 			case AbilityType.QuitGame:
 			case AbilityType.QuitGameAndExitToOS:
-				if (!HasFadedOut(QueuedAbilityUse, playerAccountByPrimaryID, ForceUseMainMenuBackground: false, MakeEntityInvincible: false, Result))
+				if (!HasFadedOut(QueuedAbilityUse, sendingAccount, ForceUseMainMenuBackground: false, MakeEntityInvincible: false, Result))
 				{
 					return AbilityUseResultType.DeferExecution;
 				}
@@ -1011,16 +1011,16 @@ public static class Ability
 				return AbilityUseResultType.Success;
 			case AbilityType.RenamePlayer:
 			{
-				PlayerAccount playerAccountByPrimaryID2 = World.Instance.GetPlayerAccountByPrimaryID(QueuedAbilityUse.TargetPlayerAccountID);
-				if (playerAccountByPrimaryID2 != null)
+				PlayerAccount targetAccount = World.Instance.GetPlayerAccountByPrimaryID(QueuedAbilityUse.TargetPlayerAccountID);
+				if (targetAccount != null)
 				{
-					playerAccountByPrimaryID2.Username = QueuedAbilityUse.StringValueToActOn;
+					targetAccount.Username = QueuedAbilityUse.StringValueToActOn;
 				}
 				break;
 			}
 			case AbilityType.ProcessDisconnectionOfPlayer:
 			{
-				PlayerAccount playerAccount = playerAccountByPrimaryID;
+				PlayerAccount playerAccount = sendingAccount;
 				if (Game.Instance.ProcessMode == ProcessMode.MultiplayerClient && playerAccount != null)
 				{
 					playerAccount.ServerSaysThisPlayerAccountIsActiveNonSim = false;
@@ -1052,7 +1052,7 @@ public static class Ability
 		{
 			if (Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost)
 			{
-				Result.CurrentIsConnectedForRelatedPlayerAccount = playerAccountByPrimaryID.DoNotReferenceOnClient_IsConnected;
+				Result.CurrentIsConnectedForRelatedPlayerAccount = sendingAccount.DoNotReferenceOnClient_IsConnected;
 			}
 			else
 			{
@@ -1061,7 +1061,7 @@ public static class Ability
 		}
 		else
 		{
-			playerAccountByPrimaryID.ServerSaysThisPlayerAccountIsActiveNonSim = Result.CurrentIsConnectedForRelatedPlayerAccount;
+			sendingAccount.ServerSaysThisPlayerAccountIsActiveNonSim = Result.CurrentIsConnectedForRelatedPlayerAccount;
 		}
 		return AbilityUseResultType.Success;
 	}
@@ -1094,9 +1094,9 @@ public static class Ability
 				{
 					continue;
 				}
-				for (int num = 0; num < entitySystem.Modules.Count; num++)
+				for (int moduleIndex = 0; moduleIndex < entitySystem.Modules.Count; moduleIndex++)
 				{
-					SystemModule systemModule = entitySystem.Modules[num];
+					SystemModule systemModule = entitySystem.Modules[moduleIndex];
 					if (systemModule != null)
 					{
 						systemModule.IsNew = false;
