@@ -44,8 +44,7 @@ public static class Ability
 		}
 		else if (Result.ResultType != resultType)
 		{
-			bool flag = QueuedAbilityUse.AbilityTypeData.ResultTypesThatDoNotRepresentBugsIfPlaybackReturnsThemInsteadOfWhatGenerationReturned.Contains(resultType);
-			if (!flag)
+			if (!QueuedAbilityUse.AbilityTypeData.ResultTypesThatDoNotRepresentBugsIfPlaybackReturnsThemInsteadOfWhatGenerationReturned.Contains(resultType))
 			{
 				if (Game.Instance.IsDeveloperMode)
 				{
@@ -103,14 +102,12 @@ public static class Ability
 				MissionResultWindow.Instance.ForceClose();
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
-					int magnitude = QueuedAbilityUse.Magnitude;
-					CityMapNode cityMapNode = World.Instance.FindCityMapNodeByID(magnitude);
+					CityMapNode cityMapNode = World.Instance.FindCityMapNodeByID(QueuedAbilityUse.Magnitude);
 					if (cityMapNode == null)
 					{
 						return AbilityUseResultType.CityMapNodeNotFound;
 					}
-					MissionMapType missionMapType = cityMapNode.TypeData.MissionMapType;
-					if (missionMapType == MissionMapType.None)
+					if (cityMapNode.TypeData.MissionMapType == MissionMapType.None)
 					{
 						return AbilityUseResultType.CityMapNodeHasNoMission;
 					}
@@ -316,8 +313,7 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				AIMutableGameEntityData mutable2 = actingEntity.GetMutable(false);
-				if (mutable2.CurrentMapTile == null)
+				if (actingEntity.GetMutable(false).CurrentMapTile == null)
 				{
 					return AbilityUseResultType.EntityHasNoTile;
 				}
@@ -380,7 +376,6 @@ public static class Ability
 				{
 					return AbilityUseResultType.EntityNotFound;
 				}
-				AIMutableGameEntityData mutable4 = actingEntity.GetMutable(false);
 				WorldMapTile targetTile = World.Instance.FindMapTileByPrimaryKeyID(QueuedAbilityUse.TargetPoint.X);
 				if (targetTile == null)
 				{
@@ -562,8 +557,7 @@ public static class Ability
 				GameEntity entity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
 				if (entity != null)
 				{
-					AIMutableGameEntityData mutable = entity.GetMutable(false);
-					if (mutable.CurrentMapTile != null)
+					if (entity.GetMutable(false).CurrentMapTile != null)
 					{
 						entity.AddFloatingText(systemModule.GetDisplayName(), ColorMath.White);
 					}
@@ -639,8 +633,7 @@ public static class Ability
 			}
 			case AbilityType.TransformExoIntoEpicVersion:
 			{
-				int magnitude2 = QueuedAbilityUse.Magnitude;
-				ExoPod exoPod = World.Instance.FindExoPodByID(magnitude2);
+				ExoPod exoPod = World.Instance.FindExoPodByID(QueuedAbilityUse.Magnitude);
 				if (exoPod == null)
 				{
 					return AbilityUseResultType.ExoNotFound;
@@ -932,15 +925,13 @@ public static class Ability
 						actionReplay.IsFromDirectOrder = true;
 						if (!actionReplay.IsValidToExecute())
 						{
-							string value = Language.Current.GetValue("AbilityFailure_" + QueuedAbilityUse.AbilityTypeData.Type);
-							actionReplay = ActionReplay.Create_PopupMessage(actingEntity, value, "", QueuedAbilityUse.MessageID);
+							actionReplay = ActionReplay.Create_PopupMessage(actingEntity, Language.Current.GetValue("AbilityFailure_" + QueuedAbilityUse.AbilityTypeData.Type), "", QueuedAbilityUse.MessageID);
 							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 						}
 						else
 						{
 							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
-							string value2 = Language.Current.GetValue("AbilitySuccess_" + QueuedAbilityUse.AbilityTypeData.Type);
-							actionReplay = ActionReplay.Create_PopupMessage(actingEntity, value2, "", QueuedAbilityUse.MessageID);
+							actionReplay = ActionReplay.Create_PopupMessage(actingEntity, Language.Current.GetValue("AbilitySuccess_" + QueuedAbilityUse.AbilityTypeData.Type), "", QueuedAbilityUse.MessageID);
 							sendingAccount.QueuedActionReplaysForAccount_ServerOnly_Add(actionReplay);
 						}
 					}
@@ -1020,15 +1011,14 @@ public static class Ability
 			}
 			case AbilityType.ProcessDisconnectionOfPlayer:
 			{
-				PlayerAccount playerAccount = sendingAccount;
-				if (Game.Instance.ProcessMode == ProcessMode.MultiplayerClient && playerAccount != null)
+				if (Game.Instance.ProcessMode == ProcessMode.MultiplayerClient && sendingAccount != null)
 				{
-					playerAccount.ServerSaysThisPlayerAccountIsActiveNonSim = false;
+					sendingAccount.ServerSaysThisPlayerAccountIsActiveNonSim = false;
 				}
-				if (Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost && playerAccount != null)
+				if (Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost && sendingAccount != null)
 				{
-					Game.Instance.ComposeAndSendIngameChat(string.Format(Language.Current.GetValue("PlayerDisconnected"), playerAccount.GetNameForShowingToOtherPlayers()));
-					playerAccount.HandleAccountHasDisconnected();
+					Game.Instance.ComposeAndSendIngameChat(string.Format(Language.Current.GetValue("PlayerDisconnected"), sendingAccount.GetNameForShowingToOtherPlayers()));
+					sendingAccount.HandleAccountHasDisconnected();
 				}
 				break;
 			}
@@ -1118,7 +1108,6 @@ public static class Ability
 
 	public static AbilityTypeData GetEffectiveTypeData(AbilityType AbilityType)
 	{
-		AbilityTypeData result = AbilityTypeData.Lookup[(int)AbilityType];
-		return result;
+		return AbilityTypeData.Lookup[(int)AbilityType];
 	}
 }
