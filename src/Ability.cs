@@ -522,17 +522,17 @@ public static class Ability
 				if (Result.IsBeingGeneratedByThisProcess)
 				{
 					SystemModuleType systemModuleType = SystemModuleType.None;
-					if (QueuedAbilityUse.OriginPoint.X > 0 && QueuedAbilityUse.OriginPoint.X < 125)
+					if (QueuedAbilityUse.OriginPoint.X > 0 && QueuedAbilityUse.OriginPoint.X < (int)SystemModuleType.Length)
 					{
 						systemModuleType = (SystemModuleType)QueuedAbilityUse.OriginPoint.X;
 					}
 					SystemModuleRarity systemModuleRarity = SystemModuleRarity.None;
-					if (QueuedAbilityUse.OriginPoint.Y > 0 && QueuedAbilityUse.OriginPoint.Y < 6)
+					if (QueuedAbilityUse.OriginPoint.Y > 0 && QueuedAbilityUse.OriginPoint.Y < (int)SystemModuleRarity.Length)
 					{
 						systemModuleRarity = (SystemModuleRarity)QueuedAbilityUse.OriginPoint.Y;
 					}
 					CityMapNodeType cityMapNodeType = CityMapNodeType.None;
-					if (QueuedAbilityUse.TargetPoint.X > 0 && QueuedAbilityUse.TargetPoint.X < 24)
+					if (QueuedAbilityUse.TargetPoint.X > 0 && QueuedAbilityUse.TargetPoint.X < (int)CityMapNodeType.Length)
 					{
 						cityMapNodeType = (CityMapNodeType)QueuedAbilityUse.TargetPoint.X;
 					}
