@@ -435,9 +435,9 @@ public class GameEntity
             // stealth.
             if (this.TypeData.Category != GameEntityCategory.Exo && !deactivated && !this.TypeData.ActsLikePlayerAlly && this.MutableOfficial.FactionOwnership != FactionOwnership.PlayerSquad)
             {
-                GameEntity da = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
-                if (da != null && !da.MutableOfficial.CurrentlyInStealth)
-                    this.RotateToFaceEntity(da, false);
+                GameEntity selectedEntity = World.Instance.FindGameEntityByID(World.Instance.LocalSelectedEntityID, false);
+                if (selectedEntity != null && !selectedEntity.MutableOfficial.CurrentlyInStealth)
+                    this.RotateToFaceEntity(selectedEntity, false);
             }
             if (this.TypeData.AnimatorExhaust != null && !isInvisible && !deactivated && !fog)
             {
