@@ -648,12 +648,12 @@ public class GameEntity
     {
         GameImage image;
         // The max health is the divisor here; a max of zero would give a non-finite ratio.
-        int filledSlices = Mathf.RoundToInt(((float)MutableOfficial.CalculateCurrentHealth() / (float)MutableOfficial.CalculateMaxHealth()) * 64f);
+        int filledSlices = Mathf.RoundToInt(((float)MutableOfficial.CalculateCurrentHealth() / MutableOfficial.CalculateMaxHealth()) * HEALTH_BAR_SLICE_COUNT);
 
         int damagedSlices = 0;
         if (predictedDamage > 0)
         {
-            damagedSlices = Mathf.RoundToInt(predictedDamage / MutableOfficial.CalculateMaxHealth() * 64);
+            damagedSlices = Mathf.RoundToInt(predictedDamage / MutableOfficial.CalculateMaxHealth() * HEALTH_BAR_SLICE_COUNT);
             if (damagedSlices > filledSlices)
                 damagedSlices = filledSlices;
             // Any predicted damage shows at least one slice, and a unit that would survive keeps
