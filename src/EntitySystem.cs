@@ -627,7 +627,7 @@ public class EntitySystem {
           float percentBasedOnRange = (float)manhattanToTarget / attackRange;
           float additionalConeMultiplier = 0.33f + percentBasedOnRange * 0.67f; //the greater percentage of the range, the wider the area hit
           int splashDamageRadius = sysData.GetEffectiveSplashDamageRadius();
-          float maxDegreesToHitAtAllInWholeDegrees = (float)(sysData.GetEffectiveSplashDamageRadius() * 10 * additionalConeMultiplier);
+          float maxDegreesToHitAtAllInWholeDegrees = sysData.GetEffectiveSplashDamageRadius() * 10 * additionalConeMultiplier;
           if ( maxDegreesToHitAtAllInWholeDegrees < 10 )
             maxDegreesToHitAtAllInWholeDegrees = 10;
           if ( maxDegreesToHitAtAllInWholeDegrees > 120 )
