@@ -114,8 +114,8 @@ public class ExoPod
         else
             result.SlotWasEmptyAtTheBeginningOfTheGame = result.IsPermanentlyDead;
 
-        int ModuleCount = InputBuffer.ReadInt32();
-        for ( int i = 0; i < ModuleCount; i++ )
+        int SystemCount = InputBuffer.ReadInt32();
+        for ( int i = 0; i < SystemCount; i++ )
         {
             if ( !InputBuffer.ReadBool() )
                 continue; //there is no module here
@@ -171,8 +171,7 @@ public class ExoPod
         }
 
         //this is only valid in a mission
-        World world = World.Instance;
-        return world.GetEntityInMissionByExoPodID( this.PrimaryKeyID );
+        return World.Instance.GetEntityInMissionByExoPodID( this.PrimaryKeyID );
     }
     /// <summary>
     /// WeaponIndex counts weapons only. Example: with slots [Shield, Weapon, Weapon], weapon index
