@@ -34,9 +34,9 @@ public class CityMapNode
         CityMapNode ToReturn = CreateNewWithExistingID( World.Instance.GetNextCityMapNodePrimaryKeyID(), Type, Location );
         return ToReturn;
     }
-    public static CityMapNode CreateNewWithExistingID( int ExoID, CityMapNodeType Type, ZenmevelPoint Location )
+    public static CityMapNode CreateNewWithExistingID( int NodeID, CityMapNodeType Type, ZenmevelPoint Location )
     {
-        CityMapNode ToReturn = new CityMapNode( ExoID, Type );
+        CityMapNode ToReturn = new CityMapNode( NodeID, Type );
         ToReturn.Location = Location;
         ToReturn.SetBounds();
         World.Instance.AllCityMapNodes.Add( ToReturn );
@@ -361,25 +361,25 @@ public class CityMapNode
         {
             for (int i = 0; i < World.Instance.AllExoPods.Count; i++)
             {
-                ExoPod Node = World.Instance.AllExoPods[i];
+                ExoPod Exo = World.Instance.AllExoPods[i];
                 if ( WasVictory )
                 {
 
                     //On a win, surviving EXOs keep their current health; the others are permanently dead.
-                    GameEntity OwnEntity = Node.GetEntityInMission();
+                    GameEntity OwnEntity = Exo.GetEntityInMission();
                     AIMutableGameEntityData OwnEntityMutable = OwnEntity == null ? null : OwnEntity.GetMutable();
                     // On a win, EXOs that are missing or at zero health are marked permanently
                     // dead; a loss revives all of them and resets shields to -1.
                     if (OwnEntity == null || OwnEntityMutable.CalculateCurrentHealth() <= 0)
-                        Node.IsPermanentlyDead = true;
+                        Exo.IsPermanentlyDead = true;
                     else
-                        Node.ShieldsAtEndOfLastMission = OwnEntityMutable.CalculateCurrentHealth();
+                        Exo.ShieldsAtEndOfLastMission = OwnEntityMutable.CalculateCurrentHealth();
 
                 }
                 else
                 {
-                    Node.IsPermanentlyDead = false;
-                    Node.ShieldsAtEndOfLastMission = -1;
+                    Exo.IsPermanentlyDead = false;
+                    Exo.ShieldsAtEndOfLastMission = -1;
                 }
             }
         }
@@ -575,17 +575,17 @@ public class CityMapNode
             AchievementJustCompleted = true;
         }
         
-        QueuedAbilityUse NewQueue2 = QueuedAbilityUse.Create( AbilityType.ElapseDays );
-        NewQueue2.Magnitude = DaysToElapse;
+        QueuedAbilityUse ElapseDaysQueue = QueuedAbilityUse.Create( AbilityType.ElapseDays );
+        ElapseDaysQueue.Magnitude = DaysToElapse;
         // Location X + Y + PrimaryKeyID + type number. Example: (100, 200), ID 7, type 3 gives
         // 310.
-        NewQueue2.IntMagnitude = this.Location.X + this.Location.Y + this.PrimaryKeyID + (int)this.TypeData.Type;
+        ElapseDaysQueue.IntMagnitude = this.Location.X + this.Location.Y + this.PrimaryKeyID + (int)this.TypeData.Type;
         // 1 only on a victory at a node that does not set AreLevelsGrantedAfterThisMission;
         // otherwise 0.
-        NewQueue2.OriginPoint.X = ( this.TypeData.AreLevelsGrantedAfterThisMission || !WasVictory ) ? 0 : 1;
-        NewQueue2.OriginPoint.Y = AchievementJustCompleted ? 1 : 0;
+        ElapseDaysQueue.OriginPoint.X = ( this.TypeData.AreLevelsGrantedAfterThisMission || !WasVictory ) ? 0 : 1;
+        ElapseDaysQueue.OriginPoint.Y = AchievementJustCompleted ? 1 : 0;
         if ( Game.Instance.ProcessMode != ProcessMode.MultiplayerClient )
-            Game.Instance.QueueAbilityUse( NewQueue2 );
+            Game.Instance.QueueAbilityUse( ElapseDaysQueue );
 
         //now test everything again for visibility.
         for ( int i = 0; i < World.Instance.AllCityMapNodes.Count; i++ )
