@@ -248,16 +248,16 @@ public class CityMapNode
         
         if ( IsCustomIcon )
         {
-            R.DrawImage( Game.imgTag, (float)this.Bounds.CenterX, (float)this.Bounds.CenterY,
+            R.DrawImage( Game.imgTag, this.Bounds.CenterX, this.Bounds.CenterY,
                 Color, ShaderType.Normal, 0f, 0f, DrawFrom.CenterGameUnits, DrawLayer.CityMapNodesBySeries );
         }
 
-        R.DrawImage( Image, (float)this.Bounds.CenterX, (float)this.Bounds.CenterY,
+        R.DrawImage( Image, this.Bounds.CenterX, this.Bounds.CenterY,
             Color, ShaderType.Normal, 0f, 0f, DrawFrom.CenterGameUnits, DrawLayer.CityMapNodesBySeries );
 
         if ( MaybeNewlyAccessible )
         {
-            R.DrawImage( Game.imgNewText, (float)this.Bounds.CenterX, (float)this.Bounds.CenterY, ColorMath.White,
+            R.DrawImage( Game.imgNewText, this.Bounds.CenterX, this.Bounds.CenterY, ColorMath.White,
                 ShaderType.Normal, 0f, 0f, DrawFrom.CenterGameUnits, DrawLayer.CityMapNodesBySeries );
         }
         
@@ -295,7 +295,7 @@ public class CityMapNode
                 OtherLocation.Y = ( OtherLocation.Y + MyCenterPoint.Y ) / 2;
             }
             
-            R.DrawLineAngled( (float)MyCenterPoint.X, (float)MyCenterPoint.Y, (float)OtherLocation.X, (float)OtherLocation.Y, 
+            R.DrawLineAngled( MyCenterPoint.X, MyCenterPoint.Y, OtherLocation.X, OtherLocation.Y, 
                             2, ColorMath.FromARGB( 140, 255, 255, 255 ), AnchorLocation.Length, DrawIn.GameUnits, 
                             DrawLayer.CityMapLinksBySeries );
         }
