@@ -952,8 +952,8 @@ public static class Ability
 				{
 					return AbilityUseResultType.TrialExceeded;
 				}
-				FactionOwnership newOwner = (FactionOwnership)QueuedAbilityUse.OriginPoint.X;
-				GameEntityType newType = (GameEntityType)QueuedAbilityUse.OriginPoint.Y;
+				FactionOwnership killerFaction = (FactionOwnership)QueuedAbilityUse.OriginPoint.X;
+				GameEntityType killerType = (GameEntityType)QueuedAbilityUse.OriginPoint.Y;
 				bool shouldLogDeath = QueuedAbilityUse.Magnitude != 1;
 				GameEntity removedEntity = World.Instance.FindGameEntityByID(QueuedAbilityUse.IntMagnitude);
 				if (removedEntity != null)
@@ -965,7 +965,7 @@ public static class Ability
 					}
 					if (shouldLogDeath)
 					{
-						removedEntity.LogDeathOfMyself(newOwner, newType);
+						removedEntity.LogDeathOfMyself(killerFaction, killerType);
 					}
 					else
 					{
