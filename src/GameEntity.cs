@@ -420,14 +420,14 @@ public class GameEntity
             else
                 layer = DrawLayer.WorldMap_GameEntities_UnitsBySeries;
 
-            ZenmevelPoint rect = this.CalculateDrawLocation();
+            ZenmevelPoint drawLocation = this.CalculateDrawLocation();
             if (World.Instance.PlaybackActionReplayCurrentEntity == this) //if we're playing official replays
             {
                 if (World.Instance.OfficialActionReplaysToPlay.Count > 0)
                 {
                     ActionReplay currentReplay = World.Instance.OfficialActionReplaysToPlay[0];
                     if (currentReplay != null && currentReplay.ActingEntityPositionHasBeenSet && !currentReplay.ActingEntityPositionIsForProjectile)
-                        rect = currentReplay.ActingEntityPosition;
+                        drawLocation = currentReplay.ActingEntityPosition;
                 }
             }
             Color drawColor = ColorMath.White;
@@ -441,14 +441,14 @@ public class GameEntity
             }
             if (this.TypeData.AnimatorExhaust != null && !isInvisible && !deactivated && !fog)
             {
-                R.DrawImageScaled(this.TypeData.AnimatorExhaust.Image, rect.X, rect.Y + this.TypeData.AnimatorExhaustYOffset - HEALTH_BAR_SLICE_COUNT, drawColor, ShaderType.Normal, this.FacingDegreesOfLastOfficialAction, 0, this.TypeData.AnimatorExhaustScale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.NonSimEffects_BackgroundBySeries);
+                R.DrawImageScaled(this.TypeData.AnimatorExhaust.Image, drawLocation.X, drawLocation.Y + this.TypeData.AnimatorExhaustYOffset - HEALTH_BAR_SLICE_COUNT, drawColor, ShaderType.Normal, this.FacingDegreesOfLastOfficialAction, 0, this.TypeData.AnimatorExhaustScale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.NonSimEffects_BackgroundBySeries);
             }
                                 
             if (!isInvisible && this.TypeData.ImageUnderglow != null && !deactivated && !fog)
             {
                 float scale = 0.7f;
                 float oscillate = 0.05f;
-                R.DrawImageScaled(this.TypeData.ImageUnderglow, rect.X, rect.Y - HEALTH_BAR_SLICE_COUNT, ColorMath.White, ShaderType.Normal, this.FacingDegreesOfLastOfficialAction, 0, scale + Mathf.Sin(Time.time * 8) * oscillate, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.WorldMap_GameEntities_UnitsUnderlaysBySeries);
+                R.DrawImageScaled(this.TypeData.ImageUnderglow, drawLocation.X, drawLocation.Y - HEALTH_BAR_SLICE_COUNT, ColorMath.White, ShaderType.Normal, this.FacingDegreesOfLastOfficialAction, 0, scale + Mathf.Sin(Time.time * 8) * oscillate, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.WorldMap_GameEntities_UnitsUnderlaysBySeries);
             }
             IGameImage use;
             if (fog)
@@ -465,7 +465,7 @@ public class GameEntity
             // layer below the main sprite so it shows as a border.
             if (this.TypeData.Category != GameEntityCategory.Exo && !deactivated && !this.TypeData.ActsLikePlayerAlly)
             {
-                R.DrawImageScaled(use, rect.X, rect.Y - HEALTH_BAR_SLICE_COUNT, (this.MutableOfficial.FactionOwnership == FactionOwnership.PlayerSquad) ? ColorMath.Blue : ColorMath.Red,
+                R.DrawImageScaled(use, drawLocation.X, drawLocation.Y - HEALTH_BAR_SLICE_COUNT, (this.MutableOfficial.FactionOwnership == FactionOwnership.PlayerSquad) ? ColorMath.Blue : ColorMath.Red,
                     (fog ? ShaderType.TintOrthographic : ShaderType.TintPerspective), this.FacingDegreesOfLastOfficialAction, 0, (fog ? 1.2f : 1.1f), false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, (DrawLayer)((int)layer - 1));
             }
 
@@ -478,7 +478,7 @@ public class GameEntity
                     drawColor *= ColorMath.LightBlue;
             }
 
-            R.DrawImage(use, rect.X, rect.Y - HEALTH_BAR_SLICE_COUNT, drawColor, ShaderType.Normal, this.FacingDegreesOfLastOfficialAction, 0, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, layer);
+            R.DrawImage(use, drawLocation.X, drawLocation.Y - HEALTH_BAR_SLICE_COUNT, drawColor, ShaderType.Normal, this.FacingDegreesOfLastOfficialAction, 0, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, layer);
             float predictedDamage = 0;
             if (GetEffectiveIsFriendlyToPlayerTeam(false))
             {
@@ -527,11 +527,11 @@ public class GameEntity
             // health is not shown for units out of sight.
             if ((this.MutableOfficial.HealthLost > 0 || predictedDamage > 0) && !fog)
             {
-                R.DrawImage(GetHealthBarImage(predictedDamage, 0), rect.X, rect.Y - (HEALTH_BAR_SLICE_COUNT + 1), drawColor, ShaderType.Normal, 0, 0, DrawFrom.BottomCenterGameUnits, DrawLayer.WorldMap_NonSimText);
+                R.DrawImage(GetHealthBarImage(predictedDamage, 0), drawLocation.X, drawLocation.Y - (HEALTH_BAR_SLICE_COUNT + 1), drawColor, ShaderType.Normal, 0, 0, DrawFrom.BottomCenterGameUnits, DrawLayer.WorldMap_NonSimText);
             }
             if (this.DebugText != null && this.DebugText != "")
             {
-                R.DrawSpriteText(DebugText, rect.X, rect.Y, 11, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.GameUnits, DrawLayer.WorldMap_NonSimText);
+                R.DrawSpriteText(DebugText, drawLocation.X, drawLocation.Y, 11, ColorMath.White, BitmapFontType.SpaceExplorerBlackOutline, DrawIn.GameUnits, DrawLayer.WorldMap_NonSimText);
             }
 
             // Extra overlays for the locally selected exo only: the direction arrow and threat
@@ -547,7 +547,7 @@ public class GameEntity
                             Game.Instance.MouseMovementCurrentDirection = FourDirection.Length;
                         else
                         {
-                            ZenmevelPoint mouseCoord = Game.Instance.PointToCursor(rect);
+                            ZenmevelPoint mouseCoord = Game.Instance.PointToCursor(drawLocation);
                             mouseCoord.Y -= HEALTH_BAR_SLICE_COUNT;
                             // The larger axis of the cursor offset picks the direction. For
                             // example, 40 units horizontally and 10 vertically gives East or West.
@@ -590,7 +590,7 @@ public class GameEntity
                                 rotation = 0;
                                 break;
                         }
-                        R.DrawImage(Game.imgDirectionArrow, rect.X + offsetX, rect.Y - HEALTH_BAR_SLICE_COUNT+offsetY, (drawColor), ShaderType.Normal, rotation, 0, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, (DrawLayer)(((int)layer) - 1));
+                        R.DrawImage(Game.imgDirectionArrow, drawLocation.X + offsetX, drawLocation.Y - HEALTH_BAR_SLICE_COUNT+offsetY, (drawColor), ShaderType.Normal, rotation, 0, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center, (DrawLayer)(((int)layer) - 1));
                     }
 
                     if (!this.MutableOfficial.CurrentlyInStealth)
