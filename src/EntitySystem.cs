@@ -242,9 +242,6 @@ public class EntitySystem {
   }
   private bool Helper_CheckForWritingStatAndComparisonToBuffer( ZenmevelDoubleBufferedLabel[] BufferLabels, ref int NextBufferIndex, SystemModule ProposedModule, int ProposedModuleSlotIndex, string locaKey, EntitySystem.HelperDelegate_GetIntValueFromMutable valueDelegate, bool ShowIncreaseInRed, string PrefixStringIfActuallyDrawingLine, bool DrawEvenIfNoChange ) {
     bool ProposedModuleSlotIndexIsValid = ProposedModuleSlotIndex >= 0 && ProposedModuleSlotIndex < Modules.Count;
-    SystemModule existingModule = null;
-    if ( ProposedModuleSlotIndexIsValid )
-      existingModule = Modules[ProposedModuleSlotIndex];
     int CurrentStatValue = valueDelegate( this.MutableOfficial );
     int ProposedStatValueWhenEquipped;
     if ( ProposedModuleSlotIndexIsValid )
@@ -365,9 +362,6 @@ public class EntitySystem {
   }
   private bool Helper_CheckForWritingStatAndComparisonToBuffer( ZenmevelDoubleBufferedLabel[] BufferLabels, ref int NextBufferIndex, SystemModule ProposedModule, int ProposedModuleSlotIndex, string locaKey, EntitySystem.HelperDelegate_GetFloatValueFromMutable valueDelegate, bool ShowIncreaseInRed, string PrefixStringIfActuallyDrawingLine, bool DrawEvenIfNoChange ) {
     bool ProposedModuleSlotIndexIsValid = ProposedModuleSlotIndex >= 0 && ProposedModuleSlotIndex < Modules.Count;
-    SystemModule existingModule = null;
-    if ( ProposedModuleSlotIndexIsValid )
-      existingModule = Modules[ProposedModuleSlotIndex];
     float CurrentStatValue = valueDelegate( this.MutableOfficial );
     float ProposedStatValueWhenEquipped;
     if ( ProposedModuleSlotIndexIsValid )
