@@ -242,9 +242,6 @@ public class EntitySystem {
   }
   private bool Helper_CheckForWritingStatAndComparisonToBuffer( ZenmevelDoubleBufferedLabel[] BufferLabels, ref int NextBufferIndex, SystemModule ProposedModule, int ProposedModuleSlotIndex, string locaKey, EntitySystem.HelperDelegate_GetIntValueFromMutable valueDelegate, bool ShowIncreaseInRed, string PrefixStringIfActuallyDrawingLine, bool DrawEvenIfNoChange ) {
     bool ProposedModuleSlotIndexIsValid = ProposedModuleSlotIndex >= 0 && ProposedModuleSlotIndex < Modules.Count;
-    SystemModule existingModule = null;
-    if ( ProposedModuleSlotIndexIsValid )
-      existingModule = Modules[ProposedModuleSlotIndex];
     int CurrentStatValue = valueDelegate( this.MutableOfficial );
     int ProposedStatValueWhenEquipped;
     if ( ProposedModuleSlotIndexIsValid )
@@ -365,9 +362,6 @@ public class EntitySystem {
   }
   private bool Helper_CheckForWritingStatAndComparisonToBuffer( ZenmevelDoubleBufferedLabel[] BufferLabels, ref int NextBufferIndex, SystemModule ProposedModule, int ProposedModuleSlotIndex, string locaKey, EntitySystem.HelperDelegate_GetFloatValueFromMutable valueDelegate, bool ShowIncreaseInRed, string PrefixStringIfActuallyDrawingLine, bool DrawEvenIfNoChange ) {
     bool ProposedModuleSlotIndexIsValid = ProposedModuleSlotIndex >= 0 && ProposedModuleSlotIndex < Modules.Count;
-    SystemModule existingModule = null;
-    if ( ProposedModuleSlotIndexIsValid )
-      existingModule = Modules[ProposedModuleSlotIndex];
     float CurrentStatValue = valueDelegate( this.MutableOfficial );
     float ProposedStatValueWhenEquipped;
     if ( ProposedModuleSlotIndexIsValid )
@@ -627,7 +621,7 @@ public class EntitySystem {
           float percentBasedOnRange = (float)manhattanToTarget / attackRange;
           float additionalConeMultiplier = 0.33f + percentBasedOnRange * 0.67f; //the greater percentage of the range, the wider the area hit
           int splashDamageRadius = sysData.GetEffectiveSplashDamageRadius();
-          float maxDegreesToHitAtAllInWholeDegrees = (float)(sysData.GetEffectiveSplashDamageRadius() * 10 * additionalConeMultiplier);
+          float maxDegreesToHitAtAllInWholeDegrees = sysData.GetEffectiveSplashDamageRadius() * 10 * additionalConeMultiplier;
           if ( maxDegreesToHitAtAllInWholeDegrees < 10 )
             maxDegreesToHitAtAllInWholeDegrees = 10;
           if ( maxDegreesToHitAtAllInWholeDegrees > 120 )
