@@ -22,17 +22,15 @@ public class MapModel
   {
     MapModel mapModel = new MapModel();
     mapModel.OverallBounds = OverallBounds;
-    int x1 = mapModel.OverallBounds.X;
-    int y1 = mapModel.OverallBounds.Y;
-    mapModel.OverallBounds = mapModel.OverallBounds.MoveLeft(x1).MoveUp(y1);
-    int index1 = 1;
-    for (int count = mapModel.Rooms.Count; index1 < count; ++index1)
+    int offsetX = mapModel.OverallBounds.X;
+    int offsetY = mapModel.OverallBounds.Y;
+    mapModel.OverallBounds = mapModel.OverallBounds.MoveLeft(offsetX).MoveUp(offsetY);
+    int index = 1;
+    for (int count = mapModel.Rooms.Count; index < count; ++index)
     {
-      MapModelRoom room = mapModel.Rooms[index1];
-      int x2 = room.OriginalCenter.X;
-      room.OriginalCenter.X = x2 - x1;
-      int y2 = room.OriginalCenter.Y;
-      room.OriginalCenter.Y = y2 - y1;
+      MapModelRoom room = mapModel.Rooms[index];
+      room.OriginalCenter.X = room.OriginalCenter.X - offsetX;
+      room.OriginalCenter.Y = room.OriginalCenter.Y - offsetY;
     }
     return mapModel;
   }
@@ -69,17 +67,17 @@ public class MapModel
   {
     MapModel mapModel = new MapModel();
     mapModel.OverallBounds = ZenmevelRectangle.Create(InputBuffer.ReadInt32(), InputBuffer.ReadInt32(), InputBuffer.ReadInt32(), InputBuffer.ReadInt32());
-    int num = InputBuffer.ReadInt32();
-    for (int index = 0; index < num; ++index)
+    int roomCount = InputBuffer.ReadInt32();
+    for (int index = 0; index < roomCount; ++index)
       mapModel.Rooms.Add(MapModelRoom.DeserializeFrom(mapModel, InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion));
     // The second pass links neighbours by index once all rooms exist, then drops the index list so
     // it is used only once.
-    for (int index1 = 0; index1 < mapModel.Rooms.Count; ++index1)
+    for (int roomIndex = 0; roomIndex < mapModel.Rooms.Count; ++roomIndex)
     {
-      MapModelRoom room = mapModel.Rooms[index1];
-      for (int index2 = 0; index2 < room.DeserializationOnly_ConnectedRoomIndexes.Count; ++index2)
-        room.ConnectedRooms.Add(mapModel.Rooms[room.DeserializationOnly_ConnectedRoomIndexes[index2]]);
-      room.DeserializationOnly_ConnectedRoomIndexes = (List<int>) null;
+      MapModelRoom room = mapModel.Rooms[roomIndex];
+      for (int linkIndex = 0; linkIndex < room.DeserializationOnly_ConnectedRoomIndexes.Count; ++linkIndex)
+        room.ConnectedRooms.Add(mapModel.Rooms[room.DeserializationOnly_ConnectedRoomIndexes[linkIndex]]);
+      room.DeserializationOnly_ConnectedRoomIndexes = null;
     }
     return mapModel;
   }

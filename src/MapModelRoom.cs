@@ -18,9 +18,9 @@ public class MapModelRoom
   /// Holds neighbour indexes only between reading a room and resolving them into ConnectedRooms
   /// once every room of the model exists.
   /// </summary>
-  public List<int> DeserializationOnly_ConnectedRoomIndexes = (List<int>) null;
+  public List<int> DeserializationOnly_ConnectedRoomIndexes = null;
   public int TempPathfinding_CumulativeCost = 0;
-  public MapModelRoom TempPathfinding_ParentTile = (MapModelRoom) null;
+  public MapModelRoom TempPathfinding_ParentTile = null;
   public int TempPathfinding_PathfindingCall = 0;
   public bool TempPathfinding_InOpenList = false;
   public bool TempPathfinding_InClosedList = false;
@@ -36,7 +36,7 @@ public class MapModelRoom
     this.OriginalCenter = OriginalCenter;
     this.FloorType = FloorType;
     this.OriginalRole = Role;
-    this.ComponentRectangles.AddRange((IEnumerable<ZenmevelRectangle>) ComponentRectangles);
+    this.ComponentRectangles.AddRange(ComponentRectangles);
   }
 
   /// <summary>
@@ -77,12 +77,12 @@ public class MapModelRoom
     MapModelRoomRole Role = (MapModelRoomRole) InputBuffer.ReadInt32();
     MapModelRoom mapModelRoom = new MapModelRoom(Model, OriginalCenter, FloorType, Role);
     mapModelRoom.FeatureType = (WorldMapTileType) InputBuffer.ReadInt32();
-    int num1 = InputBuffer.ReadInt32();
-    for (int index = 0; index < num1; ++index)
+    int rectangleCount = InputBuffer.ReadInt32();
+    for (int index = 0; index < rectangleCount; ++index)
       mapModelRoom.ComponentRectangles.Add(ZenmevelRectangle.Create(InputBuffer.ReadInt32(), InputBuffer.ReadInt32(), InputBuffer.ReadInt32(), InputBuffer.ReadInt32()));
     mapModelRoom.DeserializationOnly_ConnectedRoomIndexes = new List<int>();
-    int num2 = InputBuffer.ReadInt32();
-    for (int index = 0; index < num2; ++index)
+    int connectedRoomCount = InputBuffer.ReadInt32();
+    for (int index = 0; index < connectedRoomCount; ++index)
       mapModelRoom.DeserializationOnly_ConnectedRoomIndexes.Add(InputBuffer.ReadInt32());
     return mapModelRoom;
   }
@@ -93,9 +93,9 @@ public class MapModelRoom
   /// </summary>
   public bool ContainsTileOfType(MissionMapDefinition MapDefinition, WorldMapTileType TileType)
   {
-    for (int index1 = 0; index1 < this.ComponentRectangles.Count; ++index1)
+    for (int index = 0; index < this.ComponentRectangles.Count; ++index)
     {
-      ZenmevelRectangle componentRectangle = this.ComponentRectangles[index1];
+      ZenmevelRectangle componentRectangle = this.ComponentRectangles[index];
       for (int x = componentRectangle.Left; x < componentRectangle.Right; ++x)
       {
         for (int y = componentRectangle.Top; y < componentRectangle.Bottom; ++y)
