@@ -15,8 +15,8 @@ public class RoomEnemyPopulator
   /// </summary>
   private static List<MissionMapDefinitionCell> workingMapCells = new List<MissionMapDefinitionCell>();
   public static List<GameEntityTypeData> workingEntityTypes = new List<GameEntityTypeData>();
-  private static readonly List<ZenmevelPoint> tempStatic_PopulateRoomTargets1 = new List<ZenmevelPoint>();
-  private static readonly List<ZenmevelPoint> tempStatic_PopulateRoomTargets2 = new List<ZenmevelPoint>();
+  private static readonly List<ZenmevelPoint> tempStatic_PopulateRoomTargets = new List<ZenmevelPoint>();
+  private static readonly List<ZenmevelPoint> tempStatic_PopulateRoomSpecialTargets = new List<ZenmevelPoint>();
 
   private RoomEnemyPopulator()
   {
@@ -29,7 +29,7 @@ public class RoomEnemyPopulator
     if (Patterns == null)
       return;
     for (int index = 0; index < Count; ++index)
-      this.EligiblePatterns.AddRange((IEnumerable<RoomEnemyPopulationPattern>) Patterns);
+      this.EligiblePatterns.AddRange(Patterns);
   }
 
   /// <summary>
@@ -47,7 +47,7 @@ public class RoomEnemyPopulator
     if (EntityTypes == null || this.EligibleMainEntityTypeSets.Count <= 0)
       return;
     for (int index = 0; index < Count; ++index)
-      this.EligibleMainEntityTypeSets[this.EligibleMainEntityTypeSets.Count - 1].AddRange((IEnumerable<GameEntityTypeData>) EntityTypes);
+      this.EligibleMainEntityTypeSets[this.EligibleMainEntityTypeSets.Count - 1].AddRange(EntityTypes);
   }
 
   public void StartNewSpecialEntityTypeSet()
@@ -62,7 +62,7 @@ public class RoomEnemyPopulator
     if (EntityTypes == null || this.EligibleSpecialEntityTypeSets.Count <= 0)
       return;
     for (int index = 0; index < Count; ++index)
-      this.EligibleSpecialEntityTypeSets[this.EligibleSpecialEntityTypeSets.Count - 1].AddRange((IEnumerable<GameEntityTypeData>) EntityTypes);
+      this.EligibleSpecialEntityTypeSets[this.EligibleSpecialEntityTypeSets.Count - 1].AddRange(EntityTypes);
   }
 
   /// <summary>
@@ -80,12 +80,12 @@ public class RoomEnemyPopulator
     // Cells are matched to the room by its index in the model's room list.
     int modelRoomIndex = MapDefinition.Model.Rooms.IndexOf(Room);
     RoomEnemyPopulationPattern eligiblePattern = this.EligiblePatterns[Random.Next(0, this.EligiblePatterns.Count)];
-    List<ZenmevelPoint> zenmevelPointList1 = RoomEnemyPopulator.tempStatic_PopulateRoomTargets1;
-    List<ZenmevelPoint> zenmevelPointList2 = RoomEnemyPopulator.tempStatic_PopulateRoomTargets2;
-    zenmevelPointList1.Clear();
-    zenmevelPointList2.Clear();
+    List<ZenmevelPoint> botSpots = RoomEnemyPopulator.tempStatic_PopulateRoomTargets;
+    List<ZenmevelPoint> specialBotSpots = RoomEnemyPopulator.tempStatic_PopulateRoomSpecialTargets;
+    botSpots.Clear();
+    specialBotSpots.Clear();
     // Counts the room's cells but is never read afterwards.
-    int num1 = 0;
+    int roomCellCount = 0;
     switch (eligiblePattern)
     {
       case RoomEnemyPopulationPattern.OnBotSpots:
@@ -99,17 +99,17 @@ public class RoomEnemyPopulator
             MissionMapDefinitionCell cellAtPoint = MapDefinition.GetCellAtPoint(locationCopy);
             if (cellAtPoint.ModelRoomIndex == modelRoomIndex)
             {
-              ++num1;
+              ++roomCellCount;
               // Cells that already hold an entity are skipped.
               if (cellAtPoint.EntityType == GameEntityType.None)
               {
                 switch (cellAtPoint.TileType)
                 {
                   case WorldMapTileType.BotSpot:
-                    zenmevelPointList1.Add(locationCopy);
+                    botSpots.Add(locationCopy);
                     continue;
                   case WorldMapTileType.BotSpotSpecial:
-                    zenmevelPointList2.Add(locationCopy);
+                    specialBotSpots.Add(locationCopy);
                     continue;
                   default:
                     continue;
@@ -123,40 +123,40 @@ public class RoomEnemyPopulator
     // Special bots appear only once more days than the difficulty's threshold have passed,
     // counting days as 50 minus DaysLeft. For example, with a threshold of 8 and 40 days left, 8 <
     // 10 passes.
-    if (World.Instance.Difficulty.NoSpecialSeedingBotsForDays < 50 - World.Instance.DaysLeft && zenmevelPointList2.Count > 0)
+    if (World.Instance.Difficulty.NoSpecialSeedingBotsForDays < 50 - World.Instance.DaysLeft && specialBotSpots.Count > 0)
     {
-      List<GameEntityTypeData> entityTypeDataList = (List<GameEntityTypeData>) null;
+      List<GameEntityTypeData> specialEntityTypes = null;
       if (this.EligibleSpecialEntityTypeSets.Count > 0)
-        entityTypeDataList = this.EligibleSpecialEntityTypeSets[Random.Next(0, this.EligibleSpecialEntityTypeSets.Count)];
-      if (entityTypeDataList != null)
+        specialEntityTypes = this.EligibleSpecialEntityTypeSets[Random.Next(0, this.EligibleSpecialEntityTypeSets.Count)];
+      if (specialEntityTypes != null)
       {
-        for (int index = 0; index < zenmevelPointList2.Count; ++index)
+        for (int index = 0; index < specialBotSpots.Count; ++index)
         {
           // Each special spot draws its type on its own, so one room can mix types; an empty
           // chosen set would make this draw out of range.
-          GameEntityTypeData gameEntityTypeData = entityTypeDataList[Random.Next(0, entityTypeDataList.Count)];
-          MissionMapDefinitionCell cellAtPoint = MapDefinition.GetCellAtPoint(zenmevelPointList2[index]);
-          cellAtPoint.EntityType = gameEntityTypeData.Type;
-          MissionMapTypeData.logging_SpecialBotSelectionCounts[gameEntityTypeData.Type] = MissionMapTypeData.logging_SpecialBotSelectionCounts[gameEntityTypeData.Type] + 1;
+          GameEntityTypeData specialEntityType = specialEntityTypes[Random.Next(0, specialEntityTypes.Count)];
+          MissionMapDefinitionCell cellAtPoint = MapDefinition.GetCellAtPoint(specialBotSpots[index]);
+          cellAtPoint.EntityType = specialEntityType.Type;
+          MissionMapTypeData.logging_SpecialBotSelectionCounts[specialEntityType.Type] = MissionMapTypeData.logging_SpecialBotSelectionCounts[specialEntityType.Type] + 1;
         }
       }
     }
-    List<GameEntityTypeData> entityTypeDataList1 = (List<GameEntityTypeData>) null;
+    List<GameEntityTypeData> mainEntityTypes = null;
     if (this.EligibleMainEntityTypeSets.Count > 0)
-      entityTypeDataList1 = this.EligibleMainEntityTypeSets[Random.Next(0, this.EligibleMainEntityTypeSets.Count)];
-    if (entityTypeDataList1 == null || entityTypeDataList1.Count <= 0)
+      mainEntityTypes = this.EligibleMainEntityTypeSets[Random.Next(0, this.EligibleMainEntityTypeSets.Count)];
+    if (mainEntityTypes == null || mainEntityTypes.Count <= 0)
       return;
     // Copies the chosen set so picks do not touch the shared set list.
     RoomEnemyPopulator.workingEntityTypes.Clear();
-    for (int index = entityTypeDataList1.Count - 1; index >= 0; --index)
-      RoomEnemyPopulator.workingEntityTypes.Add(entityTypeDataList1[index]);
+    for (int index = mainEntityTypes.Count - 1; index >= 0; --index)
+      RoomEnemyPopulator.workingEntityTypes.Add(mainEntityTypes[index]);
     // Spots are taken in random order and each is used once; the type list is never shrunk, so
     // types can repeat and every spot gets filled.
-    while (zenmevelPointList1.Count > 0 && RoomEnemyPopulator.workingEntityTypes.Count > 0)
+    while (botSpots.Count > 0 && RoomEnemyPopulator.workingEntityTypes.Count > 0)
     {
-      int index = Random.Next(0, zenmevelPointList1.Count);
-      MissionMapDefinitionCell cellAtPoint = MapDefinition.GetCellAtPoint(zenmevelPointList1[index]);
-      zenmevelPointList1.RemoveAt(index);
+      int index = Random.Next(0, botSpots.Count);
+      MissionMapDefinitionCell cellAtPoint = MapDefinition.GetCellAtPoint(botSpots[index]);
+      botSpots.RemoveAt(index);
       if (cellAtPoint == null)
         continue;
       if (RoomEnemyPopulator.workingEntityTypes.Count <= 0)
