@@ -49,12 +49,12 @@ public class GeneralDifficultyData
   public GeneralDifficultyData(GeneralDifficulty Difficulty)
   {
     this.Difficulty = Difficulty;
-    string str = "";
+    string descriptionKeyName = "";
     float baseValue;
-    float baseTheoreticalExponent1;
-    float baseTheoreticalExponent2;
-    float baseTheoreticalExponent3;
-    float baseTheoreticalExponent4;
+    float normalHealthExponent;
+    float normalAttackExponent;
+    float bossHealthExponent;
+    float bossAttackExponent;
     switch (this.Difficulty)
     {
       case GeneralDifficulty.Length:
@@ -64,14 +64,14 @@ public class GeneralDifficultyData
         this.ManufacturingLevelIncreasesPerDay = 1;
         this.StartingBotsDivisor = 3;
         this.BotRangeIncreasesEveryXLevels = 12;
-        str = "Casual";
+        descriptionKeyName = "Casual";
         this.MaxHQHealth = 10;
         this.MaxAllowedRobotLevel = 10;
         baseValue = 1f;
-        baseTheoreticalExponent1 = 1.11f;
-        baseTheoreticalExponent2 = 1.11f;
-        baseTheoreticalExponent3 = 1.08f;
-        baseTheoreticalExponent4 = 1.08f;
+        normalHealthExponent = 1.11f;
+        normalAttackExponent = 1.11f;
+        bossHealthExponent = 1.08f;
+        bossAttackExponent = 1.08f;
         this.PotionTypeCountsByCategory[1] = 3;
         this.PotionTypeCountsByCategory[2] = 6;
         this.PotionTypeCountsByCategory[3] = 3;
@@ -86,14 +86,14 @@ public class GeneralDifficultyData
         this.ManufacturingLevelIncreasesPerDay = 6;
         this.BotRangeIncreasesEveryXLevels = 5;
         this.EnemyAlertRange = 11;
-        str = "Easy";
+        descriptionKeyName = "Easy";
         this.MaxHQHealth = 7;
         this.MaxAllowedRobotLevel = 18;
         baseValue = 2f;
-        baseTheoreticalExponent1 = 1.12f;
-        baseTheoreticalExponent2 = 1.15f;
-        baseTheoreticalExponent3 = 1.09f;
-        baseTheoreticalExponent4 = 1.1f;
+        normalHealthExponent = 1.12f;
+        normalAttackExponent = 1.15f;
+        bossHealthExponent = 1.09f;
+        bossAttackExponent = 1.1f;
         this.StorePurchasePriceMultiplier = 1.2f;
         this.PotionTypeCountsByCategory[1] = 2;
         this.PotionTypeCountsByCategory[2] = 6;
@@ -110,14 +110,14 @@ public class GeneralDifficultyData
         this.ManufacturingLevelIncreasesPerDay = 7;
         this.BotRangeIncreasesEveryXLevels = 5;
         this.EnemyAlertRange = 12;
-        str = "Medium";
+        descriptionKeyName = "Medium";
         this.MaxHQHealth = 5;
         this.MaxAllowedRobotLevel = 19;
         baseValue = 2.33f;
-        baseTheoreticalExponent1 = 1.123f;
-        baseTheoreticalExponent2 = 1.16f;
-        baseTheoreticalExponent3 = 1.093f;
-        baseTheoreticalExponent4 = 1.11f;
+        normalHealthExponent = 1.123f;
+        normalAttackExponent = 1.16f;
+        bossHealthExponent = 1.093f;
+        bossAttackExponent = 1.11f;
         this.StorePurchasePriceMultiplier = 1.33f;
         this.PotionTypeCountsByCategory[1] = 1;
         this.PotionTypeCountsByCategory[2] = 5;
@@ -135,12 +135,12 @@ public class GeneralDifficultyData
         this.BotRangeIncreasesEveryXLevels = 5;
         this.EnemyAlertRange = 13;
         baseValue = 2.66f;
-        baseTheoreticalExponent1 = 1.126f;
-        baseTheoreticalExponent2 = 1.17f;
-        baseTheoreticalExponent3 = 1.096f;
-        baseTheoreticalExponent4 = 1.12f;
+        normalHealthExponent = 1.126f;
+        normalAttackExponent = 1.17f;
+        bossHealthExponent = 1.096f;
+        bossAttackExponent = 1.12f;
         this.StorePurchasePriceMultiplier = 1.46f;
-        str = "Hard";
+        descriptionKeyName = "Hard";
         this.MaxHQHealth = 4;
         this.MaxAllowedRobotLevel = 21;
         this.AllowLineageLevelsToExceedAverageBy = 6;
@@ -160,12 +160,12 @@ public class GeneralDifficultyData
         this.BotRangeIncreasesEveryXLevels = 4;
         this.EnemyAlertRange = 14;
         baseValue = 3f;
-        baseTheoreticalExponent1 = 1.13f;
-        baseTheoreticalExponent2 = 1.18f;
-        baseTheoreticalExponent3 = 1.1f;
-        baseTheoreticalExponent4 = 1.13f;
+        normalHealthExponent = 1.13f;
+        normalAttackExponent = 1.18f;
+        bossHealthExponent = 1.1f;
+        bossAttackExponent = 1.13f;
         this.StorePurchasePriceMultiplier = 1.6f;
-        str = "Expert";
+        descriptionKeyName = "Expert";
         this.MaxHQHealth = 3;
         this.MaxAllowedRobotLevel = 22;
         this.AllowLineageLevelsToExceedAverageBy = 7;
@@ -184,12 +184,12 @@ public class GeneralDifficultyData
         this.BotRangeIncreasesEveryXLevels = 4;
         this.EnemyAlertRange = 18;
         baseValue = 4f;
-        baseTheoreticalExponent1 = 1.14f;
-        baseTheoreticalExponent2 = 1.19f;
-        baseTheoreticalExponent3 = 1.11f;
-        baseTheoreticalExponent4 = 1.14f;
+        normalHealthExponent = 1.14f;
+        normalAttackExponent = 1.19f;
+        bossHealthExponent = 1.11f;
+        bossAttackExponent = 1.14f;
         this.StorePurchasePriceMultiplier = 2.8f;
-        str = "Misery";
+        descriptionKeyName = "Misery";
         this.MaxHQHealth = 2;
         this.MaxAllowedRobotLevel = 25;
         this.AllowLineageLevelsToExceedAverageBy = 8;
@@ -209,12 +209,11 @@ public class GeneralDifficultyData
     // Scales robot type count by MaxAllowedRobotLevel over 50. For example, 100 types at level cap
     // 18 give round(36) = 36 levels per day.
     this.EnemyLevelsPerDay = Mathf.RoundToInt((float) GameEntityTypeData.RobotsWithLevels_All.Count / 50f * (float) this.MaxAllowedRobotLevel);
-    // The attack tables use exponents 2 and 4 and the boss health table uses 3, so the variables
-    // are not in list order.
-    this.Helper_PopulateMulitplierListByTritileModel(baseValue, baseTheoreticalExponent1, this.MaxAllowedRobotLevel, this.NormalRobotHealthMultiplierByLevel);
-    this.Helper_PopulateMulitplierListByTritileModel(baseValue, baseTheoreticalExponent3, this.MaxAllowedRobotLevel, this.BossRobotHealthMultiplierByLevel);
-    this.Helper_PopulateMulitplierListByTritileModel(baseValue, baseTheoreticalExponent2, this.MaxAllowedRobotLevel, this.NormalRobotAttackMultiplierByLevel);
-    this.Helper_PopulateMulitplierListByTritileModel(baseValue, baseTheoreticalExponent4, this.MaxAllowedRobotLevel, this.BossRobotAttackMultiplierByLevel);
+    // The health tables are built first, then the attack tables.
+    this.Helper_PopulateMulitplierListByTritileModel(baseValue, normalHealthExponent, this.MaxAllowedRobotLevel, this.NormalRobotHealthMultiplierByLevel);
+    this.Helper_PopulateMulitplierListByTritileModel(baseValue, bossHealthExponent, this.MaxAllowedRobotLevel, this.BossRobotHealthMultiplierByLevel);
+    this.Helper_PopulateMulitplierListByTritileModel(baseValue, normalAttackExponent, this.MaxAllowedRobotLevel, this.NormalRobotAttackMultiplierByLevel);
+    this.Helper_PopulateMulitplierListByTritileModel(baseValue, bossAttackExponent, this.MaxAllowedRobotLevel, this.BossRobotAttackMultiplierByLevel);
     switch (this.Difficulty)
     {
       case GeneralDifficulty.Casual:
@@ -242,7 +241,7 @@ public class GeneralDifficultyData
     this.JustTheName = Language.Current.GetValue("GameDifficulty_JustTheName_" + (object) this.Difficulty);
     this.Name = Language.Current.GetValue("GameDifficulty_" + (object) this.Difficulty);
     // The description key uses the English name set in the switch, not the enum text.
-    this.Description = Language.Current.GetValue("GameDifficultyGroup_Desc_" + str);
+    this.Description = Language.Current.GetValue("GameDifficultyGroup_Desc_" + descriptionKeyName);
     this.Description = this.Name + "\n" + this.Description;
     this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyLevelsPerDayLine"), (object) this.EnemyLevelsPerDay, (object) GameEntityTypeData.RobotsWithLevels_All.Count);
     this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("BotRangeIncreasesEveryXLevels"), (object) this.BotRangeIncreasesEveryXLevels);
@@ -279,34 +278,35 @@ public class GeneralDifficultyData
     // the balance file.
     if ((double) this.debugOnly_BaseNormalRobotHealthExponent == -1.0)
       this.debugOnly_BaseNormalRobotHealthExponent = baseTheoreticalExponent;
-    float num1 = 1f;
+    float fullValue = 1f;
     for (int index = 0; index < numberOfLevelsToPopulate; ++index)
-      num1 *= baseTheoreticalExponent;
-    float num2 = num1 - baseValue;
-    float num3 = baseValue + num2 / 5f;
-    float num4 = baseValue + num2 / 2f;
-    float num5 = baseValue + num2;
-    // Levels under 3 make num6 zero and divide by zero below, giving infinite or NaN entries.
-    int num6 = Mathf.CeilToInt((float) (numberOfLevelsToPopulate / 3));
-    int num7 = Mathf.CeilToInt((float) (numberOfLevelsToPopulate * 2 / 3));
-    int num8 = numberOfLevelsToPopulate - 1;
-    float num9 = (float) (((double) num3 - (double) baseValue) / (double) num6);
-    float num10 = (float) (((double) num4 - (double) num3) / (double) (num7 - num6));
-    float num11 = (float) (((double) num5 - (double) num4) / (double) (num8 - num7));
-    for (int index = 0; index <= num6; ++index)
+      fullValue *= baseTheoreticalExponent;
+    float rise = fullValue - baseValue;
+    float firstBreakpointValue = baseValue + rise / 5f;
+    float secondBreakpointValue = baseValue + rise / 2f;
+    float lastLevelValue = baseValue + rise;
+    // Levels under 3 make firstBreakpoint zero and divide by zero below, giving infinite or NaN
+    // entries.
+    int firstBreakpoint = Mathf.CeilToInt((float) (numberOfLevelsToPopulate / 3));
+    int secondBreakpoint = Mathf.CeilToInt((float) (numberOfLevelsToPopulate * 2 / 3));
+    int lastLevelIndex = numberOfLevelsToPopulate - 1;
+    float firstSegmentStep = (float) (((double) firstBreakpointValue - (double) baseValue) / (double) firstBreakpoint);
+    float secondSegmentStep = (float) (((double) secondBreakpointValue - (double) firstBreakpointValue) / (double) (secondBreakpoint - firstBreakpoint));
+    float lastSegmentStep = (float) (((double) lastLevelValue - (double) secondBreakpointValue) / (double) (lastLevelIndex - secondBreakpoint));
+    for (int index = 0; index <= firstBreakpoint; ++index)
     {
       int num12 = index;
-      listToPopulate.Add(baseValue + (float) num12 * num9);
+      listToPopulate.Add(baseValue + (float) num12 * firstSegmentStep);
     }
-    for (int index = num6 + 1; index <= num7; ++index)
+    for (int index = firstBreakpoint + 1; index <= secondBreakpoint; ++index)
     {
-      int num13 = index - num6;
-      listToPopulate.Add(num3 + (float) num13 * num10);
+      int num13 = index - firstBreakpoint;
+      listToPopulate.Add(firstBreakpointValue + (float) num13 * secondSegmentStep);
     }
-    for (int index = num7 + 1; index <= num8; ++index)
+    for (int index = secondBreakpoint + 1; index <= lastLevelIndex; ++index)
     {
-      int num14 = index - num7;
-      listToPopulate.Add(num4 + (float) num14 * num11);
+      int num14 = index - secondBreakpoint;
+      listToPopulate.Add(secondBreakpointValue + (float) num14 * lastSegmentStep);
     }
   }
 
@@ -329,43 +329,43 @@ public class GeneralDifficultyData
     // Sorts by SortOrder, with the enum value breaking ties.
     GeneralDifficultyData.Sorted.Sort((Comparison<GeneralDifficultyData>) ((r1, r2) =>
     {
-      int num = r1.SortOrder.CompareTo(r2.SortOrder);
-      if (num == 0)
-        num = r1.Difficulty.CompareTo((object) r2.Difficulty);
-      return num;
+      int result = r1.SortOrder.CompareTo(r2.SortOrder);
+      if (result == 0)
+        result = r1.Difficulty.CompareTo((object) r2.Difficulty);
+      return result;
     }));
     // Writes a CSV that has, for each level up to the highest cap, the pure exponential value and
     // the table value for each difficulty. Cells past a difficulty's cap stay empty, but the
     // commas remain so columns stay aligned.
     ZenmevelCharacterBuffer Output = new ZenmevelCharacterBuffer();
     Output.Add("\"Level\"");
-    int num1 = 0;
+    int highestMaxLevel = 0;
     foreach (GeneralDifficultyData sorted in GeneralDifficultyData.Sorted)
     {
       Output.Add(",").Add(sorted.JustTheName).Add("_Old");
       Output.Add(",").Add(sorted.JustTheName).Add("_New");
-      if (num1 < sorted.MaxAllowedRobotLevel)
-        num1 = sorted.MaxAllowedRobotLevel;
+      if (highestMaxLevel < sorted.MaxAllowedRobotLevel)
+        highestMaxLevel = sorted.MaxAllowedRobotLevel;
     }
-    for (int index1 = 0; index1 < num1; ++index1)
+    for (int levelIndex = 0; levelIndex < highestMaxLevel; ++levelIndex)
     {
-      int num2 = index1 + 1;
+      int level = levelIndex + 1;
       Output.Add(Environment.NewLine);
-      Output.Add(num2);
+      Output.Add(level);
       foreach (GeneralDifficultyData sorted in GeneralDifficultyData.Sorted)
       {
         Output.Add(",");
-        if (num2 <= sorted.MaxAllowedRobotLevel)
+        if (level <= sorted.MaxAllowedRobotLevel)
         {
           float theoreticalExponent = sorted.debugOnly_BaseNormalRobotHealthExponent;
-          float num3 = 1f;
-          for (int index2 = 0; index2 < num2; ++index2)
-            num3 *= theoreticalExponent;
-          Output.Add(num3.ToString("0.00"));
+          float exponentialValue = 1f;
+          for (int index = 0; index < level; ++index)
+            exponentialValue *= theoreticalExponent;
+          Output.Add(exponentialValue.ToString("0.00"));
         }
         Output.Add(",");
-        if (num2 <= sorted.MaxAllowedRobotLevel)
-          Output.Add(sorted.GetShieldMultiplierForLevel(index1 + 1, false).ToString("0.00"));
+        if (level <= sorted.MaxAllowedRobotLevel)
+          Output.Add(sorted.GetShieldMultiplierForLevel(levelIndex + 1, false).ToString("0.00"));
       }
     }
     Configuration.WriteToInfoFile("BalanceInfo_DifficultyBotScaling.csv", Output.ToString(), false, -1);
