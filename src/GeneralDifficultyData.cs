@@ -38,7 +38,7 @@ public class GeneralDifficultyData
   /// <summary>
   /// Indexed by the enum value, with six slots.
   /// </summary>
-  public static GeneralDifficultyData[] Lookup = new GeneralDifficultyData[6];
+  public static GeneralDifficultyData[] Lookup = new GeneralDifficultyData[(int) GeneralDifficulty.Length];
   private static bool HasInitialized = false;
   public static List<GeneralDifficultyData> Sorted = new List<GeneralDifficultyData>();
 
@@ -203,12 +203,12 @@ public class GeneralDifficultyData
         this.HealthMagnitudeDependentEffectMultiplier = 2f;
         break;
       default:
-        ZenmevelDebugging.ZenmevelDebugLogSingleLine("Missing definitions for GeneralDifficulty " + (object) this.Difficulty, Verbosity.Displayed);
+        ZenmevelDebugging.ZenmevelDebugLogSingleLine("Missing definitions for GeneralDifficulty " + this.Difficulty, Verbosity.Displayed);
         return;
     }
     // Scales robot type count by MaxAllowedRobotLevel over 50. For example, 100 types at level cap
     // 18 give round(36) = 36 levels per day.
-    this.EnemyLevelsPerDay = Mathf.RoundToInt((float) GameEntityTypeData.RobotsWithLevels_All.Count / 50f * (float) this.MaxAllowedRobotLevel);
+    this.EnemyLevelsPerDay = Mathf.RoundToInt(GameEntityTypeData.RobotsWithLevels_All.Count / 50f * this.MaxAllowedRobotLevel);
     // The health tables are built first, then the attack tables.
     this.Helper_PopulateMulitplierListByTritileModel(baseValue, normalHealthExponent, this.MaxAllowedRobotLevel, this.NormalRobotHealthMultiplierByLevel);
     this.Helper_PopulateMulitplierListByTritileModel(baseValue, bossHealthExponent, this.MaxAllowedRobotLevel, this.BossRobotHealthMultiplierByLevel);
@@ -235,31 +235,31 @@ public class GeneralDifficultyData
         this.SortOrder = 6;
         break;
       default:
-        ZenmevelDebugging.ZenmevelDebugLogSingleLine("Missing sort order for GeneralDifficulty " + (object) this.Difficulty, Verbosity.Displayed);
+        ZenmevelDebugging.ZenmevelDebugLogSingleLine("Missing sort order for GeneralDifficulty " + this.Difficulty, Verbosity.Displayed);
         break;
     }
-    this.JustTheName = Language.Current.GetValue("GameDifficulty_JustTheName_" + (object) this.Difficulty);
-    this.Name = Language.Current.GetValue("GameDifficulty_" + (object) this.Difficulty);
+    this.JustTheName = Language.Current.GetValue("GameDifficulty_JustTheName_" + this.Difficulty);
+    this.Name = Language.Current.GetValue("GameDifficulty_" + this.Difficulty);
     // The description key uses the English name set in the switch, not the enum text.
     this.Description = Language.Current.GetValue("GameDifficultyGroup_Desc_" + descriptionKeyName);
     this.Description = this.Name + "\n" + this.Description;
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyLevelsPerDayLine"), (object) this.EnemyLevelsPerDay, (object) GameEntityTypeData.RobotsWithLevels_All.Count);
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("BotRangeIncreasesEveryXLevels"), (object) this.BotRangeIncreasesEveryXLevels);
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("ManufacturingLine"), (object) this.StartingManufacturingLevel, (object) this.ManufacturingLevelIncreasesPerDay);
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyShieldsScalingExponent"), (object) this.GetShieldMultiplierForLevel(1, false).ToString("0.00"), (object) this.GetShieldMultiplierForLevel(1, true).ToString("0.00"));
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyAttackScalingExponent"), (object) this.GetAttackMultiplierForLevel(1, false).ToString("0.00"), (object) this.GetAttackMultiplierForLevel(1, true).ToString("0.00"));
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyAlertRange"), (object) this.EnemyAlertRange);
-    if ((double) this.MultiplierForExoHealth != 1.0)
-      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("ExoHealthLine"), (object) this.MultiplierForExoHealth.ToString("0.##"));
-    if ((double) this.MultiplierForNonBossBotHealth != 1.0)
-      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyHealthLine"), (object) this.MultiplierForNonBossBotHealth.ToString("0.##"));
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyLevelsPerDayLine"), this.EnemyLevelsPerDay, GameEntityTypeData.RobotsWithLevels_All.Count);
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("BotRangeIncreasesEveryXLevels"), this.BotRangeIncreasesEveryXLevels);
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("ManufacturingLine"), this.StartingManufacturingLevel, this.ManufacturingLevelIncreasesPerDay);
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyShieldsScalingExponent"), this.GetShieldMultiplierForLevel(1, false).ToString("0.00"), this.GetShieldMultiplierForLevel(1, true).ToString("0.00"));
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyAttackScalingExponent"), this.GetAttackMultiplierForLevel(1, false).ToString("0.00"), this.GetAttackMultiplierForLevel(1, true).ToString("0.00"));
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyAlertRange"), this.EnemyAlertRange);
+    if (this.MultiplierForExoHealth != 1.0)
+      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("ExoHealthLine"), this.MultiplierForExoHealth.ToString("0.##"));
+    if (this.MultiplierForNonBossBotHealth != 1.0)
+      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("EnemyHealthLine"), this.MultiplierForNonBossBotHealth.ToString("0.##"));
     if (this.HandDesignedBotMixForDays != 0)
-      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("HandDesignedBotMixForDays"), (object) this.HandDesignedBotMixForDays);
+      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("HandDesignedBotMixForDays"), this.HandDesignedBotMixForDays);
     if (this.NoSpecialSeedingBotsForDays != 0)
-      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("NoSpecialSeedingBotsForDays"), (object) this.NoSpecialSeedingBotsForDays);
-    if ((double) this.StorePurchasePriceMultiplier != 1.0)
-      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("StorePurchasePriceMultiplierLine"), (object) this.StorePurchasePriceMultiplier.ToString("0.##"));
-    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("PointsMultiplier"), (object) this.WinScoreMultiplier);
+      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("NoSpecialSeedingBotsForDays"), this.NoSpecialSeedingBotsForDays);
+    if (this.StorePurchasePriceMultiplier != 1.0)
+      this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("StorePurchasePriceMultiplierLine"), this.StorePurchasePriceMultiplier.ToString("0.##"));
+    this.Description = this.Description + "\n" + string.Format(Language.Current.GetValue("PointsMultiplier"), this.WinScoreMultiplier);
   }
 
   /// <summary>
@@ -295,18 +295,15 @@ public class GeneralDifficultyData
     float lastSegmentStep = (float) (((double) lastLevelValue - (double) secondBreakpointValue) / (double) (lastLevelIndex - secondBreakpoint));
     for (int index = 0; index <= firstBreakpoint; ++index)
     {
-      int num12 = index;
-      listToPopulate.Add(baseValue + (float) num12 * firstSegmentStep);
+      listToPopulate.Add(baseValue + index * firstSegmentStep);
     }
     for (int index = firstBreakpoint + 1; index <= secondBreakpoint; ++index)
     {
-      int num13 = index - firstBreakpoint;
-      listToPopulate.Add(firstBreakpointValue + (float) num13 * secondSegmentStep);
+      listToPopulate.Add(firstBreakpointValue + (index - firstBreakpoint) * secondSegmentStep);
     }
     for (int index = secondBreakpoint + 1; index <= lastLevelIndex; ++index)
     {
-      int num14 = index - secondBreakpoint;
-      listToPopulate.Add(secondBreakpointValue + (float) num14 * lastSegmentStep);
+      listToPopulate.Add(secondBreakpointValue + (index - secondBreakpoint) * lastSegmentStep);
     }
   }
 
@@ -319,7 +316,7 @@ public class GeneralDifficultyData
     if (GeneralDifficultyData.HasInitialized)
       return;
     GeneralDifficultyData.HasInitialized = true;
-    for (GeneralDifficulty difficulty = GeneralDifficulty.Easy; (int) difficulty < 6; ++difficulty)
+    for (GeneralDifficulty difficulty = GeneralDifficulty.Easy; (int) difficulty < (int) GeneralDifficulty.Length; ++difficulty)
     {
       GeneralDifficultyData difficultyData = new GeneralDifficultyData(difficulty);
       GeneralDifficultyData.Lookup[(int) difficulty] = difficultyData;
@@ -327,13 +324,13 @@ public class GeneralDifficultyData
         GeneralDifficultyData.Sorted.Add(difficultyData);
     }
     // Sorts by SortOrder, with the enum value breaking ties.
-    GeneralDifficultyData.Sorted.Sort((Comparison<GeneralDifficultyData>) ((r1, r2) =>
+    GeneralDifficultyData.Sorted.Sort((r1, r2) =>
     {
       int result = r1.SortOrder.CompareTo(r2.SortOrder);
       if (result == 0)
-        result = r1.Difficulty.CompareTo((object) r2.Difficulty);
+        result = r1.Difficulty.CompareTo(r2.Difficulty);
       return result;
-    }));
+    });
     // Writes a CSV that has, for each level up to the highest cap, the pure exponential value and
     // the table value for each difficulty. Cells past a difficulty's cap stay empty, but the
     // commas remain so columns stay aligned.
@@ -383,8 +380,7 @@ public class GeneralDifficultyData
       index = 0;
     if (index >= multiplierByLevel.Count)
       index = multiplierByLevel.Count - 1;
-    float shieldMultiplier = multiplierByLevel[index];
-    return shieldMultiplier;
+    return multiplierByLevel[index];
   }
 
   public float GetAttackMultiplierForLevel(int Level, bool IsBoss)
@@ -395,7 +391,6 @@ public class GeneralDifficultyData
       index = 0;
     if (index >= multiplierByLevel.Count)
       index = multiplierByLevel.Count - 1;
-    float multiplierByLevel1 = multiplierByLevel[index];
-    return multiplierByLevel1;
+    return multiplierByLevel[index];
   }
 }
