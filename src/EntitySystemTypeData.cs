@@ -6,10 +6,10 @@ public class EntitySystemTypeData
     public EntitySystemType Type;
     public EntitySystemCategory Category;
     /// <summary>
-    /// Indexed by (int)EntitySystemType. Initialize fills entries from LaserRifle to 94, so every
-    /// enum value used as an index must be below 95.
+    /// Indexed by (int)EntitySystemType, one slot per value before Length. Initialize fills
+    /// entries from LaserRifle on.
     /// </summary>
-    public static EntitySystemTypeData[] Lookup = new EntitySystemTypeData[95];
+    public static EntitySystemTypeData[] Lookup = new EntitySystemTypeData[(int)EntitySystemType.Length];
     public string Name;
     public string Description;
 
@@ -799,35 +799,35 @@ public class EntitySystemTypeData
                     // Slot counts run from 3 for Default or Good down to 1 for Poor non-epic. The
                     // default of 0 is unreachable, since the outer case lists only these seven
                     // types.
-                    int slotNum = 0;
+                    int propulsionSlotCount = 0;
                     switch(this.Type)
                     {
                         case EntitySystemType.DefaultPropulsion:
-                            slotNum = 3;
+                            propulsionSlotCount = 3;
                             break;
                         case EntitySystemType.Propulsion_Good_Epic:
-                            slotNum = 3;
+                            propulsionSlotCount = 3;
                             break;
                         case EntitySystemType.Propulsion_Good_NonEpic:
-                            slotNum = 3;
+                            propulsionSlotCount = 3;
                             break;
                         case EntitySystemType.Propulsion_Average_Epic:
-                            slotNum = 3;
+                            propulsionSlotCount = 3;
                             break;
                         case EntitySystemType.Propulsion_Average_NonEpic:
-                            slotNum = 2;
+                            propulsionSlotCount = 2;
                             break;
                         case EntitySystemType.Propulsion_Poor_Epic:
-                            slotNum = 2;
+                            propulsionSlotCount = 2;
                             break;
                         case EntitySystemType.Propulsion_Poor_NonEpic:
-                            slotNum = 1;
+                            propulsionSlotCount = 1;
                             break;
                         default:
-                            slotNum = 0;
+                            propulsionSlotCount = 0;
                             break;
                     }
-                    {for (int i = 0; i < slotNum; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Propulsion));}
+                    {for (int i = 0; i < propulsionSlotCount; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Propulsion));}
                 break;
             case EntitySystemType.DefaultShields:
             case EntitySystemType.Shields_Good_NonEpic:
@@ -840,35 +840,35 @@ public class EntitySystemTypeData
                 usedType = EntitySystemType.DefaultShields;
                 ShouldLoadAsset = false;
                 IsImmuneToSystemDamage = true;
-                    int slotNum2 = 0;
+                    int shieldSlotCount = 0;
                     switch (this.Type)
                     {
                         case EntitySystemType.DefaultShields:
-                            slotNum2 = 3;
+                            shieldSlotCount = 3;
                             break;
                         case EntitySystemType.Shields_Good_Epic:
-                            slotNum2 = 3;
+                            shieldSlotCount = 3;
                             break;
                         case EntitySystemType.Shields_Good_NonEpic:
-                            slotNum2 = 3;
+                            shieldSlotCount = 3;
                             break;
                         case EntitySystemType.Shields_Average_Epic:
-                            slotNum2 = 3;
+                            shieldSlotCount = 3;
                             break;
                         case EntitySystemType.Shields_Average_NonEpic:
-                            slotNum2 = 2;
+                            shieldSlotCount = 2;
                             break;
                         case EntitySystemType.Shields_Poor_Epic:
-                            slotNum2 = 2;
+                            shieldSlotCount = 2;
                             break;
                         case EntitySystemType.Shields_Poor_NonEpic:
-                            slotNum2 = 1;
+                            shieldSlotCount = 1;
                             break;
                         default:
-                            slotNum2 = 0;
+                            shieldSlotCount = 0;
                             break;
                     }
-                    {for (int i = 0; i < slotNum2; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Shields));}
+                    {for (int i = 0; i < shieldSlotCount; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Shields));}
                 break;
             case EntitySystemType.DefaultComputer:
             case EntitySystemType.Computer_Good_NonEpic:
@@ -881,36 +881,36 @@ public class EntitySystemTypeData
                 usedType = EntitySystemType.DefaultComputer;
                 ShouldLoadAsset = false;
                 IsImmuneToSystemDamage = true;
-                int slotNum3 = 0;
+                int computerSlotCount = 0;
                 switch (this.Type)
                 {
                     case EntitySystemType.DefaultComputer:
                         // Computers get the most slots, up to 5, for Default and Good epic.
-                        slotNum3 = 5;
+                        computerSlotCount = 5;
                         break;
                     case EntitySystemType.Computer_Good_Epic:
-                        slotNum3 = 5;
+                        computerSlotCount = 5;
                         break;
                     case EntitySystemType.Computer_Good_NonEpic:
-                        slotNum3 = 4;
+                        computerSlotCount = 4;
                         break;
                     case EntitySystemType.Computer_Average_Epic:
-                        slotNum3 = 3;
+                        computerSlotCount = 3;
                         break;
                     case EntitySystemType.Computer_Average_NonEpic:
-                        slotNum3 = 2;
+                        computerSlotCount = 2;
                         break;
                     case EntitySystemType.Computer_Poor_Epic:
-                        slotNum3 = 2;
+                        computerSlotCount = 2;
                         break;
                     case EntitySystemType.Computer_Poor_NonEpic:
-                        slotNum3 = 1;
+                        computerSlotCount = 1;
                         break;
                     default:
-                        slotNum3 = 0;
+                        computerSlotCount = 0;
                         break;
                 }
-                {for (int i = 0; i < slotNum3; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Computer));}
+                {for (int i = 0; i < computerSlotCount; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Computer));}
                 break;
             case EntitySystemType.DefaultReactor:
             case EntitySystemType.Reactor_Good_NonEpic:
@@ -926,44 +926,44 @@ public class EntitySystemTypeData
                 // This 1000 is always overwritten, since every reachable case below assigns its
                 // own power; it only shows through the default, which cannot be reached.
                 BasePowerBalance = 1000;
-                int slotNum4 = 0;
+                int reactorSlotCount = 0;
                 switch (this.Type)
                 {
                     case EntitySystemType.DefaultReactor:
-                        slotNum4 = 4;
+                        reactorSlotCount = 4;
                         BasePowerBalance = 100;
                         break;
                     case EntitySystemType.Reactor_Good_Epic:
-                        slotNum4 = 4;
+                        reactorSlotCount = 4;
                         BasePowerBalance = 150;
                         break;
                     case EntitySystemType.Reactor_Good_NonEpic:
-                        slotNum4 = 3;
+                        reactorSlotCount = 3;
                         BasePowerBalance = 120;
                         break;
                     case EntitySystemType.Reactor_Average_Epic:
-                        slotNum4 = 3;
+                        reactorSlotCount = 3;
                         BasePowerBalance = 120;
                         break;
                     case EntitySystemType.Reactor_Average_NonEpic:
-                        slotNum4 = 2;
+                        reactorSlotCount = 2;
                         BasePowerBalance = 100;
                         break;
                     case EntitySystemType.Reactor_Poor_Epic:
-                        slotNum4 = 2;
+                        reactorSlotCount = 2;
                         BasePowerBalance = 100;
                         break;
                     case EntitySystemType.Reactor_Poor_NonEpic:
                         // Poor non-epic reactors keep 2 slots, unlike the other Poor non-epic
                         // systems with 1, but get the lowest power, 80.
-                        slotNum4 = 2;
+                        reactorSlotCount = 2;
                         BasePowerBalance = 80;
                         break;
                     default:
-                        slotNum4 = 0;
+                        reactorSlotCount = 0;
                         break;
                 }
-                {for (int i = 0; i < slotNum4; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Reactor));}
+                {for (int i = 0; i < reactorSlotCount; i++) ModuleSlots.Add(new SystemModuleSlot(SystemModuleCategory.Reactor));}
                 break;
 
             default:
@@ -1032,7 +1032,7 @@ public class EntitySystemTypeData
         animPlasmaRifle = OtherAnimator.Create("Projectiles/PlasmaRifle", 1, true, 30f, CompressionType.None, TextureWrapMode.Clamp, 64, SpriteDict.d64, true);
         animRailgun = OtherAnimator.Create("Projectiles/Railgun", 1, true, 30f, CompressionType.None, TextureWrapMode.Clamp, 64, SpriteDict.d64, true);
         animRocket = OtherAnimator.Create("Projectiles/Rocket", 1, true, 30f, CompressionType.None, TextureWrapMode.Clamp, 256, SpriteDict.d256, true);
-        // Builds one entry per type, from LaserRifle up to the table size of 95; slots below
+        // Builds one entry per type, from LaserRifle up to the table size; slots below
         // LaserRifle, None among them, stay null. The constructor reads the static projectile
         // animators, so they must all be created above this loop, or every entry gets a null
         // animator.
