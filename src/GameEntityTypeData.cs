@@ -108,8 +108,7 @@ public class GameEntityTypeData
 
 
     /// <summary>
-    /// The seeding window is inclusive of both ends, from 0 to 60 unless a type narrows it, as 1225
-    /// and 831 do.
+    /// The seeding window is inclusive of both ends, from 0 to 60 unless a type narrows it.
     /// </summary>
     public readonly int MinimumDayForSeeding = 0;
     public readonly int MaximumDayForSeeding = 60;
@@ -1731,8 +1730,7 @@ public class GameEntityTypeData
         if (currentLevelByRobotIndex < 1) return 1f;
         
         // Bosses use their own curve, chosen by the category flag passed here.
-        float toReturn = World.Instance.Difficulty.GetShieldMultiplierForLevel(currentLevelByRobotIndex, this.Category == GameEntityCategory.BossEnemy);
-        return toReturn;
+        return World.Instance.Difficulty.GetShieldMultiplierForLevel(currentLevelByRobotIndex, this.Category == GameEntityCategory.BossEnemy);
     }
     /// <summary>
     /// Returns a multiplier that should be multiplied by the attack values on this robot, taken from the current difficulty.
@@ -1779,7 +1777,7 @@ public class GameEntityTypeData
         // Level 0, meaning no level index, shows the name alone.
         if (robotLevel > 0) return string.Format(
           Language.Current.GetValue("RobotLevel"),
-          (object) robotLevel) + Name;
+          robotLevel) + Name;
         else return Name;
     }
 
