@@ -14,9 +14,9 @@ public class MissionMapTypeData
     public MissionMapType MapType;
 
 
-    public MissionMapTypeData( MissionMapType TileType )
+    public MissionMapTypeData( MissionMapType Type )
     {
-        MapType = TileType;
+        MapType = Type;
 
         switch ( MapType )
         {
@@ -335,9 +335,8 @@ public class MissionMapTypeData
             {
                 logging_BotSelection.Add( Environment.NewLine ).Add( "= Normal Bots actually chosen: " );
                 int Total = 0;
-                // Only the first 64 type values starting at PlayerChassis_Science1 are reported;
-                // counts for later types stay out of the log.
-                for ( GameEntityType Type = GameEntityType.PlayerChassis_Science1; (int)Type < 64; Type++ )
+                // Every type from PlayerChassis_Science1 up to Length is reported.
+                for ( GameEntityType Type = GameEntityType.PlayerChassis_Science1; (int)Type < (int)GameEntityType.Length; Type++ )
                 {
                     int CountOfThisType = logging_NormalBotSelectionCounts[Type];
                     if ( CountOfThisType <= 0 ) continue;
@@ -348,7 +347,7 @@ public class MissionMapTypeData
 
                 logging_BotSelection.Add( Environment.NewLine ).Add( "= Special Bots actually chosen: " );
                 Total = 0;
-                for ( GameEntityType Type = GameEntityType.PlayerChassis_Science1; (int)Type < 64; Type++ )
+                for ( GameEntityType Type = GameEntityType.PlayerChassis_Science1; (int)Type < (int)GameEntityType.Length; Type++ )
                 {
                     int CountOfThisType = logging_SpecialBotSelectionCounts[Type];
                     if ( CountOfThisType <= 0 ) continue;
