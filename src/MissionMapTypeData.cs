@@ -76,7 +76,7 @@ public class MissionMapTypeData
 
             // Day index counts up from 0 as DaysLeft counts down from 50; at DaysLeft 50 this is
             // day 0.
-            int currentDay = 50 - World.Instance.DaysLeft;
+            int currentDay = World.CampaignDays - World.Instance.DaysLeft;
 
             List<GameEntityTypeData> TempList = new List<GameEntityTypeData>();
 

@@ -123,7 +123,7 @@ public class RoomEnemyPopulator
     // Special bots appear only once more days than the difficulty's threshold have passed,
     // counting days as 50 minus DaysLeft. For example, with a threshold of 8 and 40 days left, 8 <
     // 10 passes.
-    if (World.Instance.Difficulty.NoSpecialSeedingBotsForDays < 50 - World.Instance.DaysLeft && specialBotSpots.Count > 0)
+    if (World.Instance.Difficulty.NoSpecialSeedingBotsForDays < World.CampaignDays - World.Instance.DaysLeft && specialBotSpots.Count > 0)
     {
       List<GameEntityTypeData> specialEntityTypes = null;
       if (this.EligibleSpecialEntityTypeSets.Count > 0)

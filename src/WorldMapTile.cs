@@ -855,7 +855,7 @@ case FactionOwnership.None:
     /// </summary>
     public static int GetTileLevel()
     {
-        int WorkingLevel = UE.Mathf.CeilToInt((50 - World.Instance.DaysLeft) / 3f);
+        int WorkingLevel = UE.Mathf.CeilToInt((World.CampaignDays - World.Instance.DaysLeft) / 3f);
 
         if (WorkingLevel < 1) WorkingLevel = 1;
 
