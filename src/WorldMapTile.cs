@@ -1112,15 +1112,15 @@ default: return null;
         float SpreadMultiplier = 0.33f;
         SpreadMultiplier += DistancePercent * 0.67f;
 
-        // HealthHere is a half-angle in degrees, not health: the splash radius times 10, scaled by
+        // ConeHalfAngle is in degrees: the splash radius times 10, scaled by
         // SpreadMultiplier. Example: radius 6 at 50% of range gives 60 * 0.665 = 39.9 degrees
         // either side of the aim line.
-        float HealthHere = systemMutable.GetEffectiveSplashDamageRadius() * 10;
-        HealthHere *= SpreadMultiplier;
+        float ConeHalfAngle = systemMutable.GetEffectiveSplashDamageRadius() * 10;
+        ConeHalfAngle *= SpreadMultiplier;
         // Clamped to 10..120 degrees, so even a zero splash radius still covers a 10 degree cone
         // and the cone never widens past 120.
-        if( HealthHere < 10 ) HealthHere = 10;
-        if( HealthHere > 120 ) HealthHere = 120;
+        if( ConeHalfAngle < 10 ) ConeHalfAngle = 10;
+        if( ConeHalfAngle > 120 ) ConeHalfAngle = 120;
         //now max splash radius is 10 to 120
 
         int DistanceFromFirerToFiringTile
@@ -1161,7 +1161,7 @@ default: return null;
 
         // Tiles whose bearing is farther from the aim line than the half-angle take no splash. At
         // exactly the half-angle they still get the minimum of 0.5 from the angular term.
-        if( AngularDifference > HealthHere ) return 0;
+        if( AngularDifference > ConeHalfAngle ) return 0;
 
         // The per-tile falloff grows with how far the aim point is. Example: target 4 tiles away
         // with range 8 gives 0.075 per tile, so a tile 4 tiles from the firer keeps 1 - 0.3 = 0.7.
@@ -1169,7 +1169,7 @@ default: return null;
             * DistancePercent;
         float RangeMultiplier = 1f - ( DistanceFromFirerToFiringTile * DistanceReductionFactor );
 
-        float DegreesToThisPercent = AngularDifference / HealthHere;
+        float DegreesToThisPercent = AngularDifference / ConeHalfAngle;
         float AngularRangeMultiplier = 1f - ( 0.5f * DegreesToThisPercent );
 
         float Result = RangeMultiplier * AngularRangeMultiplier;
