@@ -282,7 +282,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         //now construct the merged-inventory objects
         for (InventoryListType listType = InventoryListType.Unequipped; (int)listType < 3; listType++) {
             InventoryListType listTypeForDelegate = listType;
-            mergedInventory_listPickingButtons[(int)listType] = AddButton(110, 26, Language.Current.GetValue("InventoryListType_" + listType), delegate(bool a) {
+            mergedInventory_listPickingButtons[(int)listType] = AddButton(110, 26, Language.Current.GetValue("InventoryListType_" + listType), delegate(bool RightClick) {
                 if (mergedInventory_ShowingListType == listTypeForDelegate) return;  //noop
 
                 // While a part is held, a tab click only drops the part, and the list does not
@@ -700,34 +700,34 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         cityMapButton.childBounds.x = TopLeft.X;
         cityMapButton.childBounds.y = Bounds.height - cityMapButton.childBounds.height + 4;
         
-        int spacing = 10;
+        int statLineSpacing = 10;
 
         //Starting at the main one
         this.mergedInventory_MainStatLines.childBounds.x = TopLeft.X;
         this.mergedInventory_MainStatLines.childBounds.y = Bounds.height - this.mergedInventory_MainStatLines.childBounds.height - this.mergedInventory_Weapon1Lines.childBounds.height + 24;
 
-        this.mergedInventory_ShieldStatLine.childBounds.x = this.mergedInventory_MainStatLines.childBounds.xMax + spacing;
+        this.mergedInventory_ShieldStatLine.childBounds.x = this.mergedInventory_MainStatLines.childBounds.xMax + statLineSpacing;
         this.mergedInventory_ShieldStatLine.childBounds.y = this.mergedInventory_MainStatLines.childBounds.y;
 
-        this.mergedInventory_PropulsionStatLines.childBounds.x = this.mergedInventory_ShieldStatLine.childBounds.xMax + spacing;
+        this.mergedInventory_PropulsionStatLines.childBounds.x = this.mergedInventory_ShieldStatLine.childBounds.xMax + statLineSpacing;
         this.mergedInventory_PropulsionStatLines.childBounds.y = this.mergedInventory_MainStatLines.childBounds.y;
 
-        this.mergedInventory_ComputerStatLines.childBounds.x = this.mergedInventory_PropulsionStatLines.childBounds.xMax + spacing;
+        this.mergedInventory_ComputerStatLines.childBounds.x = this.mergedInventory_PropulsionStatLines.childBounds.xMax + statLineSpacing;
         this.mergedInventory_ComputerStatLines.childBounds.y = this.mergedInventory_MainStatLines.childBounds.y;
 
         this.mergedInventory_Weapon1Lines.childBounds.x = this.mergedInventory_MainStatLines.childBounds.x;
         this.mergedInventory_Weapon1Lines.childBounds.y = this.mergedInventory_MainStatLines.childBounds.yMax - 29;
 
-        this.mergedInventory_Weapon2Lines.childBounds.x = this.mergedInventory_Weapon1Lines.childBounds.xMax + spacing;
+        this.mergedInventory_Weapon2Lines.childBounds.x = this.mergedInventory_Weapon1Lines.childBounds.xMax + statLineSpacing;
         this.mergedInventory_Weapon2Lines.childBounds.y = this.mergedInventory_Weapon1Lines.childBounds.y;
 
-        this.mergedInventory_Weapon3Lines.childBounds.x = this.mergedInventory_Weapon2Lines.childBounds.xMax + spacing;
+        this.mergedInventory_Weapon3Lines.childBounds.x = this.mergedInventory_Weapon2Lines.childBounds.xMax + statLineSpacing;
         this.mergedInventory_Weapon3Lines.childBounds.y = this.mergedInventory_Weapon1Lines.childBounds.y;
 
-        this.mergedInventory_Weapon4Lines.childBounds.x = this.mergedInventory_Weapon3Lines.childBounds.xMax + spacing;
+        this.mergedInventory_Weapon4Lines.childBounds.x = this.mergedInventory_Weapon3Lines.childBounds.xMax + statLineSpacing;
         this.mergedInventory_Weapon4Lines.childBounds.y = this.mergedInventory_Weapon1Lines.childBounds.y;
 
-        this.mergedInventory_Weapon5Lines.childBounds.x = this.mergedInventory_Weapon4Lines.childBounds.xMax + spacing;
+        this.mergedInventory_Weapon5Lines.childBounds.x = this.mergedInventory_Weapon4Lines.childBounds.xMax + statLineSpacing;
         this.mergedInventory_Weapon5Lines.childBounds.y = this.mergedInventory_Weapon1Lines.childBounds.y;
 
         //and those other bits
@@ -990,10 +990,9 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
     // This method returns the 'inner' top left point of the actual module slot area,
     // which starts just to the right of the flow buttons
     private ZenmevelPoint GetTopLeftOfSlotArea() {
-        // Despite the name, this value is the X coordinate: the list's right edge minus 22 pixels.
-        // Y is fixed at 64.
-        int Top = Mathf.RoundToInt(mergedInventory_flowButtons.childBounds.xMax) - 22; //XMax is the right border, minus the width of that border, minus the scrollbar width
-        ZenmevelPoint TopLeft = ZenmevelPoint.Create(Top, 64);
+        // X is the list's right edge minus 22 pixels, and Y is fixed at 64.
+        int Left = Mathf.RoundToInt(mergedInventory_flowButtons.childBounds.xMax) - 22; //XMax is the right border, minus the width of that border, minus the scrollbar width
+        ZenmevelPoint TopLeft = ZenmevelPoint.Create(Left, 64);
 
         return TopLeft;
     }
@@ -1014,12 +1013,12 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
 
                 ExoPod exo = GetCurrentlyViewedExo();
                 if (exo == null) return;
-                EntitySystem reactor = exo.GetSystemOfCategory(systemCategoryForDelegate);
-                if (reactor == null) return;
+                EntitySystem system = exo.GetSystemOfCategory(systemCategoryForDelegate);
+                if (system == null) return;
 
                 // The system is looked up by category each time, so it follows whichever pod is
                 // being viewed.
-                Helper_DoSlotClickBehavior(WasRightClick, exo.Systems.IndexOf(reactor), moduleIndexForDelegate);
+                Helper_DoSlotClickBehavior(WasRightClick, exo.Systems.IndexOf(system), moduleIndexForDelegate);
             });
 
             localButton.SetMouseoverDelegate(delegate() {
@@ -2059,7 +2058,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         List<SystemModule> ComparedList = new List<SystemModule>();
 
         // All four values are -1 until a candidate is stored.
-        int bestSysModIDX = -1;
+        int bestSysModID = -1;
         int bestSysModRank = -1;
         int bestSlotSys = -1;
         int bestSlotLoc = -1;
@@ -2111,7 +2110,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
                     // spot.
                     if (bestSysModRank == -1 || candidateListIDX < bestSysModRank)
                     {
-                        bestSysModIDX = module.PrimaryKeyID;
+                        bestSysModID = module.PrimaryKeyID;
                         bestSysModRank = candidateListIDX;
                         bestSlotSys = systemIdx;
                         bestSlotLoc = slotPosIDX;
@@ -2120,15 +2119,15 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
             }
         }
 
-        // bestSysModIDX holds the part's PrimaryKeyID, not a list index. It stays -1 only when no
-        // empty eligible slot produced a candidate.
-        if (bestSysModIDX != -1)
+        // bestSysModID holds the part's PrimaryKeyID. It stays -1 only when no empty eligible slot
+        // produced a candidate.
+        if (bestSysModID != -1)
         {
             QueuedAbilityUse use = QueuedAbilityUse.Create(AbilityType.InstallSystemModule);
             use.Magnitude = exo.PrimaryKeyID;
             use.TargetPoint.X = bestSlotSys;
             use.TargetPoint.Y = bestSlotLoc;
-            use.OriginPoint.X = bestSysModIDX;
+            use.OriginPoint.X = bestSysModID;
             Game.Instance.QueueAbilityUse(use);
 
             return true;
