@@ -86,7 +86,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
     /// <summary>
     /// [0] is unequipped, [1] is equipped, [2] is archived
     /// </summary>
-    private readonly ZenmevelButton[] mergedInventory_listPickingButtons = new ZenmevelButton[3];
+    private readonly ZenmevelButton[] mergedInventory_listPickingButtons = new ZenmevelButton[(int)InventoryListType.Length];
 
     /// <summary>
     /// holds all of the buttons for a flow set of one of unequipped/equipped/archived
@@ -280,7 +280,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
         });
 
         //now construct the merged-inventory objects
-        for (InventoryListType listType = InventoryListType.Unequipped; (int)listType < 3; listType++) {
+        for (InventoryListType listType = InventoryListType.Unequipped; listType < InventoryListType.Length; listType++) {
             InventoryListType listTypeForDelegate = listType;
             mergedInventory_listPickingButtons[(int)listType] = AddButton(110, 26, Language.Current.GetValue("InventoryListType_" + listType), delegate(bool RightClick) {
                 if (mergedInventory_ShowingListType == listTypeForDelegate) return;  //noop
@@ -992,9 +992,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
     private ZenmevelPoint GetTopLeftOfSlotArea() {
         // X is the list's right edge minus 22 pixels, and Y is fixed at 64.
         int Left = Mathf.RoundToInt(mergedInventory_flowButtons.childBounds.xMax) - 22; //XMax is the right border, minus the width of that border, minus the scrollbar width
-        ZenmevelPoint TopLeft = ZenmevelPoint.Create(Left, 64);
-
-        return TopLeft;
+        return ZenmevelPoint.Create(Left, 64);
     }
 
     private void Close() {
@@ -1975,8 +1973,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
             Item.WriteStatsToBuffer(moduleMouseoverBuffer, true, Game.Instance.ActiveKeyBinds[(int)KeyBind.Sell] != InputSource.None, true, ZenmevelColors.WhiteString, ZenmevelColors.GrayString, SystemContext);
 
         // Reading the shared buffer resets it, so nothing carries over into the next tooltip.
-        string final = moduleMouseoverBuffer.GetStringAndResetForNextUpdate();
-        ZenmevelGUIManager.Instance.AddLineToNextTooltip(final, BitmapFontType.MirForParagraphs, 13f, TooltipLinePriorityType.Normal, AnchorUp ? TooltipAnchoringType.DownFromTop : TooltipAnchoringType.UpFromBottom);
+        ZenmevelGUIManager.Instance.AddLineToNextTooltip(moduleMouseoverBuffer.GetStringAndResetForNextUpdate(), BitmapFontType.MirForParagraphs, 13f, TooltipLinePriorityType.Normal, AnchorUp ? TooltipAnchoringType.DownFromTop : TooltipAnchoringType.UpFromBottom);
     }
     #endregion
 
@@ -2195,7 +2192,7 @@ public class ExoCustomizationWindow : AbstractZenmevelWindow {
 
         //and now reset the colors of all the buttons to their unselected
         mergedInventory_stored_EquippedModules.Clear();
-        for (InventoryListType listType = InventoryListType.Unequipped; (int)listType < 3; listType++) {
+        for (InventoryListType listType = InventoryListType.Unequipped; listType < InventoryListType.Length; listType++) {
             ZenmevelButton button = this.mergedInventory_listPickingButtons[(int)listType];
             button.UnselectedStyle = button.SelectedStyle = (this.mergedInventory_ShowingListType == listType ? Game.defButtonHighlighted : Game.defButton);
         }
