@@ -278,27 +278,27 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
         {
             // Every temporary buffer is released in a finally so that an exception while building
             // text cannot leave it acquired; acquire and release are paired one to one.
-            ZenmevelCharacterBuffer temp1 = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
+            ZenmevelCharacterBuffer tileLine = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
             try
             {
-                temp1.Add("[#ffcd21]");
+                tileLine.Add("[#ffcd21]");
                 // The level comes from the static WorldMapTile.GetTileLevel(), so it does not
                 // depend on which tile is hovered.
                 if (this.ParentWorldMapTile.MutableOfficial.TypeData.ShouldShowTileLevel)
-                    temp1.Add(String.Format(Language.Current.GetValue("RobotLevel"), WorldMapTile.GetTileLevel()));
+                    tileLine.Add(String.Format(Language.Current.GetValue("RobotLevel"), WorldMapTile.GetTileLevel()));
 
-                temp1.Add(this.ParentWorldMapTile.MutableOfficial.TypeData.Name);
+                tileLine.Add(this.ParentWorldMapTile.MutableOfficial.TypeData.Name);
                 // A positive damage-on-stand amount marks the tile as a mine; the suffix then
                 // shows the attack power of this particular tile.
                 if (this.ParentWorldMapTile.MutableOfficial.TypeData.DamagesEntityByAmountWhenAnyUnitStandsOnIt > 0)
-                    temp1.Add(" ").Add(String.Format(Language.Current.GetValue("MineDescriptionSuffix"), this.ParentWorldMapTile.MutableOfficial.GetEffectiveAttackPower()));
+                    tileLine.Add(" ").Add(String.Format(Language.Current.GetValue("MineDescriptionSuffix"), this.ParentWorldMapTile.MutableOfficial.GetEffectiveAttackPower()));
                 if ( this.ParentWorldMapTile.MutableOfficial.TypeData.IsHackableComputer ||
                      this.ParentWorldMapTile.MutableOfficial.TypeData.MustBeHacked )
-                    temp1.Add( " " ).Add( String.Format( Language.Current.GetValue("TileHackCost"), this.ParentWorldMapTile.GetHackingCost( false ) ) );
+                    tileLine.Add( " " ).Add( String.Format( Language.Current.GetValue("TileHackCost"), this.ParentWorldMapTile.GetHackingCost( false ) ) );
                 // Debug output appends the tile's key and map coordinates, with the column as X
                 // and the row as Y.
                 if (Game.Instance.DebugOutputOn)
-                    temp1.Add(" ID: ").Add(this.ParentWorldMapTile.MapTilePrimaryKeyID).Add(" X: ").Add(this.ParentWorldMapTile.WorldMapCoordinateCol).Add(" Y: ").Add(this.ParentWorldMapTile.WorldMapCoordinateRow);
+                    tileLine.Add(" ID: ").Add(this.ParentWorldMapTile.MapTilePrimaryKeyID).Add(" X: ").Add(this.ParentWorldMapTile.WorldMapCoordinateCol).Add(" Y: ").Add(this.ParentWorldMapTile.WorldMapCoordinateRow);
                 if ( this.ParentWorldMapTile.MutableOfficial.TypeData.IsBuilding )
                 {
                     // Health is shown only for buildings owned by some faction; unowned buildings
@@ -308,11 +308,11 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
                         int MaxHealth = this.ParentWorldMapTile.MutableOfficial.CalculateMaxHealth();
                         int CurrentHealth = this.ParentWorldMapTile.MutableOfficial.CalculateCurrentHealth();
 
-                        temp1.Add( "[#ffffff]      " ).Add( String.Format( Language.Current.GetValue("BuildingHealthLineForTile"), CurrentHealth.ToString("#,##0"), MaxHealth.ToString("#,##0") ) );
+                        tileLine.Add( "[#ffffff]      " ).Add( String.Format( Language.Current.GetValue("BuildingHealthLineForTile"), CurrentHealth.ToString("#,##0"), MaxHealth.ToString("#,##0") ) );
                     }
                 }
 
-                AddLabel( MAIN_WIDTH, 20, temp1.ToString(), BitmapFontType.SpaceExplorerBlackOutline, largerTextSize );
+                AddLabel( MAIN_WIDTH, 20, tileLine.ToString(), BitmapFontType.SpaceExplorerBlackOutline, largerTextSize );
             }
             finally
             {
@@ -386,7 +386,7 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
             {
                 if ( this.ParentGameEntity.TypeData.Category == GameEntityCategory.Exo )
                 {
-                    ZenmevelCharacterBuffer temp1 = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
+                    ZenmevelCharacterBuffer nameLine = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
                     try
                     {
                         ExoPod ExoData = this.ParentGameEntity.GetExoOrNull();
@@ -394,20 +394,20 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
                         // and weapon lines below are still added.
                         if ( ExoData != null )
                         {
-                            temp1.Add("[#ffcd21]");
-                            temp1.Add(ExoData.Name);
-                            temp1.Add( ColorMath.WhiteString );
-                            temp1.Add( " ([#aaaaaa]" );
-                            temp1.Add( this.ParentGameEntity.TypeData.ShortName );
-                            temp1.Add( ColorMath.WhiteString );
-                            temp1.Add( ")" );
-                            temp1.Add( " " ).Add( Mutable.CalculateCurrentHealth() ).Add( "/" ).Add( Mutable.CalculateMaxHealth() );
+                            nameLine.Add("[#ffcd21]");
+                            nameLine.Add(ExoData.Name);
+                            nameLine.Add( ColorMath.WhiteString );
+                            nameLine.Add( " ([#aaaaaa]" );
+                            nameLine.Add( this.ParentGameEntity.TypeData.ShortName );
+                            nameLine.Add( ColorMath.WhiteString );
+                            nameLine.Add( ")" );
+                            nameLine.Add( " " ).Add( Mutable.CalculateCurrentHealth() ).Add( "/" ).Add( Mutable.CalculateMaxHealth() );
                             // The regen suffix appears only while some taken damage is still
                             // eligible for regeneration.
                             if ( Mutable.DamageTakenThatIsEligibleForRegen > 0 )
-                                temp1.Add( " " ).Add( String.Format( Language.Current.GetValue("ExoRegenTooltipSuffix"), Mutable.DamageTakenThatIsEligibleForRegen ) );
+                                nameLine.Add( " " ).Add( String.Format( Language.Current.GetValue("ExoRegenTooltipSuffix"), Mutable.DamageTakenThatIsEligibleForRegen ) );
 
-                            AddLabel( MAIN_WIDTH, 20, temp1.ToString(), BitmapFontType.SpaceExplorerBlackOutline, largerTextSize );
+                            AddLabel( MAIN_WIDTH, 20, nameLine.ToString(), BitmapFontType.SpaceExplorerBlackOutline, largerTextSize );
                         }
                     }
                     finally
@@ -418,34 +418,34 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
                     // Each row buffer is filled by up to five stat entries and then emitted as one
                     // line; a stat with a value of 0 or less adds nothing, and a row with no
                     // entries adds no label at all.
-                    ZenmevelCharacterBuffer temp2 = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
+                    ZenmevelCharacterBuffer shieldAndPropulsionStats = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
                     try
                     {
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp2, ModuleEffectType.IncreaseAutohealPerTurn, "ExoMouseoverRegen", 0 );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp2, ModuleEffectType.IncreaseDamageReduction, "ExoMouseoverDamageReduction", 0 );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, shieldAndPropulsionStats, ModuleEffectType.IncreaseAutohealPerTurn, "ExoMouseoverRegen", 0 );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, shieldAndPropulsionStats, ModuleEffectType.IncreaseDamageReduction, "ExoMouseoverDamageReduction", 0 );
                         // The current value is what is left over: the stealth stat minus turns
                         // already spent, e.g. 3 max with 1 spent shows 2.
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp2, ModuleEffectType.IncreaseMaxStoredStealthTurns, "ExoMouseoverStealthActions", Mutable.GetUnitScopeStatInt( ModuleEffectType.IncreaseMaxStoredStealthTurns ) - Mutable.SpentStealthTurns );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp2, ModuleEffectType.IncreaseTrapAvoidanceLevel, "ExoMouseoverTrapSkill", 0 );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp2, ModuleEffectType.IncreaseSelfDestructionLevel, "ExoMouseoverOverloadLevel", 0 );
-                        if ( temp2.GetLength() > 0 )
-                            AddAutosizedOneLineLabel( temp2.ToString(), BitmapFontType.MirForParagraphs, mediumTextSize );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, shieldAndPropulsionStats, ModuleEffectType.IncreaseMaxStoredStealthTurns, "ExoMouseoverStealthActions", Mutable.GetUnitScopeStatInt( ModuleEffectType.IncreaseMaxStoredStealthTurns ) - Mutable.SpentStealthTurns );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, shieldAndPropulsionStats, ModuleEffectType.IncreaseTrapAvoidanceLevel, "ExoMouseoverTrapSkill", 0 );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, shieldAndPropulsionStats, ModuleEffectType.IncreaseSelfDestructionLevel, "ExoMouseoverOverloadLevel", 0 );
+                        if ( shieldAndPropulsionStats.GetLength() > 0 )
+                            AddAutosizedOneLineLabel( shieldAndPropulsionStats.ToString(), BitmapFontType.MirForParagraphs, mediumTextSize );
                     }
                     finally
                     {
                         ZenmevelCharacterBuffer.ReleaseTemporaryBuffer();
                     }
 
-                    ZenmevelCharacterBuffer temp3 = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
+                    ZenmevelCharacterBuffer computerStats = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
                     try
                     {
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp3, ModuleEffectType.IncreaseSensorRange, "ExoMouseoverSensorRange", 0 );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp3, ModuleEffectType.IncreaseMaxHackingPoints, "ExoMouseoverHackingPoints", Mutable.GetEffectiveHackingRemainingCapacity() );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp3, ModuleEffectType.IncreaseVirusLevel, "ExoMouseoverVirusPoints", Mutable.GetEffectiveVirusRemainingCapacity() );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp3, ModuleEffectType.IncreaseMaxSentryTurretPoints, "ExoMouseoverSentryTurrets", Mutable.GetEffectiveSentryTurretRemainingCapacity() );
-                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, temp3, ModuleEffectType.IncreaseMaxMineLayerPoints, "ExoMouseoverMines", Mutable.GetEffectiveMineRemainingCapacity() );
-                        if ( temp3.GetLength() > 0 )
-                            AddAutosizedOneLineLabel( temp3.ToString(), BitmapFontType.MirForParagraphs, mediumTextSize );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, computerStats, ModuleEffectType.IncreaseSensorRange, "ExoMouseoverSensorRange", 0 );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, computerStats, ModuleEffectType.IncreaseMaxHackingPoints, "ExoMouseoverHackingPoints", Mutable.GetEffectiveHackingRemainingCapacity() );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, computerStats, ModuleEffectType.IncreaseVirusLevel, "ExoMouseoverVirusPoints", Mutable.GetEffectiveVirusRemainingCapacity() );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, computerStats, ModuleEffectType.IncreaseMaxSentryTurretPoints, "ExoMouseoverSentryTurrets", Mutable.GetEffectiveSentryTurretRemainingCapacity() );
+                        Helper_AddExoTooltipStat( mediumTextSize, Mutable, computerStats, ModuleEffectType.IncreaseMaxMineLayerPoints, "ExoMouseoverMines", Mutable.GetEffectiveMineRemainingCapacity() );
+                        if ( computerStats.GetLength() > 0 )
+                            AddAutosizedOneLineLabel( computerStats.ToString(), BitmapFontType.MirForParagraphs, mediumTextSize );
                     }
                     finally
                     {
@@ -461,22 +461,22 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
                             continue;
                         AIMutableSystemData SystemMutable = System.GetMutable( false );
 
-                        ZenmevelCharacterBuffer temp4 = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
+                        ZenmevelCharacterBuffer weaponLine = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
                         try
                         {
-                            temp4.Add("[#ffcd21]");
-                            temp4.Add(System.TypeData.Name);
-                            temp4.Add("[#ffffff]");
-                            temp4.Add( " " ).Add( String.Format( Language.Current.GetValue("ExoMouseoverAttackPower"), SystemMutable.GetEffectiveAttackPower().ToString("#,##0") ) );
-                            temp4.Add(" ").Add(String.Format(Language.Current.GetValue("ExoMouseoverAttackRange"), SystemMutable.GetEffectiveAttackRange()));
+                            weaponLine.Add("[#ffcd21]");
+                            weaponLine.Add(System.TypeData.Name);
+                            weaponLine.Add("[#ffffff]");
+                            weaponLine.Add( " " ).Add( String.Format( Language.Current.GetValue("ExoMouseoverAttackPower"), SystemMutable.GetEffectiveAttackPower().ToString("#,##0") ) );
+                            weaponLine.Add(" ").Add(String.Format(Language.Current.GetValue("ExoMouseoverAttackRange"), SystemMutable.GetEffectiveAttackRange()));
                             int splashRadius = SystemMutable.GetEffectiveSplashDamageRadius();
                             if (splashRadius > 0)
-                                temp4.Add(" ").Add(String.Format(Language.Current.GetValue("ExoMouseoverSplashSize"), splashRadius));
+                                weaponLine.Add(" ").Add(String.Format(Language.Current.GetValue("ExoMouseoverSplashSize"), splashRadius));
                             // The ammo format gets the maximum as {0} and the current amount as
                             // {1}, the reverse of the order used in the row-3 line above.
-                            temp4.Add( " " ).Add( String.Format( Language.Current.GetValue("ExoMouseoverAmmo"), SystemMutable.GetEffectiveMaxAmmo().ToString("#,##0"), SystemMutable.CalculateCurrentAmmo().ToString("#,##0")) );
+                            weaponLine.Add( " " ).Add( String.Format( Language.Current.GetValue("ExoMouseoverAmmo"), SystemMutable.GetEffectiveMaxAmmo().ToString("#,##0"), SystemMutable.CalculateCurrentAmmo().ToString("#,##0")) );
 
-                            AddAutosizedOneLineLabel( temp4.ToString(), BitmapFontType.MirForParagraphs, mediumTextSize );
+                            AddAutosizedOneLineLabel( weaponLine.ToString(), BitmapFontType.MirForParagraphs, mediumTextSize );
                         }
                         finally
                         {
@@ -554,18 +554,18 @@ public class SpecialtyTooltip : AbstractZenmevelWindow
         }
         else if (this.ParentExoPod != null)
         {
-            ZenmevelCharacterBuffer temp1 = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
+            ZenmevelCharacterBuffer nameLine = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
             try
             {
-                temp1.Add("[#ffcd21]");
-                temp1.Add(this.ParentExoPod.Name);
-                temp1.Add( ColorMath.WhiteString );
-                temp1.Add( " ([#aaaaaa]" );
-                temp1.Add( this.ParentExoPod.ChassisTypeData.ShortName );
-                temp1.Add( ColorMath.WhiteString );
-                temp1.Add( ")" );
+                nameLine.Add("[#ffcd21]");
+                nameLine.Add(this.ParentExoPod.Name);
+                nameLine.Add( ColorMath.WhiteString );
+                nameLine.Add( " ([#aaaaaa]" );
+                nameLine.Add( this.ParentExoPod.ChassisTypeData.ShortName );
+                nameLine.Add( ColorMath.WhiteString );
+                nameLine.Add( ")" );
 
-                AddLabel( MAIN_WIDTH, 20, temp1.ToString(), BitmapFontType.SpaceExplorerBlackOutline, largerTextSize );
+                AddLabel( MAIN_WIDTH, 20, nameLine.ToString(), BitmapFontType.SpaceExplorerBlackOutline, largerTextSize );
             }
             finally
             {
