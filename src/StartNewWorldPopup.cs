@@ -358,7 +358,7 @@ public class StartNewWorldPopup : AbstractZenmevelWindow
     //If we are doing a random-exo conduct, then we need to actually resolve the exo types here
     if ( conducts.Contains( ConductType.RandomExos ) )
     {
-      for ( int i = 0; i < 4; i++ )
+      for ( int i = 0; i < cboListExoPodTypes.Length; i++ )
       {
         ZenmevelSingleSelectDropdown<GameEntityTypeData> exoDropdown = cboListExoPodTypes[i];
         if ( exoDropdown.GetSelectedItem() == null
@@ -452,7 +452,7 @@ public class StartNewWorldPopup : AbstractZenmevelWindow
 
     //Toggle on or off some of the controls based on child actions, so the player doesn't have to learn the subtleties
     txtIronmanSaveName.IsEnabled = txtIronmanSaveName.IsVisible = chkIronman.GetIsOn();
-    for ( int i = 0; i < 4; i++ )
+    for ( int i = 0; i < cboListExoPodTypes.Length; i++ )
       cboListExoPodTypes[i].IsEnabled = !GetIsConductCheckboxOn( ConductType.RandomExos );
     return base.SubclassPreRender();
   }
