@@ -13,8 +13,7 @@ public class EscapeMenu : AbstractZenmevelWindow
         OuterMenu,
         ExitMenu,
         /// <summary>
-        /// Length is not a page; MenuDisplayControls is sized 2 to match OuterMenu and ExitMenu, so
-        /// a new page needs that array grown too.
+        /// Length is not a page; it is the number of pages, which MenuDisplayControls is sized to.
         /// </summary>
         Length
     }
@@ -29,7 +28,7 @@ public class EscapeMenu : AbstractZenmevelWindow
     private ZenmevelButton btnSave = null;
     private ZenmevelButton btnLoad = null;
     private ZenmevelButton btnExit = null;
-    private List<AbstractZenmevelControl>[] MenuDisplayControls = new List<AbstractZenmevelControl>[2];
+    private List<AbstractZenmevelControl>[] MenuDisplayControls = new List<AbstractZenmevelControl>[(int)EscapeMenuDisplay.Length];
     private List<AbstractZenmevelControl> workingButtons = new List<AbstractZenmevelControl>();
     private string gameStatusString = "";
     private ZenmevelSize gameStatusSize = ZenmevelSize.ZeroZeroInstance;
@@ -91,7 +90,6 @@ public class EscapeMenu : AbstractZenmevelWindow
         }
         int buttonWidth = 240;
         int buttonHeight = 40;
-        List<AbstractZenmevelControl> saveList = MenuDisplayControls[0];
         ZenmevelButton item;
         // In the no-reload mode saving writes straight to the autosave slot; otherwise the save
         // dialog opens for the player to pick a name.
@@ -104,13 +102,12 @@ public class EscapeMenu : AbstractZenmevelWindow
             else
                 SaveGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
         }));
-        saveList.Add(item);
-        List<AbstractZenmevelControl> loadList = MenuDisplayControls[0];
+        this.MenuDisplayControls[0].Add(item);
         this.btnLoad = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnLoadSavegame"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
         {
             LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         })); 
-        loadList.Add(item);
+        this.MenuDisplayControls[0].Add(item);
         // The host opens or closes its game to others: listening starts or stops on the network port.
         this.btnToggleMultiplayer = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnToggleMultiplayer_Off"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
         {
@@ -125,7 +122,6 @@ public class EscapeMenu : AbstractZenmevelWindow
             ChatPopup.Instance.Show();
         }));
         this.MenuDisplayControls[0].Add(item);
-        List<AbstractZenmevelControl> abandonList = MenuDisplayControls[0];
         this.btnAbandonMission = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnAbandonMission"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
         {
             // Abandon has two paths. With no exos on the map but a pod holding a mission
@@ -159,7 +155,7 @@ public class EscapeMenu : AbstractZenmevelWindow
             else
                 MissionResultWindow.Instance.ExitCurrentMission();
         })); 
-        abandonList.Add(item);
+        this.MenuDisplayControls[0].Add(item);
         this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnSetting"), delegate(bool A)
         {
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
@@ -170,12 +166,11 @@ public class EscapeMenu : AbstractZenmevelWindow
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
             AchievementsWindow.Instance.Show(AchievementsWindow.AchievementsWindowTab.Achievements);
         }));
-        List<AbstractZenmevelControl> exitList = MenuDisplayControls[0];
         this.btnExit = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnExit"), delegate(bool A)
         {
             EscapeMenu.Instance.SetMenuDisplay(EscapeMenuDisplay.ExitMenu);
         })); 
-        exitList.Add(item);
+        this.MenuDisplayControls[0].Add(item);
         this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnBackToGame"), delegate(bool A)
         {
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
@@ -211,7 +206,7 @@ public class EscapeMenu : AbstractZenmevelWindow
 
         // Starts at 1 so the back button is added to every page except the outer menu.
         i = 1;
-        for(; i < 2; i++)
+        for(; i < MenuDisplayControls.Length; i++)
         {
             this.MenuDisplayControls[i].Add(this.btnBackToOuter);
         }
@@ -298,12 +293,11 @@ public class EscapeMenu : AbstractZenmevelWindow
         base.SetY(Mathf.RoundToInt((Game.Instance.ActualHeight - windowBoxBounds.height) / 2f));
         if(! LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame)
         {
-            string newValue = "";
             string statusText = string.Format(Language.Current.GetValue("GameStatus"), new object[]
 	        {
 		        (World.Instance.Difficulty == null) ? "???" : World.Instance.Difficulty.Name,
 		        Game.Instance.CurrentLocalPlayerProfile.ProfileName,
-                newValue,
+                "",
 		        Configuration.ToMinutesString((int)World.Instance.WorldSecondActuallyPlayed),
 		        World.Instance.TotalScore
 	        });
@@ -407,8 +401,7 @@ public class EscapeMenu : AbstractZenmevelWindow
     /// </summary>
     protected override bool CustomHandleKeyboard(KeyBind Bind)
     {
-        KeyBind keyBind = Bind;
-        if (keyBind != KeyBind.OpenMenuSlashCancel)
+        if (Bind != KeyBind.OpenMenuSlashCancel)
         {
             return false;
         }
