@@ -93,7 +93,7 @@ public class EscapeMenu : AbstractZenmevelWindow
         ZenmevelButton item;
         // In the no-reload mode saving writes straight to the autosave slot; otherwise the save
         // dialog opens for the player to pick a name.
-        this.btnSave = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_SaveGame"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        this.btnSave = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_SaveGame"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool WasRightClick)
         {
             if(World.Instance.IsIronman)
             {
@@ -103,26 +103,26 @@ public class EscapeMenu : AbstractZenmevelWindow
                 SaveGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
         }));
         this.MenuDisplayControls[0].Add(item);
-        this.btnLoad = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnLoadSavegame"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        this.btnLoad = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnLoadSavegame"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool WasRightClick)
         {
             LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         })); 
         this.MenuDisplayControls[0].Add(item);
         // The host opens or closes its game to others: listening starts or stops on the network port.
-        this.btnToggleMultiplayer = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnToggleMultiplayer_Off"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        this.btnToggleMultiplayer = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnToggleMultiplayer_Off"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool WasRightClick)
         {
             World.Instance.IsMultiplayer = !World.Instance.IsMultiplayer;
             World.Instance.CheckForStartOrStopServerListening();
         }));
         this.MenuDisplayControls[0].Add(item);
         // Players are managed with the host's chat commands.
-        this.btnManagePlayers = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnManagePlayers"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        this.btnManagePlayers = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnManagePlayers"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool WasRightClick)
         {
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
             ChatPopup.Instance.Show();
         }));
         this.MenuDisplayControls[0].Add(item);
-        this.btnAbandonMission = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnAbandonMission"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool A)
+        this.btnAbandonMission = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("btnAbandonMission"), BitmapFontType.SpaceExplorerBlackOutline, delegate(bool WasRightClick)
         {
             // Abandon has two paths. With no exos on the map but a pod holding a mission
             // incarnation off the map, or when a mission or campaign end is already detected, it
@@ -147,7 +147,7 @@ public class EscapeMenu : AbstractZenmevelWindow
                 && World.Instance.DetectedCampaignEnd == GameEndType.None
                 && aHadLandedNotOnMap == false)
             {
-                ConfirmPopup.Instance.Show(Language.Current.GetValue("AbandonMission_ConfirmHeader"), Language.Current.GetValue("AbandonMission_ConfirmBody"), delegate(bool aNotSure)
+                ConfirmPopup.Instance.Show(Language.Current.GetValue("AbandonMission_ConfirmHeader"), Language.Current.GetValue("AbandonMission_ConfirmBody"), delegate(bool WasOkRightClick)
                 {
                     Game.Instance.QueueAbilityUse(QueuedAbilityUse.Create(AbilityType.DeclareMissionDefeat));
                 }, null);
@@ -156,44 +156,44 @@ public class EscapeMenu : AbstractZenmevelWindow
                 MissionResultWindow.Instance.ExitCurrentMission();
         })); 
         this.MenuDisplayControls[0].Add(item);
-        this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnSetting"), delegate(bool A)
+        this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnSetting"), delegate(bool WasRightClick)
         {
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
             SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
         }));
-        this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnAchievements"), delegate(bool A)
+        this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("MainMen_btnAchievements"), delegate(bool WasRightClick)
         {
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
             AchievementsWindow.Instance.Show(AchievementsWindow.AchievementsWindowTab.Achievements);
         }));
-        this.btnExit = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnExit"), delegate(bool A)
+        this.btnExit = (item = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnExit"), delegate(bool WasRightClick)
         {
             EscapeMenu.Instance.SetMenuDisplay(EscapeMenuDisplay.ExitMenu);
         })); 
         this.MenuDisplayControls[0].Add(item);
-        this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnBackToGame"), delegate(bool A)
+        this.MenuDisplayControls[0].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnBackToGame"), delegate(bool WasRightClick)
         {
             EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
         }));
         // Both quit choices ask whether the player saved: Yes quits, No opens the save dialog and
         // closes this menu instead of quitting.
-        this.MenuDisplayControls[1].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_System_Quit"), delegate(bool A)
+        this.MenuDisplayControls[1].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_System_Quit"), delegate(bool WasRightClick)
         {
-            ConfirmPopup.Instance.Show(Language.Current.GetValue("ExitDidYouSave_Header"), Language.Current.GetValue("ExitDidYouSave_Text"), delegate(bool B)
+            ConfirmPopup.Instance.Show(Language.Current.GetValue("ExitDidYouSave_Header"), Language.Current.GetValue("ExitDidYouSave_Text"), delegate(bool WasOkRightClick)
             {
                     EscapeMenu.HandleQuit(false);
-            }, delegate(bool C)
+            }, delegate(bool WasCancelRightClick)
             {
                     SaveGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
                     EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
             }, Language.Current.GetValue("ExitDidYouSave_Yes"), Language.Current.GetValue("ExitDidYouSave_No"));
         }));
-        this.MenuDisplayControls[1].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_System_ExitToOS"), delegate(bool A)
+        this.MenuDisplayControls[1].Add(this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_System_ExitToOS"), delegate(bool WasRightClick)
         {
-            ConfirmPopup.Instance.Show(Language.Current.GetValue("ExitDidYouSave_Header"), Language.Current.GetValue("ExitDidYouSave_Text"), delegate(bool B)
+            ConfirmPopup.Instance.Show(Language.Current.GetValue("ExitDidYouSave_Header"), Language.Current.GetValue("ExitDidYouSave_Text"), delegate(bool WasOkRightClick)
             {
                 EscapeMenu.HandleQuit(true);
-            }, delegate(bool C)
+            }, delegate(bool WasCancelRightClick)
             {
                 SaveGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true;
                 EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
@@ -201,7 +201,7 @@ public class EscapeMenu : AbstractZenmevelWindow
         }));
         // Created outside the page lists and appended afterwards so it is always the last entry of
         // the exit page.
-        this.btnBackToOuter = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnBackToEscapeMenu"), (bool A) => 
+        this.btnBackToOuter = this.AddButton(buttonWidth, buttonHeight, Language.Current.GetValue("EscapeMen_btnBackToEscapeMenu"), (bool WasRightClick) => 
             this.SetMenuDisplay(EscapeMenuDisplay.OuterMenu));
 
         // Starts at 1 so the back button is added to every page except the outer menu.

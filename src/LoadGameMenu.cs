@@ -31,9 +31,9 @@ public class LoadGameMenu : AbstractZenmevelWindow
         for ( int i = 0; i < SaveNames.Count; i++ )
         {
             string SaveName = SaveNames[i];
-            this.KeyboardNavigationMap.AddControl( this.AddButton( 400, 30, SaveName, delegate( bool A ) { this.Load( SaveName ); } ), 0, i, 1, 1, i == 0 );
+            this.KeyboardNavigationMap.AddControl( this.AddButton( 400, 30, SaveName, delegate( bool WasRightClick ) { this.Load( SaveName ); } ), 0, i, 1, 1, i == 0 );
         }
-        this.KeyboardNavigationMap.AddControl( this.CancelControl = this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } ),
+        this.KeyboardNavigationMap.AddControl( this.CancelControl = this.AddButton( 400, 30, Language.Current.GetValue( "Cancel" ), delegate( bool WasRightClick ) { this.ShouldBeDrawnNextGUIFrame = false; } ),
                                                0, SaveNames.Count, 1, 1, SaveNames.Count == 0 );
         this.SetFromControls();
         this.SetFocus();

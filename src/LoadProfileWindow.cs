@@ -35,14 +35,14 @@ public class LoadProfileWindow : AbstractZenmevelWindow
         foreach ( string name in names )
         {
             string profileName = name;
-            this.AddRowButton( profileName, delegate( bool A ) { this.Choose( PlayerProfile.LoadFromDisk( profileName ) ); } );
+            this.AddRowButton( profileName, delegate( bool WasRightClick ) { this.Choose( PlayerProfile.LoadFromDisk( profileName ) ); } );
         }
-        this.AddRowButton( Language.Current.GetValue( "LoadProfile_btnNewProfile" ), delegate( bool A )
+        this.AddRowButton( Language.Current.GetValue( "LoadProfile_btnNewProfile" ), delegate( bool WasRightClick )
         {
             TextboxInputPopup.Instance.Show( Language.Current.GetValue( "LoadProfile_NewProfileName" ), "", this.HandleNewProfileName, null, false );
         } );
         if ( !IsAtGameStart )
-            this.AddRowButton( Language.Current.GetValue( "Cancel" ), delegate( bool A )
+            this.AddRowButton( Language.Current.GetValue( "Cancel" ), delegate( bool WasRightClick )
             {
                 this.ShouldBeDrawnNextGUIFrame = false;
                 MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;

@@ -21,20 +21,20 @@ public class MainMenu : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         this.KeyboardNavigationMap = WindowKeyNavigationMap.Create();
-        this.AddMenuButton( "MainMen_btnNewGame", delegate( bool A ) { StartNewWorldPopup.Instance.Show(); } );
-        this.AddMenuButton( "MainMen_btnLoadSavegame", delegate( bool A ) { LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true; } );
-        this.AddMenuButton( "MainMen_btnJoinLANGame", delegate( bool A ) { FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true; } );
-        this.AddMenuButton( "MainMen_btnSetting", delegate( bool A ) { SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true; } );
-        this.AddMenuButton( "MainMen_btnAchievements", delegate( bool A )
+        this.AddMenuButton( "MainMen_btnNewGame", delegate( bool WasRightClick ) { StartNewWorldPopup.Instance.Show(); } );
+        this.AddMenuButton( "MainMen_btnLoadSavegame", delegate( bool WasRightClick ) { LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true; } );
+        this.AddMenuButton( "MainMen_btnJoinLANGame", delegate( bool WasRightClick ) { FindLANGameWindow.Instance.ShouldBeDrawnNextGUIFrame = true; } );
+        this.AddMenuButton( "MainMen_btnSetting", delegate( bool WasRightClick ) { SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true; } );
+        this.AddMenuButton( "MainMen_btnAchievements", delegate( bool WasRightClick )
         {
             AchievementsWindow.Instance.Show( AchievementsWindow.AchievementsWindowTab.Achievements );
         } );
-        this.AddMenuButton( "MainMen_btnChangeProfile", delegate( bool A )
+        this.AddMenuButton( "MainMen_btnChangeProfile", delegate( bool WasRightClick )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             LoadProfileWindow.Instance.Show( false );
         } );
-        this.AddMenuButton( "MainMen_btnExit", delegate( bool A ) { Game.Instance.ForceClose(); } );
+        this.AddMenuButton( "MainMen_btnExit", delegate( bool WasRightClick ) { Game.Instance.ForceClose(); } );
         this.SetFromControls();
     }
 

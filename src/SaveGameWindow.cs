@@ -30,12 +30,12 @@ public class SaveGameWindow : AbstractZenmevelWindow
         this.AddLabel( 400, 30, Language.Current.GetValue( "EscapeMen_SaveGame" ) );
         this.txtSaveName = this.AddTextbox( 400, 26, "" );
         this.BeginRow();
-        ZenmevelButton btnSave = this.AddButton( 198, 30, Language.Current.GetValue( "EscapeMen_SaveGame" ), delegate( bool A )
+        ZenmevelButton btnSave = this.AddButton( 198, 30, Language.Current.GetValue( "EscapeMen_SaveGame" ), delegate( bool WasRightClick )
         {
             if ( this.txtSaveName.GetText() != "" )
                 this.DoSave( this.txtSaveName.GetText(), false, false );
         } );
-        ZenmevelButton btnCancel = this.AddButton( 198, 30, Language.Current.GetValue( "Cancel" ), delegate( bool A ) { this.ShouldBeDrawnNextGUIFrame = false; } );
+        ZenmevelButton btnCancel = this.AddButton( 198, 30, Language.Current.GetValue( "Cancel" ), delegate( bool WasRightClick ) { this.ShouldBeDrawnNextGUIFrame = false; } );
         this.EndRow();
         this.SetFromControls();
         this.KeyboardNavigationMap = WindowKeyNavigationMap.Create();
