@@ -16,10 +16,7 @@ public class Achievement
     {
         Achievements.Clear();
         AllAchievements.Clear();
-        // The loop stops below underlying value 221. An enum member at 221 or above gets no entry
-        // in Achievements, so ImmediatelyMarkComplete for that type would throw
-        // KeyNotFoundException.
-        for ( AchievementType type = AchievementType.None + 1; (int)type < 221; type++ )
+        for ( AchievementType type = AchievementType.None + 1; type < AchievementType.Length; type++ )
         {
             if ( type == AchievementType.None )
                 continue;
