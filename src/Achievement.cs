@@ -322,8 +322,7 @@ public class Achievement
             // The first underscore-separated segment must name an AchievementBaseType. If it
             // doesn't, BaseType stays None, none of the switch cases apply, and no unlock method
             // will ever match it.
-            AchievementBaseType baseType = (AchievementBaseType)Enum.Parse( typeof(AchievementBaseType), splits[0] );
-            this.BaseType = baseType;
+            this.BaseType = (AchievementBaseType)Enum.Parse( typeof(AchievementBaseType), splits[0] );
         } 
         catch 
         {
@@ -340,8 +339,7 @@ public class Achievement
                 // "WinCampaignWithCommander_Emma_Hard" gives Hard. If that segment isn't a
                 // difficulty, RelatedDifficulty keeps its default of Easy, and that default is
                 // what the unlock comparisons use.
-                GeneralDifficulty diff = (GeneralDifficulty)Enum.Parse( typeof( GeneralDifficulty ), splits[splits.Length - 1] );
-                this.RelatedDifficulty = diff;
+                this.RelatedDifficulty = (GeneralDifficulty)Enum.Parse( typeof( GeneralDifficulty ), splits[splits.Length - 1] );
                 hasDifficulty = true;
             }
             catch // Assume no difficulty setting is included
@@ -480,8 +478,7 @@ public class Achievement
         {
             try
             {
-                CommanderType type = (CommanderType)Enum.Parse( typeof( CommanderType ), splits[1] );
-                this.RelatedCommanderType = type;
+                this.RelatedCommanderType = (CommanderType)Enum.Parse( typeof( CommanderType ), splits[1] );
             }
             catch
             {
