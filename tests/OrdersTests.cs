@@ -127,7 +127,9 @@ public class OrdersTests : IDisposable
         Assert.Equal( Health - Damage, robot.GetMutable( false ).CalculateCurrentHealth() );
 
         // Out of range, then with no ammo left: the order is taken but no shot is made.
-        WorldMapTile Far = Free( GunData.GetEffectiveAttackRange() + 1, true );
+        WorldMapTile Far = null; // the first free tile past the range; the map is random
+        for ( int Distance = GunData.GetEffectiveAttackRange() + 1; Far == null && Distance < 100; Distance++ )
+            Far = Free( Distance, true );
         Far.MutableOfficial.AddEntityToTile( robot, null );
         Assert.Equal( AbilityUseResultType.Success, Order( AbilityType.DirectAttackOrderFromPlayer_DirectShot, Far, Gun ).Result.ResultType );
         GunData.AmmoSpent = GunData.GetEffectiveMaxAmmo();

@@ -110,15 +110,15 @@ namespace Lidgren.Network
                 {
                     answer = socket.Receive( ref from );
                 }
-                catch ( ObjectDisposedException )
-                {
-                    return;
-                }
                 catch ( SocketException )
                 {
                     if ( socket.Client == null )
                         return;
                     continue;
+                }
+                catch ( Exception )
+                {
+                    return; // closed meanwhile, as Shutdown does
                 }
                 lock ( this.serversFound )
                     if ( !this.serversFound.Add( from.ToString() ) )
